@@ -1,0 +1,7 @@
+public static class ArenaScene
+{
+    public static void Build()
+    {
+        Scenes.NotBuilt("ArenaScene");
+    }
+}

@@ -1,0 +1,7 @@
+public static class EndingScene
+{
+    public static void Build()
+    {
+        Scenes.NotBuilt("EndingScene");
+    }
+}

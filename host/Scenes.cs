@@ -1,0 +1,41 @@
+// The scenes the scripts load, registered in the engine stand-in in build order. Each builder creates only what the
+// scene's scripts look up by name, tag or type; the stand-in fills every other scene reference with a placeholder.
+using System;
+using UnityEngine;
+
+public static class Scenes
+{
+    public static void RegisterAll()
+    {
+        EngineHost.RegisterScene("Start", StartScene.Build);
+        EngineHost.RegisterScene("Main", MainScene.Build);
+        EngineHost.RegisterScene("UI", UIScene.Build);
+        EngineHost.RegisterScene("StageFix_Tutorial", () => StageScene.Build(0));
+        for (int i = 1; i <= 20; i++)
+        {
+            int stage = i;
+            EngineHost.RegisterScene(string.Format("StageFix_{0:00}", stage), () => StageScene.Build(stage));
+        }
+        EngineHost.RegisterScene("StageFix_ArenaC", ArenaScene.Build);
+        EngineHost.RegisterScene("EndingScene", EndingScene.Build);
+    }
+
+    /// <summary>
+    /// Loads "Start" and plays the splash animation's two events, which load "Main".
+    /// </summary>
+    public static void Boot()
+    {
+        EngineHost.LoadScene("Start");
+        EngineHost.Frame();
+        splashCtrl splash = UnityEngine.Object.FindObjectOfType<splashCtrl>();
+        splash.EndSplash();
+        splash.SceneLoad();
+        for (int i = 0; i < 10 && EngineHost.CurrentScene != "Main"; i++) EngineHost.Frame();
+        EngineHost.Frame();
+    }
+
+    public static void NotBuilt(string scene)
+    {
+        Console.WriteLine("scene " + scene + " is not built in this host");
+    }
+}

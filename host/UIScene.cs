@@ -1,0 +1,7 @@
+public static class UIScene
+{
+    public static void Build()
+    {
+        Scenes.NotBuilt("UIScene");
+    }
+}
