@@ -62,8 +62,8 @@ public class ArenaMgr : MonoBehaviour {
 	{
 		MainSoundManager.instance.ButtonSound(1);
 
-		// Battery is spent only while unplugged, and before the ad or the level load.
-		if(RobotMgr.instance.gameData.batteryState == DataInfo.UserData.PlugState.DISCONNECT)
+		// Battery is spent only on the free plan, and before the ad or the level load.
+		if(RobotMgr.instance.gameData.batteryState == GameMgr.BatteryState.FREE)
 		{
 			RobotMgr.instance.UseBattery();
 		}

@@ -200,7 +200,7 @@ public class CoinBox : MonoBehaviour
 	{
 		ItemPartsInfo unLockLevel = RobotMgr.instance.Bodys [0].GetComponent<ItemPartsInfo> ();
 
-		if (RobotMgr.instance.selCategory == RobotMgr.SelectCategory.ALL) {
+		if (RobotMgr.instance.selCategory == RobotMgr.SelectCategory.BODY) {
 			for (int i = 0; i < RobotMgr.instance.Bodys.Length; i++) {
 				if (RobotMgr.instance.Bodys[i].GetComponent<ItemPartsInfo>().id == RobotMgr.instance.PartsData().id) {
 					unLockLevel = RobotMgr.instance.Bodys[i].GetComponent<ItemPartsInfo>();

@@ -188,7 +188,7 @@ public class GameMgr : MonoBehaviour {
         {
             print(TitleUIMgr.Instance.titleState);
 
-            if (TitleUIMgr.Instance.titleState == TitleUIMgr.TitleState.MAIN)
+            if (TitleUIMgr.Instance.titleState == TitleUIMgr.TitleState.MENU)
                 Application.Quit();
 
             if (TitleUIMgr.Instance.titleState == TitleUIMgr.TitleState.MAP)
@@ -223,7 +223,7 @@ public class GameMgr : MonoBehaviour {
         }
         else
         {
-            if (BattleUIMgr.instance.state == BattleUIMgr.STATE.START)
+            if (BattleUIMgr.instance.state == BattleUIMgr.STATE.BATTLE)
             {
                 BattleUIMgr.instance.OnClickPause();
             }

@@ -125,7 +125,7 @@ public class PartsBody : MonoBehaviour
 		{
 			Player player = transform.parent.GetComponent<Player>();
 
-			if(partsInfo.partsType == ItemPartsInfo.PartsType.CORE)
+			if(partsInfo.partsType == ItemPartsInfo.PartsType.BODY)
 			{
 				for(int i=0; i<hs.Length; i++)
 				{

@@ -8,6 +8,10 @@ using System.Collections.Generic;
 /// </summary>
 public class Player : MonoBehaviour
 {
+    public enum Identity
+    {
+        PLAYER, LOCAL, CUTSCENE
+    }
 
     [HideInInspector]
     public static bool isEmergency;

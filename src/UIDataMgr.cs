@@ -177,9 +177,9 @@ public class UIDataMgr : MonoBehaviour
         // WorldMapMgr must sit on this same object, because battery display and charging use it.
         this.worldMapMgr = this.transform.GetComponent<WorldMapMgr>();
 
-        // Runs the offline catch-up once at scene start, and only when the saved state is
-        // Charging.
-        if (RobotMgr.instance.gameData.batteryState == BatteryState.Charging)
+        // Runs the offline catch-up once at scene start, and only on the free plan, the one
+        // that counts the battery down.
+        if (RobotMgr.instance.gameData.batteryState == GameMgr.BatteryState.FREE)
         {
             this.calculReChargeBattery(RobotMgr.instance.gameData.rechargeTime);
         }

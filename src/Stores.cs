@@ -1,0 +1,4 @@
+// AlienCrab.cs imports this namespace and uses nothing from it.
+namespace Stores
+{
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// The garage window that is open.
+/// </summary>
+public enum WindowState
+{
+    BODY, ARM, LEG, WEAPON, GASTANK, SUPPLY, ETC
+}
