@@ -1,0 +1,930 @@
+// Pieces the battle scenes share: the floor, the cameras, the stage manager, the object pool with its
+// prefabs (aliens, items, projectiles, shells, effects), the HUD on "UICanvas" and the player robot.
+// Only what the scripts look up by name, tag, type or layer is built; the rest is left to the placeholders.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+
+public static class BattleParts
+{
+    // Layers as the scripts test them. By name (LayerMask.NameToLayer): ALIEN 8, ITEM 9, PLAYER 10, RAGDOLL 11, SHELL 12.
+    // By number: the ground rays test 1 << 12 (PlayerMovCtrl ground snap, AlienCtrl hang-down landing, AlienMaggot blood),
+    // the alien slope probes leave out SHELL/ITEM/PLAYER/ALIEN/RAGDOLL (so they need a ground on another layer),
+    // and the alien attack rays test layers 8, 19 and 25 for a PLAYER-tagged collider.
+    public const int Default = 0;
+    public const int IgnoreRaycast = 2;
+    public const int AlienLayer = 8;
+    public const int ItemLayer = 9;
+    public const int RagdollLayer = 11;
+    public const int ShellLayer = 12;
+    public const int GroundLayer = 12;
+    public const int PlayerLayer = 19;
+
+    // ---------------------------------------------------------------- small helpers
+
+    public static GameObject Child(GameObject parent, string name, Vector3 localPos, string tag = null, int layer = -1)
+    {
+        GameObject go = new GameObject(name);
+        go.transform.SetParent(parent.transform);
+        go.transform.localPosition = localPos;
+        if (tag != null) go.tag = tag;
+        if (layer >= 0) go.layer = layer;
+        return go;
+    }
+
+    public static T Add<T>(GameObject parent, string name, Vector3 localPos = default(Vector3)) where T : Component
+    {
+        return Child(parent, name, localPos).AddComponent<T>();
+    }
+
+    public static GameObject Root(string name, Vector3 pos, string tag = null)
+    {
+        GameObject go = Build.Obj(name, null, tag);
+        go.transform.position = pos;
+        return go;
+    }
+
+    public static Material NewMaterial()
+    {
+        return new Material(Shader.Find("Standard"));
+    }
+
+    public static Text Label(GameObject parent, string name, string text = "")
+    {
+        Text t = Add<Text>(parent, name);
+        t.text = text;
+        return t;
+    }
+
+    public static Image Img(GameObject parent, string name)
+    {
+        return Add<Image>(parent, name);
+    }
+
+    static BoxCollider Box(GameObject go, Vector3 center, Vector3 size, bool trigger)
+    {
+        BoxCollider b = go.AddComponent<BoxCollider>();
+        b.center = center;
+        b.size = size;
+        b.isTrigger = trigger;
+        return b;
+    }
+
+    static SphereCollider Sphere(GameObject go, Vector3 center, float radius, bool trigger)
+    {
+        SphereCollider s = go.AddComponent<SphereCollider>();
+        s.center = center;
+        s.radius = radius;
+        s.isTrigger = trigger;
+        return s;
+    }
+
+    static CapsuleCollider Capsule(GameObject go, Vector3 center, float radius, float height)
+    {
+        CapsuleCollider c = go.AddComponent<CapsuleCollider>();
+        c.center = center;
+        c.radius = radius;
+        c.height = height;
+        return c;
+    }
+
+    static Rigidbody Body(GameObject go, bool kinematic)
+    {
+        Rigidbody rb = go.AddComponent<Rigidbody>();
+        rb.isKinematic = kinematic;
+        rb.useGravity = !kinematic;
+        return rb;
+    }
+
+    static ParticleSystem Particle(GameObject parent, string name, Vector3 localPos = default(Vector3))
+    {
+        return Add<ParticleSystem>(parent, name, localPos);
+    }
+
+    // ---------------------------------------------------------------- floor, light, cameras
+
+    /// <summary>
+    /// The floor, top at y = 0, tagged GROUND twice over: one box on layer 12 for the rays that test
+    /// 1 &lt;&lt; 12, one on Default for the alien slope probes, whose mask leaves out layer 12 (SHELL).
+    /// </summary>
+    public static GameObject Ground(float size = 120f)
+    {
+        GameObject stage = Root("Stage", Vector3.zero);
+        GameObject ground = Child(stage, "Ground", Vector3.zero, "GROUND", GroundLayer);
+        Box(ground, new Vector3(0, -0.5f, 0), new Vector3(size, 1f, size), false);
+        GameObject floor = Child(stage, "Floor", Vector3.zero, "GROUND", Default);
+        Box(floor, new Vector3(0, -0.5f, 0), new Vector3(size, 1f, size), false);
+        Add<Light>(stage, "Directional Light", new Vector3(0, 10, 0));
+        return stage;
+    }
+
+    /// <summary>
+    /// Camera_root (SmoothFollow on the camera target) > Camera_Shake > Camera_ShakeWP > Main Camera, each shake
+    /// level with an Animator; the CameraTarget that follows the player; the result camera tagged STAGECAMERA.
+    /// </summary>
+    public static void Cameras(Vector3 playerPos)
+    {
+        GameObject camTarget = Root("CameraTarget", playerPos);
+        CameraTarget ct = camTarget.AddComponent<CameraTarget>();
+        ct.height = 2f;
+        ct.dist = 2f;
+
+        GameObject camRoot = Root("Camera_root", playerPos + new Vector3(0, 10, -10));
+        SmoothFollow follow = camRoot.AddComponent<SmoothFollow>();
+        follow.distance = 10f;
+        follow.height = 10f;
+        Set(follow, "target", camTarget.transform);
+        Set(follow, "rotationDamping", 3f);
+        Set(follow, "heightDamping", 2f);
+
+        GameObject shake = Child(camRoot, "Camera_Shake", Vector3.zero);
+        shake.AddComponent<Animator>();
+        GameObject shakeWp = Child(shake, "Camera_ShakeWP", Vector3.zero);
+        shakeWp.AddComponent<Animator>();
+        GameObject main = Child(shakeWp, "Main Camera", Vector3.zero, "MainCamera");
+        main.AddComponent<Camera>();
+        main.AddComponent<Animator>();
+        main.AddComponent<AudioListener>();
+
+        GameObject stageCam = Root("StageCamera", playerPos + new Vector3(0, 3, 6), "STAGECAMERA");
+        stageCam.AddComponent<Camera>();
+        stageCam.AddComponent<Animator>();
+    }
+
+    /// <summary>
+    /// Sets a private serialized field, as the inspector does.
+    /// </summary>
+    public static void Set(object target, string field, object value)
+    {
+        var f = target.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
+        if (f != null) f.SetValue(target, value);
+    }
+
+    // ---------------------------------------------------------------- stage manager, spawn points, gates
+
+    /// <summary>
+    /// "StageManager" tagged STAGEMANAGER: StageMgr (waveId = the stage's number), WaveMaker and an AudioSource.
+    /// </summary>
+    public static GameObject StageManager(int waveId, bool arena = false)
+    {
+        GameObject go = Build.Obj("StageManager", null, "STAGEMANAGER");
+        StageMgr sm = go.AddComponent<StageMgr>();
+        sm.waveId = waveId;
+        sm.stageReward = 0;
+        sm.alienTargets = new AlienTarget[0];
+        sm.customEscapes = new StageMgr.CustomEscape[0];
+        go.AddComponent<WaveMaker>();
+        go.AddComponent<AudioSource>();
+        return go;
+    }
+
+    /// <summary>
+    /// "SpawnPoints" with four children around the player's start; WaveMaker reads the parent as index 0.
+    /// </summary>
+    public static GameObject SpawnPoints(Vector3 center, float dist = 12f)
+    {
+        GameObject sp = Root("SpawnPoints", center + new Vector3(0, 0, dist));
+        Vector3[] at =
+        {
+            new Vector3(dist, 0, dist), new Vector3(-dist, 0, dist),
+            new Vector3(dist, 0, -dist), new Vector3(-dist, 0, -dist)
+        };
+        for (int i = 0; i < at.Length; i++)
+        {
+            GameObject p = Child(sp, "SpawnPoint_" + (i + 1), Vector3.zero);
+            p.transform.position = center + at[i];
+        }
+        return sp;
+    }
+
+    /// <summary>
+    /// An escape gate: EscapeSystem with its Animator, trigger and camera; the point "EscapePoint" tagged ESCAPE.
+    /// </summary>
+    public static EscapeSystem EscapeGate(string name, Vector3 pos)
+    {
+        GameObject gate = Root(name, pos);
+        gate.AddComponent<Animator>();
+        gate.AddComponent<AudioSource>();
+        Box(gate, new Vector3(0, 1, 0), new Vector3(3, 2, 1), true);
+        EscapeSystem es = gate.AddComponent<EscapeSystem>();
+        es.gateAnim = gate.GetComponent<Animator>();
+        Camera cam = Add<Camera>(gate, "GateCamera", new Vector3(0, 3, -5));
+        cam.enabled = false;
+        es.gateCam = cam;
+        Child(gate, "EscapePoint", new Vector3(0, 0, 1), "ESCAPE");
+        return es;
+    }
+
+    public static GameObject UpgradeManager()
+    {
+        GameObject go = Build.Obj("UpgradeMgr");
+        go.AddComponent<UpgradeMgr>();
+        return go;
+    }
+
+    // ---------------------------------------------------------------- object pool and prefabs
+
+    static GameObject Prefab(string name, string tag = null, int layer = -1)
+    {
+        GameObject go = EngineHost.Prefab(name);
+        if (tag != null) go.tag = tag;
+        if (layer >= 0) go.layer = layer;
+        return go;
+    }
+
+    static GameObject Effect(string name)
+    {
+        GameObject go = Prefab(name);
+        go.AddComponent<ParticleSystem>();
+        return go;
+    }
+
+    /// <summary>
+    /// "ObjectPool" with one prefab per alien kind, the items, gems, projectiles, shells, blood and effects.
+    /// </summary>
+    public static ObjectPool Pool()
+    {
+        GameObject go = Build.Obj("ObjectPool");
+        ObjectPool pool = go.AddComponent<ObjectPool>();
+
+        GameObject dieEff = Effect("Eff_AlienDie");
+        GameObject corpse = Prefab("DeadBody_Alien");
+        corpse.AddComponent<MeshRenderer>().material = NewMaterial();
+
+        pool.shellPrefab = Shell();
+        pool.salivaProjectile = Projectile("Projectile_Saliva", AlienProjectile.ProjectileType.SALIVA);
+        pool.spiderBlueProjectile = Projectile("Projectile_SpiderBlue", AlienProjectile.ProjectileType.BLUE);
+        pool.alienMaggotBloods = new[] { MaggotBlood("MaggotBlood_1"), MaggotBlood("MaggotBlood_2") };
+        pool.effMuzzleFlare1 = Effect("Eff_MuzzleFlare1");
+        pool.itemGristiumPrefab = Item("Item_Glistium", ItemGlistium.GlistiumType.GLISTIUM);
+        pool.itemGemPrefab = Item("Item_Gem", ItemGlistium.GlistiumType.GEM);
+
+        pool.houndPrefab = Alien<AlienHound>("Alien_Hound", 20, 7, 3, dieEff, corpse);
+        pool.spiderPrefab = Alien<AlienSpider>("Alien_Spider", 10, 4, 2, dieEff, corpse);
+        pool.spiderBluePrefab = Alien<AlienSpiderBlue>("Alien_SpiderBlue", 15, 5, 3, dieEff, corpse, (a, go2) =>
+        {
+            a.standoffAttPow = 5;
+            a.projectileTr = Child(go2, "ProjectilePos", new Vector3(0, 0.8f, 0.8f)).transform;
+        });
+        pool.spiderGreenPrefab = Alien<AlienSpiderGreen>("Alien_SpiderGreen", 15, 5, 3, dieEff, corpse);
+        pool.spiderQueenPrefab = Alien<AlienSpiderQueen>("Alien_SpiderQueen", 300, 15, 20, dieEff, corpse, (a, go2) => Boss(a, go2));
+        pool.spiderQueenVariPrefab = Alien<AlienSpiderQueen>("Alien_SpiderQueenVari", 100, 10, 8, dieEff, corpse, (a, go2) =>
+        {
+            Boss(a, go2);
+            a.variation = true;
+        });
+        pool.spiderTurtlePrefab = Alien<AlienSpiderTurtle>("Alien_SpiderTurtle", 40, 8, 5, dieEff, corpse);
+        pool.spiderTurtleChildOnePrefab = Alien<AlienSpider>("Alien_TurtleChildOne", 8, 3, 1, dieEff, corpse);
+        pool.spiderTurtleChildTwoPrefab = Alien<AlienSpider>("Alien_TurtleChildTwo", 8, 3, 1, dieEff, corpse);
+        pool.salivaPrefab = Alien<AlienSaliva>("Alien_Saliva", 25, 6, 4, dieEff, corpse, (a, go2) =>
+        {
+            a.standoffAttDist = 12;
+            a.standoffAttPow = 5;
+            a.projectileTr = Child(go2, "ProjectilePos", new Vector3(0, 1f, 0.8f)).transform;
+        });
+        pool.flyPrefab = Fly(dieEff, corpse);
+        pool.hardMitePrefab = Alien<AlienHardMite>("Alien_HardMite", 10, 5, 2, dieEff, corpse);
+        pool.maggotPrefab = Alien<AlienMaggot>("Alien_Maggot", 15, 5, 3, dieEff, corpse, (a, go2) => a.bloods = new GameObject[0]);
+        pool.crabPrefab = Alien<AlienCrab>("Alien_Crab", 50, 8, 6, dieEff, corpse);
+        pool.alligatorPrefab = Alien<AlienAlligator>("Alien_Alligator", 50, 10, 6, dieEff, corpse);
+        pool.starFishPrefab = Alien<AlienStarFish>("Alien_StarFish", 300, 15, 20, dieEff, corpse, (a, go2) =>
+        {
+            a.bumpCollider = AttackBox(go2, "BumpCollider", 1.2f);
+            a.fireColl = go2.GetComponent<Collider>();
+            a.downCount = 5;
+            a.swigSfxs = new AudioClip[1];
+            a.attackSfxs = new AudioClip[1];
+            a.damageSfxs = new AudioClip[1];
+        });
+        pool.queenPrefab = Alien<AlienQueen>("Alien_Queen", 400, 15, 25, dieEff, corpse, (a, go2) =>
+        {
+            a.bumpCollider = AttackBox(go2, "BumpCollider", 1.5f);
+            a.fireParticle = Particle(go2, "FireParticle", new Vector3(0, 1.5f, 1f));
+            a.downCount = 5;
+            a.attackSfxs = new AudioClip[1];
+            a.swingSfxs = new AudioClip[1];
+        });
+        pool.houndApePrefab = Alien<AlienApe>("Alien_HoundApe", 300, 15, 20, dieEff, corpse, (a, go2) =>
+        {
+            a.bumpCollider = AttackBox(go2, "BumpCollider", 1.2f);
+            a.downCount = 5;
+            a.attackSfxs = new AudioClip[1];
+            a.stepSfxs = new AudioClip[1];
+            a.swingSfxs = new AudioClip[1];
+            a.damageSfxs = new AudioClip[1];
+        });
+        pool.alienRobotPrefab = Alien<AlienRobot>("Alien_Robot", 40, 8, 5, dieEff, corpse);
+        pool.bomberPrefab = Alien<AlienBomber>("Alien_Bomber", 15, 5, 3, dieEff, corpse, (a, go2) => a.attackSfxs = new AudioClip[1]);
+        pool.rhinoPrefab = Alien<AlienRhino>("Alien_Rhino", 60, 12, 8, dieEff, corpse, (a, go2) =>
+        {
+            a.chargeCollider = AttackBox(go2, "ChargeCollider", 1.2f);
+        });
+        return pool;
+    }
+
+    static void Boss(AlienSpiderQueen a, GameObject go)
+    {
+        a.downCount = 5;
+        a.swigSfxs = new AudioClip[1];
+        a.damageSfxs = new AudioClip[1];
+    }
+
+    /// <summary>
+    /// A trigger in front of the alien tagged ALIENAtt (what PlayerDmgCtrl.OnTriggerEnter tests), on Ignore Raycast
+    /// so the alien's own rays pass through it.
+    /// </summary>
+    static Collider AttackBox(GameObject alien, string name, float radius)
+    {
+        GameObject box = Child(alien, name, new Vector3(0, 0.6f, 0.8f), "ALIENAtt", IgnoreRaycast);
+        return Sphere(box, Vector3.zero, radius * 0.5f, true);
+    }
+
+    /// <summary>
+    /// One alien kind: tagged ALIEN on the ALIEN layer, HitCtrl, NavMeshAgent, Animator, kinematic Rigidbody, a capsule,
+    /// AudioSource, Ragdoll (hit point: the pelvis bone's Rigidbody, on RAGDOLL), AlienDmg and the kind's component;
+    /// children rayPos, the bone chain with ragdollRoot and a jiggle bone, the skinned body with its material, the
+    /// ALIENAtt attack trigger.
+    /// </summary>
+    public static GameObject Alien<T>(string name, float maxHp, float power, int glistium, GameObject dieEff, GameObject corpse,
+        Action<T, GameObject> extra = null) where T : AlienCtrl
+    {
+        GameObject go = Prefab(name, "ALIEN", AlienLayer);
+        go.AddComponent<HitCtrl>();
+        NavMeshAgent nav = go.AddComponent<NavMeshAgent>();
+        nav.speed = 3.5f;
+        nav.angularSpeed = 120f;
+        nav.stoppingDistance = 1f;
+        go.AddComponent<Animator>();
+        Body(go, true);
+        Capsule(go, new Vector3(0, 0.6f, 0), 0.5f, 1.2f);
+        go.AddComponent<AudioSource>();
+
+        GameObject rayPos = Child(go, "rayPos", new Vector3(0, 0.5f, 0.7f));
+        GameObject boneRoot = Child(go, "Bip_Root", new Vector3(0, 0.5f, 0));
+        GameObject pelvis = Child(boneRoot, "Bip_Pelvis", Vector3.zero, null, RagdollLayer);
+        Rigidbody pelvisRb = Body(pelvis, true);
+        Sphere(pelvis, Vector3.zero, 0.3f, false);
+        Child(pelvis, "Bip_Tail", new Vector3(0, 0, -0.5f)).AddComponent<JiggleBoneMax>();
+        GameObject skin = Child(go, "Body", Vector3.zero);
+        skin.AddComponent<SkinnedMeshRenderer>().material = NewMaterial();
+        AttackBox(go, "AttackBox", 1f);
+
+        Ragdoll rd = go.AddComponent<Ragdoll>();
+        rd.hitPoints = new[] { pelvisRb };
+        go.AddComponent<AlienDmg>();
+
+        T alien = go.AddComponent<T>();
+        alien.rayPos = rayPos.transform;
+        alien.ragdollRoot = pelvis.transform;
+        alien.deadbodys = new[] { corpse };
+        alien.dieEff = dieEff;
+        alien.MAXHP = maxHp;
+        alien.power = power;
+        alien.maxGlistium = glistium;
+        alien.lbPoint = 10;
+        alien.deathSfxs = new AudioClip[0];
+        alien.jigglebones = new JiggleBoneMax[0];
+        if (extra != null) extra(alien, go);
+        Clips(alien);
+        return go;
+    }
+
+    /// <summary>
+    /// The sound arrays the animation events index get one (blank) entry, as a prefab with its clips would have.
+    /// </summary>
+    static void Clips(Component c)
+    {
+        foreach (var f in c.GetType().GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public))
+            if (f.FieldType == typeof(AudioClip[]) && f.GetValue(c) == null) f.SetValue(c, new AudioClip[1]);
+    }
+
+    /// <summary>
+    /// The FLY pool's flier (AlienTadpole): its HitCtrl sits on the ground-level hit box triBox.
+    /// </summary>
+    static GameObject Fly(GameObject dieEff, GameObject corpse)
+    {
+        GameObject go = Prefab("Alien_Fly", "ALIEN", AlienLayer);
+        go.AddComponent<Animator>();
+        go.AddComponent<AudioSource>();
+        Sphere(go, new Vector3(0, 0, 0), 0.4f, false);
+        GameObject triBox = Child(go, "triBox", Vector3.zero, "ALIEN", AlienLayer);
+        triBox.AddComponent<HitCtrl>();
+        Box(triBox, Vector3.zero, new Vector3(0.6f, 0.4f, 0.6f), true);
+        GameObject boneRoot = Child(go, "Bip_Root", Vector3.zero);
+        GameObject pelvis = Child(boneRoot, "Bip_Pelvis", Vector3.zero, null, RagdollLayer);
+        SphereCollider ragColl = Sphere(pelvis, Vector3.zero, 0.3f, false);
+        ragColl.enabled = false;
+        Child(pelvis, "Bip_Wing", new Vector3(0.3f, 0, 0)).AddComponent<JiggleBoneMax>();
+        Child(go, "Body", Vector3.zero).AddComponent<SkinnedMeshRenderer>().material = NewMaterial();
+        AttackBox(go, "AttackBox", 0.8f);
+
+        Ragdoll rd = go.AddComponent<Ragdoll>();
+        rd.hitPoints = new Rigidbody[1];
+        go.AddComponent<AlienDmg>();
+        AlienTadpole fly = go.AddComponent<AlienTadpole>();
+        fly.triBox = triBox.transform;
+        fly.ragdollColl = ragColl;
+        fly.deadbody = corpse;
+        fly.ragdollRoot = pelvis.transform;
+        fly.MAXHP = 10;
+        fly.power = 4;
+        fly.maxGlistium = 2;
+        fly.lbPoint = 10;
+        fly.jigglebones = new JiggleBoneMax[0];
+        return go;
+    }
+
+    static GameObject Shell()
+    {
+        GameObject go = Prefab("Shell", "SHELL", ShellLayer);
+        Body(go, false);
+        Box(go, Vector3.zero, new Vector3(0.05f, 0.05f, 0.1f), false);
+        go.AddComponent<AudioSource>();
+        go.AddComponent<MeshRenderer>().material = NewMaterial();
+        ShellCtrl sc = go.AddComponent<ShellCtrl>();
+        sc.rigidB = go.GetComponent<Rigidbody>();
+        return go;
+    }
+
+    static GameObject Projectile(string name, AlienProjectile.ProjectileType type)
+    {
+        GameObject go = Prefab(name);
+        Body(go, false);
+        Sphere(go, Vector3.zero, 0.2f, true);
+        GameObject proj = Child(go, "ProjParticle", Vector3.zero);
+        proj.AddComponent<ParticleSystem>();
+        GameObject explo = Child(go, "ExploParticle", Vector3.zero);
+        explo.AddComponent<ParticleSystem>();
+        AlienProjectile p = go.AddComponent<AlienProjectile>();
+        p.type = type;
+        p.projParticle = proj;
+        p.exploParticle = explo;
+        return go;
+    }
+
+    static GameObject MaggotBlood(string name)
+    {
+        GameObject go = Prefab(name);
+        go.AddComponent<Animator>();
+        Box(go, new Vector3(0, 0.05f, 0), new Vector3(1.5f, 0.1f, 1.5f), false);
+        go.AddComponent<MeshRenderer>().material = NewMaterial();
+        AlienMaggotBlood b = go.AddComponent<AlienMaggotBlood>();
+        b.mat = NewMaterial();
+        return go;
+    }
+
+    static GameObject Item(string name, ItemGlistium.GlistiumType type)
+    {
+        GameObject go = Prefab(name, "GLISTIUM", ItemLayer);
+        Body(go, false);
+        Sphere(go, Vector3.zero, 0.15f, false);
+        if (type == ItemGlistium.GlistiumType.GLISTIUM)
+            Child(go, "Mesh", Vector3.zero).AddComponent<SkinnedMeshRenderer>().material = NewMaterial();
+        else
+            go.AddComponent<MeshRenderer>().material = NewMaterial();
+        go.AddComponent<ItemGlistium>().type = type;
+        return go;
+    }
+
+    // ---------------------------------------------------------------- HUD
+
+    /// <summary>
+    /// "UICanvas" with BattleUIMgr and its Animator, and every HUD object the battle scripts find by name: HpGage,
+    /// DashGage, RepairGage, RefuelGage, Icon_HP, Btn_Electric, Btn_ChangeWP, Group_ArenaPoint (Image_PointClearBG),
+    /// the dash pips with "Fill", gageHp/gageTemp/gageGas, BossGages_Group, the FADE panel, the joysticks, the text box
+    /// (TextBoxMgr), AutoBtn, WPUpgradeUI, UnityAdsHelper and LanguageCtrl.
+    /// </summary>
+    public class Hud
+    {
+        public GameObject canvas;
+        public BattleUIMgr ui;
+        public Joystick left, right;
+        public Text escapeCount;
+        public Text massageText;
+        public Animator massageAnim;
+        public TextBoxMgr textBox;
+    }
+
+    public static Hud BuildHud()
+    {
+        Hud hud = new Hud();
+        GameObject canvas = Build.Obj("UICanvas");
+        hud.canvas = canvas;
+        canvas.AddComponent<Canvas>();
+        canvas.AddComponent<Animator>();
+        BattleUIMgr ui = canvas.AddComponent<BattleUIMgr>();
+        hud.ui = ui;
+
+        // Top bar: currency and waves.
+        GameObject glistiumBox = Child(canvas, "GlistiumBox", Vector3.zero);
+        ui.glistiumBox = glistiumBox;
+        ui.GlistiumTxt = Label(glistiumBox, "Text_Glistium", "0");
+        GameObject gemBox = Child(canvas, "GemBox", Vector3.zero);
+        ui.gemBox = gemBox;
+        ui.GemTxt = Label(gemBox, "Text_Gem", "0");
+        GameObject waveBox = Child(canvas, "WaveBox", Vector3.zero);
+        ui.waveBox = waveBox;
+        ui.currentWaveTxt = Label(waveBox, "Text_CurrentWave", "0");
+        ui.currentWaveTxt.gameObject.AddComponent<Animator>();
+        ui.totalWaveTxt = Label(waveBox, "Text_TotalWave", "0");
+        ui.nextWave = Label(canvas, "Text_NextWave", "");
+        ui.nextWave.gameObject.AddComponent<Animator>();
+
+        // HP, dash, heat and gas gauges.
+        Img(canvas, "HpGage");
+        Child(canvas, "Icon_HP", Vector3.zero).AddComponent<Animator>();
+        Img(canvas, "DashGage");
+        Add<RectTransform>(canvas, "gageHp");
+        Add<RectTransform>(canvas, "gageTemp");
+        Add<RectTransform>(canvas, "gageGas");
+        GameObject dashGroup = Child(canvas, "DashCounts", Vector3.zero);
+        ui.DashCount = new GameObject[5];
+        for (int i = 0; i < ui.DashCount.Length; i++)
+        {
+            GameObject pip = Child(dashGroup, "DashCount" + (i + 1), Vector3.zero);
+            pip.AddComponent<Image>();
+            Img(pip, "Fill");
+            ui.DashCount[i] = pip;
+        }
+
+        // Buttons.
+        GameObject elec = Child(canvas, "Btn_Electric", Vector3.zero);
+        elec.AddComponent<Image>();
+        elec.AddComponent<Button>();
+        elec.AddComponent<Animator>();
+        ui.elecCount = Img(elec, "ElecCount");
+        GameObject change = Child(canvas, "Btn_ChangeWP", Vector3.zero);
+        change.AddComponent<Image>();
+        change.AddComponent<Button>();
+        change.AddComponent<Animator>();
+        GameObject dash = Child(canvas, "Btn_Dash", Vector3.zero);
+        dash.AddComponent<Image>();
+        dash.AddComponent<Button>();
+
+        GameObject repair = Child(canvas, "Btn_Repair", Vector3.zero);
+        repair.AddComponent<Image>();
+        ui.repairBtn = repair.AddComponent<Button>();
+        ui.repairObj = repair;
+        Img(repair, "RepairGage");
+        ui.repairAmountText = Label(repair, "Text_RepairAmount");
+        ui.repairAmountText1 = Label(repair, "Text_RepairAmount1");
+        ui.repairMaxText = Label(repair, "Text_RepairMax", "MAX");
+        ui.valueCircleAnim = Child(repair, "ValueCircle", Vector3.zero).AddComponent<Animator>();
+
+        GameObject refuel = Child(canvas, "Btn_Refuel", Vector3.zero);
+        refuel.AddComponent<Image>();
+        ui.refuelBtn = refuel.AddComponent<Button>();
+        ui.refuelObj = refuel;
+        Img(refuel, "RefuelGage");
+        ui.refuelAmountText = Label(refuel, "Text_RefuelAmount");
+        ui.refuelAmountText1 = Label(refuel, "Text_RefuelAmount1");
+        ui.refuelMaxText = Label(refuel, "Text_RefuelMax", "MAX");
+        ui.valueCircleAnimRefuel = Child(refuel, "ValueCircleRefuel", Vector3.zero).AddComponent<Animator>();
+
+        GameObject auto = Child(canvas, "Btn_Auto", Vector3.zero);
+        ui.autoBtnImg = auto.AddComponent<Image>();
+        auto.AddComponent<Button>();
+        auto.AddComponent<AutoBtn>();
+
+        GameObject pause = Child(canvas, "Btn_Pause", Vector3.zero);
+        pause.AddComponent<Button>();
+        ui.phauseBtn = pause;
+        GameObject skip = Child(canvas, "Btn_Skip", Vector3.zero);
+        skip.AddComponent<Button>();
+        ui.skipBtn = skip;
+        GameObject upgradeBtn = Child(canvas, "Btn_WPUpgrade", Vector3.zero);
+        upgradeBtn.AddComponent<Button>();
+        ui.upgradeBtnAnim = upgradeBtn.AddComponent<Animator>();
+
+        ui.menuAnim = Child(canvas, "Menu_Pause", Vector3.zero).AddComponent<Animator>();
+        ui.menuSkipAnim = Child(canvas, "Menu_Skip", Vector3.zero).AddComponent<Animator>();
+
+        // Escape and protect messages.
+        GameObject escape = Child(canvas, "Escape", Vector3.zero);
+        ui.escape = escape;
+        hud.escapeCount = Label(canvas, "Text_EscapeCount", "20");
+        ui.protectFailTxt = Label(canvas, "Text_ProtectFail", "").gameObject;
+        hud.massageText = Label(canvas, "Text_Massage", "");
+        hud.massageAnim = hud.massageText.gameObject.AddComponent<Animator>();
+        ui.batteryLackMassage = Child(canvas, "BatteryLackMassage", Vector3.zero);
+
+        // Boss gauge.
+        GameObject boss = Child(canvas, "BossGages_Group", Vector3.zero);
+        BossGageCtrl bg = boss.AddComponent<BossGageCtrl>();
+        bg.gageLv1 = Child(boss, "BossGage_Lv1", Vector3.zero);
+        bg.gageLv2 = Child(boss, "BossGage_Lv2", Vector3.zero);
+        bg.gageLv3 = Child(boss, "BossGage_Lv3", Vector3.zero);
+        bg.gageBar1 = Img(bg.gageLv1, "GageBar1");
+        bg.gageBar2 = Img(bg.gageLv2, "GageBar2");
+        bg.gageBar3 = Img(bg.gageLv3, "GageBar3");
+
+        // Arena milestones (hidden by BattleUIMgr outside the arena).
+        ArenaPoints(canvas);
+
+        // Joysticks.
+        hud.left = Add<Joystick>(canvas, "LeftJoystick");
+        hud.right = Add<Joystick>(canvas, "RightJoystick");
+
+        // The announcement box (TextBoxMgr, with the Animator BattleUIMgr reads).
+        GameObject tb = Child(canvas, "TextBox", Vector3.zero);
+        tb.AddComponent<Animator>();
+        TextBoxMgr tbm = tb.AddComponent<TextBoxMgr>();
+        tbm.textBox = Child(tb, "TextBoxWindow", Vector3.zero);
+        tbm.theText1 = Label(tbm.textBox, "Text_Line1");
+        tbm.theText2 = Label(tbm.textBox, "Text_Line2");
+        tbm.skipBox = Child(tb, "SkipBox", Vector3.zero);
+        tbm.typeDelay = 0.02f;
+        tbm.nextLineDelay = 0.8f;
+        hud.textBox = tbm;
+
+        // In-battle shop.
+        WPUpgrade(canvas, ui);
+
+        // Fade panel, last so it draws over the HUD.
+        Child(canvas, "Image_Fade", Vector3.zero, "FADE").AddComponent<Image>();
+
+        ui.hideUIObjects = new GameObject[] { glistiumBox, gemBox, waveBox, repair, refuel, auto, elec, change, dash, pause };
+
+        GameObject ads = Build.Obj("UnityAdsHelper");
+        ui.unityAds = ads.AddComponent<UnityAdsHelper>();
+        Build.Obj("LanguageCtrl").AddComponent<LanguageCtrl>();
+        return hud;
+    }
+
+    static void ArenaPoints(GameObject canvas)
+    {
+        GameObject group = Child(canvas, "Group_ArenaPoint", Vector3.zero);
+        group.AddComponent<Animator>();
+        ArenaUIPointCtrl ctrl = group.AddComponent<ArenaUIPointCtrl>();
+        Img(group, "Image_PointClearBG");
+        ctrl.arenaPoints = new ArenaUIPoint[10];
+        ctrl.rewards = new Reward[10];
+        for (int i = 0; i < 10; i++)
+        {
+            GameObject p = Child(group, "ArenaPoint" + (i + 1), Vector3.zero);
+            ArenaUIPoint pt = p.AddComponent<ArenaUIPoint>();
+            pt.pointImg = p.AddComponent<Image>();
+            pt.starImg = Img(p, "Star");
+            ctrl.arenaPoints[i] = pt;
+            ctrl.rewards[i] = new Reward { type = i % 2 == 0 ? Reward.RewardType.COIN : Reward.RewardType.GEM, val = i % 2 == 0 ? 500 * (i + 2) / 2 : 5 * (i + 1) / 2 };
+        }
+        ctrl.pointClearMassage = Child(group, "PointClearMassage", Vector3.zero);
+        ctrl.pointVal = Label(ctrl.pointClearMassage, "Text_PointVal");
+        ctrl.rewardGroup = Child(group, "RewardGroup", Vector3.zero);
+        ctrl.rewardVal = Label(ctrl.rewardGroup, "Text_RewardVal_Arena");
+        ctrl.rewardImage = Img(ctrl.rewardGroup, "Image_Reward");
+    }
+
+    static void WPUpgrade(GameObject canvas, BattleUIMgr ui)
+    {
+        GameObject panel = Child(canvas, "WPUpgradeUI", Vector3.zero);
+        ui.wpUpAnim = panel.AddComponent<Animator>();
+        WPUpgradeUI up = panel.AddComponent<WPUpgradeUI>();
+        up.txtGlistium = Label(panel, "Text_UpGlistium");
+        up.txtUpCost = Label(panel, "Text_UpCost");
+        up.txtCurrentLv = Label(panel, "Text_CurrentLv");
+        up.currentWPImg = Img(panel, "Image_CurrentWP");
+        up.wpUpgradeInfo = Child(panel, "WPUpgradeInfo", Vector3.zero);
+        up.itemMarket = Child(panel, "ItemMarket", Vector3.zero);
+        GameObject btn = Child(panel, "btn_Upgrade", Vector3.zero);
+        btn.AddComponent<Image>();
+        up.btnUpgrade = btn.AddComponent<Button>();
+        btn.AddComponent<ToggleButton>();
+        up.upCostDiplay = Child(panel, "UpCostDisplay", Vector3.zero);
+        up.infoARNext = GageGroup(up.wpUpgradeInfo, "Info_AR");
+        up.infoMGNext = GageGroup(up.wpUpgradeInfo, "Info_MG");
+        up.infoSGNext = GageGroup(up.wpUpgradeInfo, "Info_SG");
+        up.infoFTNext = GageGroup(up.wpUpgradeInfo, "Info_FT");
+        up.infoFzTNext = GageGroup(up.wpUpgradeInfo, "Info_FzT");
+        up.items = new ItemPannelCtrl[2];
+        string[] names = { "Item_LifeGas", "Item_Hp" };
+        for (int i = 0; i < 2; i++)
+        {
+            GameObject item = Child(up.itemMarket, names[i], Vector3.zero);
+            ItemPannelCtrl ipc = item.AddComponent<ItemPannelCtrl>();
+            ipc.id = i;
+            ipc.itemCost = 50;
+            Label(item, "Text_Cost", "50");
+            GameObject buy = Child(item, "btn_Buy", Vector3.zero);
+            buy.AddComponent<Image>();
+            buy.AddComponent<Button>();
+            buy.AddComponent<ToggleButton>();
+            up.items[i] = ipc;
+        }
+        up.checkPointRW = Child(panel, "CheckPointRW", Vector3.zero);
+        up.checkPointLW = Child(panel, "CheckPointLW", Vector3.zero);
+        up.checkPointItem = Child(panel, "CheckPointItem", Vector3.zero);
+    }
+
+    static WPUpgradeGageGroup GageGroup(GameObject parent, string name)
+    {
+        GameObject go = Child(parent, name, Vector3.zero);
+        WPUpgradeGageGroup g = go.AddComponent<WPUpgradeGageGroup>();
+        g.line1 = Gage(go, "Line1");
+        g.line2 = Gage(go, "Line2");
+        g.line3 = Gage(go, "Line3");
+        g.line4 = Gage(go, "Line4");
+        return g;
+    }
+
+    static AbilityGageCtrl Gage(GameObject parent, string name)
+    {
+        GameObject go = Child(parent, name, Vector3.zero);
+        AbilityGageCtrl a = go.AddComponent<AbilityGageCtrl>();
+        a.upGage = Img(go, "UpGage");
+        a.downGage = Img(go, "DownGage");
+        a.maxGageValue = 100f;
+        return a;
+    }
+
+    // ---------------------------------------------------------------- the player robot
+
+    /// <summary>
+    /// The robot tagged PLAYER: Animator, Rigidbody, a capsule, AudioSource, Player (its parts come from RobotMgr's
+    /// prefabs), PlayerMovCtrl with the two sticks, PlayerDmgCtrl, PlayerWPCtrl, AutoSystem with its sphere trigger
+    /// (off until auto mode), AlienTarget(player); children PcSPINE > HANGTARGET and the escape arrow (inactive).
+    /// It sits on layer 19, one of the layers the aliens' attack rays test.
+    /// </summary>
+    public static GameObject PlayerRobot(Vector3 pos, Hud hud)
+    {
+        GameObject go = Root("Robot", pos, "PLAYER");
+        go.layer = PlayerLayer;
+        go.AddComponent<Animator>();
+        Rigidbody rb = go.AddComponent<Rigidbody>();
+        rb.isKinematic = true;
+        rb.useGravity = false;
+        Capsule(go, new Vector3(0, 1f, 0), 0.6f, 2f);
+        go.AddComponent<AudioSource>();
+
+        GameObject spine = Child(go, "PcSPINE", new Vector3(0, 1.2f, 0), "PcSPINE");
+        Child(spine, "HANGTARGET", new Vector3(0, 0.3f, -0.4f), "HANGTARGET");
+        GameObject arrow = Child(go, "EscapeArrow", new Vector3(0, 0.2f, 0));
+        arrow.AddComponent<EscapeArrow>();
+        arrow.SetActive(false);
+
+        Player player = go.AddComponent<Player>();
+        player.identity = Player.Identity.PLAYER;
+        player.repairParticle = Effect("Eff_Repair");
+        player.refuelParticle = Effect("Eff_Refuel");
+        player.repairParticles = new ParticleSystem[0];
+        player.refuelParticles = new ParticleSystem[0];
+
+        PlayerMovCtrl mov = go.AddComponent<PlayerMovCtrl>();
+        mov.LeftJoyStick = hud.left;
+        mov.RightJoyStick = hud.right;
+        mov.pushCollMask = 1 << AlienLayer;
+        mov.maxDashCount = 1;
+        mov.dashGageSpeed = 30f;
+        mov.repairStartTime = 3f;
+        mov.dmgSfxs = new AudioClip[1];
+
+        PlayerDmgCtrl dmg = go.AddComponent<PlayerDmgCtrl>();
+        dmg.escapeArrow = arrow;
+        dmg.escapeCount = hud.escapeCount;
+        dmg.pilot = Prefab("Pilot");
+
+        PlayerWPCtrl wp = go.AddComponent<PlayerWPCtrl>();
+        wp.massageText = hud.massageText;
+        wp.massageAnim = hud.massageAnim;
+
+        AutoSystem auto = go.AddComponent<AutoSystem>();
+        SphereCollider sensor = Sphere(go, new Vector3(0, 1f, 0), 1f, true);
+        sensor.enabled = false;
+        auto.autoCollider = sensor;
+
+        AlienTarget target = go.AddComponent<AlienTarget>();
+        target.player = true;
+        target.maxHp = 100;
+        target.dmgSfxs = new AudioClip[1];
+        return go;
+    }
+
+    /// <summary>
+    /// A protect target: AlienTarget with its models, gauge and smoke.
+    /// </summary>
+    public static AlienTarget ProtectTarget(string name, Vector3 pos, float maxHp = 100f)
+    {
+        GameObject go = Root(name, pos);
+        go.layer = PlayerLayer;
+        go.AddComponent<AudioSource>();
+        Box(go, new Vector3(0, 1, 0), new Vector3(2, 2, 2), false);
+        AlienTarget t = go.AddComponent<AlienTarget>();
+        t.maxHp = maxHp;
+        t.unbreakModel = Child(go, "Model_Unbreak", Vector3.zero);
+        t.render = t.unbreakModel.AddComponent<MeshRenderer>();
+        t.render.material = NewMaterial();
+        t.breakModel = Child(go, "Model_Break", Vector3.zero);
+        t.destroyEff = Effect("Eff_TargetDestroy");
+        t.canvas = Child(go, "TargetCanvas", new Vector3(0, 2.5f, 0));
+        t.hpgage = Img(t.canvas, "TargetHpGage");
+        t.dmgParticle = Particle(go, "DmgSmoke", new Vector3(0, 1.5f, 0));
+        t.dmgSfxs = new AudioClip[1];
+        return t;
+    }
+
+    /// <summary>
+    /// A turret the aliens attack: tagged TURRET, ItemTurret with its gauge, and an AlienTarget.
+    /// </summary>
+    public static AlienTarget Turret(string name, Vector3 pos, float maxHp = 80f)
+    {
+        GameObject go = Root(name, pos, "TURRET");
+        go.layer = PlayerLayer;
+        go.AddComponent<AudioSource>();
+        go.AddComponent<Animator>();
+        Box(go, new Vector3(0, 0.75f, 0), new Vector3(1.5f, 1.5f, 1.5f), false);
+        ItemTurret turret = go.AddComponent<ItemTurret>();
+        GameObject canvas = Child(go, "TurretCanvas", new Vector3(0, 2f, 0));
+        turret.hpGage = Img(canvas, "TurretHpGage");
+        AlienTarget t = go.AddComponent<AlienTarget>();
+        t.maxHp = maxHp;
+        t.dmgSfxs = new AudioClip[1];
+        return t;
+    }
+
+    // ---------------------------------------------------------------- props
+
+    /// <summary>
+    /// A conveyor (ConveyorBelt) carrying boxes (ConveyorBeltCollMove triggers tagged MoveProp).
+    /// </summary>
+    public static GameObject Conveyor(Vector3 pos)
+    {
+        GameObject belt = Root("ConveyorBelt", pos);
+        ConveyorBelt cb = belt.AddComponent<ConveyorBelt>();
+        cb._speed = 1f;
+        cb.overLineX = -10f;
+        cb.prevLineX = 10f;
+        for (int i = 0; i < 3; i++)
+        {
+            GameObject box = Child(belt, "ConveyorBox" + (i + 1), new Vector3(6 - 6 * i, 0.5f, 0), "MoveProp");
+            Box(box, Vector3.zero, new Vector3(2f, 1f, 2f), true);
+            box.AddComponent<ConveyorBeltCollMove>();
+        }
+        return belt;
+    }
+
+    /// <summary>
+    /// A kill zone (FallColliderCtrl) for the player, shells and aliens.
+    /// </summary>
+    public static GameObject FallZone(Vector3 pos, Vector3 size)
+    {
+        GameObject go = Root("FallCollider", pos);
+        Box(go, Vector3.zero, size, true);
+        FallColliderCtrl f = go.AddComponent<FallColliderCtrl>();
+        f.player = true;
+        f.shell = true;
+        f.alien = true;
+        return go;
+    }
+
+    /// <summary>
+    /// A destructible (DestructionCtrl) tagged PROP with its debris.
+    /// </summary>
+    public static GameObject Destructible(Vector3 pos)
+    {
+        GameObject go = Root("Destructible_Box", pos, "PROP");
+        Box(go, new Vector3(0, 0.5f, 0), Vector3.one, false);
+        go.AddComponent<MeshRenderer>().material = NewMaterial();
+        go.AddComponent<AudioSource>();
+        DestructionCtrl d = go.AddComponent<DestructionCtrl>();
+        d.debris = Child(go, "Debris", Vector3.zero);
+        d.debris.SetActive(false);
+        d.maxHp = 3f;
+        return go;
+    }
+
+    /// <summary>
+    /// An elevator whose animation events ElevatorSoundCtrl forwards to the sound manager.
+    /// </summary>
+    public static GameObject Elevator(Vector3 pos)
+    {
+        GameObject go = Root("Elevator", pos, "MoveProp");
+        go.AddComponent<Animator>();
+        Box(go, new Vector3(0, 0.1f, 0), new Vector3(4f, 0.2f, 4f), true);
+        go.AddComponent<ElevatorSoundCtrl>();
+        return go;
+    }
+
+    /// <summary>
+    /// A turntable: a trigger (TurnTableCollMove) that parents its riders, and, on stage 12, the turret yaw driven by
+    /// Stage12TurnTable.
+    /// </summary>
+    public static GameObject TurnTable(Vector3 pos, bool stage12)
+    {
+        GameObject go = Root("TurnTable", pos, "MoveProp");
+        Box(go, new Vector3(0, 0.1f, 0), new Vector3(6f, 0.2f, 6f), true);
+        go.AddComponent<TurnTableCollMove>();
+        if (stage12)
+        {
+            GameObject yaw = Child(go, "YawRot", Vector3.zero);
+            Stage12TurnTable tt = go.AddComponent<Stage12TurnTable>();
+            tt.yawRot = yaw.transform;
+            tt.waves = new[]
+            {
+                new Stage12TurnTable.FireTurret { interval = 3f, turnSpeed = 1f, turnCount = 1, turnDir = Stage12TurnTable.FireTurret.TurnDir.Right, fireTurret = tt, yawRot = yaw.transform },
+                new Stage12TurnTable.FireTurret { interval = 3f, turnSpeed = 1f, turnCount = 1, turnDir = Stage12TurnTable.FireTurret.TurnDir.Left, fireTurret = tt, yawRot = yaw.transform },
+            };
+        }
+        return go;
+    }
+}
