@@ -40,14 +40,14 @@ public static class BattleParts
 
     public static GameObject Root(string name, Vector3 pos, string tag = null)
     {
-        GameObject go = Build.Obj(name, null, tag);
+        GameObject go = global::Build.Obj(name, null, tag);
         go.transform.position = pos;
         return go;
     }
 
     public static Material NewMaterial()
     {
-        return new Material(Shader.Find("Standard"));
+        return new Material();
     }
 
     public static Text Label(GameObject parent, string name, string text = "")
@@ -93,7 +93,6 @@ public static class BattleParts
     {
         Rigidbody rb = go.AddComponent<Rigidbody>();
         rb.isKinematic = kinematic;
-        rb.useGravity = !kinematic;
         return rb;
     }
 
@@ -145,7 +144,6 @@ public static class BattleParts
         GameObject main = Child(shakeWp, "Main Camera", Vector3.zero, "MainCamera");
         main.AddComponent<Camera>();
         main.AddComponent<Animator>();
-        main.AddComponent<AudioListener>();
 
         GameObject stageCam = Root("StageCamera", playerPos + new Vector3(0, 3, 6), "STAGECAMERA");
         stageCam.AddComponent<Camera>();
@@ -168,7 +166,7 @@ public static class BattleParts
     /// </summary>
     public static GameObject StageManager(int waveId, bool arena = false)
     {
-        GameObject go = Build.Obj("StageManager", null, "STAGEMANAGER");
+        GameObject go = global::Build.Obj("StageManager", null, "STAGEMANAGER");
         StageMgr sm = go.AddComponent<StageMgr>();
         sm.waveId = waveId;
         sm.stageReward = 0;
@@ -218,7 +216,7 @@ public static class BattleParts
 
     public static GameObject UpgradeManager()
     {
-        GameObject go = Build.Obj("UpgradeMgr");
+        GameObject go = global::Build.Obj("UpgradeMgr");
         go.AddComponent<UpgradeMgr>();
         return go;
     }
@@ -245,7 +243,7 @@ public static class BattleParts
     /// </summary>
     public static ObjectPool Pool()
     {
-        GameObject go = Build.Obj("ObjectPool");
+        GameObject go = global::Build.Obj("ObjectPool");
         ObjectPool pool = go.AddComponent<ObjectPool>();
 
         GameObject dieEff = Effect("Eff_AlienDie");
@@ -509,7 +507,7 @@ public static class BattleParts
     public static Hud BuildHud()
     {
         Hud hud = new Hud();
-        GameObject canvas = Build.Obj("UICanvas");
+        GameObject canvas = global::Build.Obj("UICanvas");
         hud.canvas = canvas;
         canvas.AddComponent<Canvas>();
         canvas.AddComponent<Animator>();
@@ -646,9 +644,9 @@ public static class BattleParts
 
         ui.hideUIObjects = new GameObject[] { glistiumBox, gemBox, waveBox, repair, refuel, auto, elec, change, dash, pause };
 
-        GameObject ads = Build.Obj("UnityAdsHelper");
+        GameObject ads = global::Build.Obj("UnityAdsHelper");
         ui.unityAds = ads.AddComponent<UnityAdsHelper>();
-        Build.Obj("LanguageCtrl").AddComponent<LanguageCtrl>();
+        global::Build.Obj("LanguageCtrl").AddComponent<LanguageCtrl>();
         return hud;
     }
 
@@ -753,7 +751,6 @@ public static class BattleParts
         go.AddComponent<Animator>();
         Rigidbody rb = go.AddComponent<Rigidbody>();
         rb.isKinematic = true;
-        rb.useGravity = false;
         Capsule(go, new Vector3(0, 1f, 0), 0.6f, 2f);
         go.AddComponent<AudioSource>();
 
@@ -883,7 +880,7 @@ public static class BattleParts
     public static GameObject Destructible(Vector3 pos)
     {
         GameObject go = Root("Destructible_Box", pos, "PROP");
-        Box(go, new Vector3(0, 0.5f, 0), Vector3.one, false);
+        Box(go, new Vector3(0, 0.5f, 0), new Vector3(1f, 1f, 1f), false);
         go.AddComponent<MeshRenderer>().material = NewMaterial();
         go.AddComponent<AudioSource>();
         DestructionCtrl d = go.AddComponent<DestructionCtrl>();

@@ -64,7 +64,7 @@ public static class StageScene
         ShootingTable t2 = Table("ShootingTable_2", new Vector3(5, 0, 8));
         ShootingTable t3 = Table("ShootingTable_3", new Vector3(-5, 0, 8));
 
-        GameObject trig = Build.Obj("Trigger_Wave");
+        GameObject trig = global::Build.Obj("Trigger_Wave");
         trig.transform.position = PlayerStart;
         BoxCollider box = trig.AddComponent<BoxCollider>();
         box.isTrigger = true;
@@ -75,7 +75,7 @@ public static class StageScene
         ts.player = true;
         ts.triColl = box;
 
-        GameObject go = Build.Obj("StageDirection");
+        GameObject go = global::Build.Obj("StageDirection");
         StageDirectionCtrl sd = go.AddComponent<StageDirectionCtrl>();
         sd.tutorial = true;
         sd.shootTable1 = t1;
@@ -146,7 +146,7 @@ public static class StageScene
 
     static ShootingTable Table(string name, Vector3 pos)
     {
-        GameObject go = Build.Obj(name);
+        GameObject go = global::Build.Obj(name);
         go.transform.position = pos;
         ShootingTable table = go.AddComponent<ShootingTable>();
         table.turnSpeed = 30f;
