@@ -263,6 +263,7 @@ public static class BattleParts
         pool.spiderBluePrefab = Alien<AlienSpiderBlue>("Alien_SpiderBlue", 15, 5, 3, dieEff, corpse, (a, go2) =>
         {
             a.standoffAttPow = 5;
+            a.attCheckDist = 8;   // it spits from anywhere inside this range
             a.projectileTr = Child(go2, "ProjectilePos", new Vector3(0, 0.8f, 0.8f)).transform;
         });
         pool.spiderGreenPrefab = Alien<AlienSpiderGreen>("Alien_SpiderGreen", 15, 5, 3, dieEff, corpse);
@@ -291,6 +292,7 @@ public static class BattleParts
             a.bumpCollider = AttackBox(go2, "BumpCollider", 1.2f);
             a.fireColl = go2.GetComponent<Collider>();
             a.downCount = 5;
+            a.attCheckDist = 5;
             a.swigSfxs = new AudioClip[1];
             a.attackSfxs = new AudioClip[1];
             a.damageSfxs = new AudioClip[1];
@@ -300,6 +302,7 @@ public static class BattleParts
             a.bumpCollider = AttackBox(go2, "BumpCollider", 1.5f);
             a.fireParticle = Particle(go2, "FireParticle", new Vector3(0, 1.5f, 1f));
             a.downCount = 5;
+            a.attCheckDist = 5;
             a.attackSfxs = new AudioClip[1];
             a.swingSfxs = new AudioClip[1];
         });
@@ -307,6 +310,7 @@ public static class BattleParts
         {
             a.bumpCollider = AttackBox(go2, "BumpCollider", 1.2f);
             a.downCount = 5;
+            a.attCheckDist = 5;
             a.attackSfxs = new AudioClip[1];
             a.stepSfxs = new AudioClip[1];
             a.swingSfxs = new AudioClip[1];
@@ -324,6 +328,7 @@ public static class BattleParts
     static void Boss(AlienSpiderQueen a, GameObject go)
     {
         a.downCount = 5;
+            a.attCheckDist = 5;
         a.swigSfxs = new AudioClip[1];
         a.damageSfxs = new AudioClip[1];
     }
@@ -345,7 +350,7 @@ public static class BattleParts
     /// ALIENAtt attack trigger.
     /// </summary>
     public static GameObject Alien<T>(string name, float maxHp, float power, int glistium, GameObject dieEff, GameObject corpse,
-        Action<T, GameObject> extra = null) where T : AlienCtrl
+        Action<T, GameObject> extra = null, float attCheckDist = 3f) where T : AlienCtrl
     {
         GameObject go = Prefab(name, "ALIEN", AlienLayer);
         go.AddComponent<HitCtrl>();
@@ -355,7 +360,8 @@ public static class BattleParts
         nav.stoppingDistance = 1f;
         go.AddComponent<Animator>();
         Body(go, true);
-        Capsule(go, new Vector3(0, 0.6f, 0), 0.5f, 1.2f);
+        // The body reaches from just under the floor to 1.2 up, so a shot at any height up to the chest hits it.
+        Capsule(go, new Vector3(0, 0.5f, 0), 0.5f, 1.4f);
         go.AddComponent<AudioSource>();
 
         GameObject rayPos = Child(go, "rayPos", new Vector3(0, 0.5f, 0.7f));
@@ -381,6 +387,7 @@ public static class BattleParts
         alien.power = power;
         alien.maxGlistium = glistium;
         alien.lbPoint = 10;
+        alien.attCheckDist = attCheckDist;
         alien.deathSfxs = new AudioClip[0];
         alien.jigglebones = new JiggleBoneMax[0];
         if (extra != null) extra(alien, go);
