@@ -99,6 +99,14 @@ public static class StageScene
         end.endGame = true;
         end.endDelay = 2f;
 
+        // Only the trigger direction has a trigger. Direction.useTrigger is optional (StartDirection tests it against
+        // null), but the loader would fill an unset one with a placeholder Collider, and every direction would then
+        // enable it and chain straight on to the next. So the others get a collider that is destroyed before the
+        // scene starts: a destroyed object compares equal to null, as an unset reference does.
+        GameObject none = global::Build.Obj("NoTrigger");
+        Collider noTrigger = none.AddComponent<BoxCollider>();
+        Object.Destroy(none);
+
         sd.directions = new[]
         {
             Say("welcome", 0, 2),
@@ -110,6 +118,8 @@ public static class StageScene
             Say("well done", 13, 13),
             end,
         };
+        foreach (StageDirectionCtrl.Direction d in sd.directions)
+            if (d.useTrigger == null) d.useTrigger = noTrigger;
     }
 
     static StageDirectionCtrl.Direction Dir(string memo)
