@@ -717,6 +717,7 @@ public static class BattleParts
             buy.AddComponent<ToggleButton>();
             up.items[i] = ipc;
         }
+        up.itemMarket.SetActive(false);   // WPUpgradeUI.Initialize shows the weapon tab first
         up.checkPointRW = Child(panel, "CheckPointRW", Vector3.zero);
         up.checkPointLW = Child(panel, "CheckPointLW", Vector3.zero);
         up.checkPointItem = Child(panel, "CheckPointItem", Vector3.zero);

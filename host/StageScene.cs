@@ -42,9 +42,9 @@ public static class StageScene
                 BattleParts.Elevator(new Vector3(22, 0, 0));
                 break;
             case 4:
-                BattleParts.ProtectTarget("Target_Generator", new Vector3(4, 0, 3));
-                BattleParts.ProtectTarget("Target_Tank", new Vector3(-4, 0, 3));
-                BattleParts.Turret("Turret_1", new Vector3(0, 0, -4));
+                BattleParts.ProtectTarget("Target_Generator", new Vector3(3, 0, 2));
+                BattleParts.ProtectTarget("Target_Tank", new Vector3(-3, 0, 2));
+                BattleParts.Turret("Turret_1", new Vector3(0, 0, -3));
                 break;
             case 12:
                 BattleParts.TurnTable(new Vector3(0, 0, 20), true);
