@@ -1,0 +1,282 @@
+// Part of the stand-in for the Unity engine: physics without forces. Sphere, box and capsule colliders
+// in world space, Raycast and OverlapSphere, and trigger/collision messages for overlapping colliders.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public class Collider : Component
+    {
+        public bool enabled { get; set; } = true;
+        public bool isTrigger { get; set; }
+        public Rigidbody attachedRigidbody
+        {
+            get { for (var t = transform; t != null; t = t.parent) if (t.go.GetComponent<Rigidbody>() is Rigidbody r) return r; return null; }
+        }
+
+        // Signed distance from a world point to the shape (negative inside); a bare Collider has no shape.
+        internal virtual float Distance(Vector3 p) => float.PositiveInfinity;
+        internal virtual Vector3 WorldCenter => transform.position;
+        internal virtual float BoundingRadius => 0f;
+        internal static float MaxAbs(Vector3 v) => Math.Max(Math.Abs(v.x), Math.Max(Math.Abs(v.y), Math.Abs(v.z)));
+    }
+
+    public class SphereCollider : Collider
+    {
+        public Vector3 center { get; set; }
+        public float radius { get; set; } = 0.5f;
+        internal override Vector3 WorldCenter => transform.TransformPoint(center);
+        internal override float BoundingRadius => Math.Abs(radius) * MaxAbs(transform.lossyScale);
+        internal override float Distance(Vector3 p) => TMath.Length(TMath.Sub(p, WorldCenter)) - BoundingRadius;
+    }
+
+    public class BoxCollider : Collider
+    {
+        public Vector3 center { get; set; }
+        public Vector3 size { get; set; } = new Vector3(1f, 1f, 1f);
+        internal override Vector3 WorldCenter => transform.TransformPoint(center);
+        internal Vector3[] Axes { get { var r = transform.rotation; return new[] { TMath.Rotate(r, new Vector3(1f, 0f, 0f)), TMath.Rotate(r, new Vector3(0f, 1f, 0f)), TMath.Rotate(r, new Vector3(0f, 0f, 1f)) }; } }
+        internal float[] Half { get { var s = TMath.Scale(size, transform.lossyScale); return new[] { Math.Abs(s.x) / 2f, Math.Abs(s.y) / 2f, Math.Abs(s.z) / 2f }; } }
+        internal override float BoundingRadius { get { var h = Half; return (float)Math.Sqrt(h[0] * h[0] + h[1] * h[1] + h[2] * h[2]); } }
+        internal override float Distance(Vector3 p)
+        {
+            var d = TMath.Sub(p, WorldCenter); var ax = Axes; var h = Half;
+            float outside = 0f, inside = float.NegativeInfinity;
+            for (int i = 0; i < 3; i++)
+            {
+                float q = Math.Abs(TMath.Dot(d, ax[i])) - h[i];
+                if (q > 0) outside += q * q;
+                inside = Math.Max(inside, q);
+            }
+            return outside > 0 ? (float)Math.Sqrt(outside) : inside;
+        }
+    }
+
+    public class CapsuleCollider : Collider
+    {
+        public Vector3 center { get; set; }
+        public float radius { get; set; } = 0.5f;
+        public float height { get; set; } = 2f;
+        public int direction { get; set; } = 1;   // 0 X, 1 Y, 2 Z
+        internal override Vector3 WorldCenter => transform.TransformPoint(center);
+        float WorldRadius { get { var s = transform.lossyScale; float[] a = { Math.Abs(s.x), Math.Abs(s.y), Math.Abs(s.z) }; a[direction] = 0; return Math.Abs(radius) * a.Max(); } }
+        internal (Vector3 a, Vector3 b, float r) Segment
+        {
+            get
+            {
+                var s = transform.lossyScale; float[] sc = { Math.Abs(s.x), Math.Abs(s.y), Math.Abs(s.z) };
+                float r = WorldRadius, half = Math.Max(0f, height * sc[direction] / 2f - r);
+                var axis = TMath.Rotate(transform.rotation, direction == 0 ? new Vector3(1f, 0f, 0f) : direction == 1 ? new Vector3(0f, 1f, 0f) : new Vector3(0f, 0f, 1f));
+                var c = WorldCenter;
+                return (TMath.Sub(c, TMath.Mul(axis, half)), TMath.Add(c, TMath.Mul(axis, half)), r);
+            }
+        }
+        internal override float BoundingRadius { get { var (a, b, r) = Segment; return TMath.Length(TMath.Sub(b, a)) / 2f + r; } }
+        internal override float Distance(Vector3 p)
+        {
+            var (a, b, r) = Segment;
+            var ab = TMath.Sub(b, a);
+            float len2 = TMath.Dot(ab, ab);
+            float t = len2 == 0f ? 0f : Math.Clamp(TMath.Dot(TMath.Sub(p, a), ab) / len2, 0f, 1f);
+            return TMath.Length(TMath.Sub(p, TMath.Add(a, TMath.Mul(ab, t)))) - r;
+        }
+    }
+
+    public class Rigidbody : Component
+    {
+        public bool isKinematic { get; set; }
+        public float drag { get; set; }
+        public void AddForce(Vector3 force) { }
+        public void AddTorque(Vector3 torque) { }
+        public void Sleep() { }
+    }
+
+    public class Collision
+    {
+        internal Collision(Collider other) { collider = other; }
+        public Collider collider { get; }
+        public GameObject gameObject => collider.gameObject;
+        public Transform transform => collider.transform;
+        public Rigidbody rigidbody => collider.attachedRigidbody;
+    }
+
+    public struct RaycastHit
+    {
+        public Vector3 point { get; internal set; }
+        public Vector3 normal { get; internal set; }
+        public Collider collider { get; internal set; }
+    }
+
+    public struct LayerMask
+    {
+        public int value { get; set; }
+        public static implicit operator int(LayerMask mask) => mask.value;
+        public static implicit operator LayerMask(int mask) => new LayerMask { value = mask };
+
+        static readonly string[] names = { "Default", "TransparentFX", "Ignore Raycast", null, "Water", "UI", null, null,
+                                           "ALIEN", "ITEM", "PLAYER", "RAGDOLL", "SHELL" };
+        public static int NameToLayer(string layerName) => Array.IndexOf(names, layerName);
+    }
+
+    public static class Physics
+    {
+        public const int DefaultRaycastLayers = ~(1 << 2);
+        static Dictionary<(Collider, Collider), bool> touching = new Dictionary<(Collider, Collider), bool>();
+
+        internal static void Reset() => touching.Clear();
+
+        static List<Collider> Live(int mask) => EngineHost.components.OfType<Collider>()
+            .Where(c => !c.destroyed && c.enabled && (mask & (1 << c.go.layer)) != 0 && c.go.activeInHierarchy && !c.go.IsPrefabPart).ToList();
+
+        // ---- queries ----
+        public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = DefaultRaycastLayers) =>
+            Live(layerMask).Where(c => c.Distance(position) <= radius).ToArray();
+
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) =>
+            Raycast(ray.origin, ray.direction, out hitInfo, maxDistance, layerMask);
+        public static bool Raycast(Ray ray, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) =>
+            Raycast(ray.origin, ray.direction, out _, maxDistance, layerMask);
+        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) =>
+            Raycast(origin, direction, out _, maxDistance, layerMask);
+
+        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
+        {
+            hitInfo = default;
+            float len = TMath.Length(direction);
+            if (len == 0f) return false;
+            var dir = TMath.Mul(direction, 1f / len);
+            double max = Math.Min(maxDistance, 1e5), best = double.PositiveInfinity;
+            foreach (var c in Live(layerMask))
+            {
+                // broad phase: the ray passes near the bounding sphere
+                var oc = TMath.Sub(c.WorldCenter, origin);
+                float along = Math.Clamp(TMath.Dot(oc, dir), 0f, (float)max);
+                if (TMath.Length(TMath.Sub(oc, TMath.Mul(dir, along))) > c.BoundingRadius + 1e-3f) continue;
+                double? t = FirstContact(c, origin, dir, max);
+                if (t.HasValue && t.Value < best)
+                {
+                    best = t.Value;
+                    var p = TMath.Add(origin, TMath.Mul(dir, (float)t.Value));
+                    hitInfo = new RaycastHit { point = p, normal = Gradient(c, p), collider = c };
+                }
+            }
+            return best < double.PositiveInfinity;
+        }
+
+        // The distance to a convex shape along a line is convex: find its minimum, then the first root before it.
+        static double? FirstContact(Collider c, Vector3 o, Vector3 d, double max)
+        {
+            float F(double t) => c.Distance(TMath.Add(o, TMath.Mul(d, (float)t)));
+            if (F(0) <= 0f) return null;   // starting inside a collider does not hit it
+            double lo = 0, hi = max;
+            for (int i = 0; i < 100 && hi - lo > 1e-5; i++)
+            {
+                double m1 = lo + (hi - lo) / 3, m2 = hi - (hi - lo) / 3;
+                if (F(m1) <= F(m2)) hi = m2; else lo = m1;
+            }
+            double tmin = (lo + hi) / 2;
+            if (F(tmin) > 1e-4f) return null;
+            double a = 0, b = tmin;
+            for (int i = 0; i < 60; i++) { double m = (a + b) / 2; if (F(m) > 0f) a = m; else b = m; }
+            return b;
+        }
+
+        static Vector3 Gradient(Collider c, Vector3 p)
+        {
+            const float e = 1e-3f;
+            var g = new Vector3(
+                c.Distance(new Vector3(p.x + e, p.y, p.z)) - c.Distance(new Vector3(p.x - e, p.y, p.z)),
+                c.Distance(new Vector3(p.x, p.y + e, p.z)) - c.Distance(new Vector3(p.x, p.y - e, p.z)),
+                c.Distance(new Vector3(p.x, p.y, p.z + e)) - c.Distance(new Vector3(p.x, p.y, p.z - e)));
+            float l = TMath.Length(g);
+            return l == 0f ? new Vector3(0f, 1f, 0f) : TMath.Mul(g, 1f / l);
+        }
+
+        // ---- overlap of two shapes ----
+        static bool Overlaps(Collider a, Collider b)
+        {
+            if (TMath.Length(TMath.Sub(a.WorldCenter, b.WorldCenter)) > a.BoundingRadius + b.BoundingRadius) return false;
+            if (b is SphereCollider) (a, b) = (b, a);
+            if (a is SphereCollider s) return b.Distance(s.WorldCenter) <= s.BoundingRadius;
+            if (b is CapsuleCollider) (a, b) = (b, a);
+            if (a is CapsuleCollider cap)
+            {
+                var (p, q, r) = cap.Segment;
+                float F(double t) => b.Distance(TMath.Add(p, TMath.Mul(TMath.Sub(q, p), (float)t)));
+                double lo = 0, hi = 1;
+                for (int i = 0; i < 60; i++) { double m1 = lo + (hi - lo) / 3, m2 = hi - (hi - lo) / 3; if (F(m1) <= F(m2)) hi = m2; else lo = m1; }
+                return F((lo + hi) / 2) <= r;
+            }
+            if (a is BoxCollider x && b is BoxCollider y) return BoxesOverlap(x, y);
+            return false;
+        }
+
+        // Separating axis test of two oriented boxes.
+        static bool BoxesOverlap(BoxCollider a, BoxCollider b)
+        {
+            Vector3[] aa = a.Axes, ba = b.Axes; float[] ah = a.Half, bh = b.Half;
+            var d = TMath.Sub(b.WorldCenter, a.WorldCenter);
+            var axes = new List<Vector3>(aa.Concat(ba));
+            foreach (var u in aa) foreach (var v in ba)
+                axes.Add(new Vector3(u.y * v.z - u.z * v.y, u.z * v.x - u.x * v.z, u.x * v.y - u.y * v.x));
+            foreach (var axis in axes)
+            {
+                if (TMath.Dot(axis, axis) < 1e-8f) continue;
+                float ra = 0f, rb = 0f;
+                for (int i = 0; i < 3; i++) { ra += ah[i] * Math.Abs(TMath.Dot(aa[i], axis)); rb += bh[i] * Math.Abs(TMath.Dot(ba[i], axis)); }
+                if (Math.Abs(TMath.Dot(d, axis)) > ra + rb) return false;
+            }
+            return true;
+        }
+
+        // ---- per-frame contacts ----
+        internal static void Step()
+        {
+            var cols = Live(~0);
+            var bodies = cols.ToDictionary(c => c, c => c.attachedRigidbody);
+            var now = new Dictionary<(Collider, Collider), bool>();
+            for (int i = 0; i < cols.Count; i++)
+                for (int j = i + 1; j < cols.Count; j++)
+                {
+                    Collider a = cols[i], b = cols[j];
+                    Rigidbody ra = bodies[a], rb = bodies[b];
+                    if ((ra == null && rb == null) || (ra != null && ra == rb) || a.go == b.go) continue;
+                    bool trigger = a.isTrigger || b.isTrigger;
+                    if (!trigger && !(ra != null && !ra.isKinematic) && !(rb != null && !rb.isKinematic)) continue;
+                    if (Overlaps(a, b)) now[(a, b)] = trigger;
+                }
+            foreach (var kv in now)
+            {
+                string phase = touching.ContainsKey(kv.Key) ? "Stay" : "Enter";
+                Send(kv.Key.Item1, kv.Key.Item2, kv.Value, phase);
+            }
+            foreach (var kv in touching)
+            {
+                var (a, b) = kv.Key;
+                if (now.ContainsKey(kv.Key) || !cols.Contains(a) || !cols.Contains(b)) continue;   // a vanished collider sends nothing
+                Send(a, b, kv.Value, "Exit");
+            }
+            touching = now;
+        }
+
+        static void Send(Collider a, Collider b, bool trigger, string phase)
+        {
+            Deliver(a, b, trigger, phase);
+            Deliver(b, a, trigger, phase);
+        }
+
+        static void Deliver(Collider self, Collider other, bool trigger, string phase)
+        {
+            if (self.destroyed || other.destroyed) return;
+            object arg = trigger ? (object)other : new Collision(other);
+            string method = (trigger ? "OnTrigger" : "OnCollision") + phase;
+            var targets = new List<GameObject> { self.go };
+            var body = self.attachedRigidbody;
+            if (body != null && body.go != self.go) targets.Add(body.go);
+            foreach (var go in targets)
+                foreach (var mb in go.components.OfType<MonoBehaviour>().ToArray())
+                    if (!mb.destroyed) EngineHost.Call(mb, method, arg, true);
+        }
+    }
+}
