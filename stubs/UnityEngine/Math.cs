@@ -162,14 +162,12 @@ namespace UnityEngine
             return a >= 360f ? 0f : a + 0f; // + 0 turns -0 into 0
         }
 
-        /// <summary>The rotation whose forward (+Z) is <paramref name="forward"/> and whose up leans toward <paramref name="upwards"/>.</summary>
-        public static Quaternion LookRotation(Vector3 forward) => LookRotation(forward, Vector3.up);
-
-        public static Quaternion LookRotation(Vector3 forward, Vector3 upwards)
+        /// <summary>The rotation whose forward (+Z) is <paramref name="forward"/> and whose up leans toward world up; identity for a zero vector.</summary>
+        public static Quaternion LookRotation(Vector3 forward)
         {
             Vector3 f = forward.normalized;
             if (f == Vector3.zero) return identity;
-            Vector3 r = Vector3.Cross(upwards, f);
+            Vector3 r = Vector3.Cross(Vector3.up, f);
             r = r.sqrMagnitude < 1e-12f ? new Vector3(1f, 0f, 0f) : r.normalized; // looking straight up or down
             Vector3 u = Vector3.Cross(f, r);
             return FromAxes(r, u, f);

@@ -11,8 +11,8 @@ namespace UnityEngine
         /// <summary>Restarts the sequence from a seed (called by EngineHost.Seed).</summary>
         public static void SetSeed(int seed) { rng = new System.Random(seed); }
 
-        /// <summary>A float in [0, 1], both ends included.</summary>
-        public static float value => rng.Next(0, (1 << 24) + 1) / (float)(1 << 24);
+        // A float in [0, 1], both ends included.
+        static float value => rng.Next(0, (1 << 24) + 1) / (float)(1 << 24);
 
         /// <summary>A float between min and max, both included.</summary>
         public static float Range(float min, float max) => min + (max - min) * value;
@@ -25,8 +25,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) { Console.WriteLine(message); }
-        public static void LogWarning(object message) { Console.WriteLine(message); }
-        public static void LogError(object message) { Console.WriteLine(message); }
     }
 
     [AttributeUsage(AttributeTargets.Field)]
@@ -55,13 +53,12 @@ namespace UnityEngine
     {
         public static int width => 1920;
         public static int height => 1080;
-        public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
+        public static int sleepTimeout { get; set; }
     }
 
     public static class SleepTimeout
     {
         public const int NeverSleep = -1;
-        public const int SystemSetting = -2;
     }
 
     public enum Space { World, Self }
@@ -70,7 +67,7 @@ namespace UnityEngine
 
     public enum RuntimePlatform
     {
-        OSXEditor, OSXPlayer, WindowsPlayer, WindowsEditor, IPhonePlayer, Android, LinuxPlayer, LinuxEditor, WebGLPlayer
+        OSXEditor, OSXPlayer, WindowsPlayer, WindowsEditor, IPhonePlayer, Android, LinuxPlayer, LinuxEditor
     }
 
     /// <summary>Device languages; the game stores their names (ToString) in its save.</summary>
@@ -82,7 +79,7 @@ namespace UnityEngine
         Spanish, Swedish, Thai, Turkish, Ukrainian, Vietnamese, ChineseSimplified, ChineseTraditional, Unknown
     }
 
-    public enum TextureFormat { Alpha8, RGB24, RGBA32, ARGB32 }
+    public enum TextureFormat { RGB24, ARGB32 }
 
     public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
 }
