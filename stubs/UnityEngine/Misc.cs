@@ -12,10 +12,10 @@ namespace UnityEngine
         public static void SetSeed(int seed) { rng = new System.Random(seed); }
 
         // A float in [0, 1], both ends included.
-        static float value => rng.Next(0, (1 << 24) + 1) / (float)(1 << 24);
+        static float Next01() => rng.Next(0, (1 << 24) + 1) / (float)(1 << 24);
 
         /// <summary>A float between min and max, both included.</summary>
-        public static float Range(float min, float max) => min + (max - min) * value;
+        public static float Range(float min, float max) => min + (max - min) * Next01();
 
         /// <summary>An int from min up to max, max excluded; min itself when the range is empty.</summary>
         public static int Range(int min, int max) =>
