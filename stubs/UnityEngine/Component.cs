@@ -56,8 +56,8 @@ namespace UnityEngine
 
         public Coroutine StartCoroutine(string methodName, object value = null)
         {
-            var m = EngineHost.FindMethod(GetType(), methodName, value == null ? -1 : 1)
-                    ?? throw new ArgumentException("Coroutine '" + methodName + "' couldn't be started: no such method on " + GetType().Name);
+            var m = EngineHost.FindMethod(GetType(), methodName, value == null ? -1 : 1);
+            if (m == null) { Console.Error.WriteLine("Coroutine '" + methodName + "' couldn't be started!"); return null; }
             var ps = m.GetParameters();
             object[] args = ps.Length == 0 ? null : new[] { EngineHost.ConvertArg(value, ps[0].ParameterType) };
             return StartCoroutine((IEnumerator)m.Invoke(this, args));

@@ -95,8 +95,7 @@ namespace UnityEngine
                 var m = EngineHost.FindMethod(c.GetType(), methodName, value == null ? -1 : 1);
                 if (m == null) continue;
                 received = true;
-                var ps = m.GetParameters();
-                EngineHost.Invoke(mb, m, ps.Length == 0 ? null : new[] { EngineHost.ConvertArg(value, ps[0].ParameterType) });
+                EngineHost.Invoke(mb, m, value);
             }
             if (!received && options == SendMessageOptions.RequireReceiver)
                 Console.Error.WriteLine("SendMessage " + methodName + " has no receiver on " + name);

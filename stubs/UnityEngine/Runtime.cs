@@ -200,18 +200,20 @@ namespace UnityEngine
         internal static void Call(MonoBehaviour mb, string method, object arg = null, bool withArg = false)
         {
             var m = FindMethod(mb.GetType(), method, withArg ? 1 : -1);
-            if (m == null) return;
-            Invoke(mb, m, m.GetParameters().Length == 0 ? null : new[] { arg });
+            if (m != null) Invoke(mb, m, arg);
         }
 
-        // Invokes; an IEnumerator result becomes a coroutine; an exception is reported and the frame goes on, as in Unity.
-        internal static void Invoke(MonoBehaviour mb, MethodInfo m, object[] args)
+        // Invokes with the argument converted to the parameter's type; an IEnumerator result becomes a coroutine;
+        // an exception is reported and the frame goes on, as in Unity.
+        internal static void Invoke(MonoBehaviour mb, MethodInfo m, object arg)
         {
             try
             {
+                var ps = m.GetParameters();
+                var args = ps.Length == 0 ? null : new[] { ConvertArg(arg, ps[0].ParameterType) };
                 if (m.Invoke(mb, args) is IEnumerator routine) StartCoroutine(mb, routine);
             }
-            catch (TargetInvocationException e) { Report(mb.GetType().Name + "." + m.Name, e.InnerException); }
+            catch (Exception e) { Report(mb.GetType().Name + "." + m.Name, e is TargetInvocationException t ? t.InnerException : e); }
         }
 
         internal static void Report(string where, Exception e) => Console.Error.WriteLine("Exception in " + where + ": " + e);
@@ -219,7 +221,12 @@ namespace UnityEngine
         // ---- coroutines ----
         internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
-            if (routine == null || owner.destroyed || !owner.go.activeInHierarchy) return null;
+            if (routine == null || owner.destroyed) return null;
+            if (!owner.go.activeInHierarchy)
+            {
+                Console.Error.WriteLine("Coroutine couldn't be started because the game object '" + owner.name + "' is inactive!");
+                return null;
+            }
             var co = new Coroutine { owner = owner };
             co.stack.Push(routine);
             coroutines.Add(co);
