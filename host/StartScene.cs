@@ -6,12 +6,12 @@ public static class StartScene
 {
     public static void Build()
     {
-        MainSceneLoadMgr loader = Build.Add<MainSceneLoadMgr>("MainSceneLoadMgr");
+        MainSceneLoadMgr loader = Make.Add<MainSceneLoadMgr>("MainSceneLoadMgr");
         loader.nextLoadLevel = "Main";
-        loader.camSplash = Build.Add<Camera>("Camera_Splash");
-        loader.camLoading = Build.Add<Camera>("Camera_Loading");
+        loader.camSplash = Make.Add<Camera>("Camera_Splash");
+        loader.camLoading = Make.Add<Camera>("Camera_Loading");
         loader.camLoading.enabled = false;
-        loader.loadingBar = Build.Add<Image>("Image_LoadingBar");
-        Build.Add<splashCtrl>("Splash");
+        loader.loadingBar = Make.Add<Image>("Image_LoadingBar");
+        Make.Add<splashCtrl>("Splash");
     }
 }

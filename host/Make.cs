@@ -1,7 +1,7 @@
 // Small helpers the scene builders share.
 using UnityEngine;
 
-public static class Build
+public static class Make
 {
     /// <summary>
     /// A new scene object, under parent when one is given, with a tag when one is given.
