@@ -78,6 +78,7 @@ public class ArenaMgr : MonoBehaviour {
 		}
 		else
 		{
+			GameMgr.instance.arenaCheckPoint = 0;
 			LoadArena();
 		}
 

@@ -136,7 +136,10 @@ public class ItemGlistium : MonoBehaviour {
         gameObject.SetActive(false);
         // The pool's free count goes up here; each item must be removed only once per spawn, or
         // the count drifts.
-        objPool.usableGristium++;
+        if (type == GlistiumType.GLISTIUM)
+            objPool.usableGristium++;
+        else
+            objPool.usableGem++;
     }
 
     IEnumerator Magnet()

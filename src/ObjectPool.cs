@@ -188,12 +188,13 @@ public class ObjectPool : MonoBehaviour
         }
     }
 
-    void MakeSalivaProjectile(Transform pos)
+    void MakeSalivaProjectile(Transform pos, float pow)
     {
         GameObject newSalivaProjectile = Instantiate(salivaProjectile);
         newSalivaProjectile.SetActive(true);
         newSalivaProjectile.transform.position = pos.position;
         newSalivaProjectile.transform.rotation = pos.rotation;
+        newSalivaProjectile.GetComponent<AlienProjectile>().SetValue(pow);
 
         salivaProjectilePool.Add(newSalivaProjectile);
     }
@@ -204,7 +205,7 @@ public class ObjectPool : MonoBehaviour
         // an inactive projectile.
         if (usableSalivaProjectile == 0)
         {
-            MakeSalivaProjectile(pos);
+            MakeSalivaProjectile(pos, pow);
         }
         else
         {
@@ -333,7 +334,6 @@ public class ObjectPool : MonoBehaviour
                     break;
                 }
             }
-            usableGristium--;
         }
     }
 

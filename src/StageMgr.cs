@@ -691,7 +691,7 @@ public class StageMgr : MonoBehaviour
 
     /// <summary>
     /// Scales the current ratio, so repeated calls compound: 0.22 with multi 2 gives 0.44, and a
-    /// second call gives 0.88. Gem prizes are not re-added here, unlike in CommonResult.
+    /// second call gives 0.88. Gem prizes are added as in CommonResult.
     /// </summary>
     public void CommercialProcess(float multi)
     {
@@ -706,6 +706,7 @@ public class StageMgr : MonoBehaviour
         acquireCoin = acquireCoin + stageReward + prizeCoin;
 
         acquireGemText.text = acquireGem.ToString();
+        acquireGem += prizeGem;
 
         plusCoinsText.text = " + " + acquireCoin.ToString();
         plusGemText.text = " + " + acquireGem.ToString();

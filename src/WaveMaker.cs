@@ -739,13 +739,12 @@ public class WaveMaker : MonoBehaviour {
 		if (enemiesRemainingAlive <= 0) {
 			if(!specialStage) {
 				// On a boss stage, waves keep advancing while any boss remains. Once all are dead,
-				// the stage clears.
+				// the last boss's death has already started the clear.
 				if (!this.bossStage) {
 					NextWave();
 				} else if(bossRemainingAlive > 0) {
 					NextWave();
 				} else {
-					StartCoroutine(StageClear());
 					BattleUIMgr.instance.NextWaveDisplay (false);
 				}
 			} else {
@@ -762,6 +761,13 @@ public class WaveMaker : MonoBehaviour {
 	/// </summary>
 	void BestArenaCheck() {
 		if (isArena) {
+			// The milestone compares the wave with the best so far, before it is raised below.
+			if (arenaPointCtrl != null) {
+				arenaPointCtrl.arenaPointCheck ();
+			}
+			else {
+				arenaPointCtrl = FindObjectOfType<ArenaUIPointCtrl>();
+			}
 			DataInfo.ArenaData arenaData = RobotMgr.instance.gameData.arenaDatas;
 			if (currentWaveNumber > arenaData.bestWave) {
 				if (arenaData.bestWave < 100) {
@@ -771,12 +777,6 @@ public class WaveMaker : MonoBehaviour {
 				}
 			}
 			bestArenaWave = arenaData.bestWave;
-			if (arenaPointCtrl != null) {
-				arenaPointCtrl.arenaPointCheck ();
-			}
-			else {
-				arenaPointCtrl = FindObjectOfType<ArenaUIPointCtrl>();
-			}
 		}
 	}
 
@@ -812,6 +812,7 @@ public class WaveMaker : MonoBehaviour {
 					StartCoroutine (currentWave.MakeEnemy ());
 				} else {
 					NextWave ();
+					return;
 				}
 				BattleUIMgr.instance.ChangeWaveTxt ();
 				BattleUIMgr.instance.totalWaveTxt.text = this.waves.Count.ToString ();
