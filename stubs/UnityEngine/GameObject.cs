@@ -14,7 +14,6 @@ namespace UnityEngine
         bool _activeSelf = true;
         Transform _transform;
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, typeof(Transform)) { }
         internal GameObject(string name, Type transformType)
         {

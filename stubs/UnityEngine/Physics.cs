@@ -10,7 +10,7 @@ namespace UnityEngine
     {
         public bool enabled { get; set; } = true;
         public bool isTrigger { get; set; }
-        public Rigidbody attachedRigidbody
+        internal Rigidbody attachedRigidbody
         {
             get { for (var t = transform; t != null; t = t.parent) if (t.go.GetComponent<Rigidbody>() is Rigidbody r) return r; return null; }
         }
@@ -126,8 +126,14 @@ namespace UnityEngine
 
         internal static void Reset() => touching.Clear();
 
-        static List<Collider> Live(int mask) => EngineHost.components.OfType<Collider>()
-            .Where(c => !c.destroyed && c.enabled && (mask & (1 << c.go.layer)) != 0 && c.go.activeInHierarchy && !c.go.IsPrefabPart).ToList();
+        static List<Collider> all = new List<Collider>();
+        static int allVersion = -1;
+
+        static List<Collider> Live(int mask)
+        {
+            if (allVersion != EngineHost.version) { all = EngineHost.components.OfType<Collider>().ToList(); allVersion = EngineHost.version; }
+            return all.Where(c => !c.destroyed && c.enabled && (mask & (1 << c.go.layer)) != 0 && c.go.activeInHierarchy && !c.go.IsPrefabPart).ToList();
+        }
 
         // ---- queries ----
         public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = DefaultRaycastLayers) =>
@@ -135,10 +141,6 @@ namespace UnityEngine
 
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) =>
             Raycast(ray.origin, ray.direction, out hitInfo, maxDistance, layerMask);
-        public static bool Raycast(Ray ray, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) =>
-            Raycast(ray.origin, ray.direction, out _, maxDistance, layerMask);
-        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) =>
-            Raycast(origin, direction, out _, maxDistance, layerMask);
 
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
         {

@@ -30,6 +30,7 @@ namespace UnityEngine
         static readonly HashSet<KeyCode> pendingKeys = new HashSet<KeyCode>();
         static readonly HashSet<string> pendingButtons = new HashSet<string>();
         static long addCounter;
+        internal static int version;        // changes whenever components are added or removed
         internal static int building;       // > 0 while a builder runs: nothing wakes
         internal static long frameCount;
         static bool inFrame;
@@ -44,7 +45,7 @@ namespace UnityEngine
         public static void Reset()
         {
             foreach (var go in objects) { go.destroyed = true; foreach (var c in go.components) c.destroyed = true; }
-            objects.Clear(); components.Clear(); coroutines.Clear(); destroyQueue.Clear(); loadQueue.Clear();
+            objects.Clear(); components.Clear(); version++; coroutines.Clear(); destroyQueue.Clear(); loadQueue.Clear();
             pendingKeys.Clear(); pendingButtons.Clear(); Input.ClearFrame();
             Physics.Reset();
             Cloner.filledPrefabs.Clear();
@@ -120,6 +121,7 @@ namespace UnityEngine
         {
             c.go = go;
             c.addOrder = ++addCounter;
+            version++;
             if (!(c is Transform)) go.components.Add(c);
             else go.components.Insert(0, c);
             components.Add(c);
@@ -216,7 +218,12 @@ namespace UnityEngine
             catch (Exception e) { Report(mb.GetType().Name + "." + m.Name, e is TargetInvocationException t ? t.InnerException : e); }
         }
 
-        internal static void Report(string where, Exception e) => Console.Error.WriteLine("Exception in " + where + ": " + e);
+        // As the engine's console does: one line in the log (standard output), the stack trace on standard error.
+        internal static void Report(string where, Exception e)
+        {
+            Console.WriteLine(e.GetType().Name + ": " + e.Message + " (in " + where + ")");
+            Console.Error.WriteLine("Exception in " + where + ": " + e);
+        }
 
         // ---- coroutines ----
         internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
@@ -298,6 +305,7 @@ namespace UnityEngine
         {
             objects.RemoveAll(o => o.destroyed);
             components.RemoveAll(c => c.destroyed);
+            version++;
         }
 
         internal static void DestroyNow(Object obj)

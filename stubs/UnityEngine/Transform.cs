@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal Transform _parent;
         internal readonly List<Transform> children = new List<Transform>();
@@ -17,7 +17,7 @@ namespace UnityEngine
 
         // ---- local ----
         public Vector3 localPosition { get => _localPosition; set => _localPosition = value; }
-        public Quaternion localRotation { get => _localRotation; set => _localRotation = value; }
+        internal Quaternion localRotation { get => _localRotation; set => _localRotation = value; }
         public Vector3 localScale { get => _localScale; set => _localScale = value; }
         public Vector3 localEulerAngles { get => _localRotation.eulerAngles; set => _localRotation = Quaternion.Euler(value.x, value.y, value.z); }
 
@@ -48,7 +48,7 @@ namespace UnityEngine
         public Vector3 up => TMath.Rotate(rotation, new Vector3(0f, 1f, 0f));
 
         // ---- conversions ----
-        public Vector3 TransformPoint(Vector3 p)
+        internal Vector3 TransformPoint(Vector3 p)
         {
             var local = TMath.Add(_localPosition, TMath.Rotate(_localRotation, TMath.Scale(_localScale, p)));
             return _parent == null ? local : _parent.TransformPoint(local);
@@ -61,18 +61,17 @@ namespace UnityEngine
         }
         static float Div(float a, float b) => b == 0f ? 0f : a / b;
         public Vector3 TransformVector(float x, float y, float z) => TransformVector(new Vector3(x, y, z));
-        public Vector3 TransformVector(Vector3 v) => TMath.Sub(TransformPoint(v), TransformPoint(new Vector3(0f, 0f, 0f)));
-        public Vector3 TransformDirection(Vector3 v) => TMath.Rotate(rotation, v);
+        internal Vector3 TransformVector(Vector3 v) => TMath.Sub(TransformPoint(v), TransformPoint(new Vector3(0f, 0f, 0f)));
+        internal Vector3 TransformDirection(Vector3 v) => TMath.Rotate(rotation, v);
 
         // ---- movement ----
         public void Translate(Vector3 translation) => Translate(translation, Space.Self);
         public void Translate(Vector3 translation, Space relativeTo) =>
             position = TMath.Add(position, relativeTo == Space.World ? translation : TransformDirection(translation));
-        public void Translate(float x, float y, float z) => Translate(new Vector3(x, y, z));
 
         public void Rotate(Vector3 eulers) => Rotate(eulers, Space.Self);
         public void Rotate(float x, float y, float z) => Rotate(new Vector3(x, y, z), Space.Self);
-        public void Rotate(Vector3 eulers, Space relativeTo)
+        internal void Rotate(Vector3 eulers, Space relativeTo)
         {
             var q = Quaternion.Euler(eulers.x, eulers.y, eulers.z);
             if (relativeTo == Space.Self) _localRotation = TMath.Mul(_localRotation, q);
@@ -90,7 +89,7 @@ namespace UnityEngine
         // ---- hierarchy ----
         public Transform parent { get => _parent; set => SetParent(value, true); }
         public void SetParent(Transform newParent) => SetParent(newParent, true);
-        public void SetParent(Transform newParent, bool worldPositionStays)
+        internal void SetParent(Transform newParent, bool worldPositionStays)
         {
             if (newParent == _parent) return;
             for (var p = newParent; p != null; p = p._parent) if (p == this) return;   // no cycles
@@ -109,10 +108,8 @@ namespace UnityEngine
             EngineHost.ActivationChanged(go, wasActive);
         }
 
-        public int childCount => children.Count;
         public int GetChildCount() => children.Count;
         public Transform GetChild(int index) => children[index];
-        public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
 
         // Direct children by name, or a path "A/B" below this transform; inactive children too.
         public Transform Find(string name)
