@@ -274,7 +274,7 @@ namespace UnityEngine
         {
             switch (co.waitingFor)
             {
-                case WaitForSeconds _: return Time.now >= co.resumeAt - 1e-5;
+                case WaitForSeconds _: return frameCount > co.lastFrame && Time.now >= co.resumeAt - 1e-5;
                 case Coroutine other: return other.done;
                 case AsyncOperation op: return op.isDone && frameCount > co.lastFrame;
                 default: return frameCount > co.lastFrame;
