@@ -91,11 +91,13 @@ public class FactoryUIMgr : MonoBehaviour
 
     /// <summary>
     /// Fills the three boxes with every part whose unlockLevel is between 0 and cleanerLevel
-    /// inclusive. Boxes are only appended to, so a second call adds duplicates unless they are
-    /// cleared first.
+    /// inclusive. The boxes are emptied first, so a second call adds no duplicates.
     /// </summary>
     public void InsertPartsToBox()
     {
+        bodyBox.Clear();
+        armBox.Clear();
+        legBox.Clear();
         int _level = gameData.cleanerLevel;
         for(int i = 0;i < RobotMgr.instance.Bodys.Length;i++)
         {

@@ -33,7 +33,10 @@ public class FallColliderCtrl : MonoBehaviour
             // Aliens may carry AlienCtrl or AlienTadpole. AlienCtrl is checked first, and an
             // object with neither is ignored.
             if (coll.transform.GetComponent<AlienCtrl>() != null)
+            {
+                coll.transform.GetComponent<AlienCtrl>().ActionEnd();
                 coll.transform.GetComponent<AlienCtrl>().Dead(Vector3.zero);
+            }
             else if(coll.transform.GetComponent<AlienTadpole>())
                 coll.transform.GetComponent<AlienTadpole>().Dead(Vector3.zero);
         }

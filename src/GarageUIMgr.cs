@@ -1105,8 +1105,8 @@ public class GarageUIMgr : MonoBehaviour {
         RobotMgr.instance.ChangeArmParts(RobotMgr.instance.armIdx);
         RobotMgr.instance.ChangeLegParts(RobotMgr.instance.legIdx);
 
-        RobotMgr.instance.ChangeRWeapon(RobotMgr.instance.rWpIdx);
-        RobotMgr.instance.ChangeLWeapon(RobotMgr.instance.lWpIdx);
+        RobotMgr.instance.ChangeRWeapon(RobotMgr.instance.rWps[RobotMgr.instance.rWpIdx].GetComponent<WPSystem>().id);
+        RobotMgr.instance.ChangeLWeapon(RobotMgr.instance.lWps[RobotMgr.instance.lWpIdx].GetComponent<WPSystem>().id);
 
         switch (this.windowState)
         {
@@ -1120,15 +1120,15 @@ public class GarageUIMgr : MonoBehaviour {
                 RobotMgr.instance.ChangeLegParts(RobotMgr.instance.legIdx);
                 break;
             case WindowState.WEAPON:
-                RobotMgr.instance.ChangeRWeapon(RobotMgr.instance.rWpIdx);
-                RobotMgr.instance.ChangeLWeapon(RobotMgr.instance.lWpIdx);
+                RobotMgr.instance.ChangeRWeapon(RobotMgr.instance.rWps[RobotMgr.instance.rWpIdx].GetComponent<WPSystem>().id);
+                RobotMgr.instance.ChangeLWeapon(RobotMgr.instance.lWps[RobotMgr.instance.lWpIdx].GetComponent<WPSystem>().id);
                 break;
             case WindowState.GASTANK:
-                RobotMgr.instance.ChangeGasTank(RobotMgr.instance.gasTankIdx);
+                RobotMgr.instance.ChangeGasTank(RobotMgr.instance.gasTanks[RobotMgr.instance.gasTankIdx].GetComponent<GasTankCtrl>().id);
                 break;
             case WindowState.ETC:
-                RobotMgr.instance.ChangeDrone(RobotMgr.instance.droneIdx);
-                RobotMgr.instance.ChangeElecShocker(RobotMgr.instance.elecShockerIdx);
+                RobotMgr.instance.ChangeDrone(RobotMgr.instance.drones[RobotMgr.instance.droneIdx].GetComponent<DroneCtrl>().id);
+                RobotMgr.instance.ChangeElecShocker(RobotMgr.instance.elecShockers[RobotMgr.instance.elecShockerIdx].id);
                 break;
             case WindowState.SUPPLY:
                 RobotMgr.instance.ClickRepairKit();

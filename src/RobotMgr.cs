@@ -1343,10 +1343,12 @@ public class RobotMgr : MonoBehaviour {
     }
 
     /// <summary>
-    /// Requires TitleUIManager in the scene, because Find is dereferenced without a check.
+    /// Outside the scene with TitleUIManager, worldMapMgr keeps the map that was last found.
     /// </summary>
     public void AddBattery() {
-        worldMapMgr = GameObject.Find("TitleUIManager").GetComponent<WorldMapMgr>();
+        if(GameObject.Find("TitleUIManager")) {
+            worldMapMgr = GameObject.Find("TitleUIManager").GetComponent<WorldMapMgr>();
+        }
 
         // Leaving zero hides the empty-battery bubble.
         if(gameData.battery == 0) {

@@ -711,6 +711,7 @@ public class WaveMaker : MonoBehaviour {
 			for (int q = 0; q < stageMgr.alienTargets.Length; q++) {
 				if (!stageMgr.alienTargets [q].player) {
 					stageMgr.alienTargets[q].maxHp = stageMgr.alienTargets[q].maxHp * 1.3f;
+					stageMgr.alienTargets[q].hp = stageMgr.alienTargets[q].maxHp;
 				}
 			}
 		}
