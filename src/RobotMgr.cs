@@ -1343,15 +1343,13 @@ public class RobotMgr : MonoBehaviour {
     }
 
     /// <summary>
-    /// Outside the scene with TitleUIManager, worldMapMgr keeps the map that was last found.
+    /// Outside the scene with TitleUIManager there is no map, and only the count changes.
     /// </summary>
     public void AddBattery() {
-        if(GameObject.Find("TitleUIManager")) {
-            worldMapMgr = GameObject.Find("TitleUIManager").GetComponent<WorldMapMgr>();
-        }
+        worldMapMgr = GameObject.Find("TitleUIManager") ? GameObject.Find("TitleUIManager").GetComponent<WorldMapMgr>() : null;
 
         // Leaving zero hides the empty-battery bubble.
-        if(gameData.battery == 0) {
+        if(gameData.battery == 0 && worldMapMgr) {
             worldMapMgr.SpeechBubleOnOff(WorldMapMgr.SpeechBubleType.BatteryRecharge, false);
         }
 
@@ -1363,11 +1361,13 @@ public class RobotMgr : MonoBehaviour {
         if(gameData.battery < maxBattery) {
             gameData.rechargeTime = gameData.rechargeTime.AddMinutes(rechargeTime);
         }
-        else {
+        else if(worldMapMgr) {
             worldMapMgr.SpeechBubleOnOff(WorldMapMgr.SpeechBubleType.CountDown, false);
         }
         
-        UIDataMgr.instance.UpdateBatteryDisplay();
+        if(worldMapMgr) {
+            UIDataMgr.instance.UpdateBatteryDisplay();
+        }
 	}
 
     /// <summary>
