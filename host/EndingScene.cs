@@ -1,7 +1,43 @@
+// The "EndingScene": the cutscene robot and pilot whose materials EndingCtrl swaps, the credits texts (LanguageCtrl), and
+// EndingCtrl, whose LoadStartScene (an animation event) goes back to "Start".
+using UnityEngine;
+using UnityEngine.UI;
+
 public static class EndingScene
 {
     public static void Build()
     {
-        Scenes.NotBuilt("EndingScene");
+        // LanguageCtrl first: its Start sets the instance that EndingCtrl uses 0.1 s after its own Start.
+        LanguageCtrl language = global::Build.Add<LanguageCtrl>("LanguageCtrl");
+        GameObject credits = global::Build.Obj("Canvas_Ending");
+        language.scroll1 = Txt("Scroll01", credits);
+        language.scroll2 = Txt("Scroll02", credits);
+        language.scroll3 = Txt("Scroll03", credits);
+        language.scroll4 = Txt("Scroll04", credits);
+        language.scroll5 = Txt("Scroll05", credits);
+        language.scroll6 = Txt("Scroll06", credits);
+        language.scroll7 = Txt("Scroll07", credits);
+        language.scroll8 = Txt("Scroll08", credits);
+        language.scroll9 = Txt("Scroll09", credits);
+        language.scroll10 = Txt("Scroll10", credits);
+        language.scroll11 = Txt("Scroll11", credits);
+        language.scroll12 = Txt("Scroll12", credits);
+        language.scroll13 = Txt("Scroll13", credits);
+
+        // The cutscene robot: skinned parts and a rigid one; the pilot: one skinned mesh.
+        GameObject robot = global::Build.Obj("RobotCutScene");
+        global::Build.Add<SkinnedMeshRenderer>("Robot_Body", robot);
+        global::Build.Add<SkinnedMeshRenderer>("Robot_Legs", robot);
+        global::Build.Add<MeshRenderer>("Robot_Weapon", robot);
+        GameObject pilot = global::Build.Obj("Pilot");
+        global::Build.Add<SkinnedMeshRenderer>("Pilot_Mesh", pilot);
+
+        EndingCtrl ending = global::Build.Add<EndingCtrl>("EndingCtrl");
+        ending.fadeAnim = global::Build.Add<Animator>("Image_Fade", credits);
+    }
+
+    static Text Txt(string name, GameObject parent)
+    {
+        return global::Build.Add<Text>(name, parent);
     }
 }

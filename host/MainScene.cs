@@ -1,7 +1,988 @@
+// The "Main" scene: title, world map, briefing room, garage, factory, shop, plus windows, arena menu, logbook, language,
+// sound and cloud windows. It also holds the three persistent managers (GameMgr, RobotMgr, MainSoundManager) and the part
+// prefabs every later scene builds the robot from.
+//
+// Objects are created in the order the scripts wake in (jobs.md, "Initialization order"): GameMgr < RobotMgr <
+// MainSoundManager < LanguageCtrl/GarageUIMgr/ShopMgr < BtnArenaLevel < UIDataMgr < TitleUIMgr/FactoryUIMgr/... <
+// WorldMapMgr < the rest. Each object's components are added in that same order.
+// The menu managers sit under the root "Canvas_Main", so their DontDestroyOnLoad calls (UIDataMgr, GarageUIMgr) do not
+// keep them: as in Unity, only root objects are kept, and every visit to Main gets a fresh menu.
+using System;
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.UI;
+
 public static class MainScene
 {
+    public const int SpotCount = 20;
+
     public static void Build()
     {
-        Scenes.NotBuilt("MainScene");
+        // ---- persistent managers -------------------------------------------------------------------------------
+        GameObject gameMgrObj = global::Build.Obj("GameMgr");
+        GameMgr gameMgr = gameMgrObj.AddComponent<GameMgr>();
+        gameMgrObj.AddComponent<ObjectPool>();
+        gameMgr.stages = Stages();
+        // The scripts never set firstStart: the scene does, on the first launch only (no save file yet).
+        gameMgr.firstStart = !File.Exists(Application.persistentDataPath + "/acData.dat");
+
+        GameObject robotObj = global::Build.Obj("RobotManager");
+        RobotMgr robotMgr = robotObj.AddComponent<RobotMgr>();
+        robotObj.AddComponent<InBattleUpgradeMgr>();
+        Parts.Fill(robotMgr);
+        robotMgr.maxBattery = 7;
+        robotMgr.rechargeTime = 10f;
+        robotMgr.cCutoff = 4f;
+        robotMgr.bCutoff = 13f;
+        robotMgr.aCutoff = 28f;
+        robotMgr.sCutoff = 38f;
+
+        GameObject soundObj = global::Build.Obj("SoundMgr");
+        soundObj.AddComponent<AudioSource>();
+        MainSoundManager sound = soundObj.AddComponent<MainSoundManager>();
+        sound.buttonSfxs = Clips("buttonSfx", 4);
+        sound.typingSfxs = Clips("typingSfx", 3);
+        sound.targetSfxs = Clips("targetSfx", 3);
+        sound.rockSfxs = Clips("rockSfx", 2);
+        sound.burningSfxs = Clips("burningSfx", 2);
+
+        // ---- menu managers ---------------------------------------------------------------------------------------
+        GameObject canvas = global::Build.Obj("Canvas_Main");
+
+        LanguageCtrl language = global::Build.Add<LanguageCtrl>("LanguageCtrl", canvas);
+        language.langBtns = new Image[]
+        {
+            Img("Btn_Eng", language.gameObject), Img("Btn_Kor", language.gameObject),
+            Img("Btn_Jap", language.gameObject), Img("Btn_Rus", language.gameObject)
+        };
+
+        GarageUIMgr garage = global::Build.Add<GarageUIMgr>("GarageUIManager", canvas);
+        ShopMgr shop = global::Build.Add<ShopMgr>("ShopUIManager", canvas);
+
+        // The arena window: its buttons start before TitleUIMgr.Start hides the window and before WorldMapMgr writes
+        // the best wave into the first one.
+        GameObject arenaWindow = global::Build.Obj("ArenaWindow", canvas);
+        arenaWindow.AddComponent<Animator>();
+        BtnArenaLevel arenaC = ArenaLevelBtn("Btn_ArenaC", arenaWindow, BtnArenaLevel.ArenaLevel.C);
+        BtnArenaLevel arenaB = ArenaLevelBtn("Btn_ArenaB", arenaWindow, BtnArenaLevel.ArenaLevel.B);
+        BtnArenaLevel arenaA = ArenaLevelBtn("Btn_ArenaA", arenaWindow, BtnArenaLevel.ArenaLevel.A);
+
+        GameObject title = global::Build.Obj("TitleUIManager", canvas);
+        UIDataMgr uiData = title.AddComponent<UIDataMgr>();
+        TitleUIMgr titleUI = title.AddComponent<TitleUIMgr>();
+        FactoryUIMgr factory = title.AddComponent<FactoryUIMgr>();
+        ItemBuyMgr itemBuy = title.AddComponent<ItemBuyMgr>();
+        ArenaMgr arena = title.AddComponent<ArenaMgr>();
+        BriefingRoomCtrl briefing = title.AddComponent<BriefingRoomCtrl>();
+        WorldMapMgr worldMap = title.AddComponent<WorldMapMgr>();
+
+        // ---- title and plus windows ------------------------------------------------------------------------------
+        GameObject arenaFade = global::Build.Obj("Image_ArenaFade", canvas);
+        arenaFade.AddComponent<Image>();
+        Img("Image_ArenaFade1", arenaFade);
+        Img("Image_ArenaFade2", arenaFade);
+        global::Build.Add<Animator>("Group_BuyWindow", canvas);
+        Img("Image_buyImg", canvas);
+        global::Build.Add<Animator>("Image_adsMessage", canvas);
+
+        titleUI.titleParticles = new ParticleSystem[] { global::Build.Add<ParticleSystem>("Particle_Title", canvas) };
+        titleUI.logBookCtrl = global::Build.Add<LogbookCtrl>("Logbook", canvas);
+
+        itemBuy.plusCoin1 = 100;
+        itemBuy.plusCoin2 = 1000;
+        itemBuy.plusCoin3 = 3000;
+        itemBuy.plusGem1 = 10;
+        itemBuy.plusGem2 = 50;
+        itemBuy.plusGem3 = 120;
+        itemBuy.batteryOneDayCoin = 500;
+        itemBuy.gemTwoPayCoin = 500;
+        itemBuy.gemThreePayCoin = 1000;
+
+        // ---- arena menu ------------------------------------------------------------------------------------------
+        arena.btns = new BtnArenaLevel[] { arenaC, arenaB, arenaA };
+        arena.btnCkBtn1 = Btn("Btn_ArenaCheck1", arenaWindow);
+        arena.btnCkBtn2 = Btn("Btn_ArenaCheck2", arenaWindow);
+
+        // ---- briefing room ---------------------------------------------------------------------------------------
+        GameObject brief = global::Build.Obj("BriefingRoom", canvas);
+        SelectBtn diffEasy = SelectButton("Btn_DiffEasy", brief, BtnType.NULL);
+        SelectBtn diffNormal = SelectButton("Btn_DiffNormal", brief, BtnType.NULL);
+        SelectBtn diffHard = SelectButton("Btn_DiffHard", brief, BtnType.NULL);
+        Network(diffEasy, diffNormal, diffHard);
+        briefing.defaultBtn = diffNormal;
+        briefing.star1 = Switch("Brief_Star1", brief);
+        briefing.star2 = Switch("Brief_Star2", brief);
+        briefing.star3 = Switch("Brief_Star3", brief);
+        briefing.skull = Switch("Brief_Skull", brief);
+        briefing.ruleLine1 = RuleLine("RuleLine1", brief);
+        briefing.ruleLine2 = RuleLine("RuleLine2", brief);
+        briefing.ruleLine3 = RuleLine("RuleLine3", brief);
+        briefing.challengeBtn2 = Btn("Btn_Challenge", brief);
+        briefing.rewardDisp = Txt("Brief_Reward", brief);
+        briefing.rewardDisp2 = Txt("Brief_RewardCleared", brief);
+
+        // ---- factory ---------------------------------------------------------------------------------------------
+        GameObject factoryRoom = global::Build.Obj("Factory", canvas);
+        Camera factoryCam = global::Build.Add<Camera>("Camera_Factory", factoryRoom);
+        Camera factoryCamResult = global::Build.Add<Camera>("Camera_FactoryResult", factoryRoom);
+        factory.factoryCam = factoryCam;
+        factory.factoryCamResult = factoryCamResult;
+        titleUI.factoryCam = factoryCam;
+        factory.partsMakeCost = 50;
+        factory.coreMakeBtn = Btn("Btn_MakeCore", factoryRoom);
+        factory.armMakeBtn = Btn("Btn_MakeArm", factoryRoom);
+        factory.legMakeBtn = Btn("Btn_MakeLeg", factoryRoom);
+        factory.madeParts = global::Build.Obj("MadeParts", factoryRoom);
+        factory.costText = Txt("Factory_Cost", factoryRoom);
+        factory.costText2 = Txt("Factory_Cost2", factoryRoom);
+        factory.factoryMessage = Txt("Factory_Message", factoryRoom);
+        FactoryRobot factoryRobot = global::Build.Add<FactoryRobot>("FactoryRobot", factoryRoom);
+        factory.factoryRobotAnim = factoryRobot.gameObject.AddComponent<Animator>();
+        FactoryFadeImage factoryFade = global::Build.Add<FactoryFadeImage>("FactoryFadeImage", factoryRoom);
+        factoryFade.factoryUIMgr = factory;
+        factoryFade.factoryCamResult = factoryCamResult;
+        global::Build.Obj("COINBox_Group", factoryRoom);
+
+        // ---- garage ----------------------------------------------------------------------------------------------
+        BuildGarage(garage, uiData, titleUI, canvas, robotMgr);
+
+        // ---- shop ------------------------------------------------------------------------------------------------
+        BuildShop(shop, canvas, robotMgr);
+
+        // ---- world map -------------------------------------------------------------------------------------------
+        GameObject map = global::Build.Obj("WorldMap", canvas);
+        worldMap.spots = new BtnSpotPoint[SpotCount];
+        for (int i = 0; i < SpotCount; i++)
+        {
+            BtnSpotPoint spot = UIObj(string.Format("Spot_{0:00}", i), map).AddComponent<BtnSpotPoint>();
+            spot.id = i;
+            spot.gameObject.AddComponent<Image>();
+            spot.gameObject.AddComponent<Button>();
+            spot.gameObject.AddComponent<Animator>();
+            worldMap.spots[i] = spot;
+        }
+        worldMap.levelText = Txt("Map_Rank", map);
+        worldMap.nextLevelPer = Txt("Map_RankPercent", map);
+        worldMap.countDownText = Txt("Map_BatteryCountDown", map);
+        worldMap.massageText = Txt("Cloud_Message", map);
+
+        WorldMapBtnCtrl garageBtn = global::Build.Add<WorldMapBtnCtrl>("Btn_Garage", map);
+        garageBtn.btnType = WorldMapBtnCtrl.BtnType.GARAGE;
+        garageBtn.categoryBtns = new CategoryBtn[] { garage.coreBtn, garage.armBtn, garage.legBtn, garage.wpBtn, garage.gtBtn, garage.etcBtn, garage.supplyBtn };
+        WorldMapBtnCtrl factoryBtn = global::Build.Add<WorldMapBtnCtrl>("Btn_Factory", map);
+        factoryBtn.btnType = WorldMapBtnCtrl.BtnType.FACTORY;
+
+        uiData.worldMapCoinVal = Txt("Map_Coin", map);
+        uiData.worldMapGemVal = Txt("Map_Gem", map);
+        uiData.worldMapBattery = Txt("Map_Battery", map);
+        uiData.worldMapMaxBattery = Txt("Map_MaxBattery", map);
+
+        // ---- the rest: sound button, ads, screenshot -------------------------------------------------------------
+        Btn("Btn_Sound", canvas).gameObject.AddComponent<SoundBtnCtrl>();
+        global::Build.Add<UnityAdsHelper>("UnityAdsHelper", canvas);
+        ScreenShotCtrl shot = global::Build.Add<ScreenShotCtrl>("ScreenShot", canvas);
+        shot.myCamera = global::Build.Add<Camera>("Camera_ScreenShot", shot.gameObject);
+    }
+
+    // =================================================================================================================
+    // Stages: one entry per map spot (id = index). Rewards grow with the spot; challenge pays more glistium.
+    // =================================================================================================================
+    static GameMgr.StageClear[] Stages()
+    {
+        // One spare entry, because TitleUIMgr.LoadLevels also knows a stage 20.
+        GameMgr.StageClear[] stages = new GameMgr.StageClear[SpotCount + 1];
+        for (int i = 0; i < stages.Length; i++)
+        {
+            stages[i] = new GameMgr.StageClear();
+            stages[i].stageReward = i == 0 ? 50 : 100 + 40 * i;
+            stages[i].fGlistMulti = 1f + 0.05f * i;
+            stages[i].fCaculMulti = 1f;
+            stages[i].fChGlustMulti = 1.5f + 0.05f * i;
+            stages[i].fChCaculMulti = 1.5f;
+        }
+        return stages;
+    }
+
+    // =================================================================================================================
+    // Garage
+    // =================================================================================================================
+    static void BuildGarage(GarageUIMgr garage, UIDataMgr ui, TitleUIMgr titleUI, GameObject canvas, RobotMgr robot)
+    {
+        GameObject root = global::Build.Obj("Garage", canvas);
+
+        // Pages: all start active, so every button wakes; the category buttons switch them later.
+        garage.imgBodyPage = Page("Page_Body", root, true);
+        garage.imgArmPage = Page("Page_Arm", root, true);
+        garage.imgLegPage = Page("Page_Leg", root, true);
+        garage.imgWeaponPage = Page("Page_Weapon", root, true);
+        garage.imgGasTankPage = Page("Page_GasTank", root, false);
+        garage.imgEtcPage = Page("Page_Etc", root, false);
+        garage.imgSupplyPage = Page("Page_Supply", root, false);
+
+        // One button per part, with the id of its prefab.
+        garage.bodyPartsBtn = PartsButtons(garage.imgBodyPage, "Btn_Body", PartsBtn.BtnType.CORE, Parts.Ids(robot.Bodys));
+        garage.armPartsBtn = PartsButtons(garage.imgArmPage, "Btn_Arm", PartsBtn.BtnType.ARM, Parts.Ids(robot.Arms));
+        garage.legPartsBtn = PartsButtons(garage.imgLegPage, "Btn_Leg", PartsBtn.BtnType.LEG, Parts.Ids(robot.Legs));
+        PartsBtn[] rightWps = PartsButtons(garage.imgWeaponPage, "Btn_RWp", PartsBtn.BtnType.RWP, Parts.Ids(robot.rWps));
+        PartsBtn[] leftWps = PartsButtons(garage.imgWeaponPage, "Btn_LWp", PartsBtn.BtnType.LWP, Parts.Ids(robot.lWps));
+        garage.weaponPartsBtn = new PartsBtn[rightWps.Length + leftWps.Length];
+        rightWps.CopyTo(garage.weaponPartsBtn, 0);
+        leftWps.CopyTo(garage.weaponPartsBtn, rightWps.Length);
+        garage.gasTankBtn = PartsButtons(garage.imgGasTankPage, "Btn_GasTank", PartsBtn.BtnType.GASTANK, Parts.Ids(robot.gasTanks));
+        garage.droneBtn = PartsButtons(garage.imgEtcPage, "Btn_Drone", PartsBtn.BtnType.DRONE, Parts.Ids(robot.drones));
+        int[] shockerIds = new int[robot.elecShockers.Length];
+        for (int i = 0; i < shockerIds.Length; i++) shockerIds[i] = robot.elecShockers[i].id;
+        garage.elecShockerBtn = PartsButtons(garage.imgEtcPage, "Btn_ElecShocker", PartsBtn.BtnType.ELECSHOCKER, shockerIds);
+        garage.repairBtn = PartsButton(garage.imgSupplyPage, "Btn_Repair", PartsBtn.BtnType.REPAIR, 0);
+        garage.refuelBtn = PartsButton(garage.imgSupplyPage, "Btn_Refuel", PartsBtn.BtnType.REFUEL, 1);
+
+        // Stat buttons, one per upgradable stat.
+        garage.bodyStatasBtn = SelectButtons(garage.imgBodyPage, "Btn_BodyStat", BtnType.HP, BtnType.DEF, BtnType.MAGNET, BtnType.TEMP);
+        garage.armStatasBtn = SelectButtons(garage.imgArmPage, "Btn_ArmStat", BtnType.HP, BtnType.DEF, BtnType.POWER, BtnType.RANGE);
+        garage.legStatasBtn = SelectButtons(garage.imgLegPage, "Btn_LegStat", BtnType.HP, BtnType.DEF, BtnType.SPEED, BtnType.DASH);
+        garage.repairStatasBtn = SelectButtons(garage.imgSupplyPage, "Btn_RepairStat", BtnType.RepariAblity, BtnType.RepairCarry);
+        garage.refuelStatasBtn = SelectButtons(garage.imgSupplyPage, "Btn_RefuelStat", BtnType.RefuelAblity, BtnType.RefuelCarry);
+
+        // Category buttons.
+        GameObject categories = global::Build.Obj("Group_Category", root);
+        garage.coreBtn = Category("Btn_CatCore", categories, CategoryBtn.CategoryType.CORE);
+        garage.armBtn = Category("Btn_CatArm", categories, CategoryBtn.CategoryType.ARM);
+        garage.legBtn = Category("Btn_CatLeg", categories, CategoryBtn.CategoryType.LEG);
+        garage.wpBtn = Category("Btn_CatWeapon", categories, CategoryBtn.CategoryType.WP);
+        garage.gtBtn = Category("Btn_CatGasTank", categories, CategoryBtn.CategoryType.GASTANK);
+        garage.etcBtn = Category("Btn_CatEtc", categories, CategoryBtn.CategoryType.ETC);
+        garage.supplyBtn = Category("Btn_CatSupply", categories, CategoryBtn.CategoryType.SUPPLY);
+        CategoryBtn[] cats = { garage.coreBtn, garage.armBtn, garage.legBtn, garage.wpBtn, garage.gtBtn, garage.etcBtn, garage.supplyBtn };
+        for (int i = 0; i < cats.Length; i++)
+        {
+            Button[] others = new Button[cats.Length - 1];
+            for (int j = 0, k = 0; j < cats.Length; j++)
+                if (j != i) others[k++] = cats[j].GetComponent<Button>();
+            cats[i].networkBtns = others;
+        }
+
+        // Weapon, tank, drone, shocker and kit gauges.
+        GarageWPGageCtrl gauges = global::Build.Add<GarageWPGageCtrl>("Garage_WPGage", root);
+        garage.wpGageCtrl = gauges;
+        gauges.infoARCurrent = Gauges("Gage_AR", gauges.gameObject, G.Pow, G.Rate, G.Range, G.Cooling);
+        gauges.infoMGCurrent = Gauges("Gage_MG", gauges.gameObject, G.Pow, G.Rate, G.Range, G.Cooling);
+        gauges.infoSGCurrent = Gauges("Gage_SG", gauges.gameObject, G.Pow, G.Rate, G.Range, G.Spread);
+        gauges.infoFTCurrent = Gauges("Gage_FT", gauges.gameObject, G.FTPow, G.Efficiency, G.Range, G.Spread);
+        gauges.infoFzTCurrent = Gauges("Gage_FzT", gauges.gameObject, G.FTPow, G.Efficiency, G.Range, G.Spread);
+        gauges.infoGasTank = Gauges("Gage_GasTank", gauges.gameObject, G.GTVolume, G.GTWeight);
+        gauges.infoDrone = Gauges("Gage_Drone", gauges.gameObject, G.Repair);
+        gauges.infoElecShocker = Gauges("Gage_ElecShocker", gauges.gameObject, G.EPow, G.EAutoEmit);
+        gauges.infoRepair = Gauges("Gage_Repair", gauges.gameObject, G.SupplyRepair);
+        gauges.infoRepair.brickLine1 = Bricks("Bricks_Repair", gauges.infoRepair.gameObject);
+        gauges.infoRefuel = Gauges("Gage_Refuel", gauges.gameObject, G.SupplyRefuel);
+        gauges.infoRefuel.brickLine1 = Bricks("Bricks_Refuel", gauges.infoRefuel.gameObject);
+
+        // The turntable with the garage robot on it (tagged PLAYER: RobotMgr swaps its parts on every preview).
+        GameObject turnTable = global::Build.Obj("Garage_TurnTable", root);
+        garage.turnTableCtrl = turnTable.AddComponent<RotateRobot>();
+        Camera garageCam = global::Build.Add<Camera>("Camera_Garage", root);
+        garageCam.enabled = false;
+        garage.turnTableCtrl.cam = garageCam;
+        titleUI.garageCam = garageCam;
+        GameObject robotObj = global::Build.Obj("GarageRobot", turnTable, "PLAYER");
+        robotObj.layer = LayerMask.NameToLayer("PLAYER");
+        robotObj.AddComponent<Animator>();
+        robotObj.AddComponent<AudioSource>();
+        Player player = robotObj.AddComponent<Player>();
+        player.identity = Player.Identity.LOCAL;
+        robotObj.AddComponent<PlayerWPCtrl>();
+
+        // The data displays of the garage (UIDataMgr), each one a text that shows its own value.
+        GameObject info = global::Build.Obj("Garage_Info", root);
+        ui.garageCoin = Display("Garage_Coin", info, UIDataDisplay.DataType.COIN);
+        ui.factoryCoin = Display("Factory_Coin", info, UIDataDisplay.DataType.COIN);
+
+        ui.bodyPartsName = Display("Body_Name", info, UIDataDisplay.DataType.PARTSNAME);
+        ui.bodyHp = Display("Body_Hp", info, UIDataDisplay.DataType.HP);
+        ui.bodyDef = Display("Body_Def", info, UIDataDisplay.DataType.DEF);
+        ui.bodyMagnet = Display("Body_Magnet", info, UIDataDisplay.DataType.MAGNET);
+        ui.bodyTemp = Display("Body_Temp", info, UIDataDisplay.DataType.TEMP);
+        ui.bodyHpBar = Bar("Body_HpBar", info, StatasList.HP);
+        ui.bodyDefBar = Bar("Body_DefBar", info, StatasList.DEF);
+        ui.bodyMagnetBar = Bar("Body_MagnetBar", info, StatasList.MAGNET);
+        ui.bodyTempBar = Bar("Body_TempBar", info, StatasList.TEMP);
+        ui.bodyHpCoinBox = Price("Body_HpCost", info, StatasList.HP);
+        ui.bodyDefCoinBox = Price("Body_DefCost", info, StatasList.DEF);
+        ui.bodyMagnetCoinBox = Price("Body_MagnetCost", info, StatasList.MAGNET);
+        ui.bodyTempCoinBox = Price("Body_TempCost", info, StatasList.TEMP);
+
+        ui.armPartsName = Display("Arm_Name", info, UIDataDisplay.DataType.PARTSNAME);
+        ui.armHp = Display("Arm_Hp", info, UIDataDisplay.DataType.HP);
+        ui.armDef = Display("Arm_Def", info, UIDataDisplay.DataType.DEF);
+        ui.armPower = Display("Arm_Power", info, UIDataDisplay.DataType.POWER);
+        ui.armRange = Display("Arm_Range", info, UIDataDisplay.DataType.RANGE);
+        ui.armHpBar = Bar("Arm_HpBar", info, StatasList.HP);
+        ui.armDefBar = Bar("Arm_DefBar", info, StatasList.DEF);
+        ui.armPowerBar = Bar("Arm_PowerBar", info, StatasList.POWER);
+        ui.armRangeBar = Bar("Arm_RangeBar", info, StatasList.RANGE);
+        ui.armHpCoinBox = Price("Arm_HpCost", info, StatasList.HP);
+        ui.armDefCoinBox = Price("Arm_DefCost", info, StatasList.DEF);
+        ui.armPowerCoinBox = Price("Arm_PowerCost", info, StatasList.POWER);
+        ui.armRangeCoinBox = Price("Arm_RangeCost", info, StatasList.RANGE);
+
+        ui.legPartsName = Display("Leg_Name", info, UIDataDisplay.DataType.PARTSNAME);
+        ui.legHp = Display("Leg_Hp", info, UIDataDisplay.DataType.HP);
+        ui.legDef = Display("Leg_Def", info, UIDataDisplay.DataType.DEF);
+        ui.legSpeed = Display("Leg_Speed", info, UIDataDisplay.DataType.SPEED);
+        ui.legDash = Display("Leg_Dash", info, UIDataDisplay.DataType.DASH);
+        ui.legHpBar = Bar("Leg_HpBar", info, StatasList.HP);
+        ui.legDefBar = Bar("Leg_DefBar", info, StatasList.DEF);
+        ui.legSpeedBar = Bar("Leg_SpeedBar", info, StatasList.SPEED);
+        ui.legDashBar = Bar("Leg_DashBar", info, StatasList.DASH);
+        ui.legHpCoinBox = Price("Leg_HpCost", info, StatasList.HP);
+        ui.legDefCoinBox = Price("Leg_DefCost", info, StatasList.DEF);
+        ui.legSpeedCoinBox = Price("Leg_SpeedCost", info, StatasList.SPEED);
+        ui.legDashCoinBox = Price("Leg_DashCost", info, StatasList.DASH);
+
+        ui.rWpName = Display("RWp_Name", info, UIDataDisplay.DataType.PARTSNAME);
+        ui.lWpName = Display("LWp_Name", info, UIDataDisplay.DataType.PARTSNAME);
+        ui.gasTankName = Display("GasTank_Name", info, UIDataDisplay.DataType.PARTSNAME);
+        ui.droneName = Display("Drone_Name", info, UIDataDisplay.DataType.PARTSNAME);
+        ui.elecShockerName = Display("ElecShocker_Name", info, UIDataDisplay.DataType.PARTSNAME);
+
+        ui.repairKitName = Display("RepairKit_Name", info, UIDataDisplay.DataType.PARTSNAME);
+        ui.holdingRepairKit = Display("RepairKit_Held", info, UIDataDisplay.DataType.HoldingRepairKit);
+        ui.repairAbilityBar = Bar("RepairKit_AbilityBar", info, StatasList.RepairAbility);
+        ui.repairCarryBar = Bar("RepairKit_CarryBar", info, StatasList.RepairCarry);
+        ui.repairAbilityCoinBox = Price("RepairKit_AbilityCost", info, StatasList.RepairAbility);
+        ui.repairCarryCoinBox = Price("RepairKit_CarryCost", info, StatasList.RepairCarry);
+
+        ui.refuelKitName = Display("RefuelKit_Name", info, UIDataDisplay.DataType.PARTSNAME);
+        ui.holdingRefuelKit = Display("RefuelKit_Held", info, UIDataDisplay.DataType.HoldingRefuelKit);
+        ui.refuelAbilityBar = Bar("RefuelKit_AbilityBar", info, StatasList.RefuelAbility);
+        ui.refuelCarryBar = Bar("RefuelKit_CarryBar", info, StatasList.RefuelCarry);
+        ui.refuelAbilityCoinBox = Price("RefuelKit_AbilityCost", info, StatasList.RefuelAbility);
+        ui.refuelCarryCoinBox = Price("RefuelKit_CarryCost", info, StatasList.RefuelCarry);
+
+        ui.usedData = Display("Data_Used", info, UIDataDisplay.DataType.USED);
+        ui.alivedData = Display("Data_Alived", info, UIDataDisplay.DataType.ALIVED);
+        ui.usedRateData = Display("Data_UsedRate", info, UIDataDisplay.DataType.USEDRATE);
+
+        // The robot's totals and the preview differences, with their high/low arrows.
+        GameObject totals = global::Build.Obj("Garage_Totals", root);
+        ui.totalHp = Txt("Total_Hp", totals);
+        ui.totalDef = Txt("Total_Def", totals);
+        ui.totalSpeed = Txt("Total_Speed", totals);
+        ui.totalMagnet = Txt("Total_Magnet", totals);
+        ui.totalPower = Txt("Total_Power", totals);
+        ui.totalTemp = Txt("Total_Temp", totals);
+        ui.totalRange = Txt("Total_Range", totals);
+        ui.totalGas = Txt("Total_Gas", totals);
+        ui.totalDash = Txt("Total_Dash", totals);
+        ui.totalRepair = Txt("Total_Repair", totals);
+        ui.addHp = Txt("Add_Hp", totals);
+        ui.addDef = Txt("Add_Def", totals);
+        ui.addSpeed = Txt("Add_Speed", totals);
+        ui.addMagnet = Txt("Add_Magnet", totals);
+        ui.addPower = Txt("Add_Power", totals);
+        ui.addTemp = Txt("Add_Temp", totals);
+        ui.addRange = Txt("Add_Range", totals);
+        ui.addGas = Txt("Add_Gas", totals);
+        ui.addDash = Txt("Add_Dash", totals);
+        ui.addRepair = Txt("Add_Repair", totals);
+        HLArrowType[] arrowTypes =
+        {
+            HLArrowType.HP, HLArrowType.DEF, HLArrowType.SPD, HLArrowType.MAG, HLArrowType.POW,
+            HLArrowType.TEMP, HLArrowType.RANGE, HLArrowType.GAS, HLArrowType.DASH, HLArrowType.REPAIR
+        };
+        ui.highLowArrows = new HighLowArrow[arrowTypes.Length];
+        for (int i = 0; i < arrowTypes.Length; i++)
+        {
+            HighLowArrow arrow = global::Build.Add<HighLowArrow>("Arrow_" + arrowTypes[i], totals);
+            arrow.hlArrowType = arrowTypes[i];
+            arrow.lowArrow = global::Build.Obj("Low", arrow.gameObject);
+            arrow.sameArrow = global::Build.Obj("Same", arrow.gameObject);
+            arrow.highArrow = global::Build.Obj("High", arrow.gameObject);
+            ui.highLowArrows[i] = arrow;
+        }
+    }
+
+    // =================================================================================================================
+    // Shop
+    // =================================================================================================================
+    static void BuildShop(ShopMgr shop, GameObject canvas, RobotMgr robot)
+    {
+        GameObject root = global::Build.Obj("Shop", canvas);
+        shop.valCoin = Txt("Shop_Coin", root);
+        shop.infoName = Txt("Shop_InfoName", root);
+        shop.infoLv = Txt("Shop_InfoLevel", root);
+        shop.costText = Txt("Shop_InfoCost", root);
+        shop.typeText = Txt("Shop_InfoType", root);
+        shop.itemInfo = Txt("Shop_ItemInfo", root);
+
+        // The item window; ShopMgr.Awake takes its gauge controller and hides it.
+        GameObject infoWindow = global::Build.Obj("Shop_InfoWindow", root);
+        shop.infoWindow = infoWindow;
+        ShopGageCtrl gage = infoWindow.AddComponent<ShopGageCtrl>();
+        gage.gageRWP = Gauges("ShopGage_RWp", infoWindow, G.Pow, G.Rate, G.Range, G.Cooling, G.Spread);
+        gage.gageLWP = Gauges("ShopGage_LWp", infoWindow, G.FTPow, G.Efficiency, G.Range, G.Spread);
+        gage.gageGasTank = Gauges("ShopGage_GasTank", infoWindow, G.GTVolume, G.GTWeight);
+        gage.gageDrone = Gauges("ShopGage_Drone", infoWindow, G.Repair);
+        gage.gageElecShocker = Gauges("ShopGage_ElecShocker", infoWindow, G.EPow, G.EAutoEmit);
+        shop.holdingValue = Display("Shop_Holding", infoWindow, UIDataDisplay.DataType.HoldingRepairKit);
+
+        // Three pages, found by name by ShopMgr.Start before the left menu hides all but the first.
+        GameObject weaponPage = global::Build.Obj("Page_ShopWeapon", root);
+        GameObject optionPage = global::Build.Obj("Page_ShopOption", root);
+        GameObject supplyPage = global::Build.Obj("Page_ShopSupply", root);
+        GameObject rightWps = global::Build.Obj("RightWPs", weaponPage);
+        GameObject leftWps = global::Build.Obj("LeftWPs", weaponPage);
+        GameObject gasTanks = global::Build.Obj("GasTank", optionPage);
+        GameObject drones = global::Build.Obj("Drone", optionPage);
+        GameObject shockers = global::Build.Obj("ElecShocker", optionPage);
+        GameObject supplies = global::Build.Obj("Supply", supplyPage);
+
+        ShopItems(rightWps, "Shop_RWp", ShopItemBtnCtrl.BtnType.RWP, Parts.Ids(robot.rWps));
+        ShopItems(leftWps, "Shop_LWp", ShopItemBtnCtrl.BtnType.LWP, Parts.Ids(robot.lWps));
+        ShopItems(gasTanks, "Shop_GasTank", ShopItemBtnCtrl.BtnType.GASTANK, Parts.Ids(robot.gasTanks));
+        ShopItems(drones, "Shop_Drone", ShopItemBtnCtrl.BtnType.DRONE, Parts.Ids(robot.drones));
+        int[] shockerIds = new int[robot.elecShockers.Length];
+        for (int i = 0; i < shockerIds.Length; i++) shockerIds[i] = robot.elecShockers[i].id;
+        ShopItems(shockers, "Shop_ElecShocker", ShopItemBtnCtrl.BtnType.ESHOCKER, shockerIds);
+        ShopItem(supplies, "Shop_Repair", ShopItemBtnCtrl.BtnType.REPAIR, 0);
+        ShopItem(supplies, "Shop_Refuel", ShopItemBtnCtrl.BtnType.REFUEL, 1);
+
+        // The left menus: each button shows one page of its box.
+        GameObject wpMenu = global::Build.Obj("Menu_ShopWeapon", root);
+        GameObject opMenu = global::Build.Obj("Menu_ShopOption", root);
+        shop.shopLeftWpBtns = new BtnShopLeftMenu[]
+        {
+            LeftMenu("Btn_ShopRightWp", wpMenu, BtnShopLeftMenu.BoxType.WEAPON, 0, rightWps),
+            LeftMenu("Btn_ShopLeftWp", wpMenu, BtnShopLeftMenu.BoxType.WEAPON, 1, leftWps)
+        };
+        shop.shopLeftOptionBtns = new BtnShopLeftMenu[]
+        {
+            LeftMenu("Btn_ShopGasTank", opMenu, BtnShopLeftMenu.BoxType.OPTION, 0, gasTanks),
+            LeftMenu("Btn_ShopDrone", opMenu, BtnShopLeftMenu.BoxType.OPTION, 1, drones),
+            LeftMenu("Btn_ShopElecShocker", opMenu, BtnShopLeftMenu.BoxType.OPTION, 2, shockers)
+        };
+
+        // The three main tabs.
+        ShopMainBtnCtrl main = global::Build.Add<ShopMainBtnCtrl>("Shop_MainBtns", root);
+        main.gameObject.AddComponent<Animator>();
+        main.weaponBtn = Btn("Btn_ShopWeapon", main.gameObject);
+        main.optionBtn = Btn("Btn_ShopOption", main.gameObject);
+        main.supplyBtn = Btn("Btn_ShopSupply", main.gameObject);
+        main.weaponMenuBox = wpMenu;
+        main.optionMenuBox = opMenu;
+        main.supplyMenuBox = global::Build.Obj("Menu_ShopSupply", root);
+        main.weaponPage = weaponPage;
+        main.optionPage = optionPage;
+        main.supplyPage = supplyPage;
+    }
+
+    static void ShopItems(GameObject parent, string prefix, ShopItemBtnCtrl.BtnType type, int[] ids)
+    {
+        for (int i = 0; i < ids.Length; i++) ShopItem(parent, prefix + "_" + ids[i], type, ids[i]);
+    }
+
+    static ShopItemBtnCtrl ShopItem(GameObject parent, string name, ShopItemBtnCtrl.BtnType type, int id)
+    {
+        Button button = Btn(name, parent);
+        ShopItemBtnCtrl item = button.gameObject.AddComponent<ShopItemBtnCtrl>();
+        item.id = id;
+        item.type = type;
+        Img("Image_item", button.gameObject);
+        item.itemName = Txt("Item_Name", button.gameObject);
+        item.itemCost = Txt("Item_Cost", button.gameObject);
+        item.unlockText = Txt("Item_Rank", button.gameObject);
+        return item;
+    }
+
+    static BtnShopLeftMenu LeftMenu(string name, GameObject parent, BtnShopLeftMenu.BoxType type, int index, GameObject page)
+    {
+        BtnShopLeftMenu btn = Btn(name, parent).gameObject.AddComponent<BtnShopLeftMenu>();
+        btn.type = type;
+        btn.btnIndex = index;
+        btn.page = page;
+        return btn;
+    }
+
+    // =================================================================================================================
+    // Small builders
+    // =================================================================================================================
+    /// <summary>
+    /// A UI object whose transform is a RectTransform, as Unity's `new GameObject(name, typeof(RectTransform))` makes it
+    /// (WorldMapMgr places its start marker from the spot's RectTransform).
+    /// </summary>
+    static GameObject UIObj(string name, GameObject parent)
+    {
+        GameObject go;
+        ConstructorInfo unity = typeof(GameObject).GetConstructor(new[] { typeof(string), typeof(Type[]) });
+        if (unity != null)
+            go = (GameObject)unity.Invoke(new object[] { name, new[] { typeof(RectTransform) } });
+        else
+        {
+            // The stand-in keeps this constructor internal for now.
+            ConstructorInfo inner = typeof(GameObject).GetConstructor(BindingFlags.Instance | BindingFlags.NonPublic, null,
+                new[] { typeof(string), typeof(Type) }, null);
+            go = (GameObject)inner.Invoke(new object[] { name, typeof(RectTransform) });
+        }
+        if (parent != null) go.transform.SetParent(parent.transform);
+        return go;
+    }
+
+    static Text Txt(string name, GameObject parent)
+    {
+        return global::Build.Add<Text>(name, parent);
+    }
+
+    static Image Img(string name, GameObject parent)
+    {
+        return global::Build.Add<Image>(name, parent);
+    }
+
+    /// <summary>
+    /// A button with its image and a label.
+    /// </summary>
+    static Button Btn(string name, GameObject parent)
+    {
+        GameObject go = global::Build.Obj(name, parent);
+        go.AddComponent<Image>();
+        Button button = go.AddComponent<Button>();
+        global::Build.Add<Text>("Label", go);
+        return button;
+    }
+
+    static AudioClip[] Clips(string name, int count)
+    {
+        AudioClip[] clips = new AudioClip[count];
+        for (int i = 0; i < count; i++) clips[i] = new AudioClip { name = name + i };
+        return clips;
+    }
+
+    static GameObject Page(string name, GameObject parent, bool infoPage)
+    {
+        GameObject page = global::Build.Obj(name, parent);
+        page.AddComponent<Image>();
+        if (infoPage) page.AddComponent<PartsInfPageCtrl>();
+        return page;
+    }
+
+    static PartsBtn[] PartsButtons(GameObject page, string prefix, PartsBtn.BtnType type, int[] ids)
+    {
+        PartsBtn[] btns = new PartsBtn[ids.Length];
+        for (int i = 0; i < ids.Length; i++) btns[i] = PartsButton(page, prefix + "_" + ids[i], type, ids[i]);
+        return btns;
+    }
+
+    /// <summary>
+    /// A garage part button with the children PartsBtn finds by name.
+    /// </summary>
+    static PartsBtn PartsButton(GameObject page, string name, PartsBtn.BtnType type, int id)
+    {
+        Button button = Btn(name, page);
+        GameObject go = button.gameObject;
+        global::Build.Add<Text>("EquipMark", go);
+        Img("Image_Lock", go);
+        Img("Image_New", go);
+        Img("Image_portrait", go);
+        PartsBtn btn = go.AddComponent<PartsBtn>();
+        btn.id = id;
+        btn.btnType = type;
+        btn.levelTitle = Txt("Level_Title", go);
+        btn.levelVal = Txt("Level_Val", go);
+        return btn;
+    }
+
+    static SelectBtn[] SelectButtons(GameObject page, string prefix, params BtnType[] types)
+    {
+        SelectBtn[] btns = new SelectBtn[types.Length];
+        for (int i = 0; i < types.Length; i++) btns[i] = SelectButton(prefix + "_" + types[i], page, types[i]);
+        Network(btns);
+        return btns;
+    }
+
+    static SelectBtn SelectButton(string name, GameObject parent, BtnType type)
+    {
+        SelectBtn btn = Btn(name, parent).gameObject.AddComponent<SelectBtn>();
+        btn.btnType = type;
+        return btn;
+    }
+
+    /// <summary>
+    /// Each select button of a group deselects the others.
+    /// </summary>
+    static void Network(params SelectBtn[] btns)
+    {
+        for (int i = 0; i < btns.Length; i++)
+        {
+            Button[] others = new Button[btns.Length - 1];
+            for (int j = 0, k = 0; j < btns.Length; j++)
+                if (j != i) others[k++] = btns[j].GetComponent<Button>();
+            btns[i].networkBtns = others;
+        }
+    }
+
+    static CategoryBtn Category(string name, GameObject parent, CategoryBtn.CategoryType type)
+    {
+        Button button = Btn(name, parent);
+        Img("Image_New", button.gameObject);
+        CategoryBtn btn = button.gameObject.AddComponent<CategoryBtn>();
+        btn.type = type;
+        return btn;
+    }
+
+    static UIDataDisplay Display(string name, GameObject parent, UIDataDisplay.DataType type)
+    {
+        Text text = Txt(name, parent);
+        UIDataDisplay display = text.gameObject.AddComponent<UIDataDisplay>();
+        display.textData = text;
+        display._dataType = type;
+        return display;
+    }
+
+    /// <summary>
+    /// An upgrade bar without an image: its level is all the jobs read (an image would need a sprite per level).
+    /// </summary>
+    static UpgradeBar Bar(string name, GameObject parent, StatasList stat)
+    {
+        UpgradeBar bar = global::Build.Add<UpgradeBar>(name, parent);
+        bar.statas = stat;
+        return bar;
+    }
+
+    static CoinBox Price(string name, GameObject parent, StatasList stat)
+    {
+        Text text = Txt(name, parent);
+        CoinBox box = text.gameObject.AddComponent<CoinBox>();
+        box.statas = stat;
+        box.coinDisp = text;
+        return box;
+    }
+
+    static ImageSwitchCtrl Switch(string name, GameObject parent)
+    {
+        Image img = Img(name, parent);
+        ImageSwitchCtrl sw = img.gameObject.AddComponent<ImageSwitchCtrl>();
+        sw.targetImg = img;
+        return sw;
+    }
+
+    static GameObject RuleLine(string name, GameObject parent)
+    {
+        GameObject line = global::Build.Obj(name, parent);
+        Txt(name + "_Text", line);
+        return line;
+    }
+
+    static BtnArenaLevel ArenaLevelBtn(string name, GameObject parent, BtnArenaLevel.ArenaLevel level)
+    {
+        Button button = Btn(name, parent);
+        GameObject best = global::Build.Obj("Group_Best", button.gameObject);
+        Txt("Val_bestRank", best);
+        GameObject chall = global::Build.Obj("Group_Challenge", button.gameObject);
+        Txt("Val_Challenge", chall);
+        BtnArenaLevel btn = button.gameObject.AddComponent<BtnArenaLevel>();
+        btn.level = level;
+        btn.textCLv = Txt("Text_CLv", button.gameObject);
+        return btn;
+    }
+
+    // Gauge types, shortened.
+    sealed class G
+    {
+        public const AbilityGageCtrl.GageType Pow = AbilityGageCtrl.GageType.Pow, Rate = AbilityGageCtrl.GageType.Rate,
+            Range = AbilityGageCtrl.GageType.Range, Cooling = AbilityGageCtrl.GageType.Cooling, Spread = AbilityGageCtrl.GageType.Spread,
+            Efficiency = AbilityGageCtrl.GageType.Efficiency, FTPow = AbilityGageCtrl.GageType.FTPow,
+            GTVolume = AbilityGageCtrl.GageType.GTVolume, GTWeight = AbilityGageCtrl.GageType.GTWeight,
+            Repair = AbilityGageCtrl.GageType.Repair, EPow = AbilityGageCtrl.GageType.EPow, EAutoEmit = AbilityGageCtrl.GageType.EAutoEmit,
+            SupplyRepair = AbilityGageCtrl.GageType.SupplyRepair, SupplyRefuel = AbilityGageCtrl.GageType.SupplyRefuel;
+    }
+
+    /// <summary>
+    /// A gauge group with one line per type, in order (line1, line2, ...).
+    /// </summary>
+    static WPUpgradeGageGroup Gauges(string name, GameObject parent, params AbilityGageCtrl.GageType[] types)
+    {
+        WPUpgradeGageGroup group = global::Build.Add<WPUpgradeGageGroup>(name, parent);
+        AbilityGageCtrl[] lines = new AbilityGageCtrl[types.Length];
+        for (int i = 0; i < types.Length; i++)
+        {
+            lines[i] = global::Build.Add<AbilityGageCtrl>("Line" + (i + 1) + "_" + types[i], group.gameObject);
+            lines[i].type = types[i];
+            lines[i].upGage = Img("UpGage", lines[i].gameObject);
+            lines[i].downGage = Img("DownGage", lines[i].gameObject);
+        }
+        if (lines.Length > 0) group.line1 = lines[0];
+        if (lines.Length > 1) group.line2 = lines[1];
+        if (lines.Length > 2) group.line3 = lines[2];
+        if (lines.Length > 3) group.line4 = lines[3];
+        if (lines.Length > 4) group.line5 = lines[4];
+        return group;
+    }
+
+    /// <summary>
+    /// Brick gauge for carried kits: enough bricks for the base amount plus three upgrades.
+    /// </summary>
+    static AbilityGageBricCtrl Bricks(string name, GameObject parent)
+    {
+        AbilityGageBricCtrl bricks = global::Build.Add<AbilityGageBricCtrl>(name, parent);
+        bricks.brics = new Image[8];
+        for (int i = 0; i < bricks.brics.Length; i++) bricks.brics[i] = Img("Brick" + (i + 1), bricks.gameObject);
+        return bricks;
+    }
+}
+
+/// <summary>
+/// The part prefabs RobotMgr holds: bodies, arms, legs, right guns, left throwers, gas tanks, drones, shockers and the two
+/// supply kits. Ids equal array indices (the garage indexes saved data by id), except left weapons, whose ids start at 10.
+/// Unlock levels 0..4 are the ranks R, C, B, A, S. Each prefab has the children the scripts find on it: a mesh renderer for
+/// PartsBody, accessory holders on bodies, weapon holders on arms, "PosFire" on weapons, a laser on drones.
+/// </summary>
+public static class Parts
+{
+    public static void Fill(RobotMgr robot)
+    {
+        //                 id  name                 unlock  hp def spd mag tmp pow rng dash
+        robot.Bodys = new GameObject[]
+        {
+            Body(0, "Core Standard",   0, 60, 30, 0, 30, 80),
+            Body(1, "Core Guard",      0, 70, 40, 0, 25, 75),
+            Body(2, "Core Magnet",     1, 65, 35, 0, 50, 85),
+            Body(3, "Core Heavy",      2, 90, 50, 0, 35, 90),
+            Body(4, "Core Frost",      3, 85, 55, 0, 45, 110),
+            Body(5, "Core Titan",      4, 110, 65, 0, 55, 120),
+        };
+        robot.Arms = new GameObject[]
+        {
+            Arm(0, "Arm Standard",     0, 20, 10, 5, 10),
+            Arm(1, "Arm Light",        0, 15, 8, 6, 14),
+            Arm(2, "Arm Striker",      1, 25, 12, 8, 12),
+            Arm(3, "Arm Sniper",       2, 25, 14, 8, 22),
+            Arm(4, "Arm Crusher",      3, 35, 20, 12, 16),
+            Arm(5, "Arm Titan",        4, 45, 25, 14, 20),
+        };
+        robot.Legs = new GameObject[]
+        {
+            Leg(0, "Leg Standard",     0, 20, 10, 50, 3),
+            Leg(1, "Leg Runner",       0, 15, 8, 60, 3),
+            Leg(2, "Leg Walker",       1, 30, 15, 55, 4),
+            Leg(3, "Leg Sprinter",     2, 25, 12, 70, 5),
+            Leg(4, "Leg Tank",         3, 45, 25, 50, 4),
+            Leg(5, "Leg Titan",        4, 50, 30, 65, 5),
+        };
+        //                  id  name               type       unlock cost  power rpm  range cool spread
+        robot.rWps = new GameObject[]
+        {
+            Gun(0, "Assault Rifle",    WpType.AR, 0, 0,    3f, 400f, 30f, 100f, 4f),
+            Gun(1, "Machine Gun",      WpType.MG, 0, 300,  2f, 700f, 25f, 80f, 8f),
+            Gun(2, "Shotgun",          WpType.SG, 1, 600,  6f, 120f, 15f, 120f, 30f),
+            Gun(3, "Heavy Rifle",      WpType.AR, 2, 1200, 5f, 450f, 40f, 130f, 3f),
+            Gun(4, "Heavy Machine Gun",WpType.MG, 3, 2000, 4f, 800f, 35f, 110f, 6f),
+        };
+        //                  id  name               type        unlock cost  power eff  range spread
+        robot.lWps = new GameObject[]
+        {
+            Thrower(10, "Flame Thrower",  WpType.FT,  0, 0,    2f, 100f, 8f, 20f),
+            Thrower(11, "Freeze Thrower", WpType.FzT, 0, 400,  1.5f, 110f, 8f, 20f),
+            Thrower(12, "Inferno",        WpType.FT,  2, 1500, 4f, 140f, 11f, 25f),
+        };
+        //                      id  name               unlock cost  volume weight
+        robot.gasTanks = new GameObject[]
+        {
+            GasTank(0, "Tank Standard",  0, 0,    80, 10, GasTankCtrl.TankType.SINGLE),
+            GasTank(1, "Tank Light",     0, 250,  60, 6, GasTankCtrl.TankType.SINGLE),
+            GasTank(2, "Tank Double",    1, 700,  140, 16, GasTankCtrl.TankType.DOUBLE),
+            GasTank(3, "Tank Large",     3, 1500, 180, 14, GasTankCtrl.TankType.SINGLE),
+        };
+        robot.drones = new GameObject[]
+        {
+            Drone(0, "Drone Standard", 0, 0,    2),
+            Drone(1, "Drone Medic",    1, 400,  4),
+            Drone(2, "Drone Surgeon",  3, 1200, 7),
+        };
+        robot.elecShockers = new ElecShockerCtrl[]
+        {
+            Shocker(0, "Shocker Standard", 0, 0,    10, 50),
+            Shocker(1, "Shocker Strong",   1, 350,  16, 70),
+            Shocker(2, "Shocker Storm",    3, 1100, 24, 100),
+        };
+        robot.supplyRepair = Kit("Repair Kit", 100, 30, 1);
+        robot.supplyRefuel = Kit("Refuel Kit", 100, 30, 1);
+    }
+
+    public static int[] Ids(GameObject[] prefabs)
+    {
+        int[] ids = new int[prefabs.Length];
+        for (int i = 0; i < prefabs.Length; i++)
+        {
+            ItemPartsInfo part = prefabs[i].GetComponent<ItemPartsInfo>();
+            WPSystem wp = prefabs[i].GetComponent<WPSystem>();
+            GasTankCtrl tank = prefabs[i].GetComponent<GasTankCtrl>();
+            DroneCtrl drone = prefabs[i].GetComponent<DroneCtrl>();
+            ids[i] = part != null ? part.id : wp != null ? wp.id : tank != null ? tank.id : drone.id;
+        }
+        return ids;
+    }
+
+    /// <summary>
+    /// A part root with an Animator (the robot's part animators), PartsBody and a mesh to colour.
+    /// </summary>
+    static GameObject Shell(string name)
+    {
+        GameObject root = EngineHost.Prefab(name);
+        root.AddComponent<Animator>();
+        GameObject mesh = global::Build.Obj("Mesh", root);
+        mesh.AddComponent<MeshRenderer>();
+        PartsBody parts = root.AddComponent<PartsBody>();
+        parts.skin = mesh;
+        return root;
+    }
+
+    static ItemPartsInfo Info(GameObject root, int id, string name, int unlock, ItemPartsInfo.PartsType type)
+    {
+        ItemPartsInfo info = root.AddComponent<ItemPartsInfo>();
+        info.id = id;
+        info.name = name;
+        info.unlockLevel = unlock;
+        info.getting = id == 0;
+        info.partsType = type;
+        return info;
+    }
+
+    static GameObject Body(int id, string name, int unlock, int hp, int def, int spd, int mag, int temp)
+    {
+        GameObject root = Shell("Body_" + id);
+        ItemPartsInfo info = Info(root, id, name, unlock, ItemPartsInfo.PartsType.BODY);
+        info.beginHp = hp;
+        info.beginDef = def;
+        info.beginMagnet = mag;
+        info.beginTemp = temp;
+        GameObject spine = global::Build.Obj("b_Spine1", root);
+        global::Build.Obj("GasTankHolder1", spine);
+        global::Build.Obj("GasTankHolder2", spine);
+        global::Build.Obj("DroneHolder1", root);
+        global::Build.Obj("DroneHolder2", root);
+        return root;
+    }
+
+    static GameObject Arm(int id, string name, int unlock, int hp, int def, int pow, int range)
+    {
+        GameObject root = Shell("Arm_" + id);
+        ItemPartsInfo info = Info(root, id, name, unlock, ItemPartsInfo.PartsType.ARM);
+        info.beginHp = hp;
+        info.beginDef = def;
+        info.beginPower = pow;
+        info.beginRange = range;
+        global::Build.Obj("RHolder", root);
+        global::Build.Obj("LHolder", root);
+        return root;
+    }
+
+    static GameObject Leg(int id, string name, int unlock, int hp, int def, int speed, int dash)
+    {
+        GameObject root = Shell("Leg_" + id);
+        ItemPartsInfo info = Info(root, id, name, unlock, ItemPartsInfo.PartsType.LEG);
+        info.beginHp = hp;
+        info.beginDef = def;
+        info.beginSpeed = speed;
+        info.beginDash = dash;
+        return root;
+    }
+
+    static void Weapon(WPSystem wp, int id, string name, WpType type, WpPos pos, int unlock, int cost, float power, float range, float spread)
+    {
+        wp.id = id;
+        wp.name = name;
+        wp.gunType = type;
+        wp.wpPos = pos;
+        wp.unlockLevel = unlock;
+        wp.getting = cost == 0;
+        wp.shopCost = cost;
+        wp.power = power;
+        wp.shootingRange = range;
+        wp.spread = spread;
+        global::Build.Obj("PosFire", wp.gameObject);
+    }
+
+    static GameObject Gun(int id, string name, WpType type, int unlock, int cost, float power, float rpm, float range, float cooling, float spread)
+    {
+        GameObject root = Shell("RWp_" + id);
+        root.AddComponent<AudioSource>();
+        WPTypeGun gun = root.AddComponent<WPTypeGun>();
+        Weapon(gun, id, name, type, WpPos.RIGHT, unlock, cost, power, range, spread);
+        gun.rpm = rpm;
+        gun.cooling = cooling;
+        return root;
+    }
+
+    static GameObject Thrower(int id, string name, WpType type, int unlock, int cost, float power, float efficiency, float range, float spread)
+    {
+        GameObject root = Shell("LWp_" + id);
+        root.AddComponent<AudioSource>();
+        WPTypeThrower thrower = root.AddComponent<WPTypeThrower>();
+        Weapon(thrower, id, name, type, WpPos.LEFT, unlock, cost, power, range, spread);
+        thrower.efficiency = efficiency;
+        return root;
+    }
+
+    static GameObject GasTank(int id, string name, int unlock, int cost, int volume, int weight, GasTankCtrl.TankType type)
+    {
+        GameObject root = Shell("GasTank_" + id);
+        GasTankCtrl tank = root.AddComponent<GasTankCtrl>();
+        tank.id = id;
+        tank.name = name;
+        tank.unlockLevel = unlock;
+        tank.getting = id == 0;
+        tank.shopCost = cost;
+        tank.volume = volume;
+        tank.weight = weight;
+        tank.type = type;
+        tank.root2 = global::Build.Obj("Root2", root).transform;
+        return root;
+    }
+
+    /// <summary>
+    /// A drone, named after itself (the scripts show the object's name). Its laser sits five levels below the robot:
+    /// robot / body / DroneHolder1 / drone / Drone_Body / DroneLaser.
+    /// </summary>
+    static GameObject Drone(int id, string name, int unlock, int cost, int repair)
+    {
+        GameObject root = Shell(name);
+        DroneCtrl drone = root.AddComponent<DroneCtrl>();
+        drone.id = id;
+        drone.unlockLevel = unlock;
+        drone.getting = id == 0;
+        drone.shopCost = cost;
+        drone.repairAbility = repair;
+        GameObject bodyObj = global::Build.Obj("Drone_Body", root);
+        GameObject laser = global::Build.Obj("DroneLaser", bodyObj);
+        laser.AddComponent<LineRenderer>();
+        laser.AddComponent<DroneLaser>();
+        return root;
+    }
+
+    /// <summary>
+    /// A shocker, named after itself, with the effect the robot copies onto its spine.
+    /// </summary>
+    static ElecShockerCtrl Shocker(int id, string name, int unlock, int cost, int power, int autoEmit)
+    {
+        GameObject root = EngineHost.Prefab(name);
+        ElecShockerCtrl shocker = root.AddComponent<ElecShockerCtrl>();
+        shocker.id = id;
+        shocker.unlockLevel = unlock;
+        shocker.getting = id == 0;
+        shocker.shopCost = cost;
+        shocker.power = power;
+        shocker.autoEmit = autoEmit;
+        shocker.elecEffect = global::Build.Add<ParticleSystem>("ElecEffect", root);
+        return shocker;
+    }
+
+    static RepairCtrl Kit(string name, int cost, int ability, int carry)
+    {
+        RepairCtrl kit = EngineHost.Prefab(name).AddComponent<RepairCtrl>();
+        kit.name = name;
+        kit.shopCost = cost;
+        kit.repairAbility = ability;
+        kit.carryAmount = carry;
+        return kit;
     }
 }
