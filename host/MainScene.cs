@@ -768,21 +768,22 @@ public static class Parts
             Leg(4, "Leg Tank",         3, 45, 25, 50, 4),
             Leg(5, "Leg Titan",        4, 50, 30, 65, 5),
         };
-        //                  id  name               type       unlock cost  power rpm  range cool spread
+        // Ranges are in weapon units (x0.2 = world units, plus the arm's range for guns).
+        //                  id  name               type       unlock cost  power rpm  range cool spread recoil
         robot.rWps = new GameObject[]
         {
-            Gun(0, "Assault Rifle",    WpType.AR, 0, 0,    3f, 400f, 30f, 100f, 4f),
-            Gun(1, "Machine Gun",      WpType.MG, 0, 300,  2f, 700f, 25f, 80f, 8f),
-            Gun(2, "Shotgun",          WpType.SG, 1, 600,  6f, 120f, 15f, 120f, 30f),
-            Gun(3, "Heavy Rifle",      WpType.AR, 2, 1200, 5f, 450f, 40f, 130f, 3f),
-            Gun(4, "Heavy Machine Gun",WpType.MG, 3, 2000, 4f, 800f, 35f, 110f, 6f),
+            Gun(0, "Assault Rifle",    WpType.AR, 0, 0,    3f, 400f, 30f, 100f, 4f, 0.2f),
+            Gun(1, "Machine Gun",      WpType.MG, 0, 300,  2f, 700f, 25f, 80f, 8f, 0.3f),
+            Gun(2, "Shotgun",          WpType.SG, 1, 600,  6f, 120f, 15f, 120f, 30f, 0.6f),
+            Gun(3, "Heavy Rifle",      WpType.AR, 2, 1200, 5f, 450f, 40f, 130f, 3f, 0.3f),
+            Gun(4, "Heavy Machine Gun",WpType.MG, 3, 2000, 4f, 800f, 35f, 110f, 6f, 0.4f),
         };
-        //                  id  name               type        unlock cost  power eff  range spread
+        //                  id  name               type        unlock cost  power eff  range spread conduction
         robot.lWps = new GameObject[]
         {
-            Thrower(10, "Flame Thrower",  WpType.FT,  0, 0,    2f, 100f, 8f, 20f),
-            Thrower(11, "Freeze Thrower", WpType.FzT, 0, 400,  1.5f, 110f, 8f, 20f),
-            Thrower(12, "Inferno",        WpType.FT,  2, 1500, 4f, 140f, 11f, 25f),
+            Thrower(10, "Flame Thrower",  WpType.FT,  0, 0,    2f, 100f, 25f, 20f, 30f),
+            Thrower(11, "Freeze Thrower", WpType.FzT, 0, 400,  1.5f, 110f, 25f, 20f, 30f),
+            Thrower(12, "Inferno",        WpType.FT,  2, 1500, 4f, 140f, 32f, 25f, 50f),
         };
         //                      id  name               unlock cost  volume weight
         robot.gasTanks = new GameObject[]
@@ -902,7 +903,10 @@ public static class Parts
         global::Build.Obj("PosFire", wp.gameObject);
     }
 
-    static GameObject Gun(int id, string name, WpType type, int unlock, int cost, float power, float rpm, float range, float cooling, float spread)
+    /// <summary>
+    /// A right gun: muzzle "PosFire", shell port "PosShell" and a trail effect.
+    /// </summary>
+    static GameObject Gun(int id, string name, WpType type, int unlock, int cost, float power, float rpm, float range, float cooling, float spread, float recoil)
     {
         GameObject root = Shell("RWp_" + id);
         root.AddComponent<AudioSource>();
@@ -910,16 +914,24 @@ public static class Parts
         Weapon(gun, id, name, type, WpPos.RIGHT, unlock, cost, power, range, spread);
         gun.rpm = rpm;
         gun.cooling = cooling;
+        gun.recoil = recoil;
+        global::Build.Obj("PosShell", root);
+        global::Build.Add<ParticleSystem>("TrailEffect", root.transform.Find("PosFire").gameObject);
         return root;
     }
 
-    static GameObject Thrower(int id, string name, WpType type, int unlock, int cost, float power, float efficiency, float range, float spread)
+    /// <summary>
+    /// A left thrower: nozzle "PosFire" with its flame (or frost) effect, and its own sound.
+    /// </summary>
+    static GameObject Thrower(int id, string name, WpType type, int unlock, int cost, float power, float efficiency, float range, float spread, float conduction)
     {
         GameObject root = Shell("LWp_" + id);
         root.AddComponent<AudioSource>();
         WPTypeThrower thrower = root.AddComponent<WPTypeThrower>();
         Weapon(thrower, id, name, type, WpPos.LEFT, unlock, cost, power, range, spread);
         thrower.efficiency = efficiency;
+        thrower.conduction = conduction;
+        global::Build.Add<ParticleSystem>("ThrowEffect", root.transform.Find("PosFire").gameObject);
         return root;
     }
 
