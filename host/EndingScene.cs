@@ -8,8 +8,8 @@ public static class EndingScene
     public static void Build()
     {
         // LanguageCtrl first: its Start sets the instance that EndingCtrl uses 0.1 s after its own Start.
-        LanguageCtrl language = global::Build.Add<LanguageCtrl>("LanguageCtrl");
-        GameObject credits = global::Build.Obj("Canvas_Ending");
+        LanguageCtrl language = Make.Add<LanguageCtrl>("LanguageCtrl");
+        GameObject credits = Make.Obj("Canvas_Ending");
         language.scroll1 = Txt("Scroll01", credits);
         language.scroll2 = Txt("Scroll02", credits);
         language.scroll3 = Txt("Scroll03", credits);
@@ -25,19 +25,19 @@ public static class EndingScene
         language.scroll13 = Txt("Scroll13", credits);
 
         // The cutscene robot: skinned parts and a rigid one; the pilot: one skinned mesh.
-        GameObject robot = global::Build.Obj("RobotCutScene");
-        global::Build.Add<SkinnedMeshRenderer>("Robot_Body", robot);
-        global::Build.Add<SkinnedMeshRenderer>("Robot_Legs", robot);
-        global::Build.Add<MeshRenderer>("Robot_Weapon", robot);
-        GameObject pilot = global::Build.Obj("Pilot");
-        global::Build.Add<SkinnedMeshRenderer>("Pilot_Mesh", pilot);
+        GameObject robot = Make.Obj("RobotCutScene");
+        Make.Add<SkinnedMeshRenderer>("Robot_Body", robot);
+        Make.Add<SkinnedMeshRenderer>("Robot_Legs", robot);
+        Make.Add<MeshRenderer>("Robot_Weapon", robot);
+        GameObject pilot = Make.Obj("Pilot");
+        Make.Add<SkinnedMeshRenderer>("Pilot_Mesh", pilot);
 
-        EndingCtrl ending = global::Build.Add<EndingCtrl>("EndingCtrl");
-        ending.fadeAnim = global::Build.Add<Animator>("Image_Fade", credits);
+        EndingCtrl ending = Make.Add<EndingCtrl>("EndingCtrl");
+        ending.fadeAnim = Make.Add<Animator>("Image_Fade", credits);
     }
 
     static Text Txt(string name, GameObject parent)
     {
-        return global::Build.Add<Text>(name, parent);
+        return Make.Add<Text>(name, parent);
     }
 }

@@ -9,7 +9,6 @@
 // keep them: as in Unity, only root objects are kept, and every visit to Main gets a fresh menu.
 using System;
 using System.IO;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -20,14 +19,14 @@ public static class MainScene
     public static void Build()
     {
         // ---- persistent managers -------------------------------------------------------------------------------
-        GameObject gameMgrObj = global::Build.Obj("GameMgr");
+        GameObject gameMgrObj = Make.Obj("GameMgr");
         GameMgr gameMgr = gameMgrObj.AddComponent<GameMgr>();
         gameMgrObj.AddComponent<ObjectPool>();
         gameMgr.stages = Stages();
         // The scripts never set firstStart: the scene does, on the first launch only (no save file yet).
         gameMgr.firstStart = !File.Exists(Application.persistentDataPath + "/acData.dat");
 
-        GameObject robotObj = global::Build.Obj("RobotManager");
+        GameObject robotObj = Make.Obj("RobotManager");
         RobotMgr robotMgr = robotObj.AddComponent<RobotMgr>();
         robotObj.AddComponent<InBattleUpgradeMgr>();
         Parts.Fill(robotMgr);
@@ -38,7 +37,7 @@ public static class MainScene
         robotMgr.aCutoff = 28f;
         robotMgr.sCutoff = 38f;
 
-        GameObject soundObj = global::Build.Obj("SoundMgr");
+        GameObject soundObj = Make.Obj("SoundMgr");
         soundObj.AddComponent<AudioSource>();
         MainSoundManager sound = soundObj.AddComponent<MainSoundManager>();
         sound.buttonSfxs = Clips("buttonSfx", 4);
@@ -48,27 +47,27 @@ public static class MainScene
         sound.burningSfxs = Clips("burningSfx", 2);
 
         // ---- menu managers ---------------------------------------------------------------------------------------
-        GameObject canvas = global::Build.Obj("Canvas_Main");
+        GameObject canvas = Make.Obj("Canvas_Main");
 
-        LanguageCtrl language = global::Build.Add<LanguageCtrl>("LanguageCtrl", canvas);
+        LanguageCtrl language = Make.Add<LanguageCtrl>("LanguageCtrl", canvas);
         language.langBtns = new Image[]
         {
             Img("Btn_Eng", language.gameObject), Img("Btn_Kor", language.gameObject),
             Img("Btn_Jap", language.gameObject), Img("Btn_Rus", language.gameObject)
         };
 
-        GarageUIMgr garage = global::Build.Add<GarageUIMgr>("GarageUIManager", canvas);
-        ShopMgr shop = global::Build.Add<ShopMgr>("ShopUIManager", canvas);
+        GarageUIMgr garage = Make.Add<GarageUIMgr>("GarageUIManager", canvas);
+        ShopMgr shop = Make.Add<ShopMgr>("ShopUIManager", canvas);
 
         // The arena window: its buttons start before TitleUIMgr.Start hides the window and before WorldMapMgr writes
         // the best wave into the first one.
-        GameObject arenaWindow = global::Build.Obj("ArenaWindow", canvas);
+        GameObject arenaWindow = Make.Obj("ArenaWindow", canvas);
         arenaWindow.AddComponent<Animator>();
         BtnArenaLevel arenaC = ArenaLevelBtn("Btn_ArenaC", arenaWindow, BtnArenaLevel.ArenaLevel.C);
         BtnArenaLevel arenaB = ArenaLevelBtn("Btn_ArenaB", arenaWindow, BtnArenaLevel.ArenaLevel.B);
         BtnArenaLevel arenaA = ArenaLevelBtn("Btn_ArenaA", arenaWindow, BtnArenaLevel.ArenaLevel.A);
 
-        GameObject title = global::Build.Obj("TitleUIManager", canvas);
+        GameObject title = Make.Obj("TitleUIManager", canvas);
         UIDataMgr uiData = title.AddComponent<UIDataMgr>();
         TitleUIMgr titleUI = title.AddComponent<TitleUIMgr>();
         FactoryUIMgr factory = title.AddComponent<FactoryUIMgr>();
@@ -78,16 +77,16 @@ public static class MainScene
         WorldMapMgr worldMap = title.AddComponent<WorldMapMgr>();
 
         // ---- title and plus windows ------------------------------------------------------------------------------
-        GameObject arenaFade = global::Build.Obj("Image_ArenaFade", canvas);
+        GameObject arenaFade = Make.Obj("Image_ArenaFade", canvas);
         arenaFade.AddComponent<Image>();
         Img("Image_ArenaFade1", arenaFade);
         Img("Image_ArenaFade2", arenaFade);
-        global::Build.Add<Animator>("Group_BuyWindow", canvas);
+        Make.Add<Animator>("Group_BuyWindow", canvas);
         Img("Image_buyImg", canvas);
-        global::Build.Add<Animator>("Image_adsMessage", canvas);
+        Make.Add<Animator>("Image_adsMessage", canvas);
 
-        titleUI.titleParticles = new ParticleSystem[] { global::Build.Add<ParticleSystem>("Particle_Title", canvas) };
-        titleUI.logBookCtrl = global::Build.Add<LogbookCtrl>("Logbook", canvas);
+        titleUI.titleParticles = new ParticleSystem[] { Make.Add<ParticleSystem>("Particle_Title", canvas) };
+        titleUI.logBookCtrl = Make.Add<LogbookCtrl>("Logbook", canvas);
 
         itemBuy.plusCoin1 = 100;
         itemBuy.plusCoin2 = 1000;
@@ -105,7 +104,7 @@ public static class MainScene
         arena.btnCkBtn2 = Btn("Btn_ArenaCheck2", arenaWindow);
 
         // ---- briefing room ---------------------------------------------------------------------------------------
-        GameObject brief = global::Build.Obj("BriefingRoom", canvas);
+        GameObject brief = Make.Obj("BriefingRoom", canvas);
         SelectBtn diffEasy = SelectButton("Btn_DiffEasy", brief, BtnType.NULL);
         SelectBtn diffNormal = SelectButton("Btn_DiffNormal", brief, BtnType.NULL);
         SelectBtn diffHard = SelectButton("Btn_DiffHard", brief, BtnType.NULL);
@@ -123,9 +122,9 @@ public static class MainScene
         briefing.rewardDisp2 = Txt("Brief_RewardCleared", brief);
 
         // ---- factory ---------------------------------------------------------------------------------------------
-        GameObject factoryRoom = global::Build.Obj("Factory", canvas);
-        Camera factoryCam = global::Build.Add<Camera>("Camera_Factory", factoryRoom);
-        Camera factoryCamResult = global::Build.Add<Camera>("Camera_FactoryResult", factoryRoom);
+        GameObject factoryRoom = Make.Obj("Factory", canvas);
+        Camera factoryCam = Make.Add<Camera>("Camera_Factory", factoryRoom);
+        Camera factoryCamResult = Make.Add<Camera>("Camera_FactoryResult", factoryRoom);
         factory.factoryCam = factoryCam;
         factory.factoryCamResult = factoryCamResult;
         titleUI.factoryCam = factoryCam;
@@ -133,16 +132,16 @@ public static class MainScene
         factory.coreMakeBtn = Btn("Btn_MakeCore", factoryRoom);
         factory.armMakeBtn = Btn("Btn_MakeArm", factoryRoom);
         factory.legMakeBtn = Btn("Btn_MakeLeg", factoryRoom);
-        factory.madeParts = global::Build.Obj("MadeParts", factoryRoom);
+        factory.madeParts = Make.Obj("MadeParts", factoryRoom);
         factory.costText = Txt("Factory_Cost", factoryRoom);
         factory.costText2 = Txt("Factory_Cost2", factoryRoom);
         factory.factoryMessage = Txt("Factory_Message", factoryRoom);
-        FactoryRobot factoryRobot = global::Build.Add<FactoryRobot>("FactoryRobot", factoryRoom);
+        FactoryRobot factoryRobot = Make.Add<FactoryRobot>("FactoryRobot", factoryRoom);
         factory.factoryRobotAnim = factoryRobot.gameObject.AddComponent<Animator>();
-        FactoryFadeImage factoryFade = global::Build.Add<FactoryFadeImage>("FactoryFadeImage", factoryRoom);
+        FactoryFadeImage factoryFade = Make.Add<FactoryFadeImage>("FactoryFadeImage", factoryRoom);
         factoryFade.factoryUIMgr = factory;
         factoryFade.factoryCamResult = factoryCamResult;
-        global::Build.Obj("COINBox_Group", factoryRoom);
+        Make.Obj("COINBox_Group", factoryRoom);
 
         // ---- garage ----------------------------------------------------------------------------------------------
         BuildGarage(garage, uiData, titleUI, canvas, robotMgr);
@@ -151,7 +150,7 @@ public static class MainScene
         BuildShop(shop, canvas, robotMgr);
 
         // ---- world map -------------------------------------------------------------------------------------------
-        GameObject map = global::Build.Obj("WorldMap", canvas);
+        GameObject map = Make.Obj("WorldMap", canvas);
         worldMap.spots = new BtnSpotPoint[SpotCount];
         for (int i = 0; i < SpotCount; i++)
         {
@@ -167,10 +166,10 @@ public static class MainScene
         worldMap.countDownText = Txt("Map_BatteryCountDown", map);
         worldMap.massageText = Txt("Cloud_Message", map);
 
-        WorldMapBtnCtrl garageBtn = global::Build.Add<WorldMapBtnCtrl>("Btn_Garage", map);
+        WorldMapBtnCtrl garageBtn = Make.Add<WorldMapBtnCtrl>("Btn_Garage", map);
         garageBtn.btnType = WorldMapBtnCtrl.BtnType.GARAGE;
         garageBtn.categoryBtns = new CategoryBtn[] { garage.coreBtn, garage.armBtn, garage.legBtn, garage.wpBtn, garage.gtBtn, garage.etcBtn, garage.supplyBtn };
-        WorldMapBtnCtrl factoryBtn = global::Build.Add<WorldMapBtnCtrl>("Btn_Factory", map);
+        WorldMapBtnCtrl factoryBtn = Make.Add<WorldMapBtnCtrl>("Btn_Factory", map);
         factoryBtn.btnType = WorldMapBtnCtrl.BtnType.FACTORY;
 
         uiData.worldMapCoinVal = Txt("Map_Coin", map);
@@ -180,9 +179,9 @@ public static class MainScene
 
         // ---- the rest: sound button, ads, screenshot -------------------------------------------------------------
         Btn("Btn_Sound", canvas).gameObject.AddComponent<SoundBtnCtrl>();
-        global::Build.Add<UnityAdsHelper>("UnityAdsHelper", canvas);
-        ScreenShotCtrl shot = global::Build.Add<ScreenShotCtrl>("ScreenShot", canvas);
-        shot.myCamera = global::Build.Add<Camera>("Camera_ScreenShot", shot.gameObject);
+        Make.Add<UnityAdsHelper>("UnityAdsHelper", canvas);
+        ScreenShotCtrl shot = Make.Add<ScreenShotCtrl>("ScreenShot", canvas);
+        shot.myCamera = Make.Add<Camera>("Camera_ScreenShot", shot.gameObject);
     }
 
     // =================================================================================================================
@@ -209,7 +208,7 @@ public static class MainScene
     // =================================================================================================================
     static void BuildGarage(GarageUIMgr garage, UIDataMgr ui, TitleUIMgr titleUI, GameObject canvas, RobotMgr robot)
     {
-        GameObject root = global::Build.Obj("Garage", canvas);
+        GameObject root = Make.Obj("Garage", canvas);
 
         // Pages: all start active, so every button wakes; the category buttons switch them later.
         garage.imgBodyPage = Page("Page_Body", root, true);
@@ -245,7 +244,7 @@ public static class MainScene
         garage.refuelStatasBtn = SelectButtons(garage.imgSupplyPage, "Btn_RefuelStat", BtnType.RefuelAblity, BtnType.RefuelCarry);
 
         // Category buttons.
-        GameObject categories = global::Build.Obj("Group_Category", root);
+        GameObject categories = Make.Obj("Group_Category", root);
         garage.coreBtn = Category("Btn_CatCore", categories, CategoryBtn.CategoryType.CORE);
         garage.armBtn = Category("Btn_CatArm", categories, CategoryBtn.CategoryType.ARM);
         garage.legBtn = Category("Btn_CatLeg", categories, CategoryBtn.CategoryType.LEG);
@@ -263,7 +262,7 @@ public static class MainScene
         }
 
         // Weapon, tank, drone, shocker and kit gauges.
-        GarageWPGageCtrl gauges = global::Build.Add<GarageWPGageCtrl>("Garage_WPGage", root);
+        GarageWPGageCtrl gauges = Make.Add<GarageWPGageCtrl>("Garage_WPGage", root);
         garage.wpGageCtrl = gauges;
         gauges.infoARCurrent = Gauges("Gage_AR", gauges.gameObject, G.Pow, G.Rate, G.Range, G.Cooling);
         gauges.infoMGCurrent = Gauges("Gage_MG", gauges.gameObject, G.Pow, G.Rate, G.Range, G.Cooling);
@@ -279,13 +278,13 @@ public static class MainScene
         gauges.infoRefuel.brickLine1 = Bricks("Bricks_Refuel", gauges.infoRefuel.gameObject);
 
         // The turntable with the garage robot on it (tagged PLAYER: RobotMgr swaps its parts on every preview).
-        GameObject turnTable = global::Build.Obj("Garage_TurnTable", root);
+        GameObject turnTable = Make.Obj("Garage_TurnTable", root);
         garage.turnTableCtrl = turnTable.AddComponent<RotateRobot>();
-        Camera garageCam = global::Build.Add<Camera>("Camera_Garage", root);
+        Camera garageCam = Make.Add<Camera>("Camera_Garage", root);
         garageCam.enabled = false;
         garage.turnTableCtrl.cam = garageCam;
         titleUI.garageCam = garageCam;
-        GameObject robotObj = global::Build.Obj("GarageRobot", turnTable, "PLAYER");
+        GameObject robotObj = Make.Obj("GarageRobot", turnTable, "PLAYER");
         robotObj.layer = LayerMask.NameToLayer("PLAYER");
         robotObj.AddComponent<Animator>();
         robotObj.AddComponent<AudioSource>();
@@ -294,7 +293,7 @@ public static class MainScene
         robotObj.AddComponent<PlayerWPCtrl>();
 
         // The data displays of the garage (UIDataMgr), each one a text that shows its own value.
-        GameObject info = global::Build.Obj("Garage_Info", root);
+        GameObject info = Make.Obj("Garage_Info", root);
         ui.garageCoin = Display("Garage_Coin", info, UIDataDisplay.DataType.COIN);
         ui.factoryCoin = Display("Factory_Coin", info, UIDataDisplay.DataType.COIN);
 
@@ -365,7 +364,7 @@ public static class MainScene
         ui.usedRateData = Display("Data_UsedRate", info, UIDataDisplay.DataType.USEDRATE);
 
         // The robot's totals and the preview differences, with their high/low arrows.
-        GameObject totals = global::Build.Obj("Garage_Totals", root);
+        GameObject totals = Make.Obj("Garage_Totals", root);
         ui.totalHp = Txt("Total_Hp", totals);
         ui.totalDef = Txt("Total_Def", totals);
         ui.totalSpeed = Txt("Total_Speed", totals);
@@ -394,11 +393,11 @@ public static class MainScene
         ui.highLowArrows = new HighLowArrow[arrowTypes.Length];
         for (int i = 0; i < arrowTypes.Length; i++)
         {
-            HighLowArrow arrow = global::Build.Add<HighLowArrow>("Arrow_" + arrowTypes[i], totals);
+            HighLowArrow arrow = Make.Add<HighLowArrow>("Arrow_" + arrowTypes[i], totals);
             arrow.hlArrowType = arrowTypes[i];
-            arrow.lowArrow = global::Build.Obj("Low", arrow.gameObject);
-            arrow.sameArrow = global::Build.Obj("Same", arrow.gameObject);
-            arrow.highArrow = global::Build.Obj("High", arrow.gameObject);
+            arrow.lowArrow = Make.Obj("Low", arrow.gameObject);
+            arrow.sameArrow = Make.Obj("Same", arrow.gameObject);
+            arrow.highArrow = Make.Obj("High", arrow.gameObject);
             ui.highLowArrows[i] = arrow;
         }
     }
@@ -408,7 +407,7 @@ public static class MainScene
     // =================================================================================================================
     static void BuildShop(ShopMgr shop, GameObject canvas, RobotMgr robot)
     {
-        GameObject root = global::Build.Obj("Shop", canvas);
+        GameObject root = Make.Obj("Shop", canvas);
         shop.valCoin = Txt("Shop_Coin", root);
         shop.infoName = Txt("Shop_InfoName", root);
         shop.infoLv = Txt("Shop_InfoLevel", root);
@@ -417,7 +416,7 @@ public static class MainScene
         shop.itemInfo = Txt("Shop_ItemInfo", root);
 
         // The item window; ShopMgr.Awake takes its gauge controller and hides it.
-        GameObject infoWindow = global::Build.Obj("Shop_InfoWindow", root);
+        GameObject infoWindow = Make.Obj("Shop_InfoWindow", root);
         shop.infoWindow = infoWindow;
         ShopGageCtrl gage = infoWindow.AddComponent<ShopGageCtrl>();
         gage.gageRWP = Gauges("ShopGage_RWp", infoWindow, G.Pow, G.Rate, G.Range, G.Cooling, G.Spread);
@@ -428,15 +427,15 @@ public static class MainScene
         shop.holdingValue = Display("Shop_Holding", infoWindow, UIDataDisplay.DataType.HoldingRepairKit);
 
         // Three pages, found by name by ShopMgr.Start before the left menu hides all but the first.
-        GameObject weaponPage = global::Build.Obj("Page_ShopWeapon", root);
-        GameObject optionPage = global::Build.Obj("Page_ShopOption", root);
-        GameObject supplyPage = global::Build.Obj("Page_ShopSupply", root);
-        GameObject rightWps = global::Build.Obj("RightWPs", weaponPage);
-        GameObject leftWps = global::Build.Obj("LeftWPs", weaponPage);
-        GameObject gasTanks = global::Build.Obj("GasTank", optionPage);
-        GameObject drones = global::Build.Obj("Drone", optionPage);
-        GameObject shockers = global::Build.Obj("ElecShocker", optionPage);
-        GameObject supplies = global::Build.Obj("Supply", supplyPage);
+        GameObject weaponPage = Make.Obj("Page_ShopWeapon", root);
+        GameObject optionPage = Make.Obj("Page_ShopOption", root);
+        GameObject supplyPage = Make.Obj("Page_ShopSupply", root);
+        GameObject rightWps = Make.Obj("RightWPs", weaponPage);
+        GameObject leftWps = Make.Obj("LeftWPs", weaponPage);
+        GameObject gasTanks = Make.Obj("GasTank", optionPage);
+        GameObject drones = Make.Obj("Drone", optionPage);
+        GameObject shockers = Make.Obj("ElecShocker", optionPage);
+        GameObject supplies = Make.Obj("Supply", supplyPage);
 
         ShopItems(rightWps, "Shop_RWp", ShopItemBtnCtrl.BtnType.RWP, Parts.Ids(robot.rWps));
         ShopItems(leftWps, "Shop_LWp", ShopItemBtnCtrl.BtnType.LWP, Parts.Ids(robot.lWps));
@@ -449,8 +448,8 @@ public static class MainScene
         ShopItem(supplies, "Shop_Refuel", ShopItemBtnCtrl.BtnType.REFUEL, 1);
 
         // The left menus: each button shows one page of its box.
-        GameObject wpMenu = global::Build.Obj("Menu_ShopWeapon", root);
-        GameObject opMenu = global::Build.Obj("Menu_ShopOption", root);
+        GameObject wpMenu = Make.Obj("Menu_ShopWeapon", root);
+        GameObject opMenu = Make.Obj("Menu_ShopOption", root);
         shop.shopLeftWpBtns = new BtnShopLeftMenu[]
         {
             LeftMenu("Btn_ShopRightWp", wpMenu, BtnShopLeftMenu.BoxType.WEAPON, 0, rightWps),
@@ -464,14 +463,14 @@ public static class MainScene
         };
 
         // The three main tabs.
-        ShopMainBtnCtrl main = global::Build.Add<ShopMainBtnCtrl>("Shop_MainBtns", root);
+        ShopMainBtnCtrl main = Make.Add<ShopMainBtnCtrl>("Shop_MainBtns", root);
         main.gameObject.AddComponent<Animator>();
         main.weaponBtn = Btn("Btn_ShopWeapon", main.gameObject);
         main.optionBtn = Btn("Btn_ShopOption", main.gameObject);
         main.supplyBtn = Btn("Btn_ShopSupply", main.gameObject);
         main.weaponMenuBox = wpMenu;
         main.optionMenuBox = opMenu;
-        main.supplyMenuBox = global::Build.Obj("Menu_ShopSupply", root);
+        main.supplyMenuBox = Make.Obj("Menu_ShopSupply", root);
         main.weaponPage = weaponPage;
         main.optionPage = optionPage;
         main.supplyPage = supplyPage;
@@ -513,29 +512,19 @@ public static class MainScene
     /// </summary>
     static GameObject UIObj(string name, GameObject parent)
     {
-        GameObject go;
-        ConstructorInfo unity = typeof(GameObject).GetConstructor(new[] { typeof(string), typeof(Type[]) });
-        if (unity != null)
-            go = (GameObject)unity.Invoke(new object[] { name, new[] { typeof(RectTransform) } });
-        else
-        {
-            // The stand-in keeps this constructor internal for now.
-            ConstructorInfo inner = typeof(GameObject).GetConstructor(BindingFlags.Instance | BindingFlags.NonPublic, null,
-                new[] { typeof(string), typeof(Type) }, null);
-            go = (GameObject)inner.Invoke(new object[] { name, typeof(RectTransform) });
-        }
+        GameObject go = new GameObject(name, typeof(RectTransform));
         if (parent != null) go.transform.SetParent(parent.transform);
         return go;
     }
 
     static Text Txt(string name, GameObject parent)
     {
-        return global::Build.Add<Text>(name, parent);
+        return Make.Add<Text>(name, parent);
     }
 
     static Image Img(string name, GameObject parent)
     {
-        return global::Build.Add<Image>(name, parent);
+        return Make.Add<Image>(name, parent);
     }
 
     /// <summary>
@@ -543,10 +532,10 @@ public static class MainScene
     /// </summary>
     static Button Btn(string name, GameObject parent)
     {
-        GameObject go = global::Build.Obj(name, parent);
+        GameObject go = Make.Obj(name, parent);
         go.AddComponent<Image>();
         Button button = go.AddComponent<Button>();
-        global::Build.Add<Text>("Label", go);
+        Make.Add<Text>("Label", go);
         return button;
     }
 
@@ -559,7 +548,7 @@ public static class MainScene
 
     static GameObject Page(string name, GameObject parent, bool infoPage)
     {
-        GameObject page = global::Build.Obj(name, parent);
+        GameObject page = Make.Obj(name, parent);
         page.AddComponent<Image>();
         if (infoPage) page.AddComponent<PartsInfPageCtrl>();
         return page;
@@ -579,7 +568,7 @@ public static class MainScene
     {
         Button button = Btn(name, page);
         GameObject go = button.gameObject;
-        global::Build.Add<Text>("EquipMark", go);
+        Make.Add<Text>("EquipMark", go);
         Img("Image_Lock", go);
         Img("Image_New", go);
         Img("Image_portrait", go);
@@ -643,7 +632,7 @@ public static class MainScene
     /// </summary>
     static UpgradeBar Bar(string name, GameObject parent, StatasList stat)
     {
-        UpgradeBar bar = global::Build.Add<UpgradeBar>(name, parent);
+        UpgradeBar bar = Make.Add<UpgradeBar>(name, parent);
         bar.statas = stat;
         return bar;
     }
@@ -667,7 +656,7 @@ public static class MainScene
 
     static GameObject RuleLine(string name, GameObject parent)
     {
-        GameObject line = global::Build.Obj(name, parent);
+        GameObject line = Make.Obj(name, parent);
         Txt(name + "_Text", line);
         return line;
     }
@@ -675,9 +664,9 @@ public static class MainScene
     static BtnArenaLevel ArenaLevelBtn(string name, GameObject parent, BtnArenaLevel.ArenaLevel level)
     {
         Button button = Btn(name, parent);
-        GameObject best = global::Build.Obj("Group_Best", button.gameObject);
+        GameObject best = Make.Obj("Group_Best", button.gameObject);
         Txt("Val_bestRank", best);
-        GameObject chall = global::Build.Obj("Group_Challenge", button.gameObject);
+        GameObject chall = Make.Obj("Group_Challenge", button.gameObject);
         Txt("Val_Challenge", chall);
         BtnArenaLevel btn = button.gameObject.AddComponent<BtnArenaLevel>();
         btn.level = level;
@@ -701,11 +690,11 @@ public static class MainScene
     /// </summary>
     static WPUpgradeGageGroup Gauges(string name, GameObject parent, params AbilityGageCtrl.GageType[] types)
     {
-        WPUpgradeGageGroup group = global::Build.Add<WPUpgradeGageGroup>(name, parent);
+        WPUpgradeGageGroup group = Make.Add<WPUpgradeGageGroup>(name, parent);
         AbilityGageCtrl[] lines = new AbilityGageCtrl[types.Length];
         for (int i = 0; i < types.Length; i++)
         {
-            lines[i] = global::Build.Add<AbilityGageCtrl>("Line" + (i + 1) + "_" + types[i], group.gameObject);
+            lines[i] = Make.Add<AbilityGageCtrl>("Line" + (i + 1) + "_" + types[i], group.gameObject);
             lines[i].type = types[i];
             lines[i].upGage = Img("UpGage", lines[i].gameObject);
             lines[i].downGage = Img("DownGage", lines[i].gameObject);
@@ -723,7 +712,7 @@ public static class MainScene
     /// </summary>
     static AbilityGageBricCtrl Bricks(string name, GameObject parent)
     {
-        AbilityGageBricCtrl bricks = global::Build.Add<AbilityGageBricCtrl>(name, parent);
+        AbilityGageBricCtrl bricks = Make.Add<AbilityGageBricCtrl>(name, parent);
         bricks.brics = new Image[8];
         for (int i = 0; i < bricks.brics.Length; i++) bricks.brics[i] = Img("Brick" + (i + 1), bricks.gameObject);
         return bricks;
@@ -830,7 +819,7 @@ public static class Parts
     {
         GameObject root = EngineHost.Prefab(name);
         root.AddComponent<Animator>();
-        GameObject mesh = global::Build.Obj("Mesh", root);
+        GameObject mesh = Make.Obj("Mesh", root);
         mesh.AddComponent<MeshRenderer>();
         PartsBody parts = root.AddComponent<PartsBody>();
         parts.skin = mesh;
@@ -856,11 +845,11 @@ public static class Parts
         info.beginDef = def;
         info.beginMagnet = mag;
         info.beginTemp = temp;
-        GameObject spine = global::Build.Obj("b_Spine1", root);
-        global::Build.Obj("GasTankHolder1", spine);
-        global::Build.Obj("GasTankHolder2", spine);
-        global::Build.Obj("DroneHolder1", root);
-        global::Build.Obj("DroneHolder2", root);
+        GameObject spine = Make.Obj("b_Spine1", root);
+        Make.Obj("GasTankHolder1", spine);
+        Make.Obj("GasTankHolder2", spine);
+        Make.Obj("DroneHolder1", root);
+        Make.Obj("DroneHolder2", root);
         return root;
     }
 
@@ -872,8 +861,8 @@ public static class Parts
         info.beginDef = def;
         info.beginPower = pow;
         info.beginRange = range;
-        global::Build.Obj("RHolder", root);
-        global::Build.Obj("LHolder", root);
+        Make.Obj("RHolder", root);
+        Make.Obj("LHolder", root);
         return root;
     }
 
@@ -900,7 +889,7 @@ public static class Parts
         wp.power = power;
         wp.shootingRange = range;
         wp.spread = spread;
-        global::Build.Obj("PosFire", wp.gameObject);
+        Make.Obj("PosFire", wp.gameObject);
     }
 
     /// <summary>
@@ -915,8 +904,8 @@ public static class Parts
         gun.rpm = rpm;
         gun.cooling = cooling;
         gun.recoil = recoil;
-        global::Build.Obj("PosShell", root);
-        global::Build.Add<ParticleSystem>("TrailEffect", root.transform.Find("PosFire").gameObject);
+        Make.Obj("PosShell", root);
+        Make.Add<ParticleSystem>("TrailEffect", root.transform.Find("PosFire").gameObject);
         return root;
     }
 
@@ -931,7 +920,7 @@ public static class Parts
         Weapon(thrower, id, name, type, WpPos.LEFT, unlock, cost, power, range, spread);
         thrower.efficiency = efficiency;
         thrower.conduction = conduction;
-        global::Build.Add<ParticleSystem>("ThrowEffect", root.transform.Find("PosFire").gameObject);
+        Make.Add<ParticleSystem>("ThrowEffect", root.transform.Find("PosFire").gameObject);
         return root;
     }
 
@@ -947,7 +936,7 @@ public static class Parts
         tank.volume = volume;
         tank.weight = weight;
         tank.type = type;
-        tank.root2 = global::Build.Obj("Root2", root).transform;
+        tank.root2 = Make.Obj("Root2", root).transform;
         return root;
     }
 
@@ -964,8 +953,8 @@ public static class Parts
         drone.getting = id == 0;
         drone.shopCost = cost;
         drone.repairAbility = repair;
-        GameObject bodyObj = global::Build.Obj("Drone_Body", root);
-        GameObject laser = global::Build.Obj("DroneLaser", bodyObj);
+        GameObject bodyObj = Make.Obj("Drone_Body", root);
+        GameObject laser = Make.Obj("DroneLaser", bodyObj);
         laser.AddComponent<LineRenderer>();
         laser.AddComponent<DroneLaser>();
         return root;
@@ -984,7 +973,7 @@ public static class Parts
         shocker.shopCost = cost;
         shocker.power = power;
         shocker.autoEmit = autoEmit;
-        shocker.elecEffect = global::Build.Add<ParticleSystem>("ElecEffect", root);
+        shocker.elecEffect = Make.Add<ParticleSystem>("ElecEffect", root);
         return shocker;
     }
 

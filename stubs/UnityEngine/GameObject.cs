@@ -15,12 +15,16 @@ namespace UnityEngine
         Transform _transform;
 
         public GameObject(string name) : this(name, typeof(Transform)) { }
-        internal GameObject(string name, Type transformType)
+        // A RectTransform among the components becomes the object's transform, as on UI objects.
+        public GameObject(string name, params Type[] components)
         {
             this.name = name;
+            Type transformType = components.FirstOrDefault(t => typeof(Transform).IsAssignableFrom(t)) ?? typeof(Transform);
             _transform = (Transform)Activator.CreateInstance(transformType, true);
             EngineHost.objects.Add(this);
             EngineHost.Attach(this, _transform);
+            foreach (Type type in components)
+                if (!typeof(Transform).IsAssignableFrom(type)) AddComponent(type);
         }
 
         public string tag { get; set; } = "Untagged";
