@@ -1343,13 +1343,13 @@ public class RobotMgr : MonoBehaviour {
     }
 
     /// <summary>
-    /// Requires TitleUIManager in the scene, because Find is dereferenced without a check.
+    /// Outside the scene with TitleUIManager there is no map, and only the count changes.
     /// </summary>
     public void AddBattery() {
-        worldMapMgr = GameObject.Find("TitleUIManager").GetComponent<WorldMapMgr>();
+        worldMapMgr = GameObject.Find("TitleUIManager") ? GameObject.Find("TitleUIManager").GetComponent<WorldMapMgr>() : null;
 
         // Leaving zero hides the empty-battery bubble.
-        if(gameData.battery == 0) {
+        if(gameData.battery == 0 && worldMapMgr) {
             worldMapMgr.SpeechBubleOnOff(WorldMapMgr.SpeechBubleType.BatteryRecharge, false);
         }
 
@@ -1361,11 +1361,13 @@ public class RobotMgr : MonoBehaviour {
         if(gameData.battery < maxBattery) {
             gameData.rechargeTime = gameData.rechargeTime.AddMinutes(rechargeTime);
         }
-        else {
+        else if(worldMapMgr) {
             worldMapMgr.SpeechBubleOnOff(WorldMapMgr.SpeechBubleType.CountDown, false);
         }
         
-        UIDataMgr.instance.UpdateBatteryDisplay();
+        if(worldMapMgr) {
+            UIDataMgr.instance.UpdateBatteryDisplay();
+        }
 	}
 
     /// <summary>
