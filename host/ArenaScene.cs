@@ -15,7 +15,7 @@ public static class ArenaScene
         BattleParts.Pool();
         BattleParts.SpawnPoints(start);
 
-        GameObject ground = global::Build.Obj("ArenaGround");
+        GameObject ground = Make.Obj("ArenaGround");
         ground.AddComponent<AudioSource>();
         BoxCollider g = ground.AddComponent<BoxCollider>();
         g.isTrigger = true;
@@ -25,7 +25,7 @@ public static class ArenaScene
         arena.groundTr = ground.transform;
         arena.turnAble = true;
 
-        GameObject cylinder = global::Build.Obj("ArenaCylinder");
+        GameObject cylinder = Make.Obj("ArenaCylinder");
         cylinder.transform.position = new Vector3(0, 0, 10);
         cylinder.AddComponent<Animator>();
         cylinder.AddComponent<AudioSource>();
@@ -36,7 +36,7 @@ public static class ArenaScene
         arena.areCylTouch = cylinder.AddComponent<ArenaCylinderTouch>();
         arena.cylinderAnim = cylinder.GetComponent<Animator>();
 
-        GameObject fires = global::Build.Obj("FirePillars");
+        GameObject fires = Make.Obj("FirePillars");
         arena.fire1 = Hazard(fires, "Fire1", new Vector3(6, 0, 16), 1);
         arena.fire2 = Hazard(fires, "Fire2", new Vector3(3, 0, 16), 1);
         arena.fire3 = Hazard(fires, "Fire3", new Vector3(0, 0, 16), 1);
@@ -44,7 +44,7 @@ public static class ArenaScene
         arena.fire5 = Hazard(fires, "Fire5", new Vector3(-6, 0, 16), 1);
         arena.fire6 = Hazard(fires, "Fire6", new Vector3(0, 0, 4), 1);
 
-        GameObject lights = global::Build.Obj("LightningTraps");
+        GameObject lights = Make.Obj("LightningTraps");
         arena.lightning1 = Hazard(lights, "Lightning1", new Vector3(15, 0, 15), 2);
         arena.lightning2 = Hazard(lights, "Lightning2", new Vector3(-15, 0, 15), 2);
         arena.lightning3 = Hazard(lights, "Lightning3", new Vector3(15, 0, -15), 2);

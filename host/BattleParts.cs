@@ -40,7 +40,7 @@ public static class BattleParts
 
     public static GameObject Root(string name, Vector3 pos, string tag = null)
     {
-        GameObject go = global::Build.Obj(name, null, tag);
+        GameObject go = Make.Obj(name, null, tag);
         go.transform.position = pos;
         return go;
     }
@@ -166,7 +166,7 @@ public static class BattleParts
     /// </summary>
     public static GameObject StageManager(int waveId, bool arena = false)
     {
-        GameObject go = global::Build.Obj("StageManager", null, "STAGEMANAGER");
+        GameObject go = Make.Obj("StageManager", null, "STAGEMANAGER");
         StageMgr sm = go.AddComponent<StageMgr>();
         sm.waveId = waveId;
         sm.stageReward = 0;
@@ -216,7 +216,7 @@ public static class BattleParts
 
     public static GameObject UpgradeManager()
     {
-        GameObject go = global::Build.Obj("UpgradeMgr");
+        GameObject go = Make.Obj("UpgradeMgr");
         go.AddComponent<UpgradeMgr>();
         return go;
     }
@@ -243,7 +243,7 @@ public static class BattleParts
     /// </summary>
     public static ObjectPool Pool()
     {
-        GameObject go = global::Build.Obj("ObjectPool");
+        GameObject go = Make.Obj("ObjectPool");
         ObjectPool pool = go.AddComponent<ObjectPool>();
 
         GameObject dieEff = Effect("Eff_AlienDie");
@@ -514,7 +514,7 @@ public static class BattleParts
     public static Hud BuildHud()
     {
         Hud hud = new Hud();
-        GameObject canvas = global::Build.Obj("UICanvas");
+        GameObject canvas = Make.Obj("UICanvas");
         hud.canvas = canvas;
         canvas.AddComponent<Canvas>();
         canvas.AddComponent<Animator>();
@@ -540,9 +540,8 @@ public static class BattleParts
         Img(canvas, "HpGage");
         Child(canvas, "Icon_HP", Vector3.zero).AddComponent<Animator>();
         Img(canvas, "DashGage");
-        Add<RectTransform>(canvas, "gageHp");
-        Add<RectTransform>(canvas, "gageTemp");
-        Add<RectTransform>(canvas, "gageGas");
+        foreach (string gage in new[] { "gageHp", "gageTemp", "gageGas" })
+            new GameObject(gage, typeof(RectTransform)).transform.SetParent(canvas.transform);
         GameObject dashGroup = Child(canvas, "DashCounts", Vector3.zero);
         ui.DashCount = new GameObject[5];
         for (int i = 0; i < ui.DashCount.Length; i++)
@@ -651,9 +650,9 @@ public static class BattleParts
 
         ui.hideUIObjects = new GameObject[] { glistiumBox, gemBox, waveBox, repair, refuel, auto, elec, change, dash, pause };
 
-        GameObject ads = global::Build.Obj("UnityAdsHelper");
+        GameObject ads = Make.Obj("UnityAdsHelper");
         ui.unityAds = ads.AddComponent<UnityAdsHelper>();
-        global::Build.Obj("LanguageCtrl").AddComponent<LanguageCtrl>();
+        Make.Obj("LanguageCtrl").AddComponent<LanguageCtrl>();
         return hud;
     }
 

@@ -64,7 +64,7 @@ public static class StageScene
         ShootingTable t2 = Table("ShootingTable_2", new Vector3(5, 0, 8));
         ShootingTable t3 = Table("ShootingTable_3", new Vector3(-5, 0, 8));
 
-        GameObject trig = global::Build.Obj("Trigger_Wave");
+        GameObject trig = Make.Obj("Trigger_Wave");
         trig.transform.position = PlayerStart;
         BoxCollider box = trig.AddComponent<BoxCollider>();
         box.isTrigger = true;
@@ -75,7 +75,7 @@ public static class StageScene
         ts.player = true;
         ts.triColl = box;
 
-        GameObject go = global::Build.Obj("StageDirection");
+        GameObject go = Make.Obj("StageDirection");
         StageDirectionCtrl sd = go.AddComponent<StageDirectionCtrl>();
         sd.tutorial = true;
         sd.shootTable1 = t1;
@@ -103,7 +103,7 @@ public static class StageScene
         // null), but the loader would fill an unset one with a placeholder Collider, and every direction would then
         // enable it and chain straight on to the next. So the others get a collider that is destroyed before the
         // scene starts: a destroyed object compares equal to null, as an unset reference does.
-        GameObject none = global::Build.Obj("NoTrigger");
+        GameObject none = Make.Obj("NoTrigger");
         Collider noTrigger = none.AddComponent<BoxCollider>();
         Object.Destroy(none);
 
@@ -156,7 +156,7 @@ public static class StageScene
 
     static ShootingTable Table(string name, Vector3 pos)
     {
-        GameObject go = global::Build.Obj(name);
+        GameObject go = Make.Obj(name);
         go.transform.position = pos;
         ShootingTable table = go.AddComponent<ShootingTable>();
         table.turnSpeed = 30f;

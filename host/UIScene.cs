@@ -7,7 +7,7 @@ public static class UIScene
 {
     public static void Build()
     {
-        GameObject result = global::Build.Obj("UI_Result", null, "RESULT");
+        GameObject result = Make.Obj("UI_Result", null, "RESULT");
         result.AddComponent<Canvas>();
         result.AddComponent<Animator>();
 
