@@ -361,10 +361,14 @@ namespace UnityEngine
 
         static void DoLoads()
         {
-            if (inFrame || loadQueue.Count == 0) return;
-            var loads = loadQueue.ToList();
-            loadQueue.Clear();
-            foreach (var l in loads) { Load(l.name, l.additive); l.op.isDone = true; }
+            // A load asked for while a scene wakes (an additive one from OnEnable) is done before that scene starts.
+            while (!inFrame && loadQueue.Count > 0)
+            {
+                var l = loadQueue[0];
+                loadQueue.RemoveAt(0);
+                Load(l.name, l.additive);
+                l.op.isDone = true;
+            }
         }
 
         static void Load(string name, bool additive)
