@@ -756,9 +756,9 @@ public static class BattleParts
         GameObject go = Root("Robot", pos, "PLAYER");
         go.layer = PlayerLayer;
         go.AddComponent<Animator>();
-        Rigidbody rb = go.AddComponent<Rigidbody>();
-        rb.isKinematic = true;
-        Capsule(go, new Vector3(0, 1f, 0), 0.6f, 2f);
+        go.AddComponent<Rigidbody>();   // dynamic, as PlayerDmgCtrl.Dead expects: it makes the body kinematic only at death
+        // The body reaches the aliens' spit aim (the hang point + 1.5): the spit flies straight here, without gravity.
+        Capsule(go, new Vector3(0, 1.6f, 0), 0.6f, 3.2f);
         go.AddComponent<AudioSource>();
 
         GameObject spine = Child(go, "PcSPINE", new Vector3(0, 1.2f, 0), "PcSPINE");
@@ -787,6 +787,7 @@ public static class BattleParts
         dmg.escapeArrow = arrow;
         dmg.escapeCount = hud.escapeCount;
         dmg.pilot = Prefab("Pilot");
+        dmg.pilot.AddComponent<Animator>();   // PlayerDmgCtrl.Dead triggers the pilot's triDead
 
         PlayerWPCtrl wp = go.AddComponent<PlayerWPCtrl>();
         wp.massageText = hud.massageText;
@@ -930,5 +931,57 @@ public static class BattleParts
             };
         }
         return go;
+    }
+
+    /// <summary>
+    /// An alien egg: tagged ALIEN on the ALIEN layer, a collider, Animator, AudioSource, the skinned body AlienDmg reads.
+    /// </summary>
+    public static AlienEgg Egg(string name, Vector3 pos)
+    {
+        GameObject go = Root(name, pos, "ALIEN");
+        go.layer = AlienLayer;
+        Sphere(go, new Vector3(0, 0.5f, 0), 0.5f, false);
+        go.AddComponent<Animator>();
+        go.AddComponent<AudioSource>();
+        Child(go, "Body", Vector3.zero).AddComponent<SkinnedMeshRenderer>().material = NewMaterial();
+        go.AddComponent<AlienDmg>();
+        AlienEgg egg = go.AddComponent<AlienEgg>();
+        egg.maxHp = 30;
+        egg.maxGlistium = 6;
+        egg.lbPoint = 5;
+        return egg;
+    }
+
+    /// <summary>
+    /// The aliens' fire turret: a yaw bone with four nozzles (flame particles and a trigger tagged FireFlameArena, off
+    /// until a wave lights them) and two waves, a full turn each way at 12 degrees a frame.
+    /// </summary>
+    public static AlienFireTurret FireTurret(string name, Vector3 pos)
+    {
+        GameObject go = Root(name, pos);
+        go.AddComponent<Animator>();
+        go.AddComponent<AudioSource>();
+        AlienFireTurret t = go.AddComponent<AlienFireTurret>();
+        GameObject yaw = Child(go, "YawRot", new Vector3(0, 1f, 0));
+        t.yawRot = yaw.transform;
+        GameObject[] fires = new GameObject[4];
+        Collider[] colls = new Collider[4];
+        for (int i = 0; i < 4; i++)
+        {
+            fires[i] = Child(yaw, "Fire" + (i + 1), Vector3.zero);
+            fires[i].transform.localEulerAngles = new Vector3(0, 90 * i, 0);
+            Particle(fires[i], "FireParticle" + (i + 1));
+            GameObject area = Child(fires[i], "FireArea" + (i + 1), new Vector3(0, 0, 2f), "FireFlameArena", IgnoreRaycast);
+            colls[i] = Sphere(area, Vector3.zero, 1.5f, true);
+        }
+        t.fire1 = fires[0]; t.fire2 = fires[1]; t.fire3 = fires[2]; t.fire4 = fires[3];
+        t.fireColl1 = colls[0]; t.fireColl2 = colls[1]; t.fireColl3 = colls[2]; t.fireColl4 = colls[3];
+        t._switch = true;
+        t.waves = new[]
+        {
+            new AlienFireTurret.FireTurret { interval = 2f, turnSpeed = 24f, turnCount = 1, turnDir = AlienFireTurret.FireTurret.TurnDir.Right, fire1 = true, fire3 = true },
+            new AlienFireTurret.FireTurret { interval = 2f, turnSpeed = 24f, turnCount = 1, turnDir = AlienFireTurret.FireTurret.TurnDir.Left, fire2 = true, fire4 = true },
+        };
+        return t;
     }
 }

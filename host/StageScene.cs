@@ -27,7 +27,7 @@ public static class StageScene
 
     /// <summary>
     /// Props on a few stages only: 2 a conveyor and a fall zone, 3 a destructible and an elevator, 4 protect targets
-    /// and a turret, 12 the turntable. Stage 1 stays plain. All stand off the aliens' paths to the player's start.
+    /// and a turret, 8 two alien eggs and an alien fire turret, 12 the turntable. Stage 1 stays plain. All stand off the aliens' paths to the player's start.
     /// </summary>
     static void Props(int stage)
     {
@@ -48,6 +48,11 @@ public static class StageScene
                 break;
             case 12:
                 BattleParts.TurnTable(new Vector3(0, 0, 20), true);
+                break;
+            case 8:
+                BattleParts.Egg("AlienEgg_1", new Vector3(6, 0, -6));
+                BattleParts.Egg("AlienEgg_2", new Vector3(-6, 0, -6));
+                BattleParts.FireTurret("AlienFireTurret", new Vector3(0, 0, -8));
                 break;
         }
     }
