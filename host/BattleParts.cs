@@ -542,6 +542,8 @@ public static class BattleParts
         Img(canvas, "DashGage");
         foreach (string gage in new[] { "gageHp", "gageTemp", "gageGas" })
             new GameObject(gage, typeof(RectTransform)).transform.SetParent(canvas.transform);
+        Img(canvas, "TempGage");   // WPTypeGun's heat gauge
+        Img(canvas, "GasGage");    // WPTypeThrower's gas gauge
         GameObject dashGroup = Child(canvas, "DashCounts", Vector3.zero);
         ui.DashCount = new GameObject[5];
         for (int i = 0; i < ui.DashCount.Length; i++)
@@ -760,6 +762,7 @@ public static class BattleParts
         rb.isKinematic = true;
         Capsule(go, new Vector3(0, 1f, 0), 0.6f, 2f);
         go.AddComponent<AudioSource>();
+        go.AddComponent<RootMotion>();
 
         GameObject spine = Child(go, "PcSPINE", new Vector3(0, 1.2f, 0), "PcSPINE");
         Child(spine, "HANGTARGET", new Vector3(0, 0.3f, -0.4f), "HANGTARGET");
