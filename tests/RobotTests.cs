@@ -1,0 +1,349 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class RobotTests : GameTest
+{
+    static void Dbg(object o) { System.IO.File.AppendAllText("/tmp/tb1/out.txt", o + "\n"); }
+
+    const float Frame = 1f / 30f;
+
+    public RobotTests()
+    {
+        // The robot's flags are static and only a quit or restart clears them; a fresh run starts with them clear.
+        Player.isDie = false;
+        Player.isEmergency = false;
+    }
+
+    void Frames(int n)
+    {
+        for (int i = 0; i < n; i++) Run(FormattableString.Invariant($"wait {Frame}"));
+    }
+
+    static void Event(Component c, string method, params object[] args)
+    {
+        c.GetType().GetMethod(method, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic)
+            .Invoke(c, args);
+    }
+
+    AlienCtrl WaitForAlienWithin(float dist)
+    {
+        Transform robot = Robot<Transform>();
+        for (int i = 0; i < 300; i++)
+        {
+            AlienCtrl a = Aliens().Where(x => x.alienState != AlienCtrl.AlienState.HANGING)
+                .FirstOrDefault(x => Vector3.Distance(x.transform.position, robot.position) < dist);
+            if (a != null) return a;
+            Run("wait 0.1");
+        }
+        throw new InvalidOperationException("no alien came within " + dist);
+    }
+
+    /// <summary>
+    /// Opens an alien's hit window next to the robot, as its attack clip does, so it latches on.
+    /// </summary>
+    void Hang(AlienCtrl a)
+    {
+        Event(a, "HitAbleToggle", "true");
+        Frames(1);
+        Assert.Equal(AlienCtrl.AlienState.HANGING, a.alienState);
+    }
+
+    void StartBattle(string spot = "Spot_01")
+    {
+        Boot();
+        Run("call TitleUIManager TitleUIMgr.OnClickStartBtn");
+        Run("wait 3");
+        Run("call " + spot + " BtnSpotPoint.OnClickBtn");
+        Run("call TitleUIManager TitleUIMgr.OnClickBattleStart");
+        Run("wait 3");
+    }
+
+    static T Robot<T>() where T : Component
+    {
+        return GameObject.FindWithTag("PLAYER").GetComponent<T>();
+    }
+
+    static IEnumerable<AlienCtrl> Aliens()
+    {
+        return UnityEngine.Object.FindObjectsOfType<AlienCtrl>().Where(a => !a.isDie);
+    }
+
+    AlienCtrl WaitForAlien()
+    {
+        for (int i = 0; i < 100; i++)
+        {
+            AlienCtrl a = Aliens().FirstOrDefault();
+            if (a != null) return a;
+            Run("wait 0.1");
+        }
+        throw new InvalidOperationException("no alien came");
+    }
+
+    void Stick(string side, Vector3 dir)
+    {
+        dir.y = 0;
+        dir = dir.normalized;
+        Run(FormattableString.Invariant($"stick {side} {dir.x} {dir.z}"));
+    }
+
+    void AimAt(string side, Component target)
+    {
+        Stick(side, target.transform.position - Robot<Transform>().position);
+    }
+
+    [Fact]
+    public void TheGunKillsAnAlienInRangeAtItsRateThenOverheatsAndFiresAgainOnceCooled()
+    {
+        StartBattle();
+        Player pc = Robot<Player>();
+        WPTypeGun gun = pc.pcWpCtrl.currentRWeapon;
+        float damage = gun.power + pc.armPower;
+
+        AlienCtrl first = WaitForAlien();
+        AimAt("right", first);
+        var hits = new List<KeyValuePair<float, float>>();
+        float hp = first.hp, tempAtFirstHit = 0, distAtFirstHit = 0;
+        for (int i = 0; i < 300 && !first.isDie; i++)
+        {
+            Run(FormattableString.Invariant($"wait {Frame}"));
+            if (first.hp != hp)
+            {
+                if (hits.Count == 0)
+                {
+                    tempAtFirstHit = gun.currentTemp;
+                    distAtFirstHit = Vector3.Distance(first.transform.position, gun.firePos.position);
+                }
+                hits.Add(new KeyValuePair<float, float>(Time.time, hp - first.hp));
+                hp = first.hp;
+            }
+        }
+        Assert.True(first.isDie);
+        Assert.Equal(2, hits.Count);
+        Assert.Equal(damage, hits[0].Value);
+        Assert.InRange(hits[1].Key - hits[0].Key, gun.secondsBetweenShots, gun.secondsBetweenShots + Frame + 0.001f);
+        Assert.True(tempAtFirstHit > 1, "the gun fired before the alien came within range");
+        Assert.InRange(distAtFirstHit, gun.totalRange - 0.5f, gun.totalRange + 0.5f);
+
+        Run("stick right 0 -1");
+        for (int i = 0; i < 30 * 20 && gun.currentTemp < pc.rWpMaxTemp; i++)
+            Run(FormattableString.Invariant($"wait {Frame}"));
+        Assert.Equal(pc.rWpMaxTemp, gun.currentTemp);
+        Assert.Equal("OVERHEAT", pc.pcWpCtrl.massageText.text);
+
+        AlienCtrl second = Aliens().OrderBy(a => Vector3.Distance(a.transform.position, pc.transform.position)).First();
+        Dbg($"second {second.transform.position} {second.alienState} hp {second.hp}");
+        hp = second.hp;
+        for (int i = 0; i < 30; i++)
+            AimAt("right", second);
+        Assert.Equal(hp, second.hp);
+        Assert.Equal(pc.rWpMaxTemp, gun.currentTemp);
+
+        Run("stick right 0 0");
+        Run("wait 1");
+        Assert.InRange(gun.currentTemp, pc.rWpMaxTemp - gun.cooling * 0.1f - 1, pc.rWpMaxTemp - gun.cooling * 0.1f + 1);
+        for (int i = 0; i < 30 * 20 && gun.currentTemp > 0; i++)
+            Run(FormattableString.Invariant($"wait {Frame}"));
+        Assert.Equal(0, gun.currentTemp);
+
+        Dbg($"second {second.transform.position} {second.alienState} hp {second.hp}");
+        AimAt("right", second);
+        Assert.True(second.hp < hp);
+        Assert.Equal(1, gun.currentTemp);
+        Assert.DoesNotContain("Exception", Log);
+    }
+
+    [Fact]
+    public void TheRobotIsBuiltFromTheLoadoutWithTheTotalsOfItsParts()
+    {
+        Boot();
+        RobotMgr rm = RobotMgr.instance;
+        rm.bodyIdx = 3;
+        rm.armIdx = 4;
+        rm.legIdx = 2;
+        rm.rWpIdx = 2;
+        rm.lWpIdx = 1;
+        rm.gasTankIdx = 2;
+        rm.droneIdx = 1;
+        rm.elecShockerIdx = 1;
+        StartBattle();
+
+        Player pc = Robot<Player>();
+        Assert.Equal(rm.Bodys[3].GetComponent<ItemPartsInfo>().id, pc.currentBody.GetComponent<ItemPartsInfo>().id);
+        Assert.Equal(rm.Arms[4].GetComponent<ItemPartsInfo>().id, pc.currentArm.GetComponent<ItemPartsInfo>().id);
+        Assert.Equal(rm.Legs[2].GetComponent<ItemPartsInfo>().id, pc.currentLeg.GetComponent<ItemPartsInfo>().id);
+        Assert.Equal(3, pc.partsAnims.Count);
+
+        WPTypeGun gun = pc.pcWpCtrl.currentRWeapon;
+        WPTypeThrower thrower = pc.pcWpCtrl.currentLWeapon;
+        Assert.Equal(WpType.SG, gun.gunType);
+        Assert.Equal(WpType.FzT, thrower.gunType);
+        Assert.Same(pc.currentArm.transform, gun.transform.parent.parent);
+        Assert.Same(pc.currentArm.transform, thrower.transform.parent.parent);
+        GasTankCtrl tank = pc.currentGasTank.GetComponent<GasTankCtrl>();
+        Assert.Equal(2, tank.id);
+        Assert.Same(pc.gasTankHolder2, tank.root2.parent);
+        Assert.Equal(1, pc.currentDrone.GetComponent<DroneCtrl>().id);
+        Assert.Same(rm.elecShockers[1], pc.currentElecShocker);
+
+        PlayerDmgCtrl dmg = Robot<PlayerDmgCtrl>();
+        PlayerMovCtrl mov = Robot<PlayerMovCtrl>();
+        Assert.Equal(rm.hp, dmg.maxHp);
+        Assert.Equal(rm.hp, dmg.currentHp);
+        Assert.Equal(rm.def * 0.01f, dmg.def, 4);
+        Assert.Equal(rm.speed * 0.01f, mov.robotSpeed, 4);
+        Assert.Equal(rm.magnet * 0.1f, pc.magnetPower, 4);
+        Assert.Equal(rm.power, pc.armPower);
+        Assert.Equal(rm.temp, pc.rWpMaxTemp);
+        Assert.Equal(rm.range, pc.armRange);
+        Assert.Equal(rm.dash, mov.maxDashCount);
+        Assert.Equal(140, rm.gas);
+        Assert.Equal(140, thrower.maxGas);
+        Assert.Equal(140, thrower.currentGas);
+        Assert.Equal((gun.shootingRange + rm.range) * 0.2f, gun.totalRange, 4);
+        Assert.DoesNotContain("Exception", Log);
+    }
+
+    [Fact]
+    public void TheLeftStickWalksTheRobotThatWayAndTurnsItsBody()
+    {
+        StartBattle();
+        Transform robot = Robot<Transform>();
+        Animator anim = Robot<Animator>();
+        Player pc = Robot<Player>();
+        Vector3 start = robot.position;
+
+        Run("stick left 1 0");
+        Assert.Equal(1f, anim.GetFloat("valMovH"), 3);
+        Assert.Equal(0f, anim.GetFloat("valMovV"), 3);
+        Run("wait 3");
+        Assert.Equal(90f, robot.eulerAngles.y, 1);
+        Assert.Equal(1f, anim.GetFloat("valMovV"), 3);
+        Assert.Equal(1f, pc.partsAnims[2].GetFloat("valMovV"), 3);
+        Assert.True(robot.position.x - start.x > 3f, "walked east: " + robot.position);
+        Assert.InRange(robot.position.z, start.z - 0.5f, start.z + 0.5f);
+        Assert.Equal(start.y, robot.position.y, 2);
+
+        Run("stick left 0 0");
+        Run("wait 0.1");
+        Vector3 stopped = robot.position;
+        Run("wait 1");
+        Assert.Equal(stopped, robot.position);
+        Assert.DoesNotContain("Exception", Log);
+    }
+
+    [Fact]
+    public void TheThrowerSpendsGasMovesItsGaugeAndBurnsAnAlienInRange()
+    {
+        StartBattle();
+        Run("button WPChange");
+        WPTypeThrower thrower = Robot<PlayerWPCtrl>().currentLWeapon;
+        UnityEngine.UI.Image gauge = GameObject.Find("GasGage").GetComponent<UnityEngine.UI.Image>();
+        float damage = thrower.power * 0.1f, range = thrower.shootingRange * 0.2f;
+        Assert.Equal(1f, gauge.fillAmount);
+
+        AlienCtrl a = WaitForAlien();
+        AimAt("right", a);
+        int held = 1;
+        float hp = a.hp, lastHit = -1;
+        int hits = 0;
+        for (; held < 150; held++)
+        {
+            Frames(1);
+            if (a.hp != hp)
+            {
+                Assert.Equal(damage, hp - a.hp, 4);
+                Assert.True(Vector3.Distance(a.transform.position, thrower.firePos.position) <= range + 0.5f, "burnt out of range");
+                if (lastHit >= 0) Assert.True(Time.time - lastHit >= thrower.secondsBetweenShots - 0.001f);
+                lastHit = Time.time;
+                hp = a.hp;
+                hits++;
+            }
+        }
+        Assert.True(hits >= 2, "hits: " + hits);
+        Assert.Equal(thrower.maxGas - held * Frame * 100f / thrower.efficiency, thrower.currentGas, 1);
+        Assert.Equal(thrower.currentGas / thrower.maxGas, gauge.fillAmount, 4);
+        Assert.True(thrower.aSource.isPlaying);
+
+        Run("stick right 0 0");
+        float gas = thrower.currentGas;
+        Run("wait 1");
+        Assert.Equal(gas, thrower.currentGas);
+        Assert.False(thrower.aSource.isPlaying);
+        Assert.Equal(hp, a.hp);
+        Assert.DoesNotContain("Exception", Log);
+    }
+
+    [Fact]
+    public void SwappingWeaponsMovesTheArmsAndFiresTheOtherSide()
+    {
+        StartBattle();
+        PlayerWPCtrl wp = Robot<PlayerWPCtrl>();
+        PlayerMovCtrl mov = Robot<PlayerMovCtrl>();
+        AutoSystem auto = Robot<AutoSystem>();
+        Player pc = Robot<Player>();
+        WPTypeGun gun = wp.currentRWeapon;
+        WPTypeThrower thrower = wp.currentLWeapon;
+
+        Run("button WPChange");
+        Run("wait 0.5");
+        Assert.Equal(1f, wp.fireId);
+        Assert.Equal(4, mov.equipLayerId);
+        Assert.Equal(1f, Robot<Animator>().GetFloat("valArmID"));
+        Assert.Equal(1f, pc.partsAnims[1].GetFloat("valArmID"));
+        Assert.Equal(thrower.shootingRange * 0.2f, auto.autoRange, 4);
+
+        Run("stick right 0 -1");
+        Run("wait 0.5");
+        Assert.Equal(0f, gun.currentTemp);
+        Assert.True(thrower.currentGas < thrower.maxGas);
+        Assert.True(thrower.aSource.isPlaying);
+
+        Run("call Robot PlayerWPCtrl.ChangeWP");
+        Assert.Equal(0f, wp.fireId);
+        Assert.Equal(3, mov.equipLayerId);
+        Assert.False(thrower.aSource.isPlaying);
+        float gas = thrower.currentGas;
+        Run("wait 0.5");
+        Assert.Equal(gas, thrower.currentGas);
+        Assert.True(gun.currentTemp > 0);
+        Assert.Equal(0f, Robot<Animator>().GetFloat("valArmID"));
+        Assert.Equal(gun.totalRange, auto.autoRange, 4);
+        Assert.DoesNotContain("Exception", Log);
+    }
+
+    [Fact]
+    public void AutoModeLocksOnAnAlienInRangeFiresUntilItDiesAndLetsGoWhenTurnedOff()
+    {
+        StartBattle();
+        AutoSystem auto = Robot<AutoSystem>();
+        PlayerMovCtrl mov = Robot<PlayerMovCtrl>();
+        WPTypeGun gun = Robot<PlayerWPCtrl>().currentRWeapon;
+
+        Run("button AutoMode");
+        Assert.True(auto.autoCollider.enabled);
+        Assert.Equal(gun.totalRange, auto.autoCollider.radius, 4);
+
+        AlienCtrl first = WaitForAlien();
+        for (int i = 0; i < 300 && !first.isDie; i++)
+            Frames(1);
+        Assert.True(first.isDie);
+        Assert.True(gun.currentTemp > 0);
+        Frames(2);
+        Assert.Equal(0f, mov.autoX);
+        Assert.Equal(0f, mov.autoY);
+        Assert.True(auto.autoCollider.enabled);
+
+        Run("call Btn_Auto AutoBtn.ToggleBtn");
+        Assert.False(auto.autoCollider.enabled);
+        AlienCtrl next = WaitForAlienWithin(gun.totalRange - 1f);
+        float hp = next.hp, temp = gun.currentTemp;
+        Run("wait 1");
+        Assert.Equal(0f, mov.autoX);
+        Assert.Equal(hp, next.hp);
+        Assert.True(gun.currentTemp <= temp);
+        Assert.DoesNotContain("Exception", Log);
+    }
+}
