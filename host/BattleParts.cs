@@ -790,6 +790,7 @@ public static class BattleParts
         dmg.escapeArrow = arrow;
         dmg.escapeCount = hud.escapeCount;
         dmg.pilot = Prefab("Pilot");
+        dmg.pilot.AddComponent<Animator>();   // Dead plays its triDead
 
         PlayerWPCtrl wp = go.AddComponent<PlayerWPCtrl>();
         wp.massageText = hud.massageText;
