@@ -6,8 +6,6 @@ using Xunit;
 
 public class RobotTests : GameTest
 {
-    static void Dbg(object o) { System.IO.File.AppendAllText("/tmp/tb1/out.txt", o + "\n"); }
-
     const float Frame = 1f / 30f;
 
     public RobotTests()
@@ -24,8 +22,17 @@ public class RobotTests : GameTest
 
     static void Event(Component c, string method, params object[] args)
     {
-        c.GetType().GetMethod(method, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic)
-            .Invoke(c, args);
+        const System.Reflection.BindingFlags all = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic;
+        for (Type t = c.GetType(); t != null; t = t.BaseType)
+        {
+            System.Reflection.MethodInfo m = t.GetMethod(method, all | System.Reflection.BindingFlags.DeclaredOnly);
+            if (m != null)
+            {
+                m.Invoke(c, args);
+                return;
+            }
+        }
+        throw new MissingMethodException(c.GetType().Name, method);
     }
 
     AlienCtrl WaitForAlienWithin(float dist)
@@ -42,12 +49,24 @@ public class RobotTests : GameTest
     }
 
     /// <summary>
+    /// Puts the alien 1.2 from the robot on that bearing, facing it, where its attack clip's lunge would bring it.
+    /// </summary>
+    void Place(AlienCtrl a, Vector3 bearing)
+    {
+        Transform robot = Robot<Transform>();
+        bearing.y = 0;
+        a.transform.position = robot.position + bearing.normalized * 1.2f;
+        a.transform.rotation = Quaternion.LookRotation(-bearing);
+    }
+
+    /// <summary>
     /// Opens an alien's hit window next to the robot, as its attack clip does, so it latches on.
     /// </summary>
     void Hang(AlienCtrl a)
     {
+        Place(a, a.transform.position - Robot<Transform>().position);
         Event(a, "HitAbleToggle", "true");
-        Frames(1);
+        Frames(2);
         Assert.Equal(AlienCtrl.AlienState.HANGING, a.alienState);
     }
 
@@ -134,7 +153,6 @@ public class RobotTests : GameTest
         Assert.Equal("OVERHEAT", pc.pcWpCtrl.massageText.text);
 
         AlienCtrl second = Aliens().OrderBy(a => Vector3.Distance(a.transform.position, pc.transform.position)).First();
-        Dbg($"second {second.transform.position} {second.alienState} hp {second.hp}");
         hp = second.hp;
         for (int i = 0; i < 30; i++)
             AimAt("right", second);
@@ -148,7 +166,6 @@ public class RobotTests : GameTest
             Run(FormattableString.Invariant($"wait {Frame}"));
         Assert.Equal(0, gun.currentTemp);
 
-        Dbg($"second {second.transform.position} {second.alienState} hp {second.hp}");
         AimAt("right", second);
         Assert.True(second.hp < hp);
         Assert.Equal(1, gun.currentTemp);
@@ -346,4 +363,228 @@ public class RobotTests : GameTest
         Assert.True(gun.currentTemp <= temp);
         Assert.DoesNotContain("Exception", Log);
     }
+
+    [Fact]
+    public void DashSpendsChargesThatRefillAndPushesTheAlienInFront()
+    {
+        StartBattle();
+        PlayerMovCtrl mov = Robot<PlayerMovCtrl>();
+        BattleUIMgr ui = BattleUIMgr.instance;
+        UnityEngine.UI.Image gauge = GameObject.Find("DashGage").GetComponent<UnityEngine.UI.Image>();
+        Func<int, bool> pip = i => ui.DashCount[i].transform.Find("Fill").GetComponent<UnityEngine.UI.Image>().enabled;
+        Assert.Equal(3, mov.maxDashCount);
+
+        AlienCtrl a = WaitForAlienWithin(4f);
+        Place(a, Vector3.forward);
+        Event(a, "ActionEnd");
+        float hp = a.hp;
+        Run("stick left 0 1");
+        Run("button Dash");
+        Run("stick left 0 0");
+        Run("wait 0.6");
+        Assert.Equal(hp - 1f, a.hp);
+        Assert.False(pip(2));
+        Assert.True(pip(1));
+        Assert.True(Robot<PlayerDmgCtrl>().donDmg);
+
+        Run("call Robot PlayerMovCtrl.DashReset");
+        Run("button Dash");
+        Run("call Robot PlayerMovCtrl.DashReset");
+        Run("button Dash");
+        Run("call Robot PlayerMovCtrl.DashReset");
+        Assert.False(pip(0));
+        Run("button Dash");
+        Assert.False(Robot<PlayerDmgCtrl>().donDmg);
+
+        Run("wait 2");
+        Assert.InRange(gauge.fillAmount, 0.5f, 0.99f);
+        Run("wait 1.5");
+        Assert.True(pip(0));
+        Assert.False(pip(1));
+        Assert.DoesNotContain("Exception", Log);
+    }
+
+    [Fact]
+    public void TheShockerDropsHangingAliensOnAFullGaugeAndByItself()
+    {
+        StartBattle();
+        PlayerMovCtrl mov = Robot<PlayerMovCtrl>();
+        AlienCtrl a = WaitForAlienWithin(6f);
+        Hang(a);
+        AlienCtrl b = Aliens().First(x => x != a);
+        Hang(b);
+        Run("wait 0.3");
+        Assert.Equal(2, mov.hangingAliens.Count);
+        Assert.True(a.hangFit && b.hangFit);
+
+        Run("button Electric");
+        Run("button Electric");
+        Run("button Electric");
+        Assert.Equal(2, mov.hangingAliens.Count);
+        Assert.True(BattleUIMgr.instance.elecCount.fillAmount >= 1f);
+        Run("button Electric");
+        Assert.Single(mov.hangingAliens);
+        Assert.Single(new[] { a, b }, x => x.hangFit);
+
+        Run("wait 1");
+        Assert.Empty(mov.hangingAliens);
+        Assert.False(a.hangFit || b.hangFit);
+        Assert.DoesNotContain("Exception", Log);
+    }
+
+    [Fact]
+    public void ABlowHitsOnceThroughDefenceAndKnocksTheRobotBack()
+    {
+        StartBattle();
+        PlayerDmgCtrl dmg = Robot<PlayerDmgCtrl>();
+        Animator anim = Robot<Animator>();
+        AlienCtrl a = WaitForAlien();
+        Event(a, "AttackBlow");
+        Assert.True(dmg.dmgBlow);
+        Place(a, Vector3.forward);
+        Run("wait 0.1");
+        Assert.Equal(dmg.maxHp - a.power / dmg.def, dmg.currentHp, 3);
+        Assert.False(dmg.dmgBlow);
+        Assert.Equal(2f, anim.GetFloat("valPushedDir"));
+        Assert.Equal(2f, Robot<Player>().partsAnims[0].GetFloat("valPushedDir"));
+        Assert.Equal(dmg.currentHp / dmg.maxHp, GameObject.Find("HpGage").GetComponent<UnityEngine.UI.Image>().fillAmount, 4);
+
+        float hp = dmg.currentHp;
+        Run("wait 1");
+        Assert.Equal(hp, dmg.currentHp);
+
+        Hang(a);
+        hp = dmg.currentHp;
+        Event(a, "HangAttack");
+        Assert.Equal(hp - a.power / dmg.def, dmg.currentHp, 3);
+        Assert.DoesNotContain("Exception", Log);
+    }
+
+    void RunOutOfHp()
+    {
+        PlayerDmgCtrl dmg = Robot<PlayerDmgCtrl>();
+        AlienCtrl a = WaitForAlien();
+        while (dmg.currentHp > 0)
+            Event(a, "HangAttack");
+        Frames(1);
+    }
+
+    [Fact]
+    public void OutOfHpTheRobotEscapesThroughTheOpenedGateAndASecondRunDiesToFail()
+    {
+        StartBattle();
+        RunOutOfHp();
+        PlayerDmgCtrl dmg = Robot<PlayerDmgCtrl>();
+        Assert.True(Player.isEmergency);
+        Assert.True(dmg.escapeArrow.activeSelf);
+        Assert.True(dmg.escapeCount.enabled);
+        Assert.Equal("20", dmg.escapeCount.text);
+
+        Transform robot = Robot<Transform>();
+        for (int i = 0; i < 40 && !Player.isDie; i++)
+        {
+            Stick("left", dmg.escapeArrow.transform.forward);
+            Run("wait 0.5");
+        }
+        Assert.True(Player.isDie);
+        Assert.False(Player.inBattle);
+        Assert.InRange(float.Parse(dmg.escapeCount.text), 1, 19);
+        Run("wait 3.5");
+        Assert.Equal(BattleUIMgr.STATE.RESULT, BattleUIMgr.instance.state);
+        Assert.NotNull(GameObject.Find("ResultTitle_EscapeSucess"));
+        Assert.Null(GameObject.Find("ResultTitle_Fail"));
+
+        Run("call UICanvas BattleUIMgr.OnClickRestart 0");
+        Run("wait 1");
+        Assert.Equal("StageFix_01", EngineHost.CurrentScene);
+        Assert.False(Player.isDie);
+        RunOutOfHp();
+        dmg = Robot<PlayerDmgCtrl>();
+        Assert.True(Player.isEmergency);
+        Run("wait 19.5");
+        Assert.False(Player.isDie);
+        Run("wait 1");
+        Assert.True(Player.isDie);
+        Assert.False(dmg.escapeCount.enabled);
+        Run("wait 7");
+        Assert.Equal(BattleUIMgr.STATE.RESULT, BattleUIMgr.instance.state);
+        Assert.NotNull(GameObject.Find("ResultTitle_Fail"));
+        Assert.Null(GameObject.Find("ResultTitle_EscapeSucess"));
+        Assert.DoesNotContain("Exception", Log);
+    }
+
+    [Fact]
+    public void TheDroneRepairsTheRobotWhileItStandsStill()
+    {
+        StartBattle();
+        PlayerDmgCtrl dmg = Robot<PlayerDmgCtrl>();
+        DroneCtrl drone = Robot<Player>().currentDrone.GetComponent<DroneCtrl>();
+        LineRenderer laser = drone.GetComponentInChildren<LineRenderer>();
+        AlienCtrl a = WaitForAlien();
+        Event(a, "HangAttack");
+        Event(a, "HangAttack");
+        float hp = dmg.currentHp;
+        Assert.True(hp < dmg.maxHp);
+
+        Run("wait 4.8");
+        Assert.Equal(hp, dmg.currentHp);
+        Event(drone, "LaserControll", 1);
+        Assert.True(laser.enabled);
+        Run("wait 0.5");
+        float from = dmg.currentHp;
+        Assert.True(from > hp);
+        Run("wait 1");
+        Assert.Equal(from + 10 * drone.repairAbility * 0.01f, dmg.currentHp, 2);
+
+        Run("stick left 1 0");
+        Frames(1);
+        Assert.False(laser.enabled);
+        float moving = dmg.currentHp;
+        Run("wait 1");
+        Assert.Equal(moving, dmg.currentHp);
+        Assert.DoesNotContain("Exception", Log);
+    }
+
+    [Fact]
+    public void RepairAndRefuelKitsEnableAfterTheirGaugeAndHealOnce()
+    {
+        StartBattle();
+        BattleUIMgr ui = BattleUIMgr.instance;
+        PlayerDmgCtrl dmg = Robot<PlayerDmgCtrl>();
+        DataInfo.GameData data = RobotMgr.instance.gameData;
+        int repairs = data.getRepairCount, refuels = data.getRefuelCount;
+        AlienCtrl a = WaitForAlien();
+        for (int i = 0; i < 4; i++)
+            Event(a, "HangAttack");
+        float hp = dmg.currentHp;
+        Frames(10);
+        Assert.False(ui.repairBtn.enabled);
+        Run("wait 1");
+        Assert.True(ui.repairBtn.enabled);
+
+        Run("call UICanvas BattleUIMgr.OnClickRepairBtn");
+        Assert.Equal(repairs - 1, data.getRepairCount);
+        Assert.Equal("0", ui.repairAmountText.text);
+        Run("wait 0.5");
+        Assert.InRange(dmg.currentHp, hp + 9, hp + 11);
+        Run("wait 1.5");
+        Assert.InRange(dmg.currentHp, hp + RobotMgr.instance.supplyRepair.repairAbility - 0.01f, dmg.maxHp);
+        Assert.False(ui.repairBtn.enabled);
+
+        Run("button WPChange");
+        WPTypeThrower thrower = Robot<PlayerWPCtrl>().currentLWeapon;
+        Run("stick right 0 -1");
+        Run("wait 3");
+        Run("stick right 0 0");
+        float gas = thrower.currentGas;
+        Assert.True(gas < thrower.maxGas);
+        Run("wait 1.5");
+        Assert.True(ui.refuelBtn.enabled);
+        Run("button Refuel");
+        Assert.Equal(refuels - 1, data.getRefuelCount);
+        Run("wait 0.5");
+        Assert.True(thrower.currentGas > gas);
+        Assert.DoesNotContain("Exception", Log);
+    }
 }
+
