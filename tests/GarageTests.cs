@@ -1,8 +1,6 @@
 using System.Linq;
 using DataInfo;
 using UnityEngine;
-using UnityEngine.Advertisements;
-using UnityEngine.UI;
 using Xunit;
 
 public class GarageTests : GameTest
