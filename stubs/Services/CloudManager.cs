@@ -1,5 +1,7 @@
 // Stand-in for the cloud save service. It keeps the save's bytes in a file under persistentDataPath and reads them
-// back, then finishes the cloud window as WorldMapMgr's cloud dialog expects.
+// back, then finishes the cloud window as WorldMapMgr's cloud dialog expects: on the next frame, as a real service
+// answers after WorldMapMgr.CloudSave has shown its "saving"/"loading" state.
+using System.Collections;
 using System.IO;
 using UnityEngine;
 
@@ -34,6 +36,12 @@ public class CloudManager
     static void Finish(string message)
     {
         WorldMapMgr worldMap = Object.FindObjectOfType<WorldMapMgr>();
+        worldMap.StartCoroutine(FinishLater(worldMap, message));
+    }
+
+    static IEnumerator FinishLater(WorldMapMgr worldMap, string message)
+    {
+        yield return null;
         worldMap.massageText.text = message;
         worldMap.loadingImg.SetActive(false);
         worldMap.btnGoglBack.SetActive(true);
