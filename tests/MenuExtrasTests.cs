@@ -151,9 +151,12 @@ public class MenuExtrasTests : GameTest
     [Fact]
     public void SoundOffStopsTheMusicAndNoNewMusicStartsUntilItIsOn()
     {
-        Boot();
-        Run("wait 12");
+        ToMap();
         AudioSource source = MainSoundManager.instance.aSource;
+        Assert.Equal("worldMapSfx", source.clip.name);
+        Assert.True(source.isPlaying);
+        Run("call TitleUIManager TitleUIMgr.OnClickHomeBtn");
+        Run("wait 1");
         Assert.Equal("titleThemeSfx", source.clip.name);
         Assert.True(source.isPlaying);
 
@@ -197,7 +200,7 @@ public class MenuExtrasTests : GameTest
         Assert.Equal("Main", EngineHost.CurrentScene);
         Assert.Equal(TitleUIMgr.TitleState.MAP, TitleUIMgr.Instance.titleState);
         Assert.True(GameMgr.instance.endingSound);
-        Run("wait 20");
+        Run("wait 16");
         Assert.False(GameMgr.instance.endingSound);
         Assert.Equal("worldMapSfx", source.clip.name);
         Assert.True(source.isPlaying);
@@ -205,6 +208,25 @@ public class MenuExtrasTests : GameTest
     }
 
     // ---- M21 Achievements --------------------------------------------------------------------------------------------
+
+    [Fact]
+    public void AStageClearWritesItsAchievementAndScore()
+    {
+        ToMap();
+        RobotMgr.instance.gameData.spotDatas.Add(new SpotData { id = 1 });
+        Run("call TitleUIManager TitleUIMgr.OnClickGarageBtn");
+        Restart();
+
+        Run("call Spot_01 BtnSpotPoint.OnClickBtn");
+        Run("call TitleUIManager TitleUIMgr.OnClickBattleStart");
+        Run("wait 3");
+        Assert.Equal("StageFix_01", EngineHost.CurrentScene);
+        Run("call StageManager StageMgr.StageResult COMPLET");
+
+        Assert.Contains("game services: achievement ACHIEVEMENT_ID_FIRST_SURVIVOR", Log);
+        Assert.Contains("game services: leaderboard LEADERBOARD_ID score 80", Log);
+        Assert.DoesNotContain("Exception", Log);
+    }
 
     [Fact]
     public void ARankLevelUpWritesItsAchievementOnce()
@@ -234,7 +256,7 @@ public class MenuExtrasTests : GameTest
     {
         ToMap();
         const string folder = "/mnt/sdcard/DCIM/";
-        bool made = !Directory.Exists(folder);
+        string made = !Directory.Exists("/mnt/sdcard") ? "/mnt/sdcard" : !Directory.Exists(folder) ? folder : null;
         Directory.CreateDirectory(folder);
         ScreenShotCtrl shot = UnityEngine.Object.FindObjectOfType<ScreenShotCtrl>();
         try
@@ -249,7 +271,7 @@ public class MenuExtrasTests : GameTest
         finally
         {
             if (File.Exists(shot.lastScreenshot)) File.Delete(shot.lastScreenshot);
-            if (made) Directory.Delete("/mnt/sdcard", true);
+            if (made != null) Directory.Delete(made, true);
         }
     }
 
