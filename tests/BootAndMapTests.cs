@@ -1,0 +1,411 @@
+using System;
+using System.IO;
+using System.Linq;
+using DataInfo;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class BootAndMapTests : GameTest
+{
+    static RobotMgr Robot => RobotMgr.instance;
+    static GameData Data => RobotMgr.instance.gameData;
+    static TitleUIMgr Title => TitleUIMgr.Instance;
+
+    static string TextOf(string name) => GameObject.Find(name).GetComponent<Text>().text;
+
+    /// <summary>
+    /// Saves, then goes back to "Start" and through the loader to "Main", as the game does after a battle.
+    /// </summary>
+    void Reload()
+    {
+        GameMgr.instance.Save();
+        Boot();
+    }
+
+    /// <summary>
+    /// Quits and launches the game again on the same save folder.
+    /// </summary>
+    void Restart()
+    {
+        EngineHost.Reset();
+        Boot();
+    }
+
+    static SpotData Spot(int id, int clearDifficulty = 0, bool challenge = false)
+    {
+        return new SpotData
+        {
+            id = id, clearDifficulty = clearDifficulty, challengeOne = challenge,
+            clearEasy = clearDifficulty == 1, clearNormal = clearDifficulty == 2, clearHard = clearDifficulty == 3
+        };
+    }
+
+    [Fact]
+    public void BootShowsTheIntroThenTheTitleAndARestartKeepsProgress()
+    {
+        Boot();
+        Assert.Equal("Main", EngineHost.CurrentScene);
+        Assert.True(File.Exists(Path.Combine(dataPath, "acData.dat")));
+        Assert.Equal(TitleUIMgr.TitleState.MASSAGE, Title.titleState);
+        Run("wait 11.5");
+        Assert.Equal(TitleUIMgr.TitleState.MENU, Title.titleState);
+        Assert.True(Title.mainMenuCanvas.enabled);
+
+        GameMgr gameMgr = GameMgr.instance;
+        RobotMgr robotMgr = Robot;
+        Data.coin = 777;
+        Reload();
+        Assert.Same(gameMgr, GameMgr.instance);
+        Assert.Same(robotMgr, Robot);
+        Assert.Single(UnityEngine.Object.FindObjectsOfType<GameMgr>());
+        Assert.Single(UnityEngine.Object.FindObjectsOfType<RobotMgr>());
+        Assert.Equal(777, Data.coin);
+
+        Restart();
+        Assert.Equal("Main", EngineHost.CurrentScene);
+        Assert.NotSame(gameMgr, GameMgr.instance);
+        Assert.Equal(777, Data.coin);
+        Assert.Equal(TitleUIMgr.TitleState.MAP, Title.titleState);
+        Assert.True(Title.worldMapCanvas.enabled);
+        Assert.DoesNotContain("Exception", Log);
+    }
+
+    [Fact]
+    public void TheLoaderShowsItsLoadingPageOnlyAfterTheFirstLaunch()
+    {
+        EngineHost.LoadScene("Start");
+        EngineHost.Frame();
+        MainSceneLoadMgr loader = UnityEngine.Object.FindObjectOfType<MainSceneLoadMgr>();
+        Assert.True(loader.camSplash.enabled);
+        Assert.False(loader.camLoading.enabled);
+
+        Boot();
+        EngineHost.LoadScene("Start");
+        EngineHost.Frame();
+        loader = UnityEngine.Object.FindObjectOfType<MainSceneLoadMgr>();
+        Assert.False(loader.camSplash.enabled);
+        Assert.True(loader.camLoading.enabled);
+        Run("call Splash splashCtrl.SceneLoad");
+        Run("wait 0.2");
+        Assert.Equal("Main", EngineHost.CurrentScene);
+    }
+
+    [Fact]
+    public void PlayTimeCountsShortGapsButNotAnAbsenceOfWholeDays()
+    {
+        Boot();
+        Data.totalPlayTime = TimeSpan.Zero;
+        Data.startTime = DateTime.UtcNow.AddMinutes(-1);
+        Run("call TitleUIManager TitleUIMgr.OnClickStartBtn");
+        Assert.InRange(Data.totalPlayTime.TotalSeconds, 59, 70);
+
+        Data.totalPlayTime = TimeSpan.Zero;
+        Data.startTime = DateTime.UtcNow.AddDays(-2);
+        Run("call TitleUIManager TitleUIMgr.OnClickGoToMapBtn");
+        Assert.Equal(TimeSpan.Zero, Data.totalPlayTime);
+        Assert.InRange((DateTime.UtcNow - Data.startTime).TotalSeconds, 0, 5);
+    }
+
+    [Fact]
+    public void StartButtonGoesToTheMapWithTheRobotTotals()
+    {
+        Boot();
+        Run("wait 11.5");
+        Robot.gasTankIdx = 2;
+        Data.legParts[Robot.legIdx].speed = 8;
+        Data.bodyParts[Robot.bodyIdx].hp = 3;
+
+        Run("call TitleUIManager TitleUIMgr.OnClickStartBtn");
+        Run("wait 1.5");
+
+        Assert.Equal(TitleUIMgr.TitleState.MAP, Title.titleState);
+        Assert.True(Title.worldMapCanvas.enabled);
+        Assert.False(Title.mainMenuCanvas.enabled);
+        // leg 50 + 8 upgraded, tank weight 16: 58 - (16 - 10)
+        Assert.Equal(52, Robot.speed);
+        Assert.Equal("52", TextOf("Total_Speed"));
+        Assert.Equal(60 + 3 + 20 + 20, Robot.hp);
+        Assert.Equal(30 + 10 + 10, Robot.def);
+        Assert.Equal(140, Robot.gas);
+        Assert.Equal(2, Robot.repair);
+        Assert.Equal(5, Robot.power);
+        Assert.Equal(10, Robot.range);
+        Assert.Equal(3, Robot.dash);
+
+        Robot.gasTankIdx = 1;
+        Run("call TitleUIManager TitleUIMgr.OnClickHomeBtn");
+        Run("call TitleUIManager TitleUIMgr.OnClickStartBtn");
+        Assert.Equal(58 + 4, Robot.speed);
+        Assert.DoesNotContain("Exception", Log);
+    }
+
+    [Fact]
+    public void BackKeyAndButtonsStepBackOneScreen()
+    {
+        Boot();
+        Restart();
+        Assert.Equal(TitleUIMgr.TitleState.MAP, Title.titleState);
+
+        Run("call TitleUIManager TitleUIMgr.OnClickGarageBtn");
+        Run("wait 0.5");
+        Assert.True(Title.garageCanvas.enabled);
+        Run("call TitleUIManager TitleUIMgr.OnClickGoToMapBtn");
+        Run("wait 0.5");
+        Assert.Equal(TitleUIMgr.TitleState.MAP, Title.titleState);
+        Assert.False(Title.garageCanvas.enabled);
+        Assert.True(Title.worldMapCanvas.enabled);
+
+        string[] opens =
+        {
+            "call TitleUIManager TitleUIMgr.OnClickGarageBtn",
+            "call TitleUIManager TitleUIMgr.OnClickFactoryBtn",
+            "call TitleUIManager TitleUIMgr.OnClickShopBtn",
+            "call TitleUIManager TitleUIMgr.OnClickArenaBtn",
+            "call TitleUIManager TitleUIMgr.OnClickCoinBuy",
+            "call Spot_00 BtnSpotPoint.OnClickBtn",
+            "call TitleUIManager WorldMapMgr.OpenCloudSave",
+        };
+        foreach (string open in opens)
+        {
+            Run(open);
+            Run("wait 0.5");
+            Assert.NotEqual(TitleUIMgr.TitleState.MAP, Title.titleState);
+            Run("key C");
+            Run("wait 0.5");
+            Assert.Equal(TitleUIMgr.TitleState.MAP, Title.titleState);
+            Assert.True(Title.worldMapCanvas.enabled, open);
+        }
+        Assert.Null(GameObject.Find("ArenaWindow"));
+        Assert.False(Title.spotInfoCanvas.enabled);
+
+        Run("key C");
+        Run("wait 1");
+        Assert.Equal(TitleUIMgr.TitleState.MENU, Title.titleState);
+        Assert.True(Title.mainMenuCanvas.enabled);
+        Assert.False(Title.worldMapCanvas.enabled);
+
+        Run("key C");
+        Run("wait 1");
+        Assert.Equal(TitleUIMgr.TitleState.MENU, Title.titleState);
+        Assert.Equal("Main", EngineHost.CurrentScene);
+
+        Run("call TitleUIManager TitleUIMgr.OnClickStartBtn");
+        Run("wait 1.5");
+        Assert.Equal(TitleUIMgr.TitleState.MAP, Title.titleState);
+        Assert.DoesNotContain("Exception", Log);
+    }
+
+    [Fact]
+    public void AClearUnlocksTheNextSpotAndMovesTheRankBar()
+    {
+        Boot();
+        Assert.Equal(new[] { 0 }, Data.spotDatas.Select(s => s.id));
+        Assert.True(GameObject.Find("Spot_00").GetComponent<Button>().enabled);
+        Assert.False(GameObject.Find("Spot_01").GetComponent<Button>().enabled);
+        Assert.Equal("0", TextOf("Map_RankPercent"));
+
+        GameMgr.instance.currentSpotId = 0;
+        GameMgr.instance.difficulty = GameMgr.Difficulty.CHALLENGE;
+        GameMgr.instance.WorldMapHandle();
+        Reload();
+        Run("wait 1.5");
+
+        Assert.Equal(new[] { 0, 1 }, Data.spotDatas.Select(s => s.id));
+        Assert.False(Data.spotDatas[0].spotClear);
+        Assert.True(GameObject.Find("Spot_01").GetComponent<Button>().enabled);
+        Assert.Equal(1, GameMgr.instance.lastSpotId);
+        Assert.Equal("15", TextOf("Map_RankPercent"));
+
+        GameMgr.instance.currentSpotId = 1;
+        GameMgr.instance.difficulty = GameMgr.Difficulty.NORMAL;
+        GameMgr.instance.WorldMapHandle();
+        Reload();
+        Run("wait 1.5");
+        Assert.Equal(new[] { 0, 1, 2 }, Data.spotDatas.Select(s => s.id));
+        Assert.Equal(2, Data.spotDatas[1].clearDifficulty);
+        Assert.True(GameObject.Find("Spot_02").GetComponent<Button>().enabled);
+        Assert.Equal("65", TextOf("Map_RankPercent"));
+
+        Restart();
+        Run("wait 1.5");
+        Assert.Equal(new[] { 0, 1, 2 }, Data.spotDatas.Select(s => s.id));
+        Assert.False(GameObject.Find("Spot_03").GetComponent<Button>().enabled);
+        Assert.DoesNotContain("Exception", Log);
+    }
+
+    [Fact]
+    public void BriefingShowsTheRulesAndPricesTheRewardByDifficulty()
+    {
+        Boot();
+        Data.spotDatas.Add(Spot(1));
+        BriefingRoomCtrl brief = GameObject.Find("TitleUIManager").GetComponent<BriefingRoomCtrl>();
+
+        Run("call Spot_01 BtnSpotPoint.OnClickBtn");
+        Assert.Equal(TitleUIMgr.TitleState.BRIFROOM, Title.titleState);
+        Assert.Equal(1, Title.levelIdx);
+        Assert.Equal("Clear 2 short waves.", TextOf("RuleLine1_Text"));
+        Assert.Equal("Move with the left stick, fire with the right.", TextOf("RuleLine3_Text"));
+        Assert.Equal("140", TextOf("Brief_Reward"));
+        Assert.False(brief.challengeBtn2.enabled);
+        Assert.True(brief.btnLockImg.enabled);
+
+        Run("call TitleUIManager BriefingRoomCtrl.OnClickDifficulty 0");
+        Assert.Equal("70", TextOf("Brief_Reward"));
+        Run("call TitleUIManager BriefingRoomCtrl.OnClickDifficulty 2");
+        Assert.Equal("182", TextOf("Brief_Reward"));
+        Assert.Equal(182, GameMgr.instance.currentStageReward);
+        Run("call TitleUIManager TitleUIMgr.OnClickSpotClose");
+
+        Data.spotDatas[1] = Spot(1, clearDifficulty: 2);
+        Run("call Spot_01 BtnSpotPoint.OnClickBtn");
+        Assert.True(brief.challengeBtn2.enabled);
+        Assert.False(brief.btnLockImg.enabled);
+        Assert.Equal(brief.star2.imgOn, brief.star2.targetImg.sprite);
+        Assert.Equal(brief.star3.imgOff, brief.star3.targetImg.sprite);
+        Assert.Equal("140", TextOf("Brief_Reward"));
+        Assert.Equal("42", TextOf("Brief_RewardCleared"));
+        Assert.Equal(42, GameMgr.instance.currentStageReward);
+
+        Run("call TitleUIManager BriefingRoomCtrl.OnClickChallenge 1");
+        Assert.True(GameMgr.instance.challengeMode);
+        Assert.Equal("Challenge: more aliens, faster spawns.", TextOf("RuleLine3_Text"));
+        Assert.Equal("210", TextOf("Brief_Reward"));
+        Assert.Equal(210, GameMgr.instance.currentStageReward);
+
+        Run("call TitleUIManager BriefingRoomCtrl.OnClickChallenge 0");
+        Assert.False(GameMgr.instance.challengeMode);
+        Assert.Equal(TitleUIMgr.DifficultyBtn.NORMAL, Title.difficultyBtn);
+        Assert.Equal(42, GameMgr.instance.currentStageReward);
+        Assert.DoesNotContain("Exception", Log);
+    }
+
+    [Fact]
+    public void BattleStartSpendsABatteryAndLoadsTheStage()
+    {
+        Boot();
+        Data.spotDatas.Add(Spot(1));
+        Assert.Equal(7, Data.battery);
+        Run("call Spot_01 BtnSpotPoint.OnClickBtn");
+        Run("call TitleUIManager BriefingRoomCtrl.OnClickDifficulty 2");
+        Run("call TitleUIManager TitleUIMgr.OnClickBattleStart");
+        Assert.Equal(6, Data.battery);
+        Assert.NotEqual("", TextOf("infoText"));
+        Run("wait 2");
+        Assert.Equal("Main", EngineHost.CurrentScene);
+        Run("wait 1");
+        Assert.Equal("StageFix_01", EngineHost.CurrentScene);
+        Assert.Equal(GameMgr.Difficulty.HARD, GameMgr.instance.difficulty);
+        Assert.Equal(1, GameMgr.instance.currentSpotId);
+        Assert.Equal(182, GameMgr.instance.currentStageReward);
+        Assert.Equal(GameMgr.instance.stages[1].fGlistMulti, GameMgr.instance.currentGlistMulti);
+    }
+
+    [Fact]
+    public void BatteryGateRefusesAnEmptyFreePlanButNotThePassOrTheTutorial()
+    {
+        Boot();
+        Data.spotDatas.Add(Spot(1));
+        Data.battery = 0;
+        Run("call Spot_01 BtnSpotPoint.OnClickBtn");
+        Assert.True(GameObject.Find("TitleUIManager").GetComponent<BriefingRoomCtrl>().lackBattery.activeSelf);
+        Run("call TitleUIManager TitleUIMgr.OnClickBattleStart");
+        Run("wait 3");
+        Assert.Equal("Main", EngineHost.CurrentScene);
+        Assert.Equal(0, Data.battery);
+
+        Run("call Spot_00 BtnSpotPoint.OnClickBtn");
+        Run("call TitleUIManager TitleUIMgr.OnClickBattleStart");
+        Run("wait 3");
+        Assert.Equal("StageFix_Tutorial", EngineHost.CurrentScene);
+        Assert.Equal(0, Data.battery);
+        Assert.Equal(GameMgr.Difficulty.CHALLENGE, GameMgr.instance.difficulty);
+
+        Data.batteryState = GameMgr.BatteryState.ONEDAY;
+        Data.oneDayEndTime = DateTime.UtcNow.AddHours(1);
+        Reload();
+        Assert.Equal(7, Data.battery);
+        Run("call Spot_01 BtnSpotPoint.OnClickBtn");
+        Run("call TitleUIManager TitleUIMgr.OnClickBattleStart");
+        Run("wait 3");
+        Assert.Equal("StageFix_01", EngineHost.CurrentScene);
+        Assert.Equal(7, Data.battery);
+    }
+
+    [Fact]
+    public void ArenaMenuOpensTiersAndCheckpointsByRankAndBestWave()
+    {
+        Boot();
+        ArenaMgr arena = GameObject.Find("TitleUIManager").GetComponent<ArenaMgr>();
+        Run("call TitleUIManager TitleUIMgr.OnClickArenaBtn");
+        Run("call TitleUIManager ArenaMgr.Initialize");
+        Assert.False(arena.startBtn.activeSelf);
+        Assert.Equal(BtnArenaLevel.BtnState.LOCK, arena.btns[1].state);
+        Assert.Equal(BtnArenaLevel.BtnState.LOCK, arena.btns[2].state);
+
+        Data.spotDatas = new System.Collections.Generic.List<SpotData> { Spot(0, 0, true), Spot(1, 2), Spot(2, 1), Spot(3) };
+        Data.arenaDatas.bestWave = 20;
+        Reload();
+        Assert.Equal("20", TextOf("Val_bestRank"));
+        Run("call TitleUIManager TitleUIMgr.OnClickArenaBtn");
+        Run("call TitleUIManager ArenaMgr.Initialize");
+        arena = GameObject.Find("TitleUIManager").GetComponent<ArenaMgr>();
+        Assert.True(arena.startBtn.activeSelf);
+        Assert.Equal(BtnArenaLevel.BtnState.ON, arena.btns[0].state);
+        Assert.Equal(BtnArenaLevel.BtnState.LOCK, arena.btns[1].state);
+        Assert.Equal(BtnArenaLevel.BtnState.LOCK, arena.btns[2].state);
+        Assert.Equal(ArenaMgr.StartLevel.C, arena.level);
+
+        Run("call TitleUIManager ArenaMgr.OnClickStartBtn");
+        Assert.True(arena.btnCkBtn1.enabled);
+        Assert.False(arena.btnCkBtn2.enabled);
+        Data.arenaDatas.bestWave = 30;
+        Run("call TitleUIManager ArenaMgr.OnClickStartBtn");
+        Assert.True(arena.btnCkBtn2.enabled);
+        Data.arenaDatas.bestWave = 14;
+        Run("call TitleUIManager ArenaMgr.OnClickStartBtn");
+        Assert.False(arena.btnCkBtn1.enabled);
+        Assert.False(arena.btnCkBtn2.enabled);
+
+        Run("call TitleUIManager ArenaMgr.OnClick 0");
+        Run("wait 0.2");
+        Assert.Equal("StageFix_ArenaC", EngineHost.CurrentScene);
+        Assert.Equal(6, Data.battery);
+        Assert.Equal(1, Data.arenaDatas.chllangeVal);
+        Assert.Equal(0, GameMgr.instance.arenaCheckPoint);
+    }
+
+    [Fact]
+    public void ClearsRaiseTheRankAndALevelUpRefillsTheFactoryBoxesOnce()
+    {
+        Boot();
+        FactoryUIMgr factory = GameObject.Find("TitleUIManager").GetComponent<FactoryUIMgr>();
+        Assert.Equal("R", TextOf("Map_Rank"));
+        Assert.Equal(new[] { 1 }, factory.bodyBox.Select(p => p.id));
+
+        Data.spotDatas = new System.Collections.Generic.List<SpotData> { Spot(0, 0, true), Spot(1, 2), Spot(2, 1), Spot(3) };
+        Reload();
+
+        factory = GameObject.Find("TitleUIManager").GetComponent<FactoryUIMgr>();
+        Assert.Equal(1, Robot.cleanerLevel);
+        Assert.Equal(1, Data.cleanerLevel);
+        Assert.Equal("C", TextOf("Map_Rank"));
+        Assert.Equal("2", TextOf("Map_RankPercent"));
+        Assert.Equal(new[] { 1, 2 }, factory.bodyBox.Select(p => p.id).OrderBy(i => i));
+        Assert.Equal(new[] { 1, 2 }, factory.armBox.Select(p => p.id).OrderBy(i => i));
+        Assert.Equal(new[] { 1, 2 }, factory.legBox.Select(p => p.id).OrderBy(i => i));
+        Assert.True(Data.escapeBeginner);
+        Assert.Contains("ACHIEVEMENT_ID_ESCAPE_BEGINNER", Log);
+
+        Data.spotDatas[3] = Spot(3, 3);
+        Data.spotDatas.Add(Spot(4, 3));
+        Data.spotDatas.Add(Spot(5, 3));
+        Data.spotDatas.Add(Spot(6, 3));
+        Data.spotDatas.Add(Spot(7));
+        Reload();
+        factory = GameObject.Find("TitleUIManager").GetComponent<FactoryUIMgr>();
+        Assert.Equal("B", TextOf("Map_Rank"));
+        Assert.Equal(new[] { 1, 2, 3 }, factory.bodyBox.Select(p => p.id).OrderBy(i => i));
+        Assert.DoesNotContain("Exception", Log);
+    }
+}
