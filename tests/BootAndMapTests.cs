@@ -338,6 +338,8 @@ public class BootAndMapTests : GameTest
         Boot();
         ArenaMgr arena = GameObject.Find("TitleUIManager").GetComponent<ArenaMgr>();
         Run("call TitleUIManager TitleUIMgr.OnClickArenaBtn");
+        Assert.True(GameObject.Find("ArenaWindow").activeSelf);
+        Assert.Equal(BtnArenaLevel.BtnState.LOCK, arena.btns[0].state);
         Run("call TitleUIManager ArenaMgr.Initialize");
         Assert.False(arena.startBtn.activeSelf);
         Assert.Equal(BtnArenaLevel.BtnState.LOCK, arena.btns[1].state);
@@ -346,9 +348,9 @@ public class BootAndMapTests : GameTest
         Data.spotDatas = new System.Collections.Generic.List<SpotData> { Spot(0, 0, true), Spot(1, 2), Spot(2, 1), Spot(3) };
         Data.arenaDatas.bestWave = 20;
         Reload();
-        Assert.Equal("20", TextOf("Val_bestRank"));
         Run("call TitleUIManager TitleUIMgr.OnClickArenaBtn");
         Run("call TitleUIManager ArenaMgr.Initialize");
+        Assert.Equal("20", TextOf("Val_bestRank"));
         arena = GameObject.Find("TitleUIManager").GetComponent<ArenaMgr>();
         Assert.True(arena.startBtn.activeSelf);
         Assert.Equal(BtnArenaLevel.BtnState.ON, arena.btns[0].state);
