@@ -107,7 +107,7 @@ public class BatteryTests : GameTest
         Assert.False(TitleUIMgr.Instance.batteryVal.activeSelf);
         Assert.True(TitleUIMgr.Instance.batteryOneDay.activeSelf);
 
-        Run("wait 6");
+        Run("wait 5.5");
         Assert.Equal(GameMgr.BatteryState.ONEDAY, Data.batteryState);
         Data.oneDayEndTime = DateTime.UtcNow.AddSeconds(-1);
         Run("wait 10.5");

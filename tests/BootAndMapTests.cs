@@ -295,6 +295,8 @@ public class BootAndMapTests : GameTest
         Assert.Equal("Main", EngineHost.CurrentScene);
         Run("wait 1");
         Assert.Equal("StageFix_01", EngineHost.CurrentScene);
+        Assert.NotNull(UnityEngine.Object.FindObjectOfType<StageMgr>());
+        Assert.DoesNotContain("is not built", Log);
         Assert.Equal(GameMgr.Difficulty.HARD, GameMgr.instance.difficulty);
         Assert.Equal(1, GameMgr.instance.currentSpotId);
         Assert.Equal(182, GameMgr.instance.currentStageReward);
