@@ -1332,14 +1332,15 @@ public class RobotMgr : MonoBehaviour {
         // rechargeTime minutes from now.
         checkTime = DateTime.UtcNow;
 
-        // Only one coroutine is started, at the moment the battery leaves full. Uses that come
-        // while it is already draining just lower the count.
-        if(gameData.battery == maxBattery) {
-            StartCoroutine(BatteryRechargeCheck());
-            gameData.rechargeTime = checkTime.AddMinutes(rechargeTime);
-        }
+        // Only one coroutine is started, once the battery has left full, so that it finds the
+        // battery below the maximum. Uses that come while it is already draining just lower the
+        // count.
         gameData.battery--;
-        
+        if(gameData.battery == maxBattery - 1) {
+            gameData.rechargeTime = checkTime.AddMinutes(rechargeTime);
+            StartCoroutine(BatteryRechargeCheck());
+        }
+
     }
 
     /// <summary>

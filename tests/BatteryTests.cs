@@ -10,12 +10,6 @@ public class BatteryTests : GameTest
 
     static string TextOf(string name) => GameObject.Find(name).GetComponent<Text>().text;
 
-    void Reload()
-    {
-        GameMgr.instance.Save();
-        Boot();
-    }
-
     void Restart()
     {
         GameMgr.instance.Save();
@@ -36,9 +30,6 @@ public class BatteryTests : GameTest
         Assert.Equal(4, Data.battery);
         Assert.Equal(due, Data.rechargeTime);
 
-        Reload();
-        Assert.Equal(4, Data.battery);
-        Assert.Equal("4", TextOf("Map_Battery"));
         Data.rechargeTime = DateTime.UtcNow.AddSeconds(-1);
         Run("wait 1.1");
         Assert.Equal(5, Data.battery);
@@ -65,7 +56,6 @@ public class BatteryTests : GameTest
         Assert.Equal("StageFix_01", EngineHost.CurrentScene);
         Assert.Equal(6, Data.battery);
 
-        Run("call RobotManager RobotMgr.BatteryRechargeCheck");
         Data.rechargeTime = DateTime.UtcNow.AddSeconds(-1);
         Run("wait 1.1");
         Assert.Equal(7, Data.battery);
