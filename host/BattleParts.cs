@@ -542,6 +542,8 @@ public static class BattleParts
         Img(canvas, "DashGage");
         foreach (string gage in new[] { "gageHp", "gageTemp", "gageGas" })
             new GameObject(gage, typeof(RectTransform)).transform.SetParent(canvas.transform);
+        Img(canvas, "TempGage");   // WPTypeGun's heat gauge
+        Img(canvas, "GasGage");    // WPTypeThrower's gas gauge
         GameObject dashGroup = Child(canvas, "DashCounts", Vector3.zero);
         ui.DashCount = new GameObject[5];
         for (int i = 0; i < ui.DashCount.Length; i++)
@@ -760,6 +762,7 @@ public static class BattleParts
         // The body reaches the aliens' spit aim (the hang point + 1.5): the spit flies straight here, without gravity.
         Capsule(go, new Vector3(0, 1.6f, 0), 0.6f, 3.2f);
         go.AddComponent<AudioSource>();
+        go.AddComponent<RootMotion>();
 
         GameObject spine = Child(go, "PcSPINE", new Vector3(0, 1.2f, 0), "PcSPINE");
         Child(spine, "HANGTARGET", new Vector3(0, 0.3f, -0.4f), "HANGTARGET");
@@ -787,7 +790,7 @@ public static class BattleParts
         dmg.escapeArrow = arrow;
         dmg.escapeCount = hud.escapeCount;
         dmg.pilot = Prefab("Pilot");
-        dmg.pilot.AddComponent<Animator>();   // PlayerDmgCtrl.Dead triggers the pilot's triDead
+        dmg.pilot.AddComponent<Animator>();   // Dead plays its triDead
 
         PlayerWPCtrl wp = go.AddComponent<PlayerWPCtrl>();
         wp.massageText = hud.massageText;
