@@ -76,7 +76,7 @@ public class AlienTests : GameTest, IDisposable
         Assert.False(RobotDmg.dmgBlow);
         Animator robotAnim = Robot.GetComponent<Animator>();
         Assert.True(Triggered(robotAnim, "triPushed"));
-        Assert.Equal(1f, Float(robotAnim, "valPushedForce"));
+        Assert.Equal(1f, robotAnim.GetFloat("valPushedForce"));
 
         hound.transform.position = stand;
         Run("wait 0.2");
@@ -216,7 +216,7 @@ public class AlienTests : GameTest, IDisposable
         ObjectPool pool = ObjectPool.instance;
         AlienSaliva spitter = null;
         WaitFor(() => (spitter = UnityEngine.Object.FindObjectsOfType<AlienSaliva>()
-            .FirstOrDefault(a => Float(a.GetComponent<Animator>(), "ValAttType") == 1f)) != null, 10, "a saliva spits");
+            .FirstOrDefault(a => a.GetComponent<Animator>().GetFloat("ValAttType") == 1f)) != null, 10, "a saliva spits");
         Assert.Equal(AlienCtrl.AlienState.NULL, spitter.alienState);
         Assert.Empty(pool.salivaProjectilePool);
         float hp = RobotDmg.currentHp;
@@ -224,7 +224,9 @@ public class AlienTests : GameTest, IDisposable
         Event(spitter, "FireSpit");
         GameObject spit = Assert.Single(pool.salivaProjectilePool);
         float far = Vector3.Distance(spit.transform.position, Robot.transform.position);
-        WaitFor(() => RobotDmg.currentHp < hp, 4, "the spit reaches the robot");
+        WaitFor(() => !spit.GetComponent<Collider>().enabled, 4, "the spit bursts");
+        Vector3 off = spit.transform.position - Robot.transform.position;
+        Assert.True(off.x * off.x + off.z * off.z < 1f);
         Assert.True(far > 2f);
         Assert.Equal(hp - spitter.standoffAttPow / RobotDmg.def, RobotDmg.currentHp);
         Assert.True(spit.activeSelf);
@@ -321,9 +323,9 @@ public class AlienTests : GameTest, IDisposable
         Assert.True(gauge.gageLv2.activeSelf && gauge.gageLv3.activeSelf);
 
         Assert.True(Triggered(anim, "triTurn"));
-        Assert.Contains(Float(anim, "valTurn"), new[] { 0f, 1f });
+        Assert.Contains(anim.GetFloat("valTurn"), new[] { 0f, 1f });
         Assert.True(Triggered(anim, "triAttack"));
-        Assert.Equal(2f, Float(anim, "valAttackType"));
+        Assert.Equal(2f, anim.GetFloat("valAttackType"));
 
         int burst = (int)(ape.maxGlistium * GameMgr.instance.currentGlistMulti);
         int items = Active(pool.itemGristiumPool);
@@ -416,8 +418,9 @@ public class AlienTests : GameTest, IDisposable
         Run("wait 1.1");
         Assert.True(RobotDmg.currentHp <= hp - 2 * 2f / RobotDmg.def);
 
-        Robot.transform.position += new Vector3(3, 0, 0);
-        Run("wait 0.1");
+        Run("stick left 1 0");
+        Run("wait 1");
+        Run("stick left 0 0");
         Assert.True(Vector3.Distance(Robot.transform.position, puddle.transform.position) > 2f, Robot.transform.position + " " + puddle.transform.position);
         hp = RobotDmg.currentHp;
         Run("wait 1.5");
@@ -547,8 +550,6 @@ public class AlienTests : GameTest, IDisposable
     /// The animator has played what it was asked so far: its triggers are used up.
     /// </summary>
     static void Consume(Animator a) => Get<HashSet<string>>(a, "triggers").Clear();
-
-    static float Float(Animator a, string name) => Get<Dictionary<string, float>>(a, "floats").TryGetValue(name, out float v) ? v : float.NaN;
 
     /// <summary>
     /// A gun's hit: the payload WPTypeGun sends ({point, damage, direction}).
