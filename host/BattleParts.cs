@@ -787,6 +787,7 @@ public static class BattleParts
         dmg.escapeArrow = arrow;
         dmg.escapeCount = hud.escapeCount;
         dmg.pilot = Prefab("Pilot");
+        dmg.pilot.AddComponent<Animator>();
 
         PlayerWPCtrl wp = go.AddComponent<PlayerWPCtrl>();
         wp.massageText = hud.massageText;
