@@ -256,11 +256,14 @@ public class BattleFlowTests : GameTest
         Assert.Equal(gemCarriers, RobotMgr.instance.gem);
         Assert.Equal("Text_Gem: " + gemCarriers, Line(Run("show"), "Text_Gem"));
         Assert.Empty(Items(ItemGlistium.GlistiumType.GEM));
+        Collect(Items(ItemGlistium.GlistiumType.GLISTIUM).Take(2));
+        Assert.Equal(2, RobotMgr.instance.glistium);
 
         Run("wait 5");
         int gemsNow = LiveAliens().Count(a => a.haveGem);
         KillAll();
-        Assert.Equal(3 * perSpider + 2 * perSpider + 2 * perHound, Items(ItemGlistium.GlistiumType.GLISTIUM).Count);
+        Assert.Equal(3 * perSpider - 2 + 2 * perSpider + 2 * perHound, Items(ItemGlistium.GlistiumType.GLISTIUM).Count);
+        Assert.Equal(Items(ItemGlistium.GlistiumType.GLISTIUM).Count, pool.itemGristiumPool.Count);
         Assert.Equal(gemsNow, Items(ItemGlistium.GlistiumType.GEM).Count);
 
         Collect(UnityEngine.Object.FindObjectsOfType<ItemGlistium>());
