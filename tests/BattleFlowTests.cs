@@ -16,7 +16,7 @@ public class BattleFlowTests : GameTest
     /// </summary>
     void StartStage(int spot, int difficulty = -1)
     {
-        Boot();
+        FreshBoot();
         List<DataInfo.SpotData> spots = RobotMgr.instance.gameData.spotDatas;
         spots[0].clearDifficulty = 2;
         for (int id = 1; id <= spot; id++)
@@ -28,6 +28,16 @@ public class BattleFlowTests : GameTest
         Run("call TitleUIManager TitleUIMgr.OnClickBattleStart");
         Run("wait 8");
         Assert.Equal(spot == 0 ? "StageFix_Tutorial" : "StageFix_" + spot.ToString("00"), EngineHost.CurrentScene);
+    }
+
+    /// <summary>
+    /// Boot, with the robot's static flags as a new process has them (a failed test may leave them set).
+    /// </summary>
+    void FreshBoot()
+    {
+        Player.isDie = false;
+        Player.isEmergency = false;
+        Boot();
     }
 
     static WaveMaker Waves => UnityEngine.Object.FindObjectOfType<WaveMaker>();
@@ -142,7 +152,7 @@ public class BattleFlowTests : GameTest
     [Fact]
     public void RatioUpAdOnAnArenaResultKeepsThePrizeGems()
     {
-        Boot();
+        FreshBoot();
         Run("call TitleUIManager TitleUIMgr.OnClickStartBtn");
         Run("wait 3");
         Run("call TitleUIManager ArenaMgr.OnClick 0");
@@ -160,7 +170,9 @@ public class BattleFlowTests : GameTest
 
         Run("call UICanvas BattleUIMgr.CalculationRatioUp");
         Run("wait 1");
-        Assert.Equal("Text_plusGemVal:  + 7", Line(Run("show"), "Text_plusGemVal"));
+        string screen = Run("show");
+        Assert.Equal("Text_caculRatio: 0.41", Line(screen, "Text_caculRatio"));
+        Assert.Equal("Text_plusGemVal:  + 7", Line(screen, "Text_plusGemVal"));
         Run("key C");
         Assert.Equal(gemsBefore + 7, RobotMgr.instance.gameData.gem);
     }
@@ -445,7 +457,7 @@ public class BattleFlowTests : GameTest
     [Fact]
     public void SkippingTheTutorialMarksSpotZeroClearedAndLeavesForTheMap()
     {
-        Boot();
+        FreshBoot();
         Run("call TitleUIManager TitleUIMgr.OnClickStartBtn");
         Run("wait 3");
         Run("call Spot_00 BtnSpotPoint.OnClickBtn");
