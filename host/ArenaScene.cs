@@ -15,12 +15,14 @@ public static class ArenaScene
         BattleParts.Pool();
         BattleParts.SpawnPoints(start);
 
+        // The floor turns about its own forward axis (ArenaStageCtrl.TurnTable), so that axis points up.
         GameObject ground = Make.Obj("ArenaGround");
+        ground.transform.rotation = Quaternion.Euler(-90, 0, 0);
         ground.AddComponent<AudioSource>();
         BoxCollider g = ground.AddComponent<BoxCollider>();
         g.isTrigger = true;
-        g.center = new Vector3(0, 0.5f, 0);
-        g.size = new Vector3(40, 1, 40);
+        g.center = new Vector3(0, 0, 0.5f);
+        g.size = new Vector3(40, 40, 1);
         ground.AddComponent<ArenaGroundTouch>();
         arena.groundTr = ground.transform;
         arena.turnAble = true;

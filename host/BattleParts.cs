@@ -787,6 +787,7 @@ public static class BattleParts
         dmg.escapeArrow = arrow;
         dmg.escapeCount = hud.escapeCount;
         dmg.pilot = Prefab("Pilot");
+        dmg.pilot.AddComponent<Animator>();
 
         PlayerWPCtrl wp = go.AddComponent<PlayerWPCtrl>();
         wp.massageText = hud.massageText;
@@ -891,8 +892,7 @@ public static class BattleParts
         go.AddComponent<MeshRenderer>().material = NewMaterial();
         go.AddComponent<AudioSource>();
         DestructionCtrl d = go.AddComponent<DestructionCtrl>();
-        d.debris = Child(go, "Debris", Vector3.zero);
-        d.debris.SetActive(false);
+        d.debris = Prefab("Debris_Box");
         d.maxHp = 3f;
         return go;
     }
@@ -916,11 +916,13 @@ public static class BattleParts
     public static GameObject TurnTable(Vector3 pos, bool stage12)
     {
         GameObject go = Root("TurnTable", pos, "MoveProp");
-        Box(go, new Vector3(0, 0.1f, 0), new Vector3(6f, 0.2f, 6f), true);
-        go.AddComponent<TurnTableCollMove>();
+        // On stage 12 the riders stand on the part that turns.
+        GameObject table = stage12 ? Child(go, "YawRot", Vector3.zero, "MoveProp") : go;
+        Box(table, new Vector3(0, 0.1f, 0), new Vector3(6f, 0.2f, 6f), true);
+        table.AddComponent<TurnTableCollMove>();
         if (stage12)
         {
-            GameObject yaw = Child(go, "YawRot", Vector3.zero);
+            GameObject yaw = table;
             Stage12TurnTable tt = go.AddComponent<Stage12TurnTable>();
             tt.yawRot = yaw.transform;
             tt.waves = new[]
