@@ -822,6 +822,7 @@ public static class BattleParts
         t.breakModel = Child(go, "Model_Break", Vector3.zero);
         t.destroyEff = Effect("Eff_TargetDestroy");
         t.canvas = Child(go, "TargetCanvas", new Vector3(0, 2.5f, 0));
+        t.canvas.AddComponent<BillboardCanvas>();
         t.hpgage = Img(t.canvas, "TargetHpGage");
         t.dmgParticle = Particle(go, "DmgSmoke", new Vector3(0, 1.5f, 0));
         t.dmgSfxs = new AudioClip[1];

@@ -21,7 +21,6 @@ public static class MainScene
         // ---- persistent managers -------------------------------------------------------------------------------
         GameObject gameMgrObj = Make.Obj("GameMgr");
         GameMgr gameMgr = gameMgrObj.AddComponent<GameMgr>();
-        gameMgrObj.AddComponent<ObjectPool>();
         gameMgr.stages = Stages();
         // The scripts never set firstStart: the scene does, on the first launch only (no save file yet).
         gameMgr.firstStart = !File.Exists(Application.persistentDataPath + "/acData.dat");
