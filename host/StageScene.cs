@@ -75,6 +75,12 @@ public static class StageScene
         ts.player = true;
         ts.triColl = box;
 
+        // The fence whose animation event TutoFenceSound forwards.
+        GameObject fence = Make.Obj("TutoFence");
+        fence.transform.position = new Vector3(0, 0, 14);
+        fence.AddComponent<Animator>();
+        fence.AddComponent<TutoFenceSound>();
+
         GameObject go = Make.Obj("StageDirection");
         StageDirectionCtrl sd = go.AddComponent<StageDirectionCtrl>();
         sd.tutorial = true;
@@ -87,6 +93,12 @@ public static class StageScene
         range.targetCtrl.line1Delay = 0.5f;
         range.targetCtrl.line1OffTime = 8f;
         range.targetCtrl.line1TurnDir = ShootingTable.TurnDir.Right;
+
+        StageDirectionCtrl.Direction aliens = Say("aliens coming", 11, 12);
+        aliens.camera.camUse = true;
+        aliens.camera.duration = 1f;
+        aliens.camera.distance = 14f;
+        aliens.camera.height = 12f;
 
         StageDirectionCtrl.Direction trigger = Dir("trigger on");
         trigger.useTrigger = box;
@@ -112,7 +124,7 @@ public static class StageScene
             Say("welcome", 0, 2),
             Say("range", 7, 8),
             range,
-            Say("aliens coming", 11, 12),
+            aliens,
             trigger,
             wave,
             Say("well done", 13, 13),
