@@ -1,0 +1,425 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using DataInfo;
+using UnityEngine;
+using Xunit;
+
+public class StageTests : GameTest, IDisposable
+{
+    public StageTests()
+    {
+        ResetRobotStatics();
+    }
+
+    /// <summary>
+    /// The robot's static flags outlive a test whose robot died; the game clears them only on the way out of a battle.
+    /// </summary>
+    public new void Dispose()
+    {
+        ResetRobotStatics();
+        base.Dispose();
+    }
+
+    static void ResetRobotStatics()
+    {
+        Player.isDie = false;
+        Player.isEmergency = false;
+        Player.inBattle = false;
+    }
+
+    static T Find<T>() where T : UnityEngine.Object
+    {
+        return UnityEngine.Object.FindObjectOfType<T>();
+    }
+
+    static bool Triggered(Animator anim, string trigger)
+    {
+        FieldInfo f = typeof(Animator).GetField("triggers", BindingFlags.Instance | BindingFlags.NonPublic);
+        return ((HashSet<string>)f.GetValue(anim)).Contains(trigger);
+    }
+
+    static float Dot(Vector3 a, Vector3 b)
+    {
+        return a.x * b.x + a.y * b.y + a.z * b.z;
+    }
+
+    static bool Near(Vector3 a, Vector3 b, float tolerance = 0.1f)
+    {
+        return Vector3.Distance(a, b) < tolerance;
+    }
+
+    void Enter(int spot)
+    {
+        Boot();
+        Run("call TitleUIManager TitleUIMgr.OnClickStartBtn");
+        Run("wait 3");
+        Run(string.Format("call Spot_{0:00} BtnSpotPoint.OnClickBtn", spot));
+        Run("call TitleUIManager TitleUIMgr.OnClickBattleStart");
+        Run("wait 4");
+    }
+
+    static SpotData Tutorial()
+    {
+        return RobotMgr.instance.gameData.spotDatas.First(d => d.id == 0);
+    }
+
+    void BackToMain()
+    {
+        Run("call UICanvas BattleUIMgr.OnClickQuit");
+        Run("wait 0.2");
+        Run("call Splash splashCtrl.SceneLoad");
+        Run("wait 0.5");
+        Assert.Equal("Main", EngineHost.CurrentScene);
+    }
+
+    void WaitFor(Func<bool> done, float seconds)
+    {
+        for (float t = 0; t < seconds && !done(); t += 0.1f) Run("wait 0.1");
+        Assert.True(done());
+    }
+
+    /// <summary>
+    /// What the gun's hits do to every alien standing.
+    /// </summary>
+    static void KillAliens()
+    {
+        foreach (AlienCtrl a in UnityEngine.Object.FindObjectsOfType<AlienCtrl>())
+            if (!a.isDie) a.OnDamage(new object[] { a.transform.position, 100000f, Vector3.zero });
+    }
+
+    void ClearWave(WaveMaker wm)
+    {
+        int wave = wm.currentWaveNumber;
+        for (int i = 0; i < 60 && wm.currentWaveNumber == wave; i++)
+        {
+            Run("wait 0.5");
+            KillAliens();
+        }
+        Assert.Equal(wave + 1, wm.currentWaveNumber);
+    }
+
+    static bool On(GameObject hazard)
+    {
+        return hazard.GetComponentInChildren<Collider>().enabled;
+    }
+
+    // ---------------------------------------------------------------- B19 arena
+
+    [Fact]
+    public void ArenaWavesTurnTheFloorRaiseTheCylinderAndLightTheHazards()
+    {
+        Boot();
+        Run("call TitleUIManager ArenaMgr.OnClick 0");
+        Run("wait 1");
+        Assert.Equal("StageFix_ArenaC", EngineHost.CurrentScene);
+        Assert.Contains("Text_CurrentWave: 1\n", Run("show"));
+        WaveMaker wm = Find<WaveMaker>();
+        ArenaStageCtrl arena = Find<ArenaStageCtrl>();
+        GameObject robot = GameObject.Find("Robot");
+        GameObject[] fires = { arena.fire1, arena.fire2, arena.fire3, arena.fire4, arena.fire5, arena.fire6 };
+        GameObject[] lights = { arena.lightning1, arena.lightning2, arena.lightning3, arena.lightning4,
+                                arena.lightning5, arena.lightning6, arena.lightning7, arena.lightning8 };
+        Assert.True(wm.isArena);
+        Assert.Equal(4, wm.enemiesRemainingAlive);
+        Assert.Equal("ArenaGround", robot.transform.parent.name);
+        Assert.DoesNotContain(fires.Concat(lights), On);
+
+        // Waves 2-4 stand played; wave 5 lights traps 1-4 after 4 s.
+        wm.currentWaveNumber = 4;
+        ClearWave(wm);
+        Assert.Equal(5, wm.enemiesRemainingAlive);
+        Run("wait 4.3");
+        Assert.Equal(new[] { true, true, true, true, false, false, false, false }, lights.Select(On));
+        Assert.Equal(0f, robot.transform.eulerAngles.y);
+
+        // Wave 12: the floor turns from 2 s, the cylinder rises at 3 s, pillars 1 and 4 burn from 4 s.
+        wm.currentWaveNumber = 11;
+        ClearWave(wm);
+        Assert.Equal(15, wm.enemiesRemainingAlive);
+        Run("wait 4.5");
+        Assert.True(Mathf.Abs(Mathf.DeltaAngle(0, robot.transform.eulerAngles.y)) > 30);
+        Assert.True(robot.transform.up.y > 0.99f);
+        Assert.True(Triggered(arena.cylinderAnim, "triUp"));
+        Assert.Equal(new[] { true, false, false, true, false, false }, fires.Select(On));
+        Assert.DoesNotContain("Exception", Log);
+    }
+
+    [Fact]
+    public void ArenaCheckpointStartsOnlyThatRunAtItsWave()
+    {
+        Boot();
+        RobotMgr.instance.gameData.arenaDatas.bestWave = 20;
+        Run("call TitleUIManager ArenaMgr.OnClickStartBtn");
+        Run("call TitleUIManager ArenaMgr.OnClick 1");
+        Run("wait 1");
+        Assert.Equal("StageFix_ArenaC", EngineHost.CurrentScene);
+        Assert.Contains("Text_CurrentWave: 16\n", Run("show"));
+        Assert.Equal(20, Find<WaveMaker>().enemiesRemainingAlive);
+
+        BackToMain();
+        Run("call TitleUIManager ArenaMgr.OnClick 0");
+        Run("wait 1");
+        Assert.Equal("StageFix_ArenaC", EngineHost.CurrentScene);
+        Assert.Contains("Text_CurrentWave: 1\n", Run("show"));
+        Assert.Equal(4, Find<WaveMaker>().enemiesRemainingAlive);
+    }
+
+    [Fact]
+    public void ArenaMilestonePaysInFullOnANewBestThenSeventyPercent()
+    {
+        Boot();
+        Run("call TitleUIManager ArenaMgr.OnClick 0");
+        Run("wait 1");
+        WaveMaker wm = Find<WaveMaker>();
+        wm.currentWaveNumber = 5;
+        ClearWave(wm);
+        Assert.Equal(500, Find<StageMgr>().prizeCoin);
+        string screen = Run("show");
+        Assert.Contains("Text_PointVal: 5\n", screen);
+        Assert.Contains("Text_RewardVal_Arena: 500\n", screen);
+
+        // The run ends with the robot; the best wave is in the save file.
+        Run("call Robot PlayerDmgCtrl.OnDamage 100000");
+        Run("wait 11");
+        Assert.Equal(BattleUIMgr.STATE.RESULT, BattleUIMgr.instance.state);
+        Assert.NotNull(GameObject.Find("ResultTitle_ArenaEnd"));
+        RobotMgr.instance.gameData.arenaDatas.bestWave = 0;
+        GameMgr.instance.Load();
+        Assert.Equal(5, RobotMgr.instance.gameData.arenaDatas.bestWave);
+
+        BackToMain();
+        Run("call TitleUIManager ArenaMgr.OnClick 0");
+        Run("wait 1");
+        wm = Find<WaveMaker>();
+        wm.currentWaveNumber = 5;
+        ClearWave(wm);
+        Assert.Equal(350, Find<StageMgr>().prizeCoin);
+    }
+
+    // ---------------------------------------------------------------- B20 scripted stages and the tutorial
+
+    [Fact]
+    public void TutorialRunsItsDirectionsInTurnToTheEnd()
+    {
+        Enter(0);
+        Assert.Equal("StageFix_Tutorial", EngineHost.CurrentScene);
+        Assert.True(BattleUIMgr.instance.tutorialMode);
+        Assert.True(BattleUIMgr.instance.skipBtn.activeSelf);
+        StageDirectionCtrl sd = Find<StageDirectionCtrl>();
+        WaveMaker wm = Find<WaveMaker>();
+        SmoothFollow cam = GameObject.Find("Camera_root").GetComponent<SmoothFollow>();
+        TriggerScript trigger = Find<TriggerScript>();
+        Assert.Equal("welcome", sd.currentDirection.memo);
+        WaitFor(() => Run("show").Contains("Text_Line2: Welcome, cleaner robot. Let's check your systems.\n"), 3);
+        Assert.Equal(0, wm.enemiesRemainingAlive);
+
+        ShootingTable table = sd.shootTable1;
+        WaitFor(() => table.isOn, 10);
+        Assert.Equal("shooting range", sd.currentDirection.memo);
+        Assert.Contains("Text_Line2: This is the shooting range. Hit the moving targets.\n", Run("show"));
+        ShootingTarget target = table.targets[0];
+        Assert.All(table.targets, t => Assert.True(t.colls.All(c => c.enabled)));
+        Assert.False(sd.shootTable2.isOn);
+        for (int i = 0; i < 3; i++) target.OnDamage(5);
+        Assert.False(target.colls[0].enabled);
+        Assert.True(table.targets[1].colls[0].enabled);
+        Run("wait 1");
+        Assert.NotEqual(0f, table.transform.eulerAngles.z);
+
+        WaitFor(() => !table.isOn, 8);
+        Assert.False(table.targets[1].colls[0].enabled);
+        Assert.Equal("aliens coming", sd.currentDirection.memo);
+        WaitFor(() => Mathf.Abs(cam.distance - 14) < 0.1f && Mathf.Abs(cam.height - 12) < 0.1f, 2);
+
+        WaitFor(() => wm.enemiesRemainingAlive == 3, 8);
+        Assert.Equal("wave 1", sd.currentDirection.memo);
+        Assert.False(trigger.triColl.enabled);
+        for (int i = 0; i < 30 && sd.currentDirection.memo == "wave 1"; i++)
+        {
+            Run("wait 0.5");
+            KillAliens();
+        }
+        Assert.Equal("well done", sd.currentDirection.memo);
+        WaitFor(() => BattleUIMgr.instance.state == BattleUIMgr.STATE.RESULT, 8);
+        Assert.Contains("Text_Line2: Well done. Head to the exit.\n", Run("show"));
+        Assert.Contains("ResultTitle_Complet_Text: MISSION COMPLETE", Run("show"));
+        Assert.True(Tutorial().challengeOne);
+        Assert.DoesNotContain("Exception", Log);
+    }
+
+    [Fact]
+    public void TutorialKeepsTenHpAndItsSkipLeavesItCleared()
+    {
+        Enter(0);
+        PlayerDmgCtrl dmg = GameObject.Find("Robot").GetComponent<PlayerDmgCtrl>();
+        Run("call Robot PlayerDmgCtrl.OnDamage 1000");
+        Assert.Equal(10f, dmg.currentHp);
+        Run("call Robot PlayerDmgCtrl.OnDamage 1000");
+        Assert.Equal(10f, dmg.currentHp);
+        Assert.False(Player.isEmergency);
+        Run("call TutoFence TutoFenceSound.SoundOn");
+
+        Run("call UICanvas BattleUIMgr.OnClickSkip");
+        Run("wait 0.5");
+        Assert.Equal(0f, Time.timeScale);
+        Run("call UICanvas BattleUIMgr.OnClickTutoSkip");
+        Assert.True(Tutorial().challengeOne);
+        Run("wait 0.2");
+        Run("call Splash splashCtrl.SceneLoad");
+        Run("wait 0.5");
+        Assert.Equal("Main", EngineHost.CurrentScene);
+        Assert.Equal(1f, Time.timeScale);
+        Assert.DoesNotContain("Exception", Log);
+    }
+
+    // ---------------------------------------------------------------- B21 stage props
+
+    [Fact]
+    public void ConveyorCarriesItsRiderThenWrapsRoundWithoutIt()
+    {
+        Enter(2);
+        GameObject robot = GameObject.Find("Robot");
+        GameObject box = GameObject.Find("ConveyorBox3");
+        robot.transform.position = box.transform.position - new Vector3(0, 0.5f, 0);
+        Run("wait 0.1");
+        float offset = robot.transform.position.x - box.transform.position.x;
+        Run("wait 2");
+        Assert.Same(box.transform, robot.transform.parent);
+        Assert.Equal(offset, robot.transform.position.x - box.transform.position.x, 3);
+        float x = robot.transform.position.x;
+
+        WaitFor(() => box.transform.position.x > -20, 12);
+        Assert.Null(robot.transform.parent);
+        Assert.True(robot.transform.position.x < x - 2);
+        Assert.Equal(-12f, box.transform.position.x, 0);
+    }
+
+    [Fact]
+    public void TurntableCarriesItsRiderRound()
+    {
+        Enter(12);
+        GameObject robot = GameObject.Find("Robot");
+        Transform table = GameObject.Find("YawRot").transform;
+        Vector3 center = new Vector3(0, 0, 20);
+        robot.transform.position = center + new Vector3(2, 0, 0);
+        Run("wait 4");
+        Assert.Same(table, robot.transform.parent);
+        Assert.True(table.eulerAngles.y > 30);
+        Assert.Equal(table.eulerAngles.y, robot.transform.eulerAngles.y, 1);
+        Assert.Equal(2f, Vector3.Distance(robot.transform.position, center), 2);
+        Assert.True(robot.transform.position.x < 1.8f);
+    }
+
+    [Fact]
+    public void FallZoneEndsAPushedAlienAndItsWaveThenThePlayer()
+    {
+        Enter(2);
+        WaveMaker wm = Find<WaveMaker>();
+        Vector3 zone = GameObject.Find("FallCollider").transform.position;
+        AlienCtrl alien = null;
+        WaitFor(() => (alien = UnityEngine.Object.FindObjectsOfType<AlienCtrl>().FirstOrDefault(a => !a.isDie)) != null, 5);
+        int alive = wm.enemiesRemainingAlive;
+        alien.Pushed(1);
+        alien.transform.position = zone;
+        Run("wait 0.1");
+        Assert.True(alien.isDie);
+        Assert.Equal(alive - 1, wm.enemiesRemainingAlive);
+        ClearWave(wm);
+        Assert.Equal(2, wm.currentWaveNumber);
+
+        GameObject.Find("Robot").transform.position = zone + new Vector3(5, 0, 0);
+        Run("wait 1");
+        Assert.True(Player.isDie);
+        Assert.Equal(BattleUIMgr.STATE.RESULT, BattleUIMgr.instance.state);
+        Assert.NotNull(GameObject.Find("ResultTitle_Fail"));
+        Assert.DoesNotContain("Exception", Log);
+    }
+
+    [Fact]
+    public void DestructibleBreaksOnItsThirdHitAndTheElevatorPlaysItsSounds()
+    {
+        Enter(3);
+        Vector3 at = GameObject.Find("Destructible_Box").transform.position;
+        Run("call Destructible_Box DestructionCtrl.OnDamage");
+        Run("call Destructible_Box DestructionCtrl.OnDamage");
+        Assert.NotNull(GameObject.Find("Destructible_Box"));
+        Assert.Null(GameObject.Find("Debris_Box(Clone)"));
+        Run("call Destructible_Box DestructionCtrl.OnDamage");
+        Assert.Null(GameObject.Find("Destructible_Box"));
+        Assert.Equal(at, GameObject.Find("Debris_Box(Clone)").transform.position);
+
+        MainSoundManager sound = MainSoundManager.instance;
+        Run("call Elevator ElevatorSoundCtrl.LoopSound");
+        Assert.Same(sound.elevatorLoopSfx, sound.aSource.clip);
+        Assert.True(sound.aSource.loop);
+        Assert.True(sound.aSource.isPlaying);
+        Run("call Elevator ElevatorSoundCtrl.EndSound");
+        Assert.False(sound.aSource.loop);
+        Assert.False(sound.aSource.isPlaying);
+        Run("call Elevator ElevatorSoundCtrl.DoorSound");
+        Run("call Elevator ElevatorSoundCtrl.ElevatorFenceSound");
+        Assert.DoesNotContain("Exception", Log);
+    }
+
+    // ---------------------------------------------------------------- B22 cameras and feedback
+
+    [Fact]
+    public void CameraFollowsTheRobotShakesAndBillboardsFaceIt()
+    {
+        Enter(4);
+        GameObject robot = GameObject.Find("Robot");
+        Transform target = GameObject.Find("CameraTarget").transform;
+        Transform cam = GameObject.Find("Camera_root").transform;
+        robot.transform.position = new Vector3(10, 0, 10);
+        Run("wait 3");
+        Assert.True(Near(new Vector3(5, 2, 8), target.position), target.position.ToString());
+        Assert.True(Near(new Vector3(5, 12, -2), cam.position), cam.position.ToString());
+        Assert.True(Dot(cam.forward, (target.position - cam.position).normalized) > 0.999f);
+        Transform canvas = GameObject.Find("TargetCanvas").transform;
+        Transform eye = Camera.main.transform;
+        Assert.True(Dot(canvas.forward, (eye.position - canvas.position).normalized) > 0.999f);
+
+        Run("stick right 0 1");
+        Run("wait 0.5");
+        Assert.True(Triggered(GameObject.Find("Camera_ShakeWP").GetComponent<Animator>(), "triRecoil"));
+        Animator shake = GameObject.Find("Camera_Shake").GetComponent<Animator>();
+        Assert.False(Triggered(shake, "triAlienDead"));
+        WaitFor(() => UnityEngine.Object.FindObjectsOfType<AlienCtrl>().Any(a => !a.isDie), 5);
+        KillAliens();
+        Assert.True(Triggered(shake, "triAlienDead"));
+    }
+
+    [Fact]
+    public void ShellsStayThirtyAtMostAndGoBackToThePool()
+    {
+        Enter(1);
+        ObjectPool pool = GameObject.Find("ObjectPool").GetComponent<ObjectPool>();
+        Run("stick right 0 1");
+        Run("wait 6");
+        Assert.Equal(30, UnityEngine.Object.FindObjectsOfType<ShellCtrl>().Length);
+        Assert.Equal(30, pool.activeShells.Count);
+        Run("stick right 0 0");
+        Run("wait 30");
+        Assert.Empty(UnityEngine.Object.FindObjectsOfType<ShellCtrl>());
+        Assert.Empty(pool.activeShells);
+        Assert.Equal(31, pool.usableShell);
+    }
+
+    [Fact]
+    public void BossGaugeIsHiddenUntilTheBossComes()
+    {
+        Enter(5);
+        BossGageCtrl gauge = Find<BossGageCtrl>();
+        GameObject[] levels = { gauge.gageLv1, gauge.gageLv2, gauge.gageLv3 };
+        Assert.DoesNotContain(levels, l => l.activeSelf);
+        WaveMaker wm = Find<WaveMaker>();
+        wm.currentWaveNumber = 3;
+        ClearWave(wm);
+        Assert.DoesNotContain(levels, l => l.activeSelf);
+        WaitFor(() => UnityEngine.Object.FindObjectsOfType<AlienApe>().Any(a => a.type == AlienCtrl.AlienType.BOSS), 6);
+        Run("wait 0.2");
+        Assert.Contains(levels, l => l.activeSelf);
+    }
+}
