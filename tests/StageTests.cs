@@ -320,6 +320,7 @@ public class StageTests : GameTest, IDisposable
         Vector3 zone = GameObject.Find("FallCollider").transform.position;
         AlienCtrl alien = null;
         WaitFor(() => (alien = UnityEngine.Object.FindObjectsOfType<AlienCtrl>().FirstOrDefault(a => !a.isDie)) != null, 5);
+        Run("wait 0.5");
         int alive = wm.enemiesRemainingAlive;
         alien.Pushed(1);
         alien.transform.position = zone;
