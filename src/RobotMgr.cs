@@ -214,9 +214,11 @@ public class RobotMgr : MonoBehaviour {
 
     /// <summary>
     /// Order matters here: robots are found first, then the load runs, then EqulizeParts copies the
-    /// loaded equip indices into both the equipped and selected sets.
+    /// loaded equip indices into both the equipped and selected sets. A duplicate that Awake has
+    /// destroyed loads nothing over the live data.
     /// </summary>
     void OnEnable() {
+        if(instance != this) return;
         robots = GameObject.FindGameObjectsWithTag("PLAYER");
         GameMgr.instance.Load();
         EqulizeParts();

@@ -5,22 +5,9 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-public class AlienTests : GameTest, IDisposable
+public class AlienTests : GameTest
 {
     const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
-
-    public AlienTests()
-    {
-        Player.isDie = false;
-        Player.isEmergency = false;
-    }
-
-    void IDisposable.Dispose()
-    {
-        Player.isDie = false;
-        Player.isEmergency = false;
-        Dispose();
-    }
 
     [Fact]
     public void AlienChasesTheNearestTargetSwitchesToTheRobotAndWandersOnceItIsDead()

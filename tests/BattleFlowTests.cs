@@ -16,7 +16,7 @@ public class BattleFlowTests : GameTest
     /// </summary>
     void StartStage(int spot, int difficulty = -1)
     {
-        FreshBoot();
+        Boot();
         List<DataInfo.SpotData> spots = RobotMgr.instance.gameData.spotDatas;
         spots[0].clearDifficulty = 2;
         for (int id = 1; id <= spot; id++)
@@ -28,16 +28,6 @@ public class BattleFlowTests : GameTest
         Run("call TitleUIManager TitleUIMgr.OnClickBattleStart");
         Run("wait 8");
         Assert.Equal(spot == 0 ? "StageFix_Tutorial" : "StageFix_" + spot.ToString("00"), EngineHost.CurrentScene);
-    }
-
-    /// <summary>
-    /// Boot, with the robot's static flags as a new process has them (a failed test may leave them set).
-    /// </summary>
-    void FreshBoot()
-    {
-        Player.isDie = false;
-        Player.isEmergency = false;
-        Boot();
     }
 
     static WaveMaker Waves => UnityEngine.Object.FindObjectOfType<WaveMaker>();
@@ -152,7 +142,7 @@ public class BattleFlowTests : GameTest
     [Fact]
     public void RatioUpAdOnAnArenaResultKeepsThePrizeGems()
     {
-        FreshBoot();
+        Boot();
         Run("call TitleUIManager TitleUIMgr.OnClickStartBtn");
         Run("wait 3");
         Run("call TitleUIManager ArenaMgr.OnClick 0");
@@ -457,7 +447,7 @@ public class BattleFlowTests : GameTest
     [Fact]
     public void SkippingTheTutorialMarksSpotZeroClearedAndLeavesForTheMap()
     {
-        FreshBoot();
+        Boot();
         Run("call TitleUIManager TitleUIMgr.OnClickStartBtn");
         Run("wait 3");
         Run("call Spot_00 BtnSpotPoint.OnClickBtn");
@@ -475,6 +465,7 @@ public class BattleFlowTests : GameTest
         Assert.True(RobotMgr.instance.gameData.spotDatas.Single(s => s.id == 0).challengeOne);
         Assert.Equal(1, GameMgr.instance.lastSpotId);
         SplashToMain();
+        Assert.Contains(RobotMgr.instance.gameData.spotDatas, s => s.id == 1);
         Assert.DoesNotContain("Exception", Log);
     }
 }

@@ -27,6 +27,10 @@ public abstract class GameTest : IDisposable
         Directory.CreateDirectory(dataPath);
         EngineHost.PersistentDataPath = dataPath;
         EngineHost.Seed(1);
+        // The robot's flags are static: a new process starts with them clear, whatever the last test left.
+        Player.isDie = false;
+        Player.isEmergency = false;
+        Player.inBattle = false;
         Console.SetOut(log);
     }
 

@@ -8,13 +8,6 @@ public class RobotTests : GameTest
 {
     const float Frame = 1f / 30f;
 
-    public RobotTests()
-    {
-        // The robot's flags are static and only a quit or restart clears them; a fresh run starts with them clear.
-        Player.isDie = false;
-        Player.isEmergency = false;
-    }
-
     void Frames(int n)
     {
         for (int i = 0; i < n; i++) Run(FormattableString.Invariant($"wait {Frame}"));

@@ -6,29 +6,8 @@ using DataInfo;
 using UnityEngine;
 using Xunit;
 
-public class StageTests : GameTest, IDisposable
+public class StageTests : GameTest
 {
-    public StageTests()
-    {
-        ResetRobotStatics();
-    }
-
-    /// <summary>
-    /// The robot's static flags outlive a test whose robot died; the game clears them only on the way out of a battle.
-    /// </summary>
-    public new void Dispose()
-    {
-        ResetRobotStatics();
-        base.Dispose();
-    }
-
-    static void ResetRobotStatics()
-    {
-        Player.isDie = false;
-        Player.isEmergency = false;
-        Player.inBattle = false;
-    }
-
     static T Find<T>() where T : UnityEngine.Object
     {
         return UnityEngine.Object.FindObjectOfType<T>();
