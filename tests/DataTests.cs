@@ -1,0 +1,61 @@
+using System.Linq;
+using DataInfo;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class DataTests : GameTest
+{
+    [Fact]
+    public void EveryBriefingShowsThreeRuleLinesOfItsStageAndItsChallenge()
+    {
+        Boot();
+        RobotMgr.instance.gameData.spotDatas = Enumerable.Range(0, 20).Select(i => new SpotData { id = i, clearDifficulty = 2, clearNormal = true }).ToList();
+        GameMgr.instance.Save();
+        EngineHost.Reset();
+        Boot();
+        Run("call TitleUIManager TitleUIMgr.OnClickStartBtn");
+        Run("wait 3");
+        for (int spot = 0; spot < 20; spot++)
+        {
+            Run("call Spot_" + spot.ToString("00") + " BtnSpotPoint.OnClickBtn");
+            string[] rules = Rules();
+            Assert.All(rules, line => Assert.NotEqual("", line));
+            if (spot > 0)
+            {
+                Run("call TitleUIManager BriefingRoomCtrl.OnClickChallenge 1");
+                Assert.NotEqual(rules, Rules());
+            }
+            Run("call TitleUIManager TitleUIMgr.OnClickSpotClose");
+        }
+        Assert.DoesNotContain("Exception", Log);
+    }
+
+    [Fact]
+    public void EveryStageAndItsChallengeTwinLoadTheirWaves()
+    {
+        Boot();
+        for (int stage = 0; stage <= 20; stage++)
+        {
+            foreach (bool challenge in new[] { false, true })
+            {
+                GameMgr.instance.challengeMode = challenge;
+                EngineHost.LoadScene(stage == 0 ? "StageFix_Tutorial" : "StageFix_" + stage.ToString("00"));
+                Run("wait 0.1");
+                WaveMaker waves = Object.FindObjectOfType<WaveMaker>();
+                Assert.NotEmpty(waves.waves);
+                Assert.All(waves.waves, wave => Assert.True(wave.skip || wave.enemies.Count > 0));
+            }
+        }
+        GameMgr.instance.challengeMode = false;
+        EngineHost.LoadScene("StageFix_ArenaC");
+        Run("wait 0.1");
+        Assert.True(Object.FindObjectOfType<WaveMaker>().waves.Count >= 50);
+        Assert.DoesNotContain("Exception", Log);
+    }
+
+    static string[] Rules()
+    {
+        return new[] { "RuleLine1_Text", "RuleLine2_Text", "RuleLine3_Text" }.Select(n => GameObject.Find(n).GetComponent<Text>().text).ToArray();
+    }
+}
