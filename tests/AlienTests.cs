@@ -77,6 +77,7 @@ public class AlienTests : GameTest
     public void HangingAlienSitsOnTheRobotHurtsItAndDropsWhenTheRobotDies()
     {
         Battle(1);
+        Run("wait 5");
         AlienSpider spider = UnityEngine.Object.FindObjectsOfType<AlienSpider>().First();
         WaitFor(() => Triggered(spider.GetComponent<Animator>(), "TriAttack"), 5, "the spider attacks");
         PlayerMovCtrl mov = Robot.GetComponent<PlayerMovCtrl>();
@@ -110,6 +111,7 @@ public class AlienTests : GameTest
     public void HitsKnockDownThenKillCountDropAndThePooledAlienComesBackWhole()
     {
         Battle(1);
+        Run("wait 5");
         ObjectPool pool = ObjectPool.instance;
         List<AlienSpider> spiders = pool.spiderPool.Select(g => g.GetComponent<AlienSpider>()).ToList();
         Assert.Equal(3, spiders.Count);
@@ -159,6 +161,7 @@ public class AlienTests : GameTest
     public void FireAndFreezeTakeATenthOfTheThrowersPowerAndAFrozenAlienThaws()
     {
         Battle(1);
+        Run("wait 5");
         float tenth = Robot.GetComponent<PlayerWPCtrl>().currentLWeapon.GetComponent<WPSystem>().power * 0.1f;
         AlienSpider burnt = UnityEngine.Object.FindObjectsOfType<AlienSpider>().First();
         burnt.SendMessage("OnDamageFire");
@@ -473,20 +476,6 @@ public class AlienTests : GameTest
     }
 
     /// <summary>
-    /// From the title through the world map and the briefing to the stage of spot N, its waves under way.
-    /// </summary>
-    void Battle(int spot)
-    {
-        Boot();
-        Run("call TitleUIManager TitleUIMgr.OnClickStartBtn");
-        Run("wait 3");
-        Run("call Spot_" + spot.ToString("00") + " BtnSpotPoint.OnClickBtn");
-        Run("call TitleUIManager TitleUIMgr.OnClickBattleStart");
-        Run("wait 8");
-        Assert.Equal("StageFix_" + spot.ToString("00"), EngineHost.CurrentScene);
-    }
-
-    /// <summary>
     /// As WaveMaker's SpawnAlien: the first inactive alien of the kind's pool, or a new one from the pool's make method,
     /// placed and switched on.
     /// </summary>
@@ -503,24 +492,6 @@ public class AlienTests : GameTest
         return go.GetComponent<T>();
     }
 
-    /// <summary>
-    /// Calls a method as the animation clip's event would, then runs a frame.
-    /// </summary>
-    static void Event(Component c, string method, params object[] args)
-    {
-        Call(c, method, args);
-        EngineHost.Frame();
-    }
-
-    static void Call(Component c, string method, params object[] args)
-    {
-        MethodInfo m = null;
-        for (Type t = c.GetType(); t != null && m == null; t = t.BaseType)
-            m = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
-                .FirstOrDefault(x => x.Name == method && x.GetParameters().Length == args.Length);
-        m.Invoke(c, args);
-    }
-
     static T Get<T>(object o, string field)
     {
         for (Type t = o.GetType(); t != null; t = t.BaseType)
@@ -531,25 +502,12 @@ public class AlienTests : GameTest
         throw new ArgumentException(field);
     }
 
-    static bool Triggered(Animator a, string name) => Get<HashSet<string>>(a, "triggers").Contains(name);
-
-    /// <summary>
-    /// The animator has played what it was asked so far: its triggers are used up.
-    /// </summary>
-    static void Consume(Animator a) => Get<HashSet<string>>(a, "triggers").Clear();
-
     /// <summary>
     /// A gun's hit: the payload WPTypeGun sends ({point, damage, direction}).
     /// </summary>
     static void Shoot(AlienCtrl alien, float damage)
     {
         alien.OnDamage(new object[] { alien.transform.position, damage, Vector3.forward });
-    }
-
-    static void WaitFor(Func<bool> done, float seconds, string what)
-    {
-        for (int i = 0; i < seconds * 30 && !done(); i++) EngineHost.Frame();
-        Assert.True(done(), what);
     }
 
     static GameObject Robot => GameObject.FindWithTag("PLAYER");

@@ -1,21 +1,11 @@
 using System;
 using DataInfo;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 public class BatteryTests : GameTest
 {
     static GameData Data => RobotMgr.instance.gameData;
-
-    static string TextOf(string name) => GameObject.Find(name).GetComponent<Text>().text;
-
-    void Restart()
-    {
-        GameMgr.instance.Save();
-        EngineHost.Reset();
-        Boot();
-    }
 
     [Fact]
     public void SpentBatteryRechargesOnePerTenMinutesUpToTheMaximum()
@@ -51,9 +41,7 @@ public class BatteryTests : GameTest
         Boot();
         Data.spotDatas.Add(new SpotData { id = 1 });
         Run("call Spot_01 BtnSpotPoint.OnClickBtn");
-        Run("call TitleUIManager TitleUIMgr.OnClickBattleStart");
-        Run("wait 3");
-        Assert.Equal("StageFix_01", EngineHost.CurrentScene);
+        StartBattle(1);
         Assert.Equal(6, Data.battery);
 
         Data.rechargeTime = DateTime.UtcNow.AddSeconds(-1);
@@ -68,6 +56,7 @@ public class BatteryTests : GameTest
         Boot();
         Data.battery = 2;
         Data.rechargeTime = DateTime.UtcNow.AddMinutes(-25);
+        GameMgr.instance.Save();
         Restart();
         Assert.Equal(5, Data.battery);
         Assert.Equal("5", TextOf("Map_Battery"));
@@ -79,6 +68,7 @@ public class BatteryTests : GameTest
 
         Data.battery = 1;
         Data.rechargeTime = DateTime.UtcNow.AddDays(-1);
+        GameMgr.instance.Save();
         Restart();
         Assert.Equal(7, Data.battery);
         Assert.DoesNotContain("Exception", Log);
@@ -92,6 +82,7 @@ public class BatteryTests : GameTest
         Data.batteryState = GameMgr.BatteryState.ONEDAY;
         Data.oneDayEndTime = DateTime.UtcNow.AddHours(1);
         Data.rechargeTime = DateTime.UtcNow.AddMinutes(5);
+        GameMgr.instance.Save();
         Restart();
         Assert.Equal(7, Data.battery);
         Assert.False(TitleUIMgr.Instance.batteryVal.activeSelf);

@@ -11,23 +11,21 @@ public class BattleFlowTests : GameTest
     // ------------------------------------------------------------------ helpers
 
     /// <summary>
-    /// Boots with spots up to `spot` on the map (the earlier ones cleared on NORMAL), then goes from the title to the
-    /// spot's briefing; difficulty is a briefing button index (0 easy, 1 normal, 2 hard) or -1 to leave it.
+    /// Goes to the world map with spots up to `spot` on it (the earlier ones cleared on NORMAL), then through the spot's
+    /// briefing into its stage, the first wave under way; difficulty is a briefing button index (0 easy, 1 normal,
+    /// 2 hard) or -1 to leave it.
     /// </summary>
     void StartStage(int spot, int difficulty = -1)
     {
-        Boot();
+        ToMap();
         List<DataInfo.SpotData> spots = RobotMgr.instance.gameData.spotDatas;
         spots[0].clearDifficulty = 2;
         for (int id = 1; id <= spot; id++)
             spots.Add(new DataInfo.SpotData { id = id, clearDifficulty = id < spot ? 2 : 0 });
-        Run("call TitleUIManager TitleUIMgr.OnClickStartBtn");
-        Run("wait 3");
         Run("call Spot_" + spot.ToString("00") + " BtnSpotPoint.OnClickBtn");
         if (difficulty >= 0) Run("call TitleUIManager BriefingRoomCtrl.OnClickDifficulty " + difficulty);
-        Run("call TitleUIManager TitleUIMgr.OnClickBattleStart");
-        Run("wait 8");
-        Assert.Equal(spot == 0 ? "StageFix_Tutorial" : "StageFix_" + spot.ToString("00"), EngineHost.CurrentScene);
+        StartBattle(spot);
+        Run("wait 5");
     }
 
     static WaveMaker Waves => UnityEngine.Object.FindObjectOfType<WaveMaker>();
@@ -79,12 +77,6 @@ public class BattleFlowTests : GameTest
             Run("wait 0.5");
         }
         Assert.Equal(BattleUIMgr.STATE.RESULT, BattleUIMgr.instance.state);
-    }
-
-    void WaitFor(Func<bool> condition, float maxSeconds)
-    {
-        for (float t = 0; t < maxSeconds && !condition(); t += 0.1f) Run("wait 0.1");
-        Assert.True(condition(), Log.Length > 3000 ? Log.Substring(Log.Length - 3000) : Log);
     }
 
     /// <summary>
@@ -142,9 +134,7 @@ public class BattleFlowTests : GameTest
     [Fact]
     public void RatioUpAdOnAnArenaResultKeepsThePrizeGems()
     {
-        Boot();
-        Run("call TitleUIManager TitleUIMgr.OnClickStartBtn");
-        Run("wait 3");
+        ToMap();
         Run("call TitleUIManager ArenaMgr.OnClick 0");
         Run("wait 8");
         Assert.Equal("StageFix_ArenaC", EngineHost.CurrentScene);
@@ -447,13 +437,8 @@ public class BattleFlowTests : GameTest
     [Fact]
     public void SkippingTheTutorialMarksSpotZeroClearedAndLeavesForTheMap()
     {
-        Boot();
-        Run("call TitleUIManager TitleUIMgr.OnClickStartBtn");
-        Run("wait 3");
-        Run("call Spot_00 BtnSpotPoint.OnClickBtn");
-        Run("call TitleUIManager TitleUIMgr.OnClickBattleStart");
-        Run("wait 8");
-        Assert.Equal("StageFix_Tutorial", EngineHost.CurrentScene);
+        Battle(0);
+        Run("wait 5");
         Assert.True(BattleUIMgr.instance.skipBtn.activeSelf);
         Assert.False(BattleUIMgr.instance.phauseBtn.activeSelf);
 

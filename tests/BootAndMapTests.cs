@@ -12,23 +12,12 @@ public class BootAndMapTests : GameTest
     static GameData Data => RobotMgr.instance.gameData;
     static TitleUIMgr Title => TitleUIMgr.Instance;
 
-    static string TextOf(string name) => GameObject.Find(name).GetComponent<Text>().text;
-
     /// <summary>
     /// Saves, then goes back to "Start" and through the loader to "Main", as the game does after a battle.
     /// </summary>
     void Reload()
     {
         GameMgr.instance.Save();
-        Boot();
-    }
-
-    /// <summary>
-    /// Quits and launches the game again on the same save folder.
-    /// </summary>
-    void Restart()
-    {
-        EngineHost.Reset();
         Boot();
     }
 

@@ -1,6 +1,10 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -58,6 +62,104 @@ public abstract class GameTest : IDisposable
     protected string Log
     {
         get { return log.ToString(); }
+    }
+
+    /// <summary>
+    /// Quits and launches the game again on the same save folder: what was not saved is gone.
+    /// </summary>
+    protected void Restart()
+    {
+        EngineHost.Reset();
+        EngineHost.PersistentDataPath = dataPath;
+        Boot();
+    }
+
+    /// <summary>
+    /// Boots, then the title's start button and its fade to the world map.
+    /// </summary>
+    protected void ToMap()
+    {
+        Boot();
+        Run("call TitleUIManager TitleUIMgr.OnClickStartBtn");
+        Run("wait 3");
+    }
+
+    /// <summary>
+    /// From the title through the world map and the briefing of spot N into its stage, just loaded.
+    /// </summary>
+    protected void Battle(int spot)
+    {
+        ToMap();
+        Run("call Spot_" + spot.ToString("00") + " BtnSpotPoint.OnClickBtn");
+        StartBattle(spot);
+    }
+
+    /// <summary>
+    /// The battle start of spot N's open briefing, then the wait until its stage is loaded.
+    /// </summary>
+    protected void StartBattle(int spot)
+    {
+        Run("call TitleUIManager TitleUIMgr.OnClickBattleStart");
+        Run("wait 3");
+        Assert.Equal(spot == 0 ? "StageFix_Tutorial" : "StageFix_" + spot.ToString("00"), EngineHost.CurrentScene);
+    }
+
+    /// <summary>
+    /// Runs frame by frame until done holds, for the given game seconds at the most.
+    /// </summary>
+    protected void WaitFor(Func<bool> done, float seconds, string what = null)
+    {
+        for (int i = 0; i < seconds * 30 && !done(); i++) EngineHost.Frame();
+        if (done()) return;
+        string tail = Log.Length > 3000 ? Log.Substring(Log.Length - 3000) : Log;
+        Assert.Fail((what ?? "the condition") + ": not within " + seconds + " s; the log ends:\n" + tail);
+    }
+
+    protected static T Get<T>(string name) where T : Component => GameObject.Find(name).GetComponent<T>();
+
+    protected static string TextOf(string name) => Get<Text>(name).text;
+
+    /// <summary>
+    /// Whether a trigger was set on the animator (the stand-in keeps them, as no clip consumes them).
+    /// </summary>
+    protected static bool Triggered(Animator anim, string trigger) => Triggers(anim).Contains(trigger);
+
+    /// <summary>
+    /// The animator has played what it was asked so far: its triggers are used up.
+    /// </summary>
+    protected static void Consume(Animator anim) => Triggers(anim).Clear();
+
+    static HashSet<string> Triggers(Animator anim)
+    {
+        FieldInfo field = typeof(Animator).GetField("triggers", BindingFlags.Instance | BindingFlags.NonPublic);
+        return (HashSet<string>)field.GetValue(anim);
+    }
+
+    /// <summary>
+    /// Calls a method as the animation clip's event would, then runs a frame.
+    /// </summary>
+    protected static void Event(Component c, string method, params object[] args)
+    {
+        Call(c, method, args);
+        EngineHost.Frame();
+    }
+
+    /// <summary>
+    /// Calls a method by name and number of arguments, public or not, declared on the component's class or a base.
+    /// </summary>
+    protected static void Call(Component c, string method, params object[] args)
+    {
+        const BindingFlags declared = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+        for (Type t = c.GetType(); t != null; t = t.BaseType)
+        {
+            MethodInfo m = t.GetMethods(declared).FirstOrDefault(x => x.Name == method && x.GetParameters().Length == args.Length);
+            if (m != null)
+            {
+                m.Invoke(c, args);
+                return;
+            }
+        }
+        throw new MissingMethodException(c.GetType().Name, method);
     }
 
     public void Dispose()

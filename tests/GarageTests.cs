@@ -10,8 +10,6 @@ public class GarageTests : GameTest
     static GarageUIMgr Garage => GarageUIMgr.instance;
     static Player GarageRobot => GameObject.Find("GarageRobot").GetComponent<Player>();
 
-    static T Get<T>(string name) where T : Component => GameObject.Find(name).GetComponent<T>();
-
     static int ArrowState(HLArrowType type)
     {
         HighLowArrow arrow = UIDataMgr.instance.highLowArrows.First(a => a.hlArrowType == type);
@@ -125,8 +123,7 @@ public class GarageTests : GameTest
         Assert.False(Garage.equipBtn.activeSelf);
         Assert.True(Get<PartsBtn>("Btn_Body_1").equipMark.enabled);
 
-        EngineHost.Reset();
-        Boot();
+        Restart();
         Assert.Equal(1, Data.bodyIdx);
         Assert.Equal(1, Robot.bodyIdx);
         Assert.DoesNotContain("Exception", Log);
@@ -267,8 +264,7 @@ public class GarageTests : GameTest
         Assert.False(factory.CheckBtn());
         Assert.Equal(LanguageCtrl.instance.tFactoryMass1, factory.factoryMessage.text);
 
-        EngineHost.Reset();
-        Boot();
+        Restart();
         Assert.Equal(new[] { 0, 1 }, Data.getBodys);
         Assert.Equal(new[] { 0, 1 }, Data.getArms);
         Assert.Equal(new[] { 0, 1 }, Data.getLegs);

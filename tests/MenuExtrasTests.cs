@@ -10,21 +10,6 @@ public class MenuExtrasTests : GameTest
 {
     static readonly byte[] PngSignature = { 0x89, 0x50, 0x4E, 0x47, 0x0D, 0x0A, 0x1A, 0x0A };
 
-    void ToMap()
-    {
-        Boot();
-        Run("call TitleUIManager TitleUIMgr.OnClickStartBtn");
-        Run("wait 3");
-    }
-
-    void Restart()
-    {
-        EngineHost.Reset();
-        EngineHost.PersistentDataPath = dataPath;
-        Boot();
-        Run("wait 0.5");
-    }
-
     static int Count(string text, string part)
     {
         return Regex.Matches(text, Regex.Escape(part)).Count;
@@ -218,9 +203,7 @@ public class MenuExtrasTests : GameTest
         Restart();
 
         Run("call Spot_01 BtnSpotPoint.OnClickBtn");
-        Run("call TitleUIManager TitleUIMgr.OnClickBattleStart");
-        Run("wait 3");
-        Assert.Equal("StageFix_01", EngineHost.CurrentScene);
+        StartBattle(1);
         Run("call StageManager StageMgr.StageResult COMPLET");
 
         Assert.Contains("game services: achievement ACHIEVEMENT_ID_FIRST_SURVIVOR", Log);

@@ -13,32 +13,14 @@ public class RobotTests : GameTest
         for (int i = 0; i < n; i++) Run(FormattableString.Invariant($"wait {Frame}"));
     }
 
-    static void Event(Component c, string method, params object[] args)
-    {
-        const System.Reflection.BindingFlags all = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic;
-        for (Type t = c.GetType(); t != null; t = t.BaseType)
-        {
-            System.Reflection.MethodInfo m = t.GetMethod(method, all | System.Reflection.BindingFlags.DeclaredOnly);
-            if (m != null)
-            {
-                m.Invoke(c, args);
-                return;
-            }
-        }
-        throw new MissingMethodException(c.GetType().Name, method);
-    }
-
     AlienCtrl WaitForAlienWithin(float dist)
     {
         Transform robot = Robot<Transform>();
-        for (int i = 0; i < 300; i++)
-        {
-            AlienCtrl a = Aliens().Where(x => x.alienState != AlienCtrl.AlienState.HANGING)
-                .FirstOrDefault(x => Vector3.Distance(x.transform.position, robot.position) < dist);
-            if (a != null) return a;
-            Run("wait 0.1");
-        }
-        throw new InvalidOperationException("no alien came within " + dist);
+        AlienCtrl a = null;
+        WaitFor(() => (a = Aliens().Where(x => x.alienState != AlienCtrl.AlienState.HANGING)
+            .FirstOrDefault(x => Vector3.Distance(x.transform.position, robot.position) < dist)) != null,
+            30, "an alien comes within " + dist);
+        return a;
     }
 
     /// <summary>
@@ -63,16 +45,6 @@ public class RobotTests : GameTest
         Assert.Equal(AlienCtrl.AlienState.HANGING, a.alienState);
     }
 
-    void StartBattle(string spot = "Spot_01")
-    {
-        Boot();
-        Run("call TitleUIManager TitleUIMgr.OnClickStartBtn");
-        Run("wait 3");
-        Run("call " + spot + " BtnSpotPoint.OnClickBtn");
-        Run("call TitleUIManager TitleUIMgr.OnClickBattleStart");
-        Run("wait 3");
-    }
-
     static T Robot<T>() where T : Component
     {
         return GameObject.FindWithTag("PLAYER").GetComponent<T>();
@@ -85,13 +57,9 @@ public class RobotTests : GameTest
 
     AlienCtrl WaitForAlien()
     {
-        for (int i = 0; i < 100; i++)
-        {
-            AlienCtrl a = Aliens().FirstOrDefault();
-            if (a != null) return a;
-            Run("wait 0.1");
-        }
-        throw new InvalidOperationException("no alien came");
+        AlienCtrl a = null;
+        WaitFor(() => (a = Aliens().FirstOrDefault()) != null, 10, "an alien comes");
+        return a;
     }
 
     void Stick(string side, Vector3 dir)
@@ -109,7 +77,7 @@ public class RobotTests : GameTest
     [Fact]
     public void TheGunKillsAnAlienInRangeAtItsRateThenOverheatsAndFiresAgainOnceCooled()
     {
-        StartBattle();
+        Battle(1);
         Player pc = Robot<Player>();
         WPTypeGun gun = pc.pcWpCtrl.currentRWeapon;
         float damage = gun.power + pc.armPower;
@@ -178,7 +146,7 @@ public class RobotTests : GameTest
         rm.gasTankIdx = 2;
         rm.droneIdx = 1;
         rm.elecShockerIdx = 1;
-        StartBattle();
+        Battle(1);
 
         Player pc = Robot<Player>();
         Assert.Equal(rm.Bodys[3].GetComponent<ItemPartsInfo>().id, pc.currentBody.GetComponent<ItemPartsInfo>().id);
@@ -219,7 +187,7 @@ public class RobotTests : GameTest
     [Fact]
     public void TheLeftStickWalksTheRobotThatWayAndTurnsItsBody()
     {
-        StartBattle();
+        Battle(1);
         Transform robot = Robot<Transform>();
         Animator anim = Robot<Animator>();
         Player pc = Robot<Player>();
@@ -247,7 +215,7 @@ public class RobotTests : GameTest
     [Fact]
     public void TheThrowerSpendsGasMovesItsGaugeAndBurnsAnAlienInRange()
     {
-        StartBattle();
+        Battle(1);
         Run("button WPChange");
         WPTypeThrower thrower = Robot<PlayerWPCtrl>().currentLWeapon;
         UnityEngine.UI.Image gauge = GameObject.Find("GasGage").GetComponent<UnityEngine.UI.Image>();
@@ -289,7 +257,7 @@ public class RobotTests : GameTest
     [Fact]
     public void SwappingWeaponsMovesTheArmsAndFiresTheOtherSide()
     {
-        StartBattle();
+        Battle(1);
         PlayerWPCtrl wp = Robot<PlayerWPCtrl>();
         PlayerMovCtrl mov = Robot<PlayerMovCtrl>();
         AutoSystem auto = Robot<AutoSystem>();
@@ -327,7 +295,7 @@ public class RobotTests : GameTest
     [Fact]
     public void AutoModeLocksOnAnAlienInRangeFiresUntilItDiesAndLetsGoWhenTurnedOff()
     {
-        StartBattle();
+        Battle(1);
         AutoSystem auto = Robot<AutoSystem>();
         PlayerMovCtrl mov = Robot<PlayerMovCtrl>();
         WPTypeGun gun = Robot<PlayerWPCtrl>().currentRWeapon;
@@ -360,7 +328,7 @@ public class RobotTests : GameTest
     [Fact]
     public void DashSpendsChargesThatRefillAndPushesTheAlienInFront()
     {
-        StartBattle();
+        Battle(1);
         PlayerMovCtrl mov = Robot<PlayerMovCtrl>();
         BattleUIMgr ui = BattleUIMgr.instance;
         UnityEngine.UI.Image gauge = GameObject.Find("DashGage").GetComponent<UnityEngine.UI.Image>();
@@ -400,7 +368,7 @@ public class RobotTests : GameTest
     [Fact]
     public void TheShockerDropsHangingAliensOnAFullGaugeAndByItself()
     {
-        StartBattle();
+        Battle(1);
         PlayerMovCtrl mov = Robot<PlayerMovCtrl>();
         AlienCtrl a = WaitForAlienWithin(6f);
         Hang(a);
@@ -428,7 +396,7 @@ public class RobotTests : GameTest
     [Fact]
     public void ABlowHitsOnceThroughDefenceAndKnocksTheRobotBack()
     {
-        StartBattle();
+        Battle(1);
         PlayerDmgCtrl dmg = Robot<PlayerDmgCtrl>();
         Animator anim = Robot<Animator>();
         AlienCtrl a = WaitForAlien();
@@ -465,7 +433,7 @@ public class RobotTests : GameTest
     [Fact]
     public void OutOfHpTheRobotEscapesThroughTheOpenedGateAndASecondRunDiesToFail()
     {
-        StartBattle();
+        Battle(1);
         RunOutOfHp();
         PlayerDmgCtrl dmg = Robot<PlayerDmgCtrl>();
         Assert.True(Player.isEmergency);
@@ -509,7 +477,7 @@ public class RobotTests : GameTest
     [Fact]
     public void TheDroneRepairsTheRobotWhileItStandsStill()
     {
-        StartBattle();
+        Battle(1);
         PlayerDmgCtrl dmg = Robot<PlayerDmgCtrl>();
         DroneCtrl drone = Robot<Player>().currentDrone.GetComponent<DroneCtrl>();
         LineRenderer laser = drone.GetComponentInChildren<LineRenderer>();
@@ -541,7 +509,7 @@ public class RobotTests : GameTest
     [Fact]
     public void RepairAndRefuelKitsEnableAfterTheirGaugeAndHealOnce()
     {
-        StartBattle();
+        Battle(1);
         BattleUIMgr ui = BattleUIMgr.instance;
         PlayerDmgCtrl dmg = Robot<PlayerDmgCtrl>();
         DataInfo.GameData data = RobotMgr.instance.gameData;

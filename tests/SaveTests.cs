@@ -4,14 +4,6 @@ using Xunit;
 
 public class SaveTests : GameTest
 {
-    void Restart()
-    {
-        EngineHost.Reset();
-        EngineHost.PersistentDataPath = dataPath;
-        Boot();
-        Run("wait 0.5");
-    }
-
     static WorldMapMgr WorldMap
     {
         get { return Object.FindObjectOfType<WorldMapMgr>(); }
@@ -20,9 +12,7 @@ public class SaveTests : GameTest
     [Fact]
     public void ProgressSurvivesARestartAndCloudLoadBringsItBack()
     {
-        Boot();
-        Run("call TitleUIManager TitleUIMgr.OnClickStartBtn");
-        Run("wait 3");
+        ToMap();
         RobotMgr.instance.gameData.coin = 1500;
         RobotMgr.instance.gameData.gem = 40;
         Run("call TitleUIManager TitleUIMgr.OnClickGarageBtn");
@@ -59,9 +49,7 @@ public class SaveTests : GameTest
     [Fact]
     public void ACloudLoadWithoutCloudDataSaysSoAndKeepsTheProgress()
     {
-        Boot();
-        Run("call TitleUIManager TitleUIMgr.OnClickStartBtn");
-        Run("wait 3");
+        ToMap();
         RobotMgr.instance.gameData.coin = 250;
 
         Run("call TitleUIManager WorldMapMgr.OpenCloudLoad");

@@ -1,6 +1,4 @@
 using System;
-using System.Collections.Generic;
-using System.Reflection;
 using DataInfo;
 using UnityEngine;
 using UnityEngine.Advertisements;
@@ -11,24 +9,6 @@ public class ShopTests : GameTest
     static GameData Data => RobotMgr.instance.gameData;
     static ShopMgr Shop => ShopMgr.instance;
     static ItemBuyMgr Plus => GameObject.Find("TitleUIManager").GetComponent<ItemBuyMgr>();
-
-    static T Get<T>(string name) where T : Component => GameObject.Find(name).GetComponent<T>();
-
-    /// <summary>
-    /// Whether a trigger was set on the animator (the stand-in keeps them, as no clip consumes them).
-    /// </summary>
-    static bool Triggered(Animator anim, string trigger)
-    {
-        FieldInfo field = typeof(Animator).GetField("triggers", BindingFlags.Instance | BindingFlags.NonPublic);
-        return ((HashSet<string>)field.GetValue(anim)).Contains(trigger);
-    }
-
-    void ToMap()
-    {
-        Boot();
-        Run("call TitleUIManager TitleUIMgr.OnClickStartBtn");
-        Run("wait 3");
-    }
 
     [Fact]
     public void TheShopSellsAnUnlockedItemForCoinsAndMarksItSoldOut()
@@ -72,8 +52,7 @@ public class ShopTests : GameTest
         Assert.False(Get<ShopItemBtnCtrl>("Shop_Repair").soldOut);
         Assert.Contains("Shop_Holding: 2", Run("show"));
 
-        EngineHost.Reset();
-        Boot();
+        Restart();
         Assert.Contains(1, Data.getGasTanks);
         Assert.Equal(2, Data.getRepairCount);
         Assert.Equal(0, Data.coin);
@@ -177,8 +156,7 @@ public class ShopTests : GameTest
         Run("call TitleUIManager ItemBuyMgr.OnClickBatteryBuy 0");
         Assert.Equal(7, Data.battery);
 
-        EngineHost.Reset();
-        Boot();
+        Restart();
         title = TitleUIMgr.Instance;
         Assert.False(title.coinFreeBtn.activeSelf);
         Data.adsCoinTime = DateTime.UtcNow.AddSeconds(-1);

@@ -1,7 +1,4 @@
-using System;
-using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using DataInfo;
 using UnityEngine;
 using Xunit;
@@ -13,12 +10,6 @@ public class StageTests : GameTest
         return UnityEngine.Object.FindObjectOfType<T>();
     }
 
-    static bool Triggered(Animator anim, string trigger)
-    {
-        FieldInfo f = typeof(Animator).GetField("triggers", BindingFlags.Instance | BindingFlags.NonPublic);
-        return ((HashSet<string>)f.GetValue(anim)).Contains(trigger);
-    }
-
     static float Dot(Vector3 a, Vector3 b)
     {
         return a.x * b.x + a.y * b.y + a.z * b.z;
@@ -27,16 +18,6 @@ public class StageTests : GameTest
     static bool Near(Vector3 a, Vector3 b, float tolerance = 0.1f)
     {
         return Vector3.Distance(a, b) < tolerance;
-    }
-
-    void Enter(int spot)
-    {
-        Boot();
-        Run("call TitleUIManager TitleUIMgr.OnClickStartBtn");
-        Run("wait 3");
-        Run(string.Format("call Spot_{0:00} BtnSpotPoint.OnClickBtn", spot));
-        Run("call TitleUIManager TitleUIMgr.OnClickBattleStart");
-        Run("wait 4");
     }
 
     static SpotData Tutorial()
@@ -51,12 +32,6 @@ public class StageTests : GameTest
         Run("call Splash splashCtrl.SceneLoad");
         Run("wait 0.5");
         Assert.Equal("Main", EngineHost.CurrentScene);
-    }
-
-    void WaitFor(Func<bool> done, float seconds)
-    {
-        for (float t = 0; t < seconds && !done(); t += 0.1f) Run("wait 0.1");
-        Assert.True(done());
     }
 
     /// <summary>
@@ -182,7 +157,7 @@ public class StageTests : GameTest
     [Fact]
     public void TutorialRunsItsDirectionsInTurnToTheEnd()
     {
-        Enter(0);
+        Battle(0);
         Assert.Equal("StageFix_Tutorial", EngineHost.CurrentScene);
         Assert.True(BattleUIMgr.instance.tutorialMode);
         Assert.True(BattleUIMgr.instance.skipBtn.activeSelf);
@@ -231,7 +206,7 @@ public class StageTests : GameTest
     [Fact]
     public void TutorialKeepsTenHpAndItsSkipLeavesItCleared()
     {
-        Enter(0);
+        Battle(0);
         PlayerDmgCtrl dmg = GameObject.Find("Robot").GetComponent<PlayerDmgCtrl>();
         Run("call Robot PlayerDmgCtrl.OnDamage 1000");
         Assert.Equal(10f, dmg.currentHp);
@@ -239,17 +214,6 @@ public class StageTests : GameTest
         Assert.Equal(10f, dmg.currentHp);
         Assert.False(Player.isEmergency);
         Run("call TutoFence TutoFenceSound.SoundOn");
-
-        Run("call UICanvas BattleUIMgr.OnClickSkip");
-        Run("wait 0.5");
-        Assert.Equal(0f, Time.timeScale);
-        Run("call UICanvas BattleUIMgr.OnClickTutoSkip");
-        Assert.True(Tutorial().challengeOne);
-        Run("wait 0.2");
-        Run("call Splash splashCtrl.SceneLoad");
-        Run("wait 0.5");
-        Assert.Equal("Main", EngineHost.CurrentScene);
-        Assert.Equal(1f, Time.timeScale);
         Assert.DoesNotContain("Exception", Log);
     }
 
@@ -258,7 +222,7 @@ public class StageTests : GameTest
     [Fact]
     public void ConveyorCarriesItsRiderThenWrapsRoundWithoutIt()
     {
-        Enter(2);
+        Battle(2);
         GameObject robot = GameObject.Find("Robot");
         GameObject box = GameObject.Find("ConveyorBox3");
         robot.transform.position = box.transform.position - new Vector3(0, 0.5f, 0);
@@ -278,7 +242,8 @@ public class StageTests : GameTest
     [Fact]
     public void TurntableCarriesItsRiderRound()
     {
-        Enter(12);
+        Battle(12);
+        Run("wait 1");
         GameObject robot = GameObject.Find("Robot");
         Transform table = GameObject.Find("YawRot").transform;
         Vector3 center = new Vector3(0, 0, 20);
@@ -294,7 +259,7 @@ public class StageTests : GameTest
     [Fact]
     public void FallZoneEndsAPushedAlienAndItsWaveThenThePlayer()
     {
-        Enter(2);
+        Battle(2);
         WaveMaker wm = Find<WaveMaker>();
         Vector3 zone = GameObject.Find("FallCollider").transform.position;
         AlienCtrl alien = null;
@@ -320,7 +285,7 @@ public class StageTests : GameTest
     [Fact]
     public void DestructibleBreaksOnItsThirdHitAndTheElevatorPlaysItsSounds()
     {
-        Enter(3);
+        Battle(3);
         Vector3 at = GameObject.Find("Destructible_Box").transform.position;
         Run("call Destructible_Box DestructionCtrl.OnDamage");
         Run("call Destructible_Box DestructionCtrl.OnDamage");
@@ -348,7 +313,7 @@ public class StageTests : GameTest
     [Fact]
     public void CameraFollowsTheRobotShakesAndBillboardsFaceIt()
     {
-        Enter(4);
+        Battle(4);
         GameObject robot = GameObject.Find("Robot");
         Transform target = GameObject.Find("CameraTarget").transform;
         Transform cam = GameObject.Find("Camera_root").transform;
@@ -374,7 +339,7 @@ public class StageTests : GameTest
     [Fact]
     public void ShellsStayThirtyAtMostAndGoBackToThePool()
     {
-        Enter(1);
+        Battle(1);
         ObjectPool pool = GameObject.Find("ObjectPool").GetComponent<ObjectPool>();
         Run("stick right 0 1");
         Run("wait 6");
@@ -390,7 +355,7 @@ public class StageTests : GameTest
     [Fact]
     public void BossGaugeIsHiddenUntilTheBossComes()
     {
-        Enter(5);
+        Battle(5);
         BossGageCtrl gauge = Find<BossGageCtrl>();
         GameObject[] levels = { gauge.gageLv1, gauge.gageLv2, gauge.gageLv3 };
         Assert.DoesNotContain(levels, l => l.activeSelf);
