@@ -1,7 +1,6 @@
 using System.Linq;
 using DataInfo;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 public class DataTests : GameTest
@@ -13,9 +12,7 @@ public class DataTests : GameTest
         RobotMgr.instance.gameData.spotDatas = Enumerable.Range(0, 20).Select(i => new SpotData { id = i, clearDifficulty = 2, clearNormal = true }).ToList();
         GameMgr.instance.Save();
         EngineHost.Reset();
-        Boot();
-        Run("call TitleUIManager TitleUIMgr.OnClickStartBtn");
-        Run("wait 3");
+        ToMap();
         for (int spot = 0; spot < 20; spot++)
         {
             Run("call Spot_" + spot.ToString("00") + " BtnSpotPoint.OnClickBtn");
@@ -56,6 +53,6 @@ public class DataTests : GameTest
 
     static string[] Rules()
     {
-        return new[] { "RuleLine1_Text", "RuleLine2_Text", "RuleLine3_Text" }.Select(n => GameObject.Find(n).GetComponent<Text>().text).ToArray();
+        return new[] { "RuleLine1_Text", "RuleLine2_Text", "RuleLine3_Text" }.Select(TextOf).ToArray();
     }
 }
