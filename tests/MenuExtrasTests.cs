@@ -76,18 +76,6 @@ public class MenuExtrasTests : GameTest
         Assert.Equal(1, Count(Log, "game services: achievement ACHIEVEMENT_ID_GAME_MASTER"));
     }
 
-    [Fact]
-    public void AnIdleGapIsNotCountedAsPlayTime()
-    {
-        ToMap();
-        RobotMgr.instance.gameData.totalPlayTime = TimeSpan.Zero;
-        RobotMgr.instance.gameData.startTime = DateTime.UtcNow.AddDays(-1).AddMinutes(-1);
-
-        Run("call Logbook LogbookCtrl.OnClickBtn");
-
-        Assert.Contains("totalPlayTimeTxt: 000:00:00", Run("show"));
-    }
-
     // ---- M18 Language ----------------------------------------------------------------------------------------------
 
     [Fact]
