@@ -33,9 +33,4 @@ public static class Scenes
         for (int i = 0; i < 10 && EngineHost.CurrentScene != "Main"; i++) EngineHost.Frame();
         EngineHost.Frame();
     }
-
-    public static void NotBuilt(string scene)
-    {
-        Console.WriteLine("scene " + scene + " is not built in this host");
-    }
 }
