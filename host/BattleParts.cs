@@ -25,10 +25,8 @@ public static class BattleParts
 
     public static GameObject Child(GameObject parent, string name, Vector3 localPos, string tag = null, int layer = -1)
     {
-        GameObject go = new GameObject(name);
-        go.transform.SetParent(parent.transform);
+        GameObject go = Make.Obj(name, parent, tag);
         go.transform.localPosition = localPos;
-        if (tag != null) go.tag = tag;
         if (layer >= 0) go.layer = layer;
         return go;
     }
@@ -43,11 +41,6 @@ public static class BattleParts
         GameObject go = Make.Obj(name, null, tag);
         go.transform.position = pos;
         return go;
-    }
-
-    public static Material NewMaterial()
-    {
-        return new Material();
     }
 
     public static Text Label(GameObject parent, string name, string text = "")
@@ -248,7 +241,7 @@ public static class BattleParts
 
         GameObject dieEff = Effect("Eff_AlienDie");
         GameObject corpse = Prefab("DeadBody_Alien");
-        corpse.AddComponent<MeshRenderer>().material = NewMaterial();
+        corpse.AddComponent<MeshRenderer>().material = new Material();
 
         pool.shellPrefab = Shell();
         pool.salivaProjectile = Projectile("Projectile_Saliva", AlienProjectile.ProjectileType.SALIVA);
@@ -371,7 +364,7 @@ public static class BattleParts
         Sphere(pelvis, Vector3.zero, 0.3f, false);
         Child(pelvis, "Bip_Tail", new Vector3(0, 0, -0.5f)).AddComponent<JiggleBoneMax>();
         GameObject skin = Child(go, "Body", Vector3.zero);
-        skin.AddComponent<SkinnedMeshRenderer>().material = NewMaterial();
+        skin.AddComponent<SkinnedMeshRenderer>().material = new Material();
         AttackBox(go, "AttackBox", 1f);
 
         Ragdoll rd = go.AddComponent<Ragdoll>();
@@ -421,7 +414,7 @@ public static class BattleParts
         SphereCollider ragColl = Sphere(pelvis, Vector3.zero, 0.3f, false);
         ragColl.enabled = false;
         Child(pelvis, "Bip_Wing", new Vector3(0.3f, 0, 0)).AddComponent<JiggleBoneMax>();
-        Child(go, "Body", Vector3.zero).AddComponent<SkinnedMeshRenderer>().material = NewMaterial();
+        Child(go, "Body", Vector3.zero).AddComponent<SkinnedMeshRenderer>().material = new Material();
         AttackBox(go, "AttackBox", 0.8f);
 
         Ragdoll rd = go.AddComponent<Ragdoll>();
@@ -446,7 +439,7 @@ public static class BattleParts
         Body(go, false);
         Box(go, Vector3.zero, new Vector3(0.05f, 0.05f, 0.1f), false);
         go.AddComponent<AudioSource>();
-        go.AddComponent<MeshRenderer>().material = NewMaterial();
+        go.AddComponent<MeshRenderer>().material = new Material();
         ShellCtrl sc = go.AddComponent<ShellCtrl>();
         sc.rigidB = go.GetComponent<Rigidbody>();
         return go;
@@ -473,9 +466,9 @@ public static class BattleParts
         GameObject go = Prefab(name);
         go.AddComponent<Animator>();
         Box(go, new Vector3(0, 0.05f, 0), new Vector3(1.5f, 0.1f, 1.5f), false);
-        go.AddComponent<MeshRenderer>().material = NewMaterial();
+        go.AddComponent<MeshRenderer>().material = new Material();
         AlienMaggotBlood b = go.AddComponent<AlienMaggotBlood>();
-        b.mat = NewMaterial();
+        b.mat = new Material();
         return go;
     }
 
@@ -485,9 +478,9 @@ public static class BattleParts
         Body(go, false);
         Sphere(go, Vector3.zero, 0.15f, false);
         if (type == ItemGlistium.GlistiumType.GLISTIUM)
-            Child(go, "Mesh", Vector3.zero).AddComponent<SkinnedMeshRenderer>().material = NewMaterial();
+            Child(go, "Mesh", Vector3.zero).AddComponent<SkinnedMeshRenderer>().material = new Material();
         else
-            go.AddComponent<MeshRenderer>().material = NewMaterial();
+            go.AddComponent<MeshRenderer>().material = new Material();
         go.AddComponent<ItemGlistium>().type = type;
         return go;
     }
@@ -821,7 +814,7 @@ public static class BattleParts
         t.maxHp = maxHp;
         t.unbreakModel = Child(go, "Model_Unbreak", Vector3.zero);
         t.render = t.unbreakModel.AddComponent<MeshRenderer>();
-        t.render.material = NewMaterial();
+        t.render.material = new Material();
         t.breakModel = Child(go, "Model_Break", Vector3.zero);
         t.destroyEff = Effect("Eff_TargetDestroy");
         t.canvas = Child(go, "TargetCanvas", new Vector3(0, 2.5f, 0));
@@ -893,7 +886,7 @@ public static class BattleParts
     {
         GameObject go = Root("Destructible_Box", pos, "PROP");
         Box(go, new Vector3(0, 0.5f, 0), new Vector3(1f, 1f, 1f), false);
-        go.AddComponent<MeshRenderer>().material = NewMaterial();
+        go.AddComponent<MeshRenderer>().material = new Material();
         go.AddComponent<AudioSource>();
         DestructionCtrl d = go.AddComponent<DestructionCtrl>();
         d.debris = Prefab("Debris_Box");
@@ -948,7 +941,7 @@ public static class BattleParts
         Sphere(go, new Vector3(0, 0.5f, 0), 0.5f, false);
         go.AddComponent<Animator>();
         go.AddComponent<AudioSource>();
-        Child(go, "Body", Vector3.zero).AddComponent<SkinnedMeshRenderer>().material = NewMaterial();
+        Child(go, "Body", Vector3.zero).AddComponent<SkinnedMeshRenderer>().material = new Material();
         go.AddComponent<AlienDmg>();
         AlienEgg egg = go.AddComponent<AlienEgg>();
         egg.maxHp = 30;

@@ -10,19 +10,19 @@ public static class EndingScene
         // LanguageCtrl first: its Start sets the instance that EndingCtrl uses 0.1 s after its own Start.
         LanguageCtrl language = Make.Add<LanguageCtrl>("LanguageCtrl");
         GameObject credits = Make.Obj("Canvas_Ending");
-        language.scroll1 = Txt("Scroll01", credits);
-        language.scroll2 = Txt("Scroll02", credits);
-        language.scroll3 = Txt("Scroll03", credits);
-        language.scroll4 = Txt("Scroll04", credits);
-        language.scroll5 = Txt("Scroll05", credits);
-        language.scroll6 = Txt("Scroll06", credits);
-        language.scroll7 = Txt("Scroll07", credits);
-        language.scroll8 = Txt("Scroll08", credits);
-        language.scroll9 = Txt("Scroll09", credits);
-        language.scroll10 = Txt("Scroll10", credits);
-        language.scroll11 = Txt("Scroll11", credits);
-        language.scroll12 = Txt("Scroll12", credits);
-        language.scroll13 = Txt("Scroll13", credits);
+        language.scroll1 = Make.Txt("Scroll01", credits);
+        language.scroll2 = Make.Txt("Scroll02", credits);
+        language.scroll3 = Make.Txt("Scroll03", credits);
+        language.scroll4 = Make.Txt("Scroll04", credits);
+        language.scroll5 = Make.Txt("Scroll05", credits);
+        language.scroll6 = Make.Txt("Scroll06", credits);
+        language.scroll7 = Make.Txt("Scroll07", credits);
+        language.scroll8 = Make.Txt("Scroll08", credits);
+        language.scroll9 = Make.Txt("Scroll09", credits);
+        language.scroll10 = Make.Txt("Scroll10", credits);
+        language.scroll11 = Make.Txt("Scroll11", credits);
+        language.scroll12 = Make.Txt("Scroll12", credits);
+        language.scroll13 = Make.Txt("Scroll13", credits);
 
         // The cutscene robot: skinned parts and a rigid one; the pilot: one skinned mesh.
         GameObject robot = Make.Obj("RobotCutScene");
@@ -34,10 +34,5 @@ public static class EndingScene
 
         EndingCtrl ending = Make.Add<EndingCtrl>("EndingCtrl");
         ending.fadeAnim = Make.Add<Animator>("Image_Fade", credits);
-    }
-
-    static Text Txt(string name, GameObject parent)
-    {
-        return Make.Add<Text>(name, parent);
     }
 }

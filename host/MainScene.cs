@@ -117,8 +117,8 @@ public static class MainScene
         briefing.ruleLine2 = RuleLine("RuleLine2", brief);
         briefing.ruleLine3 = RuleLine("RuleLine3", brief);
         briefing.challengeBtn2 = Btn("Btn_Challenge", brief);
-        briefing.rewardDisp = Txt("Brief_Reward", brief);
-        briefing.rewardDisp2 = Txt("Brief_RewardCleared", brief);
+        briefing.rewardDisp = Make.Txt("Brief_Reward", brief);
+        briefing.rewardDisp2 = Make.Txt("Brief_RewardCleared", brief);
 
         // ---- factory ---------------------------------------------------------------------------------------------
         GameObject factoryRoom = Make.Obj("Factory", canvas);
@@ -132,9 +132,9 @@ public static class MainScene
         factory.armMakeBtn = Btn("Btn_MakeArm", factoryRoom);
         factory.legMakeBtn = Btn("Btn_MakeLeg", factoryRoom);
         factory.madeParts = Make.Obj("MadeParts", factoryRoom);
-        factory.costText = Txt("Factory_Cost", factoryRoom);
-        factory.costText2 = Txt("Factory_Cost2", factoryRoom);
-        factory.factoryMessage = Txt("Factory_Message", factoryRoom);
+        factory.costText = Make.Txt("Factory_Cost", factoryRoom);
+        factory.costText2 = Make.Txt("Factory_Cost2", factoryRoom);
+        factory.factoryMessage = Make.Txt("Factory_Message", factoryRoom);
         FactoryRobot factoryRobot = Make.Add<FactoryRobot>("FactoryRobot", factoryRoom);
         factory.factoryRobotAnim = factoryRobot.gameObject.AddComponent<Animator>();
         FactoryFadeImage factoryFade = Make.Add<FactoryFadeImage>("FactoryFadeImage", factoryRoom);
@@ -160,10 +160,10 @@ public static class MainScene
             spot.gameObject.AddComponent<Animator>();
             worldMap.spots[i] = spot;
         }
-        worldMap.levelText = Txt("Map_Rank", map);
-        worldMap.nextLevelPer = Txt("Map_RankPercent", map);
-        worldMap.countDownText = Txt("Map_BatteryCountDown", map);
-        worldMap.massageText = Txt("Cloud_Message", map);
+        worldMap.levelText = Make.Txt("Map_Rank", map);
+        worldMap.nextLevelPer = Make.Txt("Map_RankPercent", map);
+        worldMap.countDownText = Make.Txt("Map_BatteryCountDown", map);
+        worldMap.massageText = Make.Txt("Cloud_Message", map);
 
         WorldMapBtnCtrl garageBtn = Make.Add<WorldMapBtnCtrl>("Btn_Garage", map);
         garageBtn.btnType = WorldMapBtnCtrl.BtnType.GARAGE;
@@ -171,10 +171,10 @@ public static class MainScene
         WorldMapBtnCtrl factoryBtn = Make.Add<WorldMapBtnCtrl>("Btn_Factory", map);
         factoryBtn.btnType = WorldMapBtnCtrl.BtnType.FACTORY;
 
-        uiData.worldMapCoinVal = Txt("Map_Coin", map);
-        uiData.worldMapGemVal = Txt("Map_Gem", map);
-        uiData.worldMapBattery = Txt("Map_Battery", map);
-        uiData.worldMapMaxBattery = Txt("Map_MaxBattery", map);
+        uiData.worldMapCoinVal = Make.Txt("Map_Coin", map);
+        uiData.worldMapGemVal = Make.Txt("Map_Gem", map);
+        uiData.worldMapBattery = Make.Txt("Map_Battery", map);
+        uiData.worldMapMaxBattery = Make.Txt("Map_MaxBattery", map);
 
         // ---- the rest: sound button, ads, screenshot -------------------------------------------------------------
         Btn("Btn_Sound", canvas).gameObject.AddComponent<SoundBtnCtrl>();
@@ -364,26 +364,26 @@ public static class MainScene
 
         // The robot's totals and the preview differences, with their high/low arrows.
         GameObject totals = Make.Obj("Garage_Totals", root);
-        ui.totalHp = Txt("Total_Hp", totals);
-        ui.totalDef = Txt("Total_Def", totals);
-        ui.totalSpeed = Txt("Total_Speed", totals);
-        ui.totalMagnet = Txt("Total_Magnet", totals);
-        ui.totalPower = Txt("Total_Power", totals);
-        ui.totalTemp = Txt("Total_Temp", totals);
-        ui.totalRange = Txt("Total_Range", totals);
-        ui.totalGas = Txt("Total_Gas", totals);
-        ui.totalDash = Txt("Total_Dash", totals);
-        ui.totalRepair = Txt("Total_Repair", totals);
-        ui.addHp = Txt("Add_Hp", totals);
-        ui.addDef = Txt("Add_Def", totals);
-        ui.addSpeed = Txt("Add_Speed", totals);
-        ui.addMagnet = Txt("Add_Magnet", totals);
-        ui.addPower = Txt("Add_Power", totals);
-        ui.addTemp = Txt("Add_Temp", totals);
-        ui.addRange = Txt("Add_Range", totals);
-        ui.addGas = Txt("Add_Gas", totals);
-        ui.addDash = Txt("Add_Dash", totals);
-        ui.addRepair = Txt("Add_Repair", totals);
+        ui.totalHp = Make.Txt("Total_Hp", totals);
+        ui.totalDef = Make.Txt("Total_Def", totals);
+        ui.totalSpeed = Make.Txt("Total_Speed", totals);
+        ui.totalMagnet = Make.Txt("Total_Magnet", totals);
+        ui.totalPower = Make.Txt("Total_Power", totals);
+        ui.totalTemp = Make.Txt("Total_Temp", totals);
+        ui.totalRange = Make.Txt("Total_Range", totals);
+        ui.totalGas = Make.Txt("Total_Gas", totals);
+        ui.totalDash = Make.Txt("Total_Dash", totals);
+        ui.totalRepair = Make.Txt("Total_Repair", totals);
+        ui.addHp = Make.Txt("Add_Hp", totals);
+        ui.addDef = Make.Txt("Add_Def", totals);
+        ui.addSpeed = Make.Txt("Add_Speed", totals);
+        ui.addMagnet = Make.Txt("Add_Magnet", totals);
+        ui.addPower = Make.Txt("Add_Power", totals);
+        ui.addTemp = Make.Txt("Add_Temp", totals);
+        ui.addRange = Make.Txt("Add_Range", totals);
+        ui.addGas = Make.Txt("Add_Gas", totals);
+        ui.addDash = Make.Txt("Add_Dash", totals);
+        ui.addRepair = Make.Txt("Add_Repair", totals);
         HLArrowType[] arrowTypes =
         {
             HLArrowType.HP, HLArrowType.DEF, HLArrowType.SPD, HLArrowType.MAG, HLArrowType.POW,
@@ -407,12 +407,12 @@ public static class MainScene
     static void BuildShop(ShopMgr shop, GameObject canvas, RobotMgr robot)
     {
         GameObject root = Make.Obj("Shop", canvas);
-        shop.valCoin = Txt("Shop_Coin", root);
-        shop.infoName = Txt("Shop_InfoName", root);
-        shop.infoLv = Txt("Shop_InfoLevel", root);
-        shop.costText = Txt("Shop_InfoCost", root);
-        shop.typeText = Txt("Shop_InfoType", root);
-        shop.itemInfo = Txt("Shop_ItemInfo", root);
+        shop.valCoin = Make.Txt("Shop_Coin", root);
+        shop.infoName = Make.Txt("Shop_InfoName", root);
+        shop.infoLv = Make.Txt("Shop_InfoLevel", root);
+        shop.costText = Make.Txt("Shop_InfoCost", root);
+        shop.typeText = Make.Txt("Shop_InfoType", root);
+        shop.itemInfo = Make.Txt("Shop_ItemInfo", root);
 
         // The item window; ShopMgr.Awake takes its gauge controller and hides it.
         GameObject infoWindow = Make.Obj("Shop_InfoWindow", root);
@@ -487,9 +487,9 @@ public static class MainScene
         item.id = id;
         item.type = type;
         Img("Image_item", button.gameObject);
-        item.itemName = Txt("Item_Name", button.gameObject);
-        item.itemCost = Txt("Item_Cost", button.gameObject);
-        item.unlockText = Txt("Item_Rank", button.gameObject);
+        item.itemName = Make.Txt("Item_Name", button.gameObject);
+        item.itemCost = Make.Txt("Item_Cost", button.gameObject);
+        item.unlockText = Make.Txt("Item_Rank", button.gameObject);
         return item;
     }
 
@@ -514,11 +514,6 @@ public static class MainScene
         GameObject go = new GameObject(name, typeof(RectTransform));
         if (parent != null) go.transform.SetParent(parent.transform);
         return go;
-    }
-
-    static Text Txt(string name, GameObject parent)
-    {
-        return Make.Add<Text>(name, parent);
     }
 
     static Image Img(string name, GameObject parent)
@@ -574,8 +569,8 @@ public static class MainScene
         PartsBtn btn = go.AddComponent<PartsBtn>();
         btn.id = id;
         btn.btnType = type;
-        btn.levelTitle = Txt("Level_Title", go);
-        btn.levelVal = Txt("Level_Val", go);
+        btn.levelTitle = Make.Txt("Level_Title", go);
+        btn.levelVal = Make.Txt("Level_Val", go);
         return btn;
     }
 
@@ -619,7 +614,7 @@ public static class MainScene
 
     static UIDataDisplay Display(string name, GameObject parent, UIDataDisplay.DataType type)
     {
-        Text text = Txt(name, parent);
+        Text text = Make.Txt(name, parent);
         UIDataDisplay display = text.gameObject.AddComponent<UIDataDisplay>();
         display.textData = text;
         display._dataType = type;
@@ -638,7 +633,7 @@ public static class MainScene
 
     static CoinBox Price(string name, GameObject parent, StatasList stat)
     {
-        Text text = Txt(name, parent);
+        Text text = Make.Txt(name, parent);
         CoinBox box = text.gameObject.AddComponent<CoinBox>();
         box.statas = stat;
         box.coinDisp = text;
@@ -656,7 +651,7 @@ public static class MainScene
     static GameObject RuleLine(string name, GameObject parent)
     {
         GameObject line = Make.Obj(name, parent);
-        Txt(name + "_Text", line);
+        Make.Txt(name + "_Text", line);
         return line;
     }
 
@@ -664,12 +659,12 @@ public static class MainScene
     {
         Button button = Btn(name, parent);
         GameObject best = Make.Obj("Group_Best", button.gameObject);
-        Txt("Val_bestRank", best);
+        Make.Txt("Val_bestRank", best);
         GameObject chall = Make.Obj("Group_Challenge", button.gameObject);
-        Txt("Val_Challenge", chall);
+        Make.Txt("Val_Challenge", chall);
         BtnArenaLevel btn = button.gameObject.AddComponent<BtnArenaLevel>();
         btn.level = level;
-        btn.textCLv = Txt("Text_CLv", button.gameObject);
+        btn.textCLv = Make.Txt("Text_CLv", button.gameObject);
         return btn;
     }
 

@@ -1,5 +1,6 @@
 // Small helpers the scene builders share.
 using UnityEngine;
+using UnityEngine.UI;
 
 public static class Make
 {
@@ -20,5 +21,13 @@ public static class Make
     public static T Add<T>(string name, GameObject parent = null, string tag = null) where T : Component
     {
         return Obj(name, parent, tag).AddComponent<T>();
+    }
+
+    /// <summary>
+    /// A new object carrying a Text.
+    /// </summary>
+    public static Text Txt(string name, GameObject parent)
+    {
+        return Add<Text>(name, parent);
     }
 }

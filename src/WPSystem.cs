@@ -68,4 +68,24 @@ public class WPSystem : MonoBehaviour
 	/// The base weapon does nothing; each weapon type supplies its own firing.
 	/// </summary>
 	public virtual void Shoot() {}
+
+	/// <summary>
+	/// Layers a shot or a flame reaches: not the robot, shells, items or ragdoll bones.
+	/// </summary>
+	protected static int HitLayers ()
+	{
+		return ~((1 << LayerMask.NameToLayer ("PLAYER")) | (1 << LayerMask.NameToLayer ("SHELL"))
+		       | (1 << LayerMask.NameToLayer ("ITEM")) | (1 << LayerMask.NameToLayer ("RAGDOLL")));
+	}
+
+	/// <summary>
+	/// Shows a weapon message (overheat, out of gas) on the robot's message text.
+	/// </summary>
+	protected void Massage (string text)
+	{
+		if (massageText)
+			massageText.text = text;
+		if (massageAnim)
+			massageAnim.SetTrigger ("triMassage");
+	}
 }

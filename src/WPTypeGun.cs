@@ -46,9 +46,7 @@ public class WPTypeGun : WPSystem
 
 		trailEffs = GetComponentsInChildren<ParticleSystem> ();
 
-		// Shots pass through the robot, shells, items and ragdoll bones.
-		layerMask = ~((1 << LayerMask.NameToLayer ("PLAYER")) | (1 << LayerMask.NameToLayer ("SHELL"))
-		            | (1 << LayerMask.NameToLayer ("ITEM")) | (1 << LayerMask.NameToLayer ("RAGDOLL")));
+		layerMask = HitLayers ();
 	}
 
 	void Start ()
@@ -256,13 +254,5 @@ public class WPTypeGun : WPSystem
 	{
 		if (imgGage && pc.rWpMaxTemp > 0.0f)
 			imgGage.fillAmount = currentTemp / pc.rWpMaxTemp;
-	}
-
-	void Massage (string text)
-	{
-		if (massageText)
-			massageText.text = text;
-		if (massageAnim)
-			massageAnim.SetTrigger ("triMassage");
 	}
 }

@@ -41,9 +41,7 @@ public class WPTypeThrower : WPSystem
 
 		throwEffs = GetComponentsInChildren<ParticleSystem> ();
 
-		// The flame passes through the robot, shells, items and ragdoll bones.
-		layerMask = ~((1 << LayerMask.NameToLayer ("PLAYER")) | (1 << LayerMask.NameToLayer ("SHELL"))
-		            | (1 << LayerMask.NameToLayer ("ITEM")) | (1 << LayerMask.NameToLayer ("RAGDOLL")));
+		layerMask = HitLayers ();
 	}
 
 	/// <summary>
@@ -203,13 +201,5 @@ public class WPTypeThrower : WPSystem
 	public void UpgradeWeapon (int level)
 	{
 		secondsBetweenShots = 60.0f / rpm;
-	}
-
-	void Massage (string text)
-	{
-		if (massageText)
-			massageText.text = text;
-		if (massageAnim)
-			massageAnim.SetTrigger ("triMassage");
 	}
 }
