@@ -39,6 +39,7 @@ namespace UnityEngine
         internal static float Dot(Vector3 a, Vector3 b) => a.x * b.x + a.y * b.y + a.z * b.z;
         internal static Vector3 Cross(Vector3 a, Vector3 b) =>
             new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
+        internal static Vector3 Scale(Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
         public static float Distance(Vector3 a, Vector3 b) => (a - b).magnitude;
 
         /// <summary>Unsigned angle in degrees between two directions (0 when either is zero).</summary>
@@ -228,6 +229,12 @@ namespace UnityEngine
             double theta = Math.Acos(dot), sin = Math.Sin(theta);
             float wa = (float)(Math.Sin((1 - t) * theta) / sin), wb = (float)(Math.Sin(t * theta) / sin);
             return new Quaternion(a.x * wa + b.x * wb, a.y * wa + b.y * wb, a.z * wa + b.z * wb, a.w * wa + b.w * wb);
+        }
+
+        internal static Quaternion Inverse(Quaternion q)
+        {
+            float n = Dot(q, q);
+            return n == 0f ? identity : new Quaternion(-q.x / n, -q.y / n, -q.z / n, q.w / n);
         }
 
         public static Quaternion operator *(Quaternion a, Quaternion b) => new Quaternion(

@@ -31,13 +31,13 @@ namespace UnityEngine
         void Step(float dt)
         {
             var pos = transform.position;
-            var to = TMath.Sub(_destination, pos);
-            float dist = TMath.Length(to);
+            var to = _destination - pos;
+            float dist = to.magnitude;
             if (dist <= stoppingDistance || dist < 1e-4f) return;
             float move = Math.Min(speed * dt, dist - stoppingDistance);
-            transform.position = TMath.Add(pos, TMath.Mul(to, move / dist));
+            transform.position = pos + to * (move / dist);
             var flat = new Vector3(to.x, 0f, to.z);
-            if (TMath.Length(flat) > 1e-4f) transform.rotation = Quaternion.LookRotation(flat);
+            if (flat.magnitude > 1e-4f) transform.rotation = Quaternion.LookRotation(flat);
         }
     }
 }

@@ -28,7 +28,7 @@ namespace UnityEngine
         public float radius { get; set; } = 0.5f;
         internal override Vector3 WorldCenter => transform.TransformPoint(center);
         internal override float BoundingRadius => Math.Abs(radius) * MaxAbs(transform.lossyScale);
-        internal override float Distance(Vector3 p) => TMath.Length(TMath.Sub(p, WorldCenter)) - BoundingRadius;
+        internal override float Distance(Vector3 p) => (p - WorldCenter).magnitude - BoundingRadius;
     }
 
     public class BoxCollider : Collider
@@ -36,16 +36,16 @@ namespace UnityEngine
         public Vector3 center { get; set; }
         public Vector3 size { get; set; } = new Vector3(1f, 1f, 1f);
         internal override Vector3 WorldCenter => transform.TransformPoint(center);
-        internal Vector3[] Axes { get { var r = transform.rotation; return new[] { TMath.Rotate(r, new Vector3(1f, 0f, 0f)), TMath.Rotate(r, new Vector3(0f, 1f, 0f)), TMath.Rotate(r, new Vector3(0f, 0f, 1f)) }; } }
-        internal float[] Half { get { var s = TMath.Scale(size, transform.lossyScale); return new[] { Math.Abs(s.x) / 2f, Math.Abs(s.y) / 2f, Math.Abs(s.z) / 2f }; } }
+        internal Vector3[] Axes { get { var r = transform.rotation; return new[] { r * new Vector3(1f, 0f, 0f), r * new Vector3(0f, 1f, 0f), r * new Vector3(0f, 0f, 1f) }; } }
+        internal float[] Half { get { var s = Vector3.Scale(size, transform.lossyScale); return new[] { Math.Abs(s.x) / 2f, Math.Abs(s.y) / 2f, Math.Abs(s.z) / 2f }; } }
         internal override float BoundingRadius { get { var h = Half; return (float)Math.Sqrt(h[0] * h[0] + h[1] * h[1] + h[2] * h[2]); } }
         internal override float Distance(Vector3 p)
         {
-            var d = TMath.Sub(p, WorldCenter); var ax = Axes; var h = Half;
+            var d = p - WorldCenter; var ax = Axes; var h = Half;
             float outside = 0f, inside = float.NegativeInfinity;
             for (int i = 0; i < 3; i++)
             {
-                float q = Math.Abs(TMath.Dot(d, ax[i])) - h[i];
+                float q = Math.Abs(Vector3.Dot(d, ax[i])) - h[i];
                 if (q > 0) outside += q * q;
                 inside = Math.Max(inside, q);
             }
@@ -67,19 +67,19 @@ namespace UnityEngine
             {
                 var s = transform.lossyScale; float[] sc = { Math.Abs(s.x), Math.Abs(s.y), Math.Abs(s.z) };
                 float r = WorldRadius, half = Math.Max(0f, height * sc[direction] / 2f - r);
-                var axis = TMath.Rotate(transform.rotation, direction == 0 ? new Vector3(1f, 0f, 0f) : direction == 1 ? new Vector3(0f, 1f, 0f) : new Vector3(0f, 0f, 1f));
+                var axis = transform.rotation * (direction == 0 ? new Vector3(1f, 0f, 0f) : direction == 1 ? new Vector3(0f, 1f, 0f) : new Vector3(0f, 0f, 1f));
                 var c = WorldCenter;
-                return (TMath.Sub(c, TMath.Mul(axis, half)), TMath.Add(c, TMath.Mul(axis, half)), r);
+                return (c - axis * half, c + axis * half, r);
             }
         }
-        internal override float BoundingRadius { get { var (a, b, r) = Segment; return TMath.Length(TMath.Sub(b, a)) / 2f + r; } }
+        internal override float BoundingRadius { get { var (a, b, r) = Segment; return (b - a).magnitude / 2f + r; } }
         internal override float Distance(Vector3 p)
         {
             var (a, b, r) = Segment;
-            var ab = TMath.Sub(b, a);
-            float len2 = TMath.Dot(ab, ab);
-            float t = len2 == 0f ? 0f : Math.Clamp(TMath.Dot(TMath.Sub(p, a), ab) / len2, 0f, 1f);
-            return TMath.Length(TMath.Sub(p, TMath.Add(a, TMath.Mul(ab, t)))) - r;
+            var ab = b - a;
+            float len2 = Vector3.Dot(ab, ab);
+            float t = len2 == 0f ? 0f : Math.Clamp(Vector3.Dot(p - a, ab) / len2, 0f, 1f);
+            return (p - (a + ab * t)).magnitude - r;
         }
     }
 
@@ -145,21 +145,21 @@ namespace UnityEngine
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
         {
             hitInfo = default;
-            float len = TMath.Length(direction);
+            float len = direction.magnitude;
             if (len == 0f) return false;
-            var dir = TMath.Mul(direction, 1f / len);
+            var dir = direction * (1f / len);
             double max = Math.Min(maxDistance, 1e5), best = double.PositiveInfinity;
             foreach (var c in Live(layerMask))
             {
                 // broad phase: the ray passes near the bounding sphere
-                var oc = TMath.Sub(c.WorldCenter, origin);
-                float along = Math.Clamp(TMath.Dot(oc, dir), 0f, (float)max);
-                if (TMath.Length(TMath.Sub(oc, TMath.Mul(dir, along))) > c.BoundingRadius + 1e-3f) continue;
+                var oc = c.WorldCenter - origin;
+                float along = Math.Clamp(Vector3.Dot(oc, dir), 0f, (float)max);
+                if ((oc - dir * along).magnitude > c.BoundingRadius + 1e-3f) continue;
                 double? t = FirstContact(c, origin, dir, max);
                 if (t.HasValue && t.Value < best)
                 {
                     best = t.Value;
-                    var p = TMath.Add(origin, TMath.Mul(dir, (float)t.Value));
+                    var p = origin + dir * (float)t.Value;
                     hitInfo = new RaycastHit { point = p, normal = Gradient(c, p), collider = c };
                 }
             }
@@ -169,7 +169,7 @@ namespace UnityEngine
         // The distance to a convex shape along a line is convex: find its minimum, then the first root before it.
         static double? FirstContact(Collider c, Vector3 o, Vector3 d, double max)
         {
-            float F(double t) => c.Distance(TMath.Add(o, TMath.Mul(d, (float)t)));
+            float F(double t) => c.Distance(o + d * (float)t);
             if (F(0) <= 0f) return null;   // starting inside a collider does not hit it
             double lo = 0, hi = max;
             for (int i = 0; i < 100 && hi - lo > 1e-5; i++)
@@ -191,21 +191,21 @@ namespace UnityEngine
                 c.Distance(new Vector3(p.x + e, p.y, p.z)) - c.Distance(new Vector3(p.x - e, p.y, p.z)),
                 c.Distance(new Vector3(p.x, p.y + e, p.z)) - c.Distance(new Vector3(p.x, p.y - e, p.z)),
                 c.Distance(new Vector3(p.x, p.y, p.z + e)) - c.Distance(new Vector3(p.x, p.y, p.z - e)));
-            float l = TMath.Length(g);
-            return l == 0f ? new Vector3(0f, 1f, 0f) : TMath.Mul(g, 1f / l);
+            float l = g.magnitude;
+            return l == 0f ? new Vector3(0f, 1f, 0f) : g * (1f / l);
         }
 
         // ---- overlap of two shapes ----
         static bool Overlaps(Collider a, Collider b)
         {
-            if (TMath.Length(TMath.Sub(a.WorldCenter, b.WorldCenter)) > a.BoundingRadius + b.BoundingRadius) return false;
+            if ((a.WorldCenter - b.WorldCenter).magnitude > a.BoundingRadius + b.BoundingRadius) return false;
             if (b is SphereCollider) (a, b) = (b, a);
             if (a is SphereCollider s) return b.Distance(s.WorldCenter) <= s.BoundingRadius;
             if (b is CapsuleCollider) (a, b) = (b, a);
             if (a is CapsuleCollider cap)
             {
                 var (p, q, r) = cap.Segment;
-                float F(double t) => b.Distance(TMath.Add(p, TMath.Mul(TMath.Sub(q, p), (float)t)));
+                float F(double t) => b.Distance(p + (q - p) * (float)t);
                 double lo = 0, hi = 1;
                 for (int i = 0; i < 60; i++) { double m1 = lo + (hi - lo) / 3, m2 = hi - (hi - lo) / 3; if (F(m1) <= F(m2)) hi = m2; else lo = m1; }
                 return F((lo + hi) / 2) <= r;
@@ -218,16 +218,16 @@ namespace UnityEngine
         static bool BoxesOverlap(BoxCollider a, BoxCollider b)
         {
             Vector3[] aa = a.Axes, ba = b.Axes; float[] ah = a.Half, bh = b.Half;
-            var d = TMath.Sub(b.WorldCenter, a.WorldCenter);
+            var d = b.WorldCenter - a.WorldCenter;
             var axes = new List<Vector3>(aa.Concat(ba));
             foreach (var u in aa) foreach (var v in ba)
                 axes.Add(new Vector3(u.y * v.z - u.z * v.y, u.z * v.x - u.x * v.z, u.x * v.y - u.y * v.x));
             foreach (var axis in axes)
             {
-                if (TMath.Dot(axis, axis) < 1e-8f) continue;
+                if (Vector3.Dot(axis, axis) < 1e-8f) continue;
                 float ra = 0f, rb = 0f;
-                for (int i = 0; i < 3; i++) { ra += ah[i] * Math.Abs(TMath.Dot(aa[i], axis)); rb += bh[i] * Math.Abs(TMath.Dot(ba[i], axis)); }
-                if (Math.Abs(TMath.Dot(d, axis)) > ra + rb) return false;
+                for (int i = 0; i < 3; i++) { ra += ah[i] * Math.Abs(Vector3.Dot(aa[i], axis)); rb += bh[i] * Math.Abs(Vector3.Dot(ba[i], axis)); }
+                if (Math.Abs(Vector3.Dot(d, axis)) > ra + rb) return false;
             }
             return true;
         }
