@@ -513,6 +513,5 @@ public class AlienTests : GameTest
     static GameObject Robot => GameObject.FindWithTag("PLAYER");
     static PlayerDmgCtrl RobotDmg => Robot.GetComponent<PlayerDmgCtrl>();
     static StageMgr Stage => GameObject.Find("StageManager").GetComponent<StageMgr>();
-    static WaveMaker Waves => GameObject.Find("StageManager").GetComponent<WaveMaker>();
     static int Active(List<GameObject> pool) => pool.Count(g => g.activeSelf);
 }

@@ -5,8 +5,6 @@ using Xunit;
 
 public class BatteryTests : GameTest
 {
-    static GameData Data => RobotMgr.instance.gameData;
-
     [Fact]
     public void SpentBatteryRechargesOnePerTenMinutesUpToTheMaximum()
     {

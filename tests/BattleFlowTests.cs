@@ -28,7 +28,6 @@ public class BattleFlowTests : GameTest
         Run("wait 5");
     }
 
-    static WaveMaker Waves => UnityEngine.Object.FindObjectOfType<WaveMaker>();
     static ObjectPool Pool => GameObject.Find("ObjectPool").GetComponent<ObjectPool>();
     static Transform Robot => GameObject.FindGameObjectWithTag("PLAYER").transform;
 

@@ -9,7 +9,6 @@ using Xunit;
 public class BootAndMapTests : GameTest
 {
     static RobotMgr Robot => RobotMgr.instance;
-    static GameData Data => RobotMgr.instance.gameData;
     static TitleUIMgr Title => TitleUIMgr.Instance;
 
     /// <summary>

@@ -115,6 +115,10 @@ public abstract class GameTest : IDisposable
         Assert.Fail((what ?? "the condition") + ": not within " + seconds + " s; the log ends:\n" + tail);
     }
 
+    protected static DataInfo.GameData Data => RobotMgr.instance.gameData;
+
+    protected static WaveMaker Waves => UnityEngine.Object.FindObjectOfType<WaveMaker>();
+
     protected static T Get<T>(string name) where T : Component => GameObject.Find(name).GetComponent<T>();
 
     protected static string TextOf(string name) => Get<Text>(name).text;

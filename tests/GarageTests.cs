@@ -1,12 +1,10 @@
 using System.Linq;
-using DataInfo;
 using UnityEngine;
 using Xunit;
 
 public class GarageTests : GameTest
 {
     static RobotMgr Robot => RobotMgr.instance;
-    static GameData Data => RobotMgr.instance.gameData;
     static GarageUIMgr Garage => GarageUIMgr.instance;
     static Player GarageRobot => GameObject.Find("GarageRobot").GetComponent<Player>();
 

@@ -1,12 +1,10 @@
 using System;
-using DataInfo;
 using UnityEngine;
 using UnityEngine.Advertisements;
 using Xunit;
 
 public class ShopTests : GameTest
 {
-    static GameData Data => RobotMgr.instance.gameData;
     static ShopMgr Shop => ShopMgr.instance;
     static ItemBuyMgr Plus => GameObject.Find("TitleUIManager").GetComponent<ItemBuyMgr>();
 
