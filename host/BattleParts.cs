@@ -352,7 +352,10 @@ public static class BattleParts
         nav.angularSpeed = 120f;
         nav.stoppingDistance = 1f;
         go.AddComponent<Animator>();
-        Body(go, true);
+        // Heavy and slowed, so a hit's push (600 / weight × damage along the shot) moves it a little way back.
+        Rigidbody rb = Body(go, true);
+        rb.mass = 100f;
+        rb.drag = 4f;
         // The body reaches from just under the floor to 1.2 up, so a shot at any height up to the chest hits it.
         Capsule(go, new Vector3(0, 0.5f, 0), 0.5f, 1.4f);
         go.AddComponent<AudioSource>();
@@ -448,7 +451,7 @@ public static class BattleParts
     static GameObject Projectile(string name, AlienProjectile.ProjectileType type)
     {
         GameObject go = Prefab(name);
-        Body(go, false);
+        Body(go, false).useGravity = false;   // it flies straight at its aim
         Sphere(go, Vector3.zero, 0.2f, true);
         GameObject proj = Child(go, "ProjParticle", Vector3.zero);
         proj.AddComponent<ParticleSystem>();
@@ -475,7 +478,10 @@ public static class BattleParts
     static GameObject Item(string name, ItemGlistium.GlistiumType type)
     {
         GameObject go = Prefab(name, "GLISTIUM", ItemLayer);
-        Body(go, false);
+        // Heavy enough that its throw (ItemGlistium.StartForce) pops it a hand high, and the magnet pulls it in.
+        Rigidbody rb = Body(go, false);
+        rb.mass = 10f;
+        rb.drag = 1f;
         Sphere(go, Vector3.zero, 0.15f, false);
         if (type == ItemGlistium.GlistiumType.GLISTIUM)
             Child(go, "Mesh", Vector3.zero).AddComponent<SkinnedMeshRenderer>().material = new Material();

@@ -27,6 +27,10 @@ public static class Commands
                     Call(words[1], words[2], words.Skip(3).ToArray());
                     EngineHost.Frame();
                     return "";
+                case "press":
+                    string refused = EngineHost.Press(line.Trim().Substring(6).Trim());
+                    EngineHost.Frame();
+                    return refused;
                 case "wait":
                     EngineHost.Run(float.Parse(words[1], CultureInfo.InvariantCulture));
                     return "";
@@ -94,7 +98,7 @@ public static class Commands
     }
 
     /// <summary>
-    /// The screen: the active scene, then every active text as `object: text`.
+    /// The screen: the active scene, every active text as `object: text`, then the buttons a press reaches now.
     /// </summary>
     public static string Show()
     {
@@ -104,6 +108,7 @@ public static class Commands
             if (text.isActiveAndEnabled && !string.IsNullOrEmpty(text.text))
                 sb.Append('\n').Append(text.gameObject.name).Append(": ").Append(text.text.Replace("\n", " / "));
         }
+        sb.Append("\nbuttons: ").Append(string.Join(", ", EngineHost.PressableButtons()));
         return sb.ToString();
     }
 }

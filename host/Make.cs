@@ -24,6 +24,29 @@ public static class Make
     }
 
     /// <summary>
+    /// Gives the animator the clip that the trigger, the bool or float parameter, or ("") the default state of that name
+    /// plays: length seconds long, with its events. Times are placeholders, in the order the scripts expect.
+    /// </summary>
+    public static AnimationClip Clip(Animator anim, string state, float length, params AnimationEvent[] events)
+    {
+        AnimationClip clip = new AnimationClip { name = state, length = length };
+        foreach (AnimationEvent e in events) clip.AddEvent(e);
+        return anim.AddClip(state, clip);
+    }
+
+    /// <summary>
+    /// An animation event: the method called at that time of the clip, with an int, float or string argument.
+    /// </summary>
+    public static AnimationEvent Ev(float time, string method, object arg = null)
+    {
+        AnimationEvent e = new AnimationEvent { time = time, functionName = method };
+        if (arg is int i) { e.intParameter = i; e.floatParameter = i; }
+        else if (arg is float f) e.floatParameter = f;
+        else if (arg is string s) e.stringParameter = s;
+        return e;
+    }
+
+    /// <summary>
     /// A new object carrying a Text.
     /// </summary>
     public static Text Txt(string name, GameObject parent)

@@ -21,16 +21,12 @@ public static class Scenes
     }
 
     /// <summary>
-    /// Loads "Start" and plays the splash animation's two events, which load "Main".
+    /// Loads "Start" and runs frames while the splash clip plays; its events load "Main".
     /// </summary>
     public static void Boot()
     {
         EngineHost.LoadScene("Start");
-        EngineHost.Frame();
-        splashCtrl splash = UnityEngine.Object.FindObjectOfType<splashCtrl>();
-        splash.EndSplash();
-        splash.SceneLoad();
-        for (int i = 0; i < 10 && EngineHost.CurrentScene != "Main"; i++) EngineHost.Frame();
-        EngineHost.Frame();
+        for (int i = 0; i < 300 && EngineHost.CurrentScene != "Main"; i++) EngineHost.Frame();
+        EngineHost.Run(2 * EngineHost.FrameSeconds);
     }
 }

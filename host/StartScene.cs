@@ -12,6 +12,8 @@ public static class StartScene
         loader.camLoading = Make.Add<Camera>("Camera_Loading");
         loader.camLoading.enabled = false;
         loader.loadingBar = Make.Add<Image>("Image_LoadingBar");
-        Make.Add<splashCtrl>("Splash");
+        // The splash clip, the default state whenever "Start" loads: the logo, then the loading page that loads "Main".
+        Animator splash = Make.Add<splashCtrl>("Splash").gameObject.AddComponent<Animator>();
+        Make.Clip(splash, "", 2.5f, Make.Ev(2f, "EndSplash"), Make.Ev(2.5f, "SceneLoad"));
     }
 }

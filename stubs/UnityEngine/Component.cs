@@ -29,6 +29,10 @@ namespace UnityEngine
 
         // Called on a memberwise copy made by Instantiate (engine components only) so it can un-share its own state.
         internal virtual void AfterCopy() { }
+
+        // The engine's own side of enabling and disabling a component (an animator starts or ends its clips).
+        internal virtual void EngineEnable() { }
+        internal virtual void EngineDisable() { }
     }
 
     public class Behaviour : Component

@@ -116,7 +116,7 @@ namespace UnityEngine
             }
             return null;
         }
-        static bool PathMatches(Transform t, string[] parts, bool rooted)
+        internal static bool PathMatches(Transform t, string[] parts, bool rooted)
         {
             for (int i = parts.Length - 1; i >= 0; i--, t = t.parent)
                 if (t == null || t.go.name != parts[i]) return false;

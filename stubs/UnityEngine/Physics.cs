@@ -1,5 +1,8 @@
-// Part of the stand-in for the Unity engine: physics without forces. Sphere, box and capsule colliders
-// in world space, Raycast and OverlapSphere, and trigger/collision messages for overlapping colliders.
+// Part of the stand-in for the Unity engine: plain physics. Sphere, box and capsule colliders in world space, Raycast
+// and OverlapSphere, trigger/collision messages for overlapping colliders, and bodies that move by their forces:
+// each step a body that is not kinematic gains the forces added to it over its mass (and gravity, unless it rests on
+// a solid collider without a body, which also stops it sinking; nothing bounces), is slowed by its drag and turns by
+// its torque. Sleep stops it until the next force.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -85,11 +88,32 @@ namespace UnityEngine
 
     public class Rigidbody : Component
     {
-        public bool isKinematic { get; set; }
+        bool kinematic;
+        Vector3 force, torque, spin;
+
+        public bool isKinematic { get => kinematic; set { kinematic = value; if (value) Sleep(); } }
+        public bool useGravity { get; set; } = true;
+        public float mass { get; set; } = 1f;
         public float drag { get; set; }
-        public void AddForce(Vector3 force) { }
-        public void AddTorque(Vector3 torque) { }
-        public void Sleep() { }
+        public float angularDrag { get; set; } = 0.05f;
+        public Vector3 velocity { get; set; }
+        public void AddForce(Vector3 force) => this.force += force;
+        public void AddTorque(Vector3 torque) => this.torque += torque;
+        public void Sleep() { velocity = spin = force = torque = Vector3.zero; }
+
+        // One physics step of dt seconds.
+        internal void Move(float dt, bool resting)
+        {
+            if (kinematic) return;
+            var v = velocity + force * (dt / mass);
+            if (useGravity && !resting) v = v + new Vector3(0f, -9.81f * dt, 0f);
+            if (resting && v.y < 0f) v = new Vector3(v.x, 0f, v.z);
+            velocity = v * Mathf.Clamp01(1f - drag * dt);
+            spin = (spin + torque * (dt / mass)) * Mathf.Clamp01(1f - angularDrag * dt);
+            force = torque = Vector3.zero;
+            if (velocity != Vector3.zero) transform.position = transform.position + velocity * dt;
+            if (spin != Vector3.zero) transform.rotation = Quaternion.Euler(spin * (dt * Mathf.Rad2Deg)) * transform.rotation;
+        }
     }
 
     public class Collision
@@ -232,9 +256,17 @@ namespace UnityEngine
             return true;
         }
 
-        // ---- per-frame contacts ----
+        // ---- per-frame moves and contacts ----
         internal static void Step()
         {
+            var solids = Live(~0).Where(c => !c.isTrigger).ToList();
+            foreach (var body in EngineHost.components.OfType<Rigidbody>().ToArray())
+            {
+                if (body.destroyed || body.isKinematic || !body.go.activeInHierarchy || body.go.IsPrefabPart) continue;
+                var own = solids.Where(c => c.attachedRigidbody == body).ToList();
+                bool resting = own.Any(c => solids.Any(s => s.attachedRigidbody == null && Overlaps(c, s)));
+                body.Move(Time.deltaTime, resting);
+            }
             var cols = Live(~0);
             var bodies = cols.ToDictionary(c => c, c => c.attachedRigidbody);
             var now = new Dictionary<(Collider, Collider), bool>();

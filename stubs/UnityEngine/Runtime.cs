@@ -68,6 +68,33 @@ namespace UnityEngine
 
         public static GameObject Prefab(string name) => new GameObject(name) { prefabRoot = true };
 
+        /// <summary>
+        /// A press on the button at that path (its name, or parent/name): its On Click list runs in order, if the button
+        /// is active and enabled. Gives "" or why nothing ran.
+        /// </summary>
+        public static string Press(string path)
+        {
+            var parts = path.Trim('/').Split('/');
+            var found = objects.Where(go => !go.destroyed && !go.IsPrefabPart && go.GetComponent<UI.Button>() != null
+                                            && GameObject.PathMatches(go.transform, parts, path.StartsWith("/"))).ToList();
+            if (found.Count == 0) return "no button " + path;
+            var live = found.FirstOrDefault(go => go.activeInHierarchy && go.GetComponent<UI.Button>().enabled);
+            if (live == null) return path + (found.Any(go => go.activeInHierarchy) ? " is disabled" : " is hidden") + ": nothing ran";
+            try { live.GetComponent<UI.Button>().onClick.Invoke(); }
+            catch (Exception e) { Report(path + " On Click", e is TargetInvocationException t ? t.InnerException : e); }
+            return "";
+        }
+
+        /// <summary>The buttons a press reaches now (active, enabled, with handlers): by name, or parent/name where
+        /// two share a name.</summary>
+        public static string[] PressableButtons()
+        {
+            var live = objects.Where(go => !go.destroyed && !go.IsPrefabPart && go.activeInHierarchy
+                                           && go.GetComponent<UI.Button>() is UI.Button b && b.enabled && b.onClick.Count > 0).ToList();
+            return live.Select(go => live.Count(o => o.name == go.name) > 1 && go.transform.parent != null
+                ? go.transform.parent.name + "/" + go.name : go.name).ToArray();
+        }
+
         public static void PressKey(KeyCode key) => pendingKeys.Add(key);
         public static void PressButton(string name) => pendingButtons.Add(name);
         public static void Seed(int seed) => Random.SetSeed(seed);
@@ -100,6 +127,7 @@ namespace UnityEngine
                 Each("Update");
                 NavMeshAgent.MoveAll();
                 ResumeCoroutines();
+                Animator.PlayAll();
                 Each("LateUpdate");
                 Physics.Step();
                 DoDestroys();
@@ -141,6 +169,7 @@ namespace UnityEngine
             if (!c.enableCalled && (!(c is Behaviour b) || b.enabled))
             {
                 c.enableCalled = true;
+                c.EngineEnable();
                 if (mb != null) Call(mb, "OnEnable");
             }
         }
@@ -149,6 +178,7 @@ namespace UnityEngine
         {
             if (!c.enableCalled) return;
             c.enableCalled = false;
+            c.EngineDisable();
             if (c is MonoBehaviour mb) Call(mb, "OnDisable");
         }
 

@@ -1,5 +1,29 @@
-// Part of the stand-in for the Unity engine: the UI components (texts, images, buttons, canvases).
-// Nothing is drawn; each component stores what is set so the game can read it back.
+// Part of the stand-in for the Unity engine: the UI components (texts, images, buttons, canvases) and UnityEvent.
+// Nothing is drawn; each component stores what is set so the game can read it back. A button's onClick holds the
+// handlers its scene gives it, as the inspector's On Click list does; the host's press runs them in order.
+using System.Collections.Generic;
+
+namespace UnityEngine.Events
+{
+    public delegate void UnityAction();
+
+    public class UnityEvent
+    {
+        readonly List<UnityAction> calls = new List<UnityAction>();
+
+        public void AddListener(UnityAction call) => calls.Add(call);
+        public void RemoveListener(UnityAction call) => calls.Remove(call);
+        public void RemoveAllListeners() => calls.Clear();
+        internal int Count => calls.Count;
+
+        /// <summary>Runs the handlers in order; an exception ends the run, as in the engine.</summary>
+        public void Invoke()
+        {
+            foreach (var call in calls.ToArray()) call();
+        }
+    }
+}
+
 namespace UnityEngine
 {
     public class Canvas : Behaviour
@@ -64,5 +88,8 @@ namespace UnityEngine.UI
 
     public class Button : Selectable
     {
+        public class ButtonClickedEvent : Events.UnityEvent { }
+
+        public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
     }
 }
