@@ -30,7 +30,7 @@ public static class Commands
                 case "press":
                     string refused = EngineHost.Press(line.Trim().Substring(6).Trim());
                     EngineHost.Frame();
-                    return refused;
+                    return refused.Length > 0 ? "refused: " + refused : "";
                 case "wait":
                     EngineHost.Run(float.Parse(words[1], CultureInfo.InvariantCulture));
                     return "";

@@ -22,8 +22,8 @@ public static class MainScene
         GameObject gameMgrObj = Make.Obj("GameMgr");
         GameMgr gameMgr = gameMgrObj.AddComponent<GameMgr>();
         gameMgr.stages = Stages();
-        // The scripts never set firstStart: the scene does, on the first launch only (no save file yet).
-        gameMgr.firstStart = !File.Exists(Application.persistentDataPath + "/acData.dat");
+        // The scene's value: the title's intro shows once a launch (TitleUIMgr clears it while GameMgr lives on).
+        gameMgr.firstStart = true;
 
         GameObject robotObj = Make.Obj("RobotManager");
         RobotMgr robotMgr = robotObj.AddComponent<RobotMgr>();
@@ -75,6 +75,17 @@ public static class MainScene
         BriefingRoomCtrl briefing = title.AddComponent<BriefingRoomCtrl>();
         WorldMapMgr worldMap = title.AddComponent<WorldMapMgr>();
 
+        // The screens' canvases, which TitleUIMgr turns on and off: a button is pressed only while its canvas is on.
+        titleUI.mainMenuCanvas = Make.Add<Canvas>("Canvas_MainMenu", canvas);
+        titleUI.worldMapCanvas = Make.Add<Canvas>("Canvas_WorldMap", canvas);
+        titleUI.spotInfoCanvas = Make.Add<Canvas>("Canvas_SpotInfo", canvas);
+
+        // The title's START, labelled by LanguageCtrl.
+        Button start = Btn("Btn_Start", titleUI.mainMenuCanvas.gameObject);
+        language.tStart = start.GetComponentInChildren<Text>();
+        language.tStart.name = "tStart";
+        start.onClick.AddListener(titleUI.OnClickStartBtn);
+
         // ---- title and plus windows ------------------------------------------------------------------------------
         GameObject arenaFade = Make.Obj("Image_ArenaFade", canvas);
         arenaFade.AddComponent<Image>();
@@ -103,11 +114,21 @@ public static class MainScene
         arena.btnCkBtn2 = Btn("Btn_ArenaCheck2", arenaWindow);
 
         // ---- briefing room ---------------------------------------------------------------------------------------
-        GameObject brief = Make.Obj("BriefingRoom", canvas);
+        GameObject brief = Make.Obj("BriefingRoom", titleUI.spotInfoCanvas.gameObject);
         SelectBtn diffEasy = SelectButton("Btn_DiffEasy", brief, BtnType.NULL);
         SelectBtn diffNormal = SelectButton("Btn_DiffNormal", brief, BtnType.NULL);
         SelectBtn diffHard = SelectButton("Btn_DiffHard", brief, BtnType.NULL);
         Network(diffEasy, diffNormal, diffHard);
+        SelectBtn[] diffs = { diffEasy, diffNormal, diffHard };
+        for (int i = 0; i < diffs.Length; i++)
+        {
+            SelectBtn diff = diffs[i];
+            int idx = i;
+            diff.GetComponent<Button>().onClick.AddListener(() => diff.ChangeBtnState(true));
+            diff.GetComponent<Button>().onClick.AddListener(() => briefing.OnClickDifficulty(idx));
+        }
+        Btn("Btn_BattleStart", brief).onClick.AddListener(titleUI.OnClickBattleStart);
+        Btn("Btn_SpotClose", brief).onClick.AddListener(titleUI.OnClickSpotClose);
         briefing.defaultBtn = diffNormal;
         briefing.star1 = Switch("Brief_Star1", brief);
         briefing.star2 = Switch("Brief_Star2", brief);
@@ -149,14 +170,14 @@ public static class MainScene
         BuildShop(shop, canvas, robotMgr);
 
         // ---- world map -------------------------------------------------------------------------------------------
-        GameObject map = Make.Obj("WorldMap", canvas);
+        GameObject map = Make.Obj("WorldMap", titleUI.worldMapCanvas.gameObject);
         worldMap.spots = new BtnSpotPoint[SpotCount];
         for (int i = 0; i < SpotCount; i++)
         {
             BtnSpotPoint spot = UIObj(string.Format("Spot_{0:00}", i), map).AddComponent<BtnSpotPoint>();
             spot.id = i;
             spot.gameObject.AddComponent<Image>();
-            spot.gameObject.AddComponent<Button>();
+            spot.gameObject.AddComponent<Button>().onClick.AddListener(spot.OnClickBtn);
             spot.gameObject.AddComponent<Animator>();
             worldMap.spots[i] = spot;
         }

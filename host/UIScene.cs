@@ -43,7 +43,11 @@ public static class UIScene
         GameObject recovery = BattleParts.Child(result, "recoverySet", Vector3.zero);
         Btn(recovery, "Btn_Recovery");
 
-        Btn(result, "Btn_RTB");
+        // RETURN: back to "Start" with the result's coins and gems banked and saved, as the back key does (GameMgr).
+        Button rtb = Btn(result, "Btn_RTB");
+        rtb.onClick.AddListener(() => BattleUIMgr.instance.OnClickQuit());
+        rtb.onClick.AddListener(() => BattleUIMgr.instance.DataReset());
+        rtb.onClick.AddListener(() => BattleUIMgr.instance.StageEnd());
         Btn(result, "Btn_Restart");
     }
 
@@ -53,10 +57,10 @@ public static class UIScene
         BattleParts.Label(go, name + "_Text", text);
     }
 
-    static void Btn(GameObject parent, string name)
+    static Button Btn(GameObject parent, string name)
     {
         GameObject go = BattleParts.Child(parent, name, Vector3.zero);
         go.AddComponent<Image>();
-        go.AddComponent<Button>();
+        return go.AddComponent<Button>();
     }
 }

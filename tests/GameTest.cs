@@ -47,12 +47,13 @@ public abstract class GameTest : IDisposable
     }
 
     /// <summary>
-    /// Runs a host command and fails on an error.
+    /// Runs a host command and fails on an error or a refused press.
     /// </summary>
     protected string Run(string line)
     {
         string output = Commands.Execute(line);
         Assert.DoesNotContain("error:", output);
+        Assert.DoesNotContain("refused:", output);
         return output;
     }
 
@@ -75,12 +76,22 @@ public abstract class GameTest : IDisposable
     }
 
     /// <summary>
-    /// Boots, then the title's start button and its fade to the world map.
+    /// Boots, waits out the title's intro, then START and its fade to the world map. With spot > 0 the game is first
+    /// launched once to save progress up to that spot (the earlier ones cleared on NORMAL), so its map button is open.
     /// </summary>
-    protected void ToMap()
+    protected void ToMap(int spot = 0)
     {
         Boot();
-        Run("call TitleUIManager TitleUIMgr.OnClickStartBtn");
+        if (spot > 0)
+        {
+            Data.spotDatas[0].clearDifficulty = 2;
+            for (int id = 1; id <= spot; id++)
+                Data.spotDatas.Add(new DataInfo.SpotData { id = id, clearDifficulty = id < spot ? 2 : 0 });
+            GameMgr.instance.Save();
+            Restart();
+        }
+        Run("wait 11.5");
+        Run("press Btn_Start");
         Run("wait 3");
     }
 
@@ -89,17 +100,17 @@ public abstract class GameTest : IDisposable
     /// </summary>
     protected void Battle(int spot)
     {
-        ToMap();
-        Run("call Spot_" + spot.ToString("00") + " BtnSpotPoint.OnClickBtn");
+        ToMap(spot);
+        Run("press Spot_" + spot.ToString("00"));
         StartBattle(spot);
     }
 
     /// <summary>
-    /// The battle start of spot N's open briefing, then the wait until its stage is loaded.
+    /// START BATTLE in spot N's open briefing, then the wait until its stage is loaded.
     /// </summary>
     protected void StartBattle(int spot)
     {
-        Run("call TitleUIManager TitleUIMgr.OnClickBattleStart");
+        Run("press Btn_BattleStart");
         Run("wait 3");
         Assert.Equal(spot == 0 ? "StageFix_Tutorial" : "StageFix_" + spot.ToString("00"), EngineHost.CurrentScene);
     }

@@ -70,7 +70,8 @@ namespace UnityEngine
 
         /// <summary>
         /// A press on the button at that path (its name, or parent/name): its On Click list runs in order, if the button
-        /// is active and enabled. Gives "" or why nothing ran.
+        /// is active and enabled and no canvas above it is disabled (the engine neither draws nor clicks it then).
+        /// Gives "" or why nothing ran.
         /// </summary>
         public static string Press(string path)
         {
@@ -78,8 +79,11 @@ namespace UnityEngine
             var found = objects.Where(go => !go.destroyed && !go.IsPrefabPart && go.GetComponent<UI.Button>() != null
                                             && GameObject.PathMatches(go.transform, parts, path.StartsWith("/"))).ToList();
             if (found.Count == 0) return "no button " + path;
-            var live = found.FirstOrDefault(go => go.activeInHierarchy && go.GetComponent<UI.Button>().enabled);
-            if (live == null) return path + (found.Any(go => go.activeInHierarchy) ? " is disabled" : " is hidden") + ": nothing ran";
+            var live = found.FirstOrDefault(Reachable);
+            if (live == null)
+                return path + (!found.Any(go => go.activeInHierarchy) ? " is hidden"
+                    : found.Any(go => go.activeInHierarchy && go.GetComponent<UI.Button>().enabled) ? " is on a hidden canvas" : " is disabled")
+                    + ": nothing ran";
             try { live.GetComponent<UI.Button>().onClick.Invoke(); }
             catch (Exception e) { Report(path + " On Click", e is TargetInvocationException t ? t.InnerException : e); }
             return "";
@@ -89,10 +93,17 @@ namespace UnityEngine
         /// two share a name.</summary>
         public static string[] PressableButtons()
         {
-            var live = objects.Where(go => !go.destroyed && !go.IsPrefabPart && go.activeInHierarchy
-                                           && go.GetComponent<UI.Button>() is UI.Button b && b.enabled && b.onClick.Count > 0).ToList();
+            var live = objects.Where(go => !go.destroyed && !go.IsPrefabPart && Reachable(go) && go.GetComponent<UI.Button>().onClick.Count > 0).ToList();
             return live.Select(go => live.Count(o => o.name == go.name) > 1 && go.transform.parent != null
                 ? go.transform.parent.name + "/" + go.name : go.name).ToArray();
+        }
+
+        static bool Reachable(GameObject go)
+        {
+            if (!go.activeInHierarchy || !(go.GetComponent<UI.Button>() is UI.Button b) || !b.enabled) return false;
+            for (var t = go.transform; t != null; t = t.parent)
+                if (t.go.GetComponent<Canvas>() is Canvas c && !c.enabled) return false;
+            return true;
         }
 
         public static void PressKey(KeyCode key) => pendingKeys.Add(key);
