@@ -119,7 +119,7 @@ public class GameMgr : MonoBehaviour {
     public void TimeReflash()
     {
         TimeSpan subTime = System.DateTime.UtcNow.Subtract(RobotMgr.instance.gameData.startTime);
-        if (subTime.TotalMinutes > 2) { }
+        if (subTime.TotalMinutes >= 3) { }
         else
         {
             RobotMgr.instance.gameData.totalPlayTime += subTime;

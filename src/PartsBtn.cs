@@ -416,6 +416,7 @@ public class PartsBtn : MonoBehaviour
 				}
 			}
 			GarageUIMgr.instance.currentBtnType = BtnType.RWP;
+			GarageUIMgr.instance.ChangeStatasBtnState();
 			GarageUIMgr.instance.turnTableCtrl.TurnRWP();
 			GarageUIMgr.instance.GarageCamDown();
 			break;
@@ -429,6 +430,7 @@ public class PartsBtn : MonoBehaviour
 				}
 			}
 			GarageUIMgr.instance.currentBtnType = BtnType.LWP;
+			GarageUIMgr.instance.ChangeStatasBtnState();
 			GarageUIMgr.instance.turnTableCtrl.TurnLWP();
 			GarageUIMgr.instance.GarageCamDown();
 			break;
@@ -436,6 +438,7 @@ public class PartsBtn : MonoBehaviour
 			GarageUIMgr.instance.OnClickGasTank(id, locking);
 			RobotMgr.instance.gameData.gasTankData[id].newGet = false;
 			GarageUIMgr.instance.currentBtnType = BtnType.GASTANK;
+			GarageUIMgr.instance.ChangeStatasBtnState();
 			GarageUIMgr.instance.turnTableCtrl.TurnBack();
 			GarageUIMgr.instance.GarageCamDown();
 			break;

@@ -929,7 +929,7 @@ public class UIDataMgr : MonoBehaviour
 
     public void UpdateGarageArmParts()
     {
-        bodyPartsName.DisplayUIData();
+        armPartsName.DisplayUIData();
         armHp.DisplayUIData();
         armDef.DisplayUIData();
         armPower.DisplayUIData();
@@ -948,7 +948,7 @@ public class UIDataMgr : MonoBehaviour
 
     public void UpdateGarageLegParts()
     {
-        bodyPartsName.DisplayUIData();
+        legPartsName.DisplayUIData();
         legHp.DisplayUIData();
         legDef.DisplayUIData();
         legSpeed.DisplayUIData();

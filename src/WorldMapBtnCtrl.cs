@@ -97,11 +97,11 @@ public class WorldMapBtnCtrl : MonoBehaviour {
 
 	/// <summary>
 	/// The ending tune and the map music are handled as alternatives: while endingSound is set, the
-	/// map music starts only after the fade-out coroutine finishes.
+	/// garage button alone runs the fade-out, and the map music starts only after it finishes.
 	/// </summary>
 	void OnEnable() {
 		if (GameMgr.instance != null && GameMgr.instance.endingSound) {
-			if (MainSoundManager.instance != null && MainSoundManager.instance.aSource != null) {
+			if (btnType == BtnType.GARAGE && MainSoundManager.instance != null && MainSoundManager.instance.aSource != null) {
 				StartCoroutine (CutEndingMusic ());
 			}
 		} else {
