@@ -1,5 +1,5 @@
 // The "EndingScene": the cutscene robot and pilot whose materials EndingCtrl swaps, the credits texts (LanguageCtrl), and
-// EndingCtrl, whose LoadStartScene (an animation event) goes back to "Start".
+// EndingCtrl, whose clip calls LoadStartScene at the end of the credits, which goes back to "Start".
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -34,5 +34,7 @@ public static class EndingScene
 
         EndingCtrl ending = Make.Add<EndingCtrl>("EndingCtrl");
         ending.fadeAnim = Make.Add<Animator>("Image_Fade", credits);
+        // The ending's clip, its default state: the credits roll, then back to the start.
+        Make.Clip(ending.gameObject.AddComponent<Animator>(), "", 15f, Make.Ev(15f, "LoadStartScene"));
     }
 }

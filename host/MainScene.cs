@@ -2,7 +2,7 @@
 // sound and cloud windows. It also holds the three persistent managers (GameMgr, RobotMgr, MainSoundManager) and the part
 // prefabs every later scene builds the robot from.
 //
-// Objects are created in the order the scripts wake in (jobs.md, "Initialization order"): GameMgr < RobotMgr <
+// Objects are created in the order the scripts wake in, as their Start methods read each other: GameMgr < RobotMgr <
 // MainSoundManager < LanguageCtrl/GarageUIMgr/ShopMgr < BtnArenaLevel < UIDataMgr < TitleUIMgr/FactoryUIMgr/... <
 // WorldMapMgr < the rest. Each object's components are added in that same order.
 // The menu managers sit under the root "Canvas_Main", so their DontDestroyOnLoad calls (UIDataMgr, GarageUIMgr) do not
@@ -10,6 +10,7 @@
 using System;
 using System.IO;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.UI;
 
 public static class MainScene
@@ -49,11 +50,16 @@ public static class MainScene
         GameObject canvas = Make.Obj("Canvas_Main");
 
         LanguageCtrl language = Make.Add<LanguageCtrl>("LanguageCtrl", canvas);
-        language.langBtns = new Image[]
+        // The language panel: a button per language, each marked by LanguageCtrl when it is the chosen one.
+        Canvas langSet = Make.Add<Canvas>("Canvas_LangSet", canvas);
+        string[] langBtns = { "Btn_Eng", "Btn_Kor", "Btn_Jap", "Btn_Rus" };
+        string[] langs = { "English", "Korean", "Japanese", "Russian" };
+        language.langBtns = new Image[langBtns.Length];
+        for (int i = 0; i < langBtns.Length; i++)
         {
-            Img("Btn_Eng", language.gameObject), Img("Btn_Kor", language.gameObject),
-            Img("Btn_Jap", language.gameObject), Img("Btn_Rus", language.gameObject)
-        };
+            string lang = langs[i];
+            language.langBtns[i] = Btn(langBtns[i], langSet.gameObject, () => language.LanguageChange(lang)).GetComponent<Image>();
+        }
 
         GarageUIMgr garage = Make.Add<GarageUIMgr>("GarageUIManager", canvas);
         ShopMgr shop = Make.Add<ShopMgr>("ShopUIManager", canvas);
@@ -79,6 +85,12 @@ public static class MainScene
         titleUI.mainMenuCanvas = Make.Add<Canvas>("Canvas_MainMenu", canvas);
         titleUI.worldMapCanvas = Make.Add<Canvas>("Canvas_WorldMap", canvas);
         titleUI.spotInfoCanvas = Make.Add<Canvas>("Canvas_SpotInfo", canvas);
+        titleUI.garageCanvas = Make.Add<Canvas>("Canvas_Garage", canvas);
+        titleUI.factoryCanvas = Make.Add<Canvas>("Canvas_Factory", canvas);
+        titleUI.shopCanvas = Make.Add<Canvas>("Canvas_Shop", canvas);
+        titleUI.massageCanvas = Make.Add<Canvas>("Canvas_Massage", canvas);
+        titleUI.langSetCanvas = langSet;
+        Btn("Btn_LangClose", langSet.gameObject, () => titleUI.LanguageTunOn(false));
 
         // The title's START, labelled by LanguageCtrl.
         Button start = Btn("Btn_Start", titleUI.mainMenuCanvas.gameObject);
@@ -91,7 +103,7 @@ public static class MainScene
         arenaFade.AddComponent<Image>();
         Img("Image_ArenaFade1", arenaFade);
         Img("Image_ArenaFade2", arenaFade);
-        Make.Add<Animator>("Group_BuyWindow", canvas);
+        BuildPlusWindows(titleUI, itemBuy, canvas);
         Img("Image_buyImg", canvas);
         Make.Add<Animator>("Image_adsMessage", canvas);
 
@@ -110,14 +122,30 @@ public static class MainScene
 
         // ---- arena menu ------------------------------------------------------------------------------------------
         arena.btns = new BtnArenaLevel[] { arenaC, arenaB, arenaA };
-        arena.btnCkBtn1 = Btn("Btn_ArenaCheck1", arenaWindow);
-        arena.btnCkBtn2 = Btn("Btn_ArenaCheck2", arenaWindow);
+        foreach (BtnArenaLevel level in arena.btns) level.GetComponent<Button>().onClick.AddListener(level.OnClickBtn);
+        arena.arenaAnim = arenaWindow.GetComponent<Animator>();
+        arena.startBtn = Btn("Btn_ArenaStart", arenaWindow, arena.OnClickStartBtn).gameObject;
+        arena.lackBattery = Img("Arena_LackBattery", arenaWindow).gameObject;
+        Btn("Btn_ArenaClose", arenaWindow, titleUI.CloseArenaBtn);
+        // The start choices, which the window's start clip shows and its opening clip hides: from wave 1, or from a
+        // checkpoint (each behind an ad, enabled by the best wave).
+        GameObject checkPoints = Make.Obj("Group_ArenaCheckPoint", arenaWindow);
+        checkPoints.SetActive(false);
+        Slide(arena.arenaAnim, "triOut", checkPoints.name, false);
+        Slide(arena.arenaAnim, "triStart", checkPoints.name, true);
+        Btn("Btn_ArenaWave1", checkPoints, () => arena.OnClick(0));
+        arena.btnCkBtn1 = Btn("Btn_ArenaCheck1", checkPoints, () => arena.OnClick(1));
+        arena.btnCkBtn2 = Btn("Btn_ArenaCheck2", checkPoints, () => arena.OnClick(2));
 
         // ---- briefing room ---------------------------------------------------------------------------------------
         GameObject brief = Make.Obj("BriefingRoom", titleUI.spotInfoCanvas.gameObject);
+        // The difficulty buttons, locked (their images off) in challenge mode and on the tutorial's spot.
         SelectBtn diffEasy = SelectButton("Btn_DiffEasy", brief, BtnType.NULL);
         SelectBtn diffNormal = SelectButton("Btn_DiffNormal", brief, BtnType.NULL);
         SelectBtn diffHard = SelectButton("Btn_DiffHard", brief, BtnType.NULL);
+        briefing.diffEasyBtn = diffEasy.GetComponent<Image>();
+        briefing.diffNormalBtn = diffNormal.GetComponent<Image>();
+        briefing.diffHardBtn = diffHard.GetComponent<Image>();
         Network(diffEasy, diffNormal, diffHard);
         SelectBtn[] diffs = { diffEasy, diffNormal, diffHard };
         for (int i = 0; i < diffs.Length; i++)
@@ -137,21 +165,42 @@ public static class MainScene
         briefing.ruleLine1 = RuleLine("RuleLine1", brief);
         briefing.ruleLine2 = RuleLine("RuleLine2", brief);
         briefing.ruleLine3 = RuleLine("RuleLine3", brief);
-        briefing.challengeBtn2 = Btn("Btn_Challenge", brief);
+        // The challenge check, on (locked until the spot is cleared) and off; the tutorial's spot hides it.
+        GameObject challenge = Make.Obj("Group_Challenge", brief);
+        briefing.tutorialHideObjs = new GameObject[] { challenge };
+        briefing.challengeBtn2 = Btn("Btn_Challenge", challenge, () => briefing.OnClickChallenge(1));
+        Btn("Btn_ChallengeOff", challenge, () => briefing.OnClickChallenge(0));
         briefing.rewardDisp = Make.Txt("Brief_Reward", brief);
         briefing.rewardDisp2 = Make.Txt("Brief_RewardCleared", brief);
 
         // ---- factory ---------------------------------------------------------------------------------------------
-        GameObject factoryRoom = Make.Obj("Factory", canvas);
+        GameObject factoryRoom = Make.Obj("Factory", titleUI.factoryCanvas.gameObject);
         Camera factoryCam = Make.Add<Camera>("Camera_Factory", factoryRoom);
         Camera factoryCamResult = Make.Add<Camera>("Camera_FactoryResult", factoryRoom);
         factory.factoryCam = factoryCam;
         factory.factoryCamResult = factoryCamResult;
         titleUI.factoryCam = factoryCam;
         factory.partsMakeCost = 50;
-        factory.coreMakeBtn = Btn("Btn_MakeCore", factoryRoom);
-        factory.armMakeBtn = Btn("Btn_MakeArm", factoryRoom);
-        factory.legMakeBtn = Btn("Btn_MakeLeg", factoryRoom);
+        // The make window (a random part, or the choice of a kind) and the choice window, which the factory UI's clips
+        // show and hide; back to the map, and to the garage once a part is made.
+        factory.factoryUIAnim = Make.Add<Animator>("FactoryUI", factoryRoom);
+        GameObject makeWindow = Make.Obj("Window_Make", factory.factoryUIAnim.gameObject);
+        GameObject selWindow = Make.Obj("Window_SelMake", factory.factoryUIAnim.gameObject);
+        makeWindow.SetActive(false);
+        selWindow.SetActive(false);
+        Slide(factory.factoryUIAnim, "triIn", makeWindow.name, true, selWindow.name);
+        Slide(factory.factoryUIAnim, "triOut", makeWindow.name, false);
+        Slide(factory.factoryUIAnim, "triIn2", selWindow.name, true, makeWindow.name);
+        Slide(factory.factoryUIAnim, "triOut2", selWindow.name, false);
+        Btn("Btn_MakeRandom", makeWindow, () => factory.OnClickMakeBtn(true));
+        Btn("Btn_MakeSelect", makeWindow, factory.OnClickSelecMakeParts);
+        factory.coreMakeBtn = Btn("Btn_MakeCore", selWindow, () => factory.OnClickPartsSelMake("core"));
+        factory.armMakeBtn = Btn("Btn_MakeArm", selWindow, () => factory.OnClickPartsSelMake("arm"));
+        factory.legMakeBtn = Btn("Btn_MakeLeg", selWindow, () => factory.OnClickPartsSelMake("leg"));
+        Btn("Btn_MakeBack", selWindow, factory.OnClickBack);
+        factory.backBtn = Btn("Btn_FactoryBack", factoryRoom, factory.TurnOffResultRoom, titleUI.OnClickGoToMapBtn).gameObject;
+        factory.garageGoBtn = Btn("Btn_FactoryGarage", factoryRoom, factory.TurnOffResultRoom, titleUI.OnClickGarageBtn,
+            garage.GettingPartsCheck, garage.OnclickBody, garage.SetDefault).gameObject;
         factory.madeParts = Make.Obj("MadeParts", factoryRoom);
         factory.costText = Make.Txt("Factory_Cost", factoryRoom);
         factory.costText2 = Make.Txt("Factory_Cost2", factoryRoom);
@@ -161,13 +210,20 @@ public static class MainScene
         FactoryFadeImage factoryFade = Make.Add<FactoryFadeImage>("FactoryFadeImage", factoryRoom);
         factoryFade.factoryUIMgr = factory;
         factoryFade.factoryCamResult = factoryCamResult;
+        // The make clip: the lights and the welding flashes, then the fade, whose clip shows the result room and the
+        // made part (and, 2 s later, the make window again).
+        factoryRobot.fadeAnim = factoryFade.gameObject.AddComponent<Animator>();
+        Make.Clip(factory.factoryRobotAnim, "triMakeParts", 3f, Make.Ev(0.2f, "OnLight"),
+            Make.Ev(0.6f, "OnEffectLight"), Make.Ev(0.8f, "OffEffectLight"), Make.Ev(1.4f, "OnEffectLight"), Make.Ev(1.6f, "OffEffectLight"),
+            Make.Ev(2.6f, "OffLight"), Make.Ev(3f, "FadeOut"));
+        Make.Clip(factoryRobot.fadeAnim, "triFadeOut", 1.5f, Make.Ev(0.5f, "FactoryCamResultOn"), Make.Ev(1.5f, "PartsAnimOn"));
         Make.Obj("COINBox_Group", factoryRoom);
 
         // ---- garage ----------------------------------------------------------------------------------------------
-        BuildGarage(garage, uiData, titleUI, canvas, robotMgr);
+        BuildGarage(garage, uiData, titleUI, robotMgr);
 
         // ---- shop ------------------------------------------------------------------------------------------------
-        BuildShop(shop, canvas, robotMgr);
+        BuildShop(shop, titleUI, robotMgr);
 
         // ---- world map -------------------------------------------------------------------------------------------
         GameObject map = Make.Obj("WorldMap", titleUI.worldMapCanvas.gameObject);
@@ -184,13 +240,27 @@ public static class MainScene
         worldMap.levelText = Make.Txt("Map_Rank", map);
         worldMap.nextLevelPer = Make.Txt("Map_RankPercent", map);
         worldMap.countDownText = Make.Txt("Map_BatteryCountDown", map);
-        worldMap.massageText = Make.Txt("Cloud_Message", map);
+        BuildCloudWindow(worldMap, map);
 
-        WorldMapBtnCtrl garageBtn = Make.Add<WorldMapBtnCtrl>("Btn_Garage", map);
+        // The map's buttons. Opening the garage unlocks the owned parts and resets it to the body page and the equipped
+        // body; opening the factory shows its make window; opening the arena ranks its tiers.
+        WorldMapBtnCtrl garageBtn = Btn("Btn_Garage", map, titleUI.OnClickGarageBtn, garage.GettingPartsCheck, garage.OnclickBody,
+            garage.SetDefault).gameObject.AddComponent<WorldMapBtnCtrl>();
         garageBtn.btnType = WorldMapBtnCtrl.BtnType.GARAGE;
         garageBtn.categoryBtns = new CategoryBtn[] { garage.coreBtn, garage.armBtn, garage.legBtn, garage.wpBtn, garage.gtBtn, garage.etcBtn, garage.supplyBtn };
-        WorldMapBtnCtrl factoryBtn = Make.Add<WorldMapBtnCtrl>("Btn_Factory", map);
+        WorldMapBtnCtrl factoryBtn = Btn("Btn_Factory", map, titleUI.OnClickFactoryBtn, factory.Initialize).gameObject.AddComponent<WorldMapBtnCtrl>();
         factoryBtn.btnType = WorldMapBtnCtrl.BtnType.FACTORY;
+        Btn("Btn_Shop", map, titleUI.OnClickShopBtn);
+        Btn("Btn_Arena", map, titleUI.OnClickArenaBtn, arena.Initialize);
+        Btn("Btn_Home", map, titleUI.OnClickHomeBtn);
+        titleUI.batteryPlusBtn = Btn("Btn_BatteryPlus", map, titleUI.OnClickBatteryBuy).gameObject;
+        Btn("Btn_CoinPlus", map, titleUI.OnClickCoinBuy);
+        Btn("Btn_GemPlus", map, titleUI.OnClickGemBuy);
+        Btn("Btn_Option", map, worldMap.OnClickOptionBtn);
+        Btn("Btn_CloudSave", map, worldMap.OpenCloudSave);
+        Btn("Btn_CloudLoad", map, worldMap.OpenCloudLoad);
+        Btn("Btn_Logbook", map, titleUI.logBookCtrl.OnClickBtn);
+        Btn("Btn_Language", map, () => titleUI.LanguageTunOn(true));
 
         uiData.worldMapCoinVal = Make.Txt("Map_Coin", map);
         uiData.worldMapGemVal = Make.Txt("Map_Gem", map);
@@ -198,10 +268,95 @@ public static class MainScene
         uiData.worldMapMaxBattery = Make.Txt("Map_MaxBattery", map);
 
         // ---- the rest: sound button, ads, screenshot -------------------------------------------------------------
-        Btn("Btn_Sound", canvas).gameObject.AddComponent<SoundBtnCtrl>();
+        SoundBtnCtrl soundBtn = Btn("Btn_Sound", canvas).gameObject.AddComponent<SoundBtnCtrl>();
+        soundBtn.GetComponent<Button>().onClick.AddListener(() => soundBtn.ToggleSound(false));
         Make.Add<UnityAdsHelper>("UnityAdsHelper", canvas);
         ScreenShotCtrl shot = Make.Add<ScreenShotCtrl>("ScreenShot", canvas);
         shot.myCamera = Make.Add<Camera>("Camera_ScreenShot", shot.gameObject);
+        Btn("Btn_ScreenShot", map, shot.TakeScreenShot);
+        PictureFolder();
+    }
+
+    /// <summary>
+    /// The phone's picture folder, where ScreenShotCtrl writes: this machine stands in for the phone and provides it
+    /// where it may.
+    /// </summary>
+    static void PictureFolder()
+    {
+        try { Directory.CreateDirectory("/mnt/sdcard/DCIM/"); }
+        catch (UnauthorizedAccessException) { }
+    }
+
+    // =================================================================================================================
+    // Plus windows and the cloud window: each window sits below the animator whose clips slide it in and out
+    // =================================================================================================================
+    static void BuildPlusWindows(TitleUIMgr titleUI, ItemBuyMgr itemBuy, GameObject canvas)
+    {
+        // The battery, coin and gem windows, each with its three offers (an ad, then two bought ones) and its close.
+        Animator buy = Make.Add<Animator>("Group_BuyWindow", canvas);
+        GameObject battery = Make.Obj("Window_Battery", buy.gameObject);
+        GameObject coin = Make.Obj("Window_Coin", buy.gameObject);
+        GameObject gem = Make.Obj("Window_Gem", buy.gameObject);
+        battery.SetActive(false);
+        coin.SetActive(false);
+        gem.SetActive(false);
+        Slide(buy, "triBatteryIn", battery.name, true, coin.name, gem.name);
+        Slide(buy, "triCoinIn", coin.name, true, battery.name, gem.name);
+        Slide(buy, "triGemIn", gem.name, true, battery.name, coin.name);
+        Slide(buy, "boolOut", null, false, battery.name, coin.name, gem.name);
+        titleUI.batteryFullBtn = Btn("Btn_BatteryFull", battery, () => itemBuy.OnClickBatteryBuy(0)).gameObject;
+        titleUI.batteryOneDayBtn = Btn("Btn_BatteryOneDay", battery, () => itemBuy.OnClickBatteryBuy(1)).gameObject;
+        titleUI.batteryUnlimitedBtn = Btn("Btn_BatteryUnlimited", battery, () => itemBuy.OnClickBatteryBuy(2)).gameObject;
+        Btn("Btn_BatteryClose", battery, titleUI.ClosePlusWindow);
+        titleUI.coinFreeBtn = Btn("Btn_CoinFree", coin, () => itemBuy.OnClickCoinBuy(0)).gameObject;
+        Btn("Btn_CoinTwo", coin, () => itemBuy.OnClickCoinBuy(1));
+        Btn("Btn_CoinThree", coin, () => itemBuy.OnClickCoinBuy(2));
+        Btn("Btn_CoinClose", coin, titleUI.ClosePlusWindow);
+        titleUI.gemFreeBtn = Btn("Btn_GemFree", gem, () => itemBuy.OnClickGemBuy(0)).gameObject;
+        Btn("Btn_GemTwo", gem, () => itemBuy.OnClickGemBuy(1));
+        Btn("Btn_GemThree", gem, () => itemBuy.OnClickGemBuy(2));
+        Btn("Btn_GemClose", gem, titleUI.ClosePlusWindow);
+
+        // The confirm window of a bought offer, and the window that says the coins are too few.
+        itemBuy.buyQuestionAnim = Make.Add<Animator>("Group_BuyQuestion", canvas);
+        GameObject question = Make.Obj("Window_BuyQuestion", itemBuy.buyQuestionAnim.gameObject);
+        question.SetActive(false);
+        Slide(itemBuy.buyQuestionAnim, "triIn", question.name, true);
+        Slide(itemBuy.buyQuestionAnim, "boolOut", question.name, false);
+        Btn("Btn_BuyYes", question, itemBuy.ApplyBuyItem);
+        Btn("Btn_BuyNo", question, itemBuy.CloseQuestionWindow);
+        itemBuy.coinLackAnim = Make.Add<Animator>("Group_CoinLack", canvas);
+        GameObject lack = Make.Obj("Window_CoinLack", itemBuy.coinLackAnim.gameObject);
+        lack.SetActive(false);
+        Slide(itemBuy.coinLackAnim, "triIn", lack.name, true);
+        Slide(itemBuy.coinLackAnim, "boolOut", lack.name, false);
+        Btn("Btn_CoinLackClose", lack, itemBuy.CloseCoinLackWindow);
+    }
+
+    static void BuildCloudWindow(WorldMapMgr worldMap, GameObject map)
+    {
+        worldMap.googleAnim = Make.Add<Animator>("Group_Cloud", map);
+        GameObject window = Make.Obj("Window_Cloud", worldMap.googleAnim.gameObject);
+        window.SetActive(false);
+        Slide(worldMap.googleAnim, "triOpen", window.name, true);
+        Slide(worldMap.googleAnim, "triClose", window.name, false);
+        worldMap.saveWindow = Make.Obj("Cloud_SaveWindow", window);
+        worldMap.loadWindow = Make.Obj("Cloud_LoadWindow", window);
+        worldMap.massageText = Make.Txt("Cloud_Message", window);
+        worldMap.btnGoglYes = Btn("Btn_CloudYes", window, worldMap.CloudSave).gameObject;
+        worldMap.btnGoglNo = Btn("Btn_CloudNo", window, worldMap.CloseCloudWindow).gameObject;
+        worldMap.btnGoglBack = Btn("Btn_CloudBack", window, worldMap.CloseCloudWindow).gameObject;
+    }
+
+    /// <summary>
+    /// The animator's clip of that trigger or bool: at its start it shows (or hides) the window at that path below the
+    /// animator and hides the others, as the window's slide does.
+    /// </summary>
+    static void Slide(Animator anim, string state, string window, bool show, params string[] hidden)
+    {
+        AnimationClip clip = Make.Clip(anim, state, 0f);
+        if (window != null) clip.AddSwitch(0f, window, typeof(GameObject), show);
+        foreach (string other in hidden) clip.AddSwitch(0f, other, typeof(GameObject), false);
     }
 
     // =================================================================================================================
@@ -226,9 +381,17 @@ public static class MainScene
     // =================================================================================================================
     // Garage
     // =================================================================================================================
-    static void BuildGarage(GarageUIMgr garage, UIDataMgr ui, TitleUIMgr titleUI, GameObject canvas, RobotMgr robot)
+    static void BuildGarage(GarageUIMgr garage, UIDataMgr ui, TitleUIMgr titleUI, RobotMgr robot)
     {
-        GameObject root = Make.Obj("Garage", canvas);
+        GameObject root = Make.Obj("Garage", titleUI.garageCanvas.gameObject);
+        Btn("Btn_GarageBack", root, titleUI.OnClickGoToMapBtn);
+
+        // EQUIP (the left weapon's on its page) and UPGRADE: each press also works out the robot's totals anew, which the
+        // next battle's robot gets. The "equipped" marks and the greyed upgrade button only show.
+        garage.equipBtn = Btn("Btn_Equip", root, garage.OnClickEquipBtn, ui.UpdateRobotTotalData).gameObject;
+        garage.equipingBtn = Img("Image_Equiping", root).gameObject;
+        garage.upgradeOnBtn = Btn("Btn_Upgrade", root, garage.OnClickUpgradeBtn, ui.UpdateRobotTotalData).gameObject;
+        garage.upgradeOffBtn = Img("Image_UpgradeOff", root).gameObject;
 
         // Pages: all start active, so every button wakes; the category buttons switch them later.
         garage.imgBodyPage = Page("Page_Body", root, true);
@@ -248,6 +411,9 @@ public static class MainScene
         garage.weaponPartsBtn = new PartsBtn[rightWps.Length + leftWps.Length];
         rightWps.CopyTo(garage.weaponPartsBtn, 0);
         leftWps.CopyTo(garage.weaponPartsBtn, rightWps.Length);
+        garage.equipBtnLWp = Btn("Btn_EquipLWp", garage.imgWeaponPage, garage.OnClickEquipBtnLWp, ui.UpdateRobotTotalData).gameObject;
+        garage.equipBtnLWp.SetActive(false);
+        garage.equipingBtnLWp = Img("Image_EquipingLWp", garage.imgWeaponPage).gameObject;
         garage.gasTankBtn = PartsButtons(garage.imgGasTankPage, "Btn_GasTank", PartsBtn.BtnType.GASTANK, Parts.Ids(robot.gasTanks));
         garage.droneBtn = PartsButtons(garage.imgEtcPage, "Btn_Drone", PartsBtn.BtnType.DRONE, Parts.Ids(robot.drones));
         int[] shockerIds = new int[robot.elecShockers.Length];
@@ -256,10 +422,10 @@ public static class MainScene
         garage.repairBtn = PartsButton(garage.imgSupplyPage, "Btn_Repair", PartsBtn.BtnType.REPAIR, 0);
         garage.refuelBtn = PartsButton(garage.imgSupplyPage, "Btn_Refuel", PartsBtn.BtnType.REFUEL, 1);
 
-        // Stat buttons, one per upgradable stat.
-        garage.bodyStatasBtn = SelectButtons(garage.imgBodyPage, "Btn_BodyStat", BtnType.HP, BtnType.DEF, BtnType.MAGNET, BtnType.TEMP);
-        garage.armStatasBtn = SelectButtons(garage.imgArmPage, "Btn_ArmStat", BtnType.HP, BtnType.DEF, BtnType.POWER, BtnType.RANGE);
-        garage.legStatasBtn = SelectButtons(garage.imgLegPage, "Btn_LegStat", BtnType.HP, BtnType.DEF, BtnType.SPEED, BtnType.DASH);
+        // Stat buttons, one per upgradable stat; a page shows its group only for an unlocked part.
+        garage.bodyStatasBtn = SelectButtons(StatGroup(garage.imgBodyPage), "Btn_BodyStat", BtnType.HP, BtnType.DEF, BtnType.MAGNET, BtnType.TEMP);
+        garage.armStatasBtn = SelectButtons(StatGroup(garage.imgArmPage), "Btn_ArmStat", BtnType.HP, BtnType.DEF, BtnType.POWER, BtnType.RANGE);
+        garage.legStatasBtn = SelectButtons(StatGroup(garage.imgLegPage), "Btn_LegStat", BtnType.HP, BtnType.DEF, BtnType.SPEED, BtnType.DASH);
         garage.repairStatasBtn = SelectButtons(garage.imgSupplyPage, "Btn_RepairStat", BtnType.RepariAblity, BtnType.RepairCarry);
         garage.refuelStatasBtn = SelectButtons(garage.imgSupplyPage, "Btn_RefuelStat", BtnType.RefuelAblity, BtnType.RefuelCarry);
 
@@ -273,8 +439,16 @@ public static class MainScene
         garage.etcBtn = Category("Btn_CatEtc", categories, CategoryBtn.CategoryType.ETC);
         garage.supplyBtn = Category("Btn_CatSupply", categories, CategoryBtn.CategoryType.SUPPLY);
         CategoryBtn[] cats = { garage.coreBtn, garage.armBtn, garage.legBtn, garage.wpBtn, garage.gtBtn, garage.etcBtn, garage.supplyBtn };
+        string[] windows = { "body", "arm", "leg", "weapon", "gastank", "etc", "supply" };
         for (int i = 0; i < cats.Length; i++)
         {
+            // A press selects the button, clears its badge, shows its page and selects the page's equipped part.
+            CategoryBtn cat = cats[i];
+            string window = windows[i];
+            cat.GetComponent<Button>().onClick.AddListener(() => cat.ChangeBtnState(true));
+            cat.GetComponent<Button>().onClick.AddListener(cat.OnClickBtn);
+            cat.GetComponent<Button>().onClick.AddListener(() => garage.OnClickBtn(window));
+            cat.GetComponent<Button>().onClick.AddListener(garage.WindowChange);
             Button[] others = new Button[cats.Length - 1];
             for (int j = 0, k = 0; j < cats.Length; j++)
                 if (j != i) others[k++] = cats[j].GetComponent<Button>();
@@ -425,9 +599,10 @@ public static class MainScene
     // =================================================================================================================
     // Shop
     // =================================================================================================================
-    static void BuildShop(ShopMgr shop, GameObject canvas, RobotMgr robot)
+    static void BuildShop(ShopMgr shop, TitleUIMgr titleUI, RobotMgr robot)
     {
-        GameObject root = Make.Obj("Shop", canvas);
+        GameObject root = Make.Obj("Shop", titleUI.shopCanvas.gameObject);
+        Btn("Btn_ShopBack", root, titleUI.OnClickGoToMapBtn);
         shop.valCoin = Make.Txt("Shop_Coin", root);
         shop.infoName = Make.Txt("Shop_InfoName", root);
         shop.infoLv = Make.Txt("Shop_InfoLevel", root);
@@ -445,6 +620,9 @@ public static class MainScene
         gage.gageDrone = Gauges("ShopGage_Drone", infoWindow, G.Repair);
         gage.gageElecShocker = Gauges("ShopGage_ElecShocker", infoWindow, G.EPow, G.EAutoEmit);
         shop.holdingValue = Display("Shop_Holding", infoWindow, UIDataDisplay.DataType.HoldingRepairKit);
+        // BUY, shown while the coins reach the price, and its greyed twin.
+        shop.buyBtn = Btn("Btn_Buy", infoWindow, shop.OnClickBuyBtn).gameObject;
+        shop.buyBtnOff = Img("Image_BuyOff", infoWindow).gameObject;
 
         // Three pages, found by name by ShopMgr.Start before the left menu hides all but the first.
         GameObject weaponPage = Make.Obj("Page_ShopWeapon", root);
@@ -485,9 +663,9 @@ public static class MainScene
         // The three main tabs.
         ShopMainBtnCtrl main = Make.Add<ShopMainBtnCtrl>("Shop_MainBtns", root);
         main.gameObject.AddComponent<Animator>();
-        main.weaponBtn = Btn("Btn_ShopWeapon", main.gameObject);
-        main.optionBtn = Btn("Btn_ShopOption", main.gameObject);
-        main.supplyBtn = Btn("Btn_ShopSupply", main.gameObject);
+        main.weaponBtn = Btn("Btn_ShopWeapon", main.gameObject, () => main.OnClickBtn(0));
+        main.optionBtn = Btn("Btn_ShopOption", main.gameObject, () => main.OnClickBtn(1));
+        main.supplyBtn = Btn("Btn_ShopSupply", main.gameObject, () => main.OnClickBtn(2));
         main.weaponMenuBox = wpMenu;
         main.optionMenuBox = opMenu;
         main.supplyMenuBox = Make.Obj("Menu_ShopSupply", root);
@@ -505,6 +683,7 @@ public static class MainScene
     {
         Button button = Btn(name, parent);
         ShopItemBtnCtrl item = button.gameObject.AddComponent<ShopItemBtnCtrl>();
+        button.onClick.AddListener(item.OnClickBtn);
         item.id = id;
         item.type = type;
         Img("Image_item", button.gameObject);
@@ -517,6 +696,7 @@ public static class MainScene
     static BtnShopLeftMenu LeftMenu(string name, GameObject parent, BtnShopLeftMenu.BoxType type, int index, GameObject page)
     {
         BtnShopLeftMenu btn = Btn(name, parent).gameObject.AddComponent<BtnShopLeftMenu>();
+        btn.GetComponent<Button>().onClick.AddListener(btn.OnClickBtn);
         btn.type = type;
         btn.btnIndex = index;
         btn.page = page;
@@ -543,14 +723,15 @@ public static class MainScene
     }
 
     /// <summary>
-    /// A button with its image and a label.
+    /// A button with its image and a label, whose On Click list runs the handlers in order.
     /// </summary>
-    static Button Btn(string name, GameObject parent)
+    static Button Btn(string name, GameObject parent, params UnityAction[] handlers)
     {
         GameObject go = Make.Obj(name, parent);
         go.AddComponent<Image>();
         Button button = go.AddComponent<Button>();
         Make.Add<Text>("Label", go);
+        foreach (UnityAction handler in handlers) button.onClick.AddListener(handler);
         return button;
     }
 
@@ -567,6 +748,16 @@ public static class MainScene
         page.AddComponent<Image>();
         if (infoPage) page.AddComponent<PartsInfPageCtrl>();
         return page;
+    }
+
+    /// <summary>
+    /// The group of a page's stat buttons, which the page shows only for an unlocked part.
+    /// </summary>
+    static GameObject StatGroup(GameObject page)
+    {
+        PartsInfPageCtrl info = page.GetComponent<PartsInfPageCtrl>();
+        info.upgradeSelBtnGroup = Make.Obj("Group_UpgradeSel", page);
+        return info.upgradeSelBtnGroup;
     }
 
     static PartsBtn[] PartsButtons(GameObject page, string prefix, PartsBtn.BtnType type, int[] ids)
@@ -590,6 +781,9 @@ public static class MainScene
         PartsBtn btn = go.AddComponent<PartsBtn>();
         btn.id = id;
         btn.btnType = type;
+        // The press as the garage's own PartsBtnDefault makes it: selected, then clicked.
+        button.onClick.AddListener(() => btn.ChangeBtnState(true));
+        button.onClick.AddListener(btn.OnClickBtn);
         btn.levelTitle = Make.Txt("Level_Title", go);
         btn.levelVal = Make.Txt("Level_Val", go);
         return btn;
@@ -598,7 +792,13 @@ public static class MainScene
     static SelectBtn[] SelectButtons(GameObject page, string prefix, params BtnType[] types)
     {
         SelectBtn[] btns = new SelectBtn[types.Length];
-        for (int i = 0; i < types.Length; i++) btns[i] = SelectButton(prefix + "_" + types[i], page, types[i]);
+        for (int i = 0; i < types.Length; i++)
+        {
+            // A stat press selects the stat for the upgrade and shows what it raises.
+            SelectBtn btn = btns[i] = SelectButton(prefix + "_" + types[i], page, types[i]);
+            btn.GetComponent<Button>().onClick.AddListener(() => btn.ChangeBtnState(true));
+            btn.GetComponent<Button>().onClick.AddListener(btn.BtnInfoDisplay);
+        }
         Network(btns);
         return btns;
     }

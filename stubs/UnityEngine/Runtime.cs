@@ -70,7 +70,8 @@ namespace UnityEngine
 
         /// <summary>
         /// A press on the button at that path (its name, or parent/name): its On Click list runs in order, if the button
-        /// is active and enabled and no canvas above it is disabled (the engine neither draws nor clicks it then).
+        /// and its image are active and enabled and no canvas above it is disabled (the engine neither draws nor clicks
+        /// it then).
         /// Gives "" or why nothing ran.
         /// </summary>
         public static string Press(string path)
@@ -82,7 +83,8 @@ namespace UnityEngine
             var live = found.FirstOrDefault(Reachable);
             if (live == null)
                 return path + (!found.Any(go => go.activeInHierarchy) ? " is hidden"
-                    : found.Any(go => go.activeInHierarchy && go.GetComponent<UI.Button>().enabled) ? " is on a hidden canvas" : " is disabled")
+                    : found.Any(go => go.activeInHierarchy && go.GetComponent<UI.Button>().enabled && (go.GetComponent<UI.Image>()?.enabled ?? true))
+                        ? " is on a hidden canvas" : " is disabled")
                     + ": nothing ran";
             try { live.GetComponent<UI.Button>().onClick.Invoke(); }
             catch (Exception e) { Report(path + " On Click", e is TargetInvocationException t ? t.InnerException : e); }
@@ -101,6 +103,8 @@ namespace UnityEngine
         static bool Reachable(GameObject go)
         {
             if (!go.activeInHierarchy || !(go.GetComponent<UI.Button>() is UI.Button b) || !b.enabled) return false;
+            // the engine's raycast hits enabled graphics only: a button whose own image is off takes no click
+            if (go.GetComponent<UI.Image>() is UI.Image img && !img.enabled) return false;
             for (var t = go.transform; t != null; t = t.parent)
                 if (t.go.GetComponent<Canvas>() is Canvas c && !c.enabled) return false;
             return true;
