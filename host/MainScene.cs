@@ -781,9 +781,11 @@ public static class MainScene
         PartsBtn btn = go.AddComponent<PartsBtn>();
         btn.id = id;
         btn.btnType = type;
-        // The press as the garage's own PartsBtnDefault makes it: selected, then clicked.
+        // The press as the garage's own PartsBtnDefault makes it, selected then clicked; then the totals and the preview's
+        // differences and arrows are worked out.
         button.onClick.AddListener(() => btn.ChangeBtnState(true));
         button.onClick.AddListener(btn.OnClickBtn);
+        button.onClick.AddListener(() => UIDataMgr.instance.UpdateRobotTotalData());
         btn.levelTitle = Make.Txt("Level_Title", go);
         btn.levelVal = Make.Txt("Level_Val", go);
         return btn;

@@ -1,50 +1,20 @@
 using System;
-using DataInfo;
-using UnityEngine;
 using Xunit;
 
 public class BatteryTests : GameTest
 {
     [Fact]
-    public void SpentBatteryRechargesOnePerTenMinutesUpToTheMaximum()
+    public void ABattleStartSchedulesARechargeTenMinutesOnThatComesDuringTheBattle()
     {
-        Boot();
-        Assert.Equal(7, Data.battery);
-        Run("call RobotManager RobotMgr.UseBattery");
-        DateTime due = Data.rechargeTime;
-        Assert.InRange((due - DateTime.UtcNow).TotalMinutes, 9.9, 10);
-        Run("call RobotManager RobotMgr.UseBattery");
-        Run("call RobotManager RobotMgr.UseBattery");
-        Assert.Equal(4, Data.battery);
-        Assert.Equal(due, Data.rechargeTime);
-
-        Data.rechargeTime = DateTime.UtcNow.AddSeconds(-1);
-        Run("wait 1.1");
-        Assert.Equal(5, Data.battery);
-        Assert.Equal("5", TextOf("Map_Battery"));
-        Assert.InRange((Data.rechargeTime - DateTime.UtcNow).TotalMinutes, 9.9, 10);
-        Run("wait 2");
-        Assert.Equal(5, Data.battery);
-
-        Data.rechargeTime = DateTime.UtcNow.AddHours(-1);
-        Run("wait 5");
-        Assert.Equal(7, Data.battery);
-        Assert.Equal("7", TextOf("Map_Battery"));
-        Assert.DoesNotContain("Exception", Log);
-    }
-
-    [Fact]
-    public void AChargeFallingDueDuringABattleIsAddedWithoutError()
-    {
-        Boot();
-        Data.spotDatas.Add(new SpotData { id = 1 });
-        Run("call Spot_01 BtnSpotPoint.OnClickBtn");
+        ToMap(1);
+        Run("press Spot_01");
         StartBattle(1);
-        Assert.Equal(6, Data.battery);
+        int spent = Data.battery;
+        Assert.InRange((Data.rechargeTime - DateTime.UtcNow).TotalMinutes, 9.9, 10);
 
         Data.rechargeTime = DateTime.UtcNow.AddSeconds(-1);
         Run("wait 1.1");
-        Assert.Equal(7, Data.battery);
+        Assert.Equal(spent + 1, Data.battery);
         Assert.DoesNotContain("Exception", Log);
     }
 

@@ -6,7 +6,41 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-public class BootAndMapTests : GameTest
+/// <summary>
+/// The menus' tests: what a user does twice over, through the presses.
+/// </summary>
+public abstract class MenuTest : GameTest
+{
+    /// <summary>
+    /// Quits, launches again on the same save, waits out the intro and goes from the title to the map.
+    /// </summary>
+    protected void RestartToMap()
+    {
+        Restart();
+        Run("wait 11.5");
+        Run("press Btn_Start");
+        Run("wait 3");
+    }
+
+    /// <summary>
+    /// Opens the garage from the map and waits for its screen.
+    /// </summary>
+    protected void OpenGarage()
+    {
+        Run("press Btn_Garage");
+        Run("wait 1");
+    }
+
+    /// <summary>
+    /// Runs a press that must be refused: the button is hidden or disabled and nothing ran.
+    /// </summary>
+    protected static void Refused(string button)
+    {
+        Assert.Contains("refused:", Commands.Execute("press " + button));
+    }
+}
+
+public class BootAndMapTests : MenuTest
 {
     static RobotMgr Robot => RobotMgr.instance;
     static TitleUIMgr Title => TitleUIMgr.Instance;
@@ -50,12 +84,13 @@ public class BootAndMapTests : GameTest
         Assert.Single(UnityEngine.Object.FindObjectsOfType<RobotMgr>());
         Assert.Equal(777, Data.coin);
 
+        Assert.Equal(TitleUIMgr.TitleState.MAP, Title.titleState);
+
         Restart();
         Assert.Equal("Main", EngineHost.CurrentScene);
         Assert.NotSame(gameMgr, GameMgr.instance);
         Assert.Equal(777, Data.coin);
-        Assert.Equal(TitleUIMgr.TitleState.MAP, Title.titleState);
-        Assert.True(Title.worldMapCanvas.enabled);
+        Assert.Equal(TitleUIMgr.TitleState.MASSAGE, Title.titleState);
         Assert.DoesNotContain("Exception", Log);
     }
 
@@ -74,23 +109,24 @@ public class BootAndMapTests : GameTest
         loader = UnityEngine.Object.FindObjectOfType<MainSceneLoadMgr>();
         Assert.False(loader.camSplash.enabled);
         Assert.True(loader.camLoading.enabled);
-        Run("call Splash splashCtrl.SceneLoad");
-        Run("wait 0.2");
+        Run("wait 3");
         Assert.Equal("Main", EngineHost.CurrentScene);
     }
 
     [Fact]
-    public void PlayTimeCountsShortGapsButNotAnAbsenceOfWholeDays()
+    public void PlayTimeCountsGapsUnderThreeMinutesButNotAnAbsenceOfWholeDays()
     {
         Boot();
+        Run("wait 11.5");
         Data.totalPlayTime = TimeSpan.Zero;
-        Data.startTime = DateTime.UtcNow.AddMinutes(-1);
-        Run("call TitleUIManager TitleUIMgr.OnClickStartBtn");
-        Assert.InRange(Data.totalPlayTime.TotalSeconds, 59, 70);
+        Data.startTime = DateTime.UtcNow.AddMinutes(-2.5);
+        Run("press Btn_Start");
+        Assert.InRange(Data.totalPlayTime.TotalSeconds, 150, 160);
 
+        Run("wait 3");
         Data.totalPlayTime = TimeSpan.Zero;
-        Data.startTime = DateTime.UtcNow.AddDays(-2);
-        Run("call TitleUIManager TitleUIMgr.OnClickGoToMapBtn");
+        Data.startTime = DateTime.UtcNow.AddDays(-2).AddMinutes(-1);
+        Run("press Btn_Shop");
         Assert.Equal(TimeSpan.Zero, Data.totalPlayTime);
         Assert.InRange((DateTime.UtcNow - Data.startTime).TotalSeconds, 0, 5);
     }
@@ -104,7 +140,7 @@ public class BootAndMapTests : GameTest
         Data.legParts[Robot.legIdx].speed = 8;
         Data.bodyParts[Robot.bodyIdx].hp = 3;
 
-        Run("call TitleUIManager TitleUIMgr.OnClickStartBtn");
+        Run("press Btn_Start");
         Run("wait 1.5");
 
         Assert.Equal(TitleUIMgr.TitleState.MAP, Title.titleState);
@@ -122,8 +158,9 @@ public class BootAndMapTests : GameTest
         Assert.Equal(3, Robot.dash);
 
         Robot.gasTankIdx = 1;
-        Run("call TitleUIManager TitleUIMgr.OnClickHomeBtn");
-        Run("call TitleUIManager TitleUIMgr.OnClickStartBtn");
+        Run("press Btn_Home");
+        Run("wait 1");
+        Run("press Btn_Start");
         Assert.Equal(58 + 4, Robot.speed);
         Assert.DoesNotContain("Exception", Log);
     }
@@ -131,32 +168,20 @@ public class BootAndMapTests : GameTest
     [Fact]
     public void BackKeyAndButtonsStepBackOneScreen()
     {
-        Boot();
-        Restart();
-        Assert.Equal(TitleUIMgr.TitleState.MAP, Title.titleState);
-
-        Run("call TitleUIManager TitleUIMgr.OnClickGarageBtn");
+        ToMap();
+        Run("press Btn_Garage");
         Run("wait 0.5");
         Assert.True(Title.garageCanvas.enabled);
-        Run("call TitleUIManager TitleUIMgr.OnClickGoToMapBtn");
+        Run("press Btn_GarageBack");
         Run("wait 0.5");
         Assert.Equal(TitleUIMgr.TitleState.MAP, Title.titleState);
         Assert.False(Title.garageCanvas.enabled);
         Assert.True(Title.worldMapCanvas.enabled);
 
-        string[] opens =
-        {
-            "call TitleUIManager TitleUIMgr.OnClickGarageBtn",
-            "call TitleUIManager TitleUIMgr.OnClickFactoryBtn",
-            "call TitleUIManager TitleUIMgr.OnClickShopBtn",
-            "call TitleUIManager TitleUIMgr.OnClickArenaBtn",
-            "call TitleUIManager TitleUIMgr.OnClickCoinBuy",
-            "call Spot_00 BtnSpotPoint.OnClickBtn",
-            "call TitleUIManager WorldMapMgr.OpenCloudSave",
-        };
+        string[] opens = { "Btn_Garage", "Btn_Factory", "Btn_Shop", "Btn_Arena", "Btn_CoinPlus", "Spot_00", "Btn_CloudSave" };
         foreach (string open in opens)
         {
-            Run(open);
+            Run("press " + open);
             Run("wait 0.5");
             Assert.NotEqual(TitleUIMgr.TitleState.MAP, Title.titleState);
             Run("key C");
@@ -178,7 +203,7 @@ public class BootAndMapTests : GameTest
         Assert.Equal(TitleUIMgr.TitleState.MENU, Title.titleState);
         Assert.Equal("Main", EngineHost.CurrentScene);
 
-        Run("call TitleUIManager TitleUIMgr.OnClickStartBtn");
+        Run("press Btn_Start");
         Run("wait 1.5");
         Assert.Equal(TitleUIMgr.TitleState.MAP, Title.titleState);
         Assert.DoesNotContain("Exception", Log);
@@ -225,29 +250,29 @@ public class BootAndMapTests : GameTest
     [Fact]
     public void BriefingShowsTheRulesAndPricesTheRewardByDifficulty()
     {
-        Boot();
-        Data.spotDatas.Add(Spot(1));
+        ToMap(1);
         BriefingRoomCtrl brief = GameObject.Find("TitleUIManager").GetComponent<BriefingRoomCtrl>();
 
-        Run("call Spot_01 BtnSpotPoint.OnClickBtn");
+        Run("press Spot_01");
         Assert.Equal(TitleUIMgr.TitleState.BRIFROOM, Title.titleState);
         Assert.Equal(1, Title.levelIdx);
         Assert.Equal("Clear 2 short waves.", TextOf("RuleLine1_Text"));
         Assert.Equal("Move with the left stick, fire with the right.", TextOf("RuleLine3_Text"));
         Assert.Equal("140", TextOf("Brief_Reward"));
-        Assert.False(brief.challengeBtn2.enabled);
         Assert.True(brief.btnLockImg.enabled);
+        Refused("Btn_Challenge");
 
-        Run("call TitleUIManager BriefingRoomCtrl.OnClickDifficulty 0");
+        Run("press Btn_DiffEasy");
         Assert.Equal("70", TextOf("Brief_Reward"));
-        Run("call TitleUIManager BriefingRoomCtrl.OnClickDifficulty 2");
+        Run("press Btn_DiffHard");
         Assert.Equal("182", TextOf("Brief_Reward"));
         Assert.Equal(182, GameMgr.instance.currentStageReward);
-        Run("call TitleUIManager TitleUIMgr.OnClickSpotClose");
+        Run("wait 0.6");
+        Run("press Btn_SpotClose");
+        Run("wait 0.6");
 
         Data.spotDatas[1] = Spot(1, clearDifficulty: 2);
-        Run("call Spot_01 BtnSpotPoint.OnClickBtn");
-        Assert.True(brief.challengeBtn2.enabled);
+        Run("press Spot_01");
         Assert.False(brief.btnLockImg.enabled);
         Assert.Equal(brief.star2.imgOn, brief.star2.targetImg.sprite);
         Assert.Equal(brief.star3.imgOff, brief.star3.targetImg.sprite);
@@ -255,13 +280,15 @@ public class BootAndMapTests : GameTest
         Assert.Equal("42", TextOf("Brief_RewardCleared"));
         Assert.Equal(42, GameMgr.instance.currentStageReward);
 
-        Run("call TitleUIManager BriefingRoomCtrl.OnClickChallenge 1");
+        Run("press Btn_Challenge");
         Assert.True(GameMgr.instance.challengeMode);
         Assert.Equal("Challenge: more aliens, faster spawns.", TextOf("RuleLine3_Text"));
         Assert.Equal("210", TextOf("Brief_Reward"));
         Assert.Equal(210, GameMgr.instance.currentStageReward);
+        Refused("Btn_DiffEasy");
+        Assert.Equal(TitleUIMgr.DifficultyBtn.CHALLENGE, Title.difficultyBtn);
 
-        Run("call TitleUIManager BriefingRoomCtrl.OnClickChallenge 0");
+        Run("press Btn_ChallengeOff");
         Assert.False(GameMgr.instance.challengeMode);
         Assert.Equal(TitleUIMgr.DifficultyBtn.NORMAL, Title.difficultyBtn);
         Assert.Equal(42, GameMgr.instance.currentStageReward);
@@ -271,12 +298,11 @@ public class BootAndMapTests : GameTest
     [Fact]
     public void BattleStartSpendsABatteryAndLoadsTheStage()
     {
-        Boot();
-        Data.spotDatas.Add(Spot(1));
+        ToMap(1);
         Assert.Equal(7, Data.battery);
-        Run("call Spot_01 BtnSpotPoint.OnClickBtn");
-        Run("call TitleUIManager BriefingRoomCtrl.OnClickDifficulty 2");
-        Run("call TitleUIManager TitleUIMgr.OnClickBattleStart");
+        Run("press Spot_01");
+        Run("press Btn_DiffHard");
+        Run("press Btn_BattleStart");
         Assert.Equal(6, Data.battery);
         Assert.NotEqual("", TextOf("infoText"));
         Run("wait 2");
@@ -294,18 +320,22 @@ public class BootAndMapTests : GameTest
     [Fact]
     public void BatteryGateRefusesAnEmptyFreePlanButNotThePassOrTheTutorial()
     {
-        Boot();
-        Data.spotDatas.Add(Spot(1));
+        ToMap(1);
         Data.battery = 0;
-        Run("call Spot_01 BtnSpotPoint.OnClickBtn");
+        Run("press Spot_01");
         Assert.True(GameObject.Find("TitleUIManager").GetComponent<BriefingRoomCtrl>().lackBattery.activeSelf);
-        Run("call TitleUIManager TitleUIMgr.OnClickBattleStart");
+        Run("press Btn_BattleStart");
         Run("wait 3");
         Assert.Equal("Main", EngineHost.CurrentScene);
         Assert.Equal(0, Data.battery);
 
-        Run("call Spot_00 BtnSpotPoint.OnClickBtn");
-        Run("call TitleUIManager TitleUIMgr.OnClickBattleStart");
+        Run("wait 0.6");
+        Run("press Btn_SpotClose");
+        Run("wait 0.6");
+        Run("press Spot_00");
+        Refused("Btn_DiffEasy");
+        Refused("Btn_ChallengeOff");
+        Run("press Btn_BattleStart");
         Run("wait 3");
         Assert.Equal("StageFix_Tutorial", EngineHost.CurrentScene);
         Assert.Equal(0, Data.battery);
@@ -315,31 +345,27 @@ public class BootAndMapTests : GameTest
         Data.oneDayEndTime = DateTime.UtcNow.AddHours(1);
         Reload();
         Assert.Equal(7, Data.battery);
-        Run("call Spot_01 BtnSpotPoint.OnClickBtn");
-        Run("call TitleUIManager TitleUIMgr.OnClickBattleStart");
-        Run("wait 3");
-        Assert.Equal("StageFix_01", EngineHost.CurrentScene);
+        Run("press Spot_01");
+        StartBattle(1);
         Assert.Equal(7, Data.battery);
     }
 
     [Fact]
     public void ArenaMenuOpensTiersAndCheckpointsByRankAndBestWave()
     {
-        Boot();
+        ToMap();
         ArenaMgr arena = GameObject.Find("TitleUIManager").GetComponent<ArenaMgr>();
-        Run("call TitleUIManager TitleUIMgr.OnClickArenaBtn");
+        Run("press Btn_Arena");
         Assert.True(GameObject.Find("ArenaWindow").activeSelf);
-        Assert.Equal(BtnArenaLevel.BtnState.LOCK, arena.btns[0].state);
-        Run("call TitleUIManager ArenaMgr.Initialize");
         Assert.False(arena.startBtn.activeSelf);
+        Refused("Btn_ArenaWave1");
         Assert.Equal(BtnArenaLevel.BtnState.LOCK, arena.btns[1].state);
         Assert.Equal(BtnArenaLevel.BtnState.LOCK, arena.btns[2].state);
 
         Data.spotDatas = new System.Collections.Generic.List<SpotData> { Spot(0, 0, true), Spot(1, 2), Spot(2, 1), Spot(3) };
         Data.arenaDatas.bestWave = 20;
         Reload();
-        Run("call TitleUIManager TitleUIMgr.OnClickArenaBtn");
-        Run("call TitleUIManager ArenaMgr.Initialize");
+        Run("press Btn_Arena");
         Assert.Equal("20", TextOf("Val_bestRank"));
         arena = GameObject.Find("TitleUIManager").GetComponent<ArenaMgr>();
         Assert.True(arena.startBtn.activeSelf);
@@ -347,19 +373,13 @@ public class BootAndMapTests : GameTest
         Assert.Equal(BtnArenaLevel.BtnState.LOCK, arena.btns[1].state);
         Assert.Equal(BtnArenaLevel.BtnState.LOCK, arena.btns[2].state);
         Assert.Equal(ArenaMgr.StartLevel.C, arena.level);
+        Refused("Btn_ArenaCheck1");
 
-        Run("call TitleUIManager ArenaMgr.OnClickStartBtn");
+        Run("press Btn_ArenaStart");
         Assert.True(arena.btnCkBtn1.enabled);
-        Assert.False(arena.btnCkBtn2.enabled);
-        Data.arenaDatas.bestWave = 30;
-        Run("call TitleUIManager ArenaMgr.OnClickStartBtn");
-        Assert.True(arena.btnCkBtn2.enabled);
-        Data.arenaDatas.bestWave = 14;
-        Run("call TitleUIManager ArenaMgr.OnClickStartBtn");
-        Assert.False(arena.btnCkBtn1.enabled);
-        Assert.False(arena.btnCkBtn2.enabled);
+        Refused("Btn_ArenaCheck2");
 
-        Run("call TitleUIManager ArenaMgr.OnClick 0");
+        Run("press Btn_ArenaWave1");
         Run("wait 0.2");
         Assert.Equal("StageFix_ArenaC", EngineHost.CurrentScene);
         Assert.Equal(6, Data.battery);

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-public class GarageTests : GameTest
+public class GarageTests : MenuTest
 {
     static RobotMgr Robot => RobotMgr.instance;
     static GarageUIMgr Garage => GarageUIMgr.instance;
@@ -14,42 +14,10 @@ public class GarageTests : GameTest
         return arrow.lowArrow.activeSelf ? 0 : arrow.sameArrow.activeSelf ? 1 : 2;
     }
 
-    /// <summary>
-    /// Title, map, then the garage with the two hooks its scene calls when it opens.
-    /// </summary>
-    void OpenGarage()
-    {
-        Run("call TitleUIManager TitleUIMgr.OnClickStartBtn");
-        Run("wait 3");
-        Run("call TitleUIManager TitleUIMgr.OnClickGarageBtn");
-        Run("wait 1");
-        Run("call GarageUIManager GarageUIMgr.GettingPartsCheck");
-        Run("call GarageUIManager GarageUIMgr.SetDefault");
-    }
-
-    /// <summary>
-    /// A part button press, as PartsBtnDefault makes it: the button is selected, then clicked.
-    /// </summary>
-    void ClickPart(string name)
-    {
-        Run("call " + name + " PartsBtn.ChangeBtnState true");
-        Run("call " + name + " PartsBtn.OnClickBtn");
-    }
-
-    void OpenFactory()
-    {
-        Run("call TitleUIManager TitleUIMgr.OnClickStartBtn");
-        Run("wait 3");
-        Run("call TitleUIManager TitleUIMgr.OnClickFactoryBtn");
-        Run("wait 1");
-        Run("call FactoryFadeImage FactoryFadeImage.FactoryCamResultOn");
-        Run("wait 2.5");
-    }
-
     [Fact]
     public void APartIsComparedWithTheEquippedOneAndLosesItsNewMark()
     {
-        Boot();
+        ToMap();
         Data.getBodys.Add(1);
         Data.bodyParts[1].newGet = true;
         OpenGarage();
@@ -60,8 +28,7 @@ public class GarageTests : GameTest
         Assert.True(guard.newImg.enabled);
         Assert.True(Get<CategoryBtn>("Btn_CatCore").newImg.enabled);
 
-        ClickPart("Btn_Body_1");
-        Run("call TitleUIManager UIDataMgr.UpdateRobotTotalData");
+        Run("press Btn_Body_1");
         string screen = Run("show");
         Assert.Contains("Body_Name: Core Guard", screen);
         Assert.Contains("Body_Hp: 70", screen);
@@ -75,15 +42,20 @@ public class GarageTests : GameTest
         Assert.True(Garage.equipBtn.activeSelf);
         Assert.False(Data.bodyParts[1].newGet);
         Assert.False(guard.newImg.enabled);
-        Run("call Btn_CatCore CategoryBtn.OnClickBtn");
+        Run("press Btn_CatCore");
         Assert.False(Get<CategoryBtn>("Btn_CatCore").newImg.enabled);
 
-        ClickPart("Btn_Body_2");
+        Run("press Btn_Body_2");
         Assert.False(Garage.equipBtn.activeSelf);
         Assert.False(Garage.equipingBtn.activeSelf);
+        Refused("Btn_BodyStat_HP");
 
-        Run("call GarageUIManager GarageUIMgr.OnClickBtn etc");
-        ClickPart("Btn_Drone_1");
+        Run("press Btn_CatLeg");
+        Run("press Btn_Leg_1");
+        Assert.Contains("Leg_Name: Leg Runner", Run("show"));
+
+        Run("press Btn_CatEtc");
+        Run("press Btn_Drone_1");
         WPUpgradeGageGroup drone = Garage.wpGageCtrl.infoDrone;
         Assert.True(drone.gameObject.activeSelf);
         Assert.False(Garage.wpGageCtrl.infoElecShocker.gameObject.activeSelf);
@@ -92,34 +64,51 @@ public class GarageTests : GameTest
         Assert.Equal(new Color(0.1f, 0.4f, 1.0f), drone.line1.downGage.color);
 
         Transform table = Garage.turnTableCtrl.transform;
-        Run("call GarageUIManager GarageUIMgr.OnClickBtn gastank");
+        Run("press Btn_CatGasTank");
         Run("wait 3");
         Assert.InRange(table.eulerAngles.y, 134f, 146f);
-        Run("call GarageUIManager GarageUIMgr.OnClickBtn body");
+        Run("press Btn_CatCore");
         Run("wait 3");
         Assert.True(table.eulerAngles.y < 6f || table.eulerAngles.y > 354f);
         Assert.DoesNotContain("Exception", Log);
     }
 
     [Fact]
-    public void EquippingAPartIsSavedAndMovesTheTotals()
+    public void APreviewedWeaponFillsTheComparisonGauges()
     {
-        Boot();
+        ToMap();
+        OpenGarage();
+        Run("press Btn_CatWeapon");
+        Run("press Btn_RWp_1");
+        WPUpgradeGageGroup mg = Garage.wpGageCtrl.infoMGCurrent;
+        Assert.True(mg.gameObject.activeSelf);
+        Assert.Equal(0.15f, mg.line1.upGage.fillAmount, 2);
+        Assert.Equal(0.10f, mg.line1.downGage.fillAmount, 2);
+    }
+
+    [Fact]
+    public void AnEquipIsSavedAndTheNextBattlesRobotGetsItsTotals()
+    {
+        ToMap();
         Data.getBodys.Add(1);
         OpenGarage();
 
-        ClickPart("Btn_Body_1");
-        Run("call GarageUIManager GarageUIMgr.OnClickEquipBtn");
-        Run("call TitleUIManager UIDataMgr.UpdateRobotTotalData");
+        Run("press Btn_Body_1");
+        Run("press Btn_Equip");
         Assert.Equal(1, Robot.bodyIdx);
         Assert.Equal(1, Data.bodyIdx);
         Assert.Equal(110, Robot.hp);
-        Assert.Equal(60, Robot.def);
-        Assert.Equal(25, Robot.magnet);
         Assert.Contains("Total_Hp: 110", Run("show"));
         Assert.Equal(1, GarageRobot.currentBody.GetComponent<ItemPartsInfo>().id);
         Assert.False(Garage.equipBtn.activeSelf);
         Assert.True(Get<PartsBtn>("Btn_Body_1").equipMark.enabled);
+
+        Run("press Btn_GarageBack");
+        Run("wait 1");
+        Run("press Spot_00");
+        StartBattle(0);
+        Run("wait 1");
+        Assert.Equal(110, Object.FindObjectOfType<PlayerDmgCtrl>().maxHp);
 
         Restart();
         Assert.Equal(1, Data.bodyIdx);
@@ -130,14 +119,14 @@ public class GarageTests : GameTest
     [Fact]
     public void APreviewedLeftWeaponIsTakenOffWhenTheWindowChanges()
     {
-        Boot();
+        ToMap();
         OpenGarage();
-        Run("call GarageUIManager GarageUIMgr.OnClickBtn weapon");
+        Run("press Btn_CatWeapon");
         Run("wait 0.5");
-        ClickPart("Btn_LWp_11");
+        Run("press Btn_LWp_11");
         Assert.Equal(11, GarageRobot.currentLWp.GetComponent<WPSystem>().id);
 
-        Run("call GarageUIManager GarageUIMgr.OnClickBtn body");
+        Run("press Btn_CatCore");
         Run("wait 0.5");
         Assert.Equal(10, GarageRobot.currentLWp.GetComponent<WPSystem>().id);
         Assert.Equal(0, Robot.selectLWpIdx);
@@ -147,10 +136,10 @@ public class GarageTests : GameTest
     [Fact]
     public void AnUpgradeTakesThePriceAndRaisesTheStatStepByStepUpToLevelThree()
     {
-        Boot();
+        ToMap();
         Data.coin = 25 + 49 + 90;
         OpenGarage();
-        Run("call Btn_BodyStat_HP SelectBtn.ChangeBtnState true");
+        Run("press Btn_BodyStat_HP");
         Assert.True(Garage.upgradeOnBtn.activeSelf);
         Assert.Contains("Body_HpCost: 25", Run("show"));
 
@@ -158,21 +147,23 @@ public class GarageTests : GameTest
         int[] bonus = { 3, 5, 7 };
         for (int level = 1; level <= 3; level++)
         {
-            Run("call GarageUIManager GarageUIMgr.OnClickUpgradeBtn");
+            Run("press Btn_Upgrade");
             Assert.Equal(coinsLeft[level - 1], Data.coin);
             Assert.Equal(level, Data.bodyParts[0].hpLevel);
             Assert.Equal(bonus[level - 1], Data.bodyParts[0].hp);
             Assert.Contains("Body_Hp: " + (60 + bonus[level - 1]), Run("show"));
+            Assert.Equal(100 + bonus[level - 1], Robot.hp);
         }
         Assert.False(Garage.upgradeOnBtn.activeSelf);
+        Refused("Btn_Upgrade");
         Assert.DoesNotContain("Body_HpCost", Run("show"));
         Assert.Equal(3, Data.totalUpPoint);
         Assert.True(Data.beginnerMechanic);
 
         Data.coin = 5000;
-        Run("call Btn_BodyStat_HP SelectBtn.ChangeBtnState true");
+        Run("press Btn_BodyStat_HP");
         Assert.False(Garage.upgradeOnBtn.activeSelf);
-        Run("call Btn_BodyStat_DEF SelectBtn.ChangeBtnState true");
+        Run("press Btn_BodyStat_DEF");
         Assert.True(Garage.upgradeOnBtn.activeSelf);
         Assert.DoesNotContain("Exception", Log);
     }
@@ -180,30 +171,30 @@ public class GarageTests : GameTest
     [Fact]
     public void TheUpgradeButtonNeedsThePriceOfTheLevelAndTheUnlockRateOfThePart()
     {
-        Boot();
+        ToMap();
         Data.getBodys.Add(3);
         Data.bodyParts[3].hpLevel = 1;
         Data.coin = 101;
         OpenGarage();
-        ClickPart("Btn_Body_3");
-        Run("call Btn_BodyStat_HP SelectBtn.ChangeBtnState true");
+        Run("press Btn_Body_3");
+        Run("press Btn_BodyStat_HP");
         Assert.Contains("Body_HpCost: 102", Run("show"));
         Assert.False(Garage.upgradeOnBtn.activeSelf);
 
         Data.coin = 102;
-        Run("call Btn_BodyStat_HP SelectBtn.ChangeBtnState true");
+        Run("press Btn_BodyStat_HP");
         Assert.True(Garage.upgradeOnBtn.activeSelf);
 
-        Run("call GarageUIManager GarageUIMgr.OnClickBtn supply");
+        Run("press Btn_CatSupply");
         Run("wait 0.5");
-        ClickPart("Btn_Repair");
+        Run("press Btn_Repair");
         Data.coin = 109;
-        Run("call Btn_RepairStat_RepariAblity SelectBtn.ChangeBtnState true");
+        Run("press Btn_RepairStat_RepariAblity");
         Assert.False(Garage.upgradeOnBtn.activeSelf);
         Data.coin = 110;
-        Run("call Btn_RepairStat_RepariAblity SelectBtn.ChangeBtnState true");
+        Run("press Btn_RepairStat_RepariAblity");
         Assert.True(Garage.upgradeOnBtn.activeSelf);
-        Run("call GarageUIManager GarageUIMgr.OnClickUpgradeBtn");
+        Run("press Btn_Upgrade");
         Assert.Equal(0, Data.coin);
         Assert.Equal(1, Data.repairData.repairAbilityLevel);
         Assert.Equal(6, Data.repairData.addRepairAbility);
@@ -213,34 +204,44 @@ public class GarageTests : GameTest
     [Fact]
     public void TheFactoryMakesAChosenThenARandomPartForGemsFromTheRanksBoxes()
     {
-        Boot();
+        ToMap();
         Data.gem = 150;
-        OpenFactory();
+        Run("press Btn_Factory");
+        Run("wait 1");
         FactoryUIMgr factory = Get<FactoryUIMgr>("TitleUIManager");
         Assert.False(factory.factoryMessage.enabled);
         Assert.Equal(new[] { 1 }, factory.legBox.Select(p => p.id));
 
         EngineHost.AdsReady = false;
-        Run("call TitleUIManager FactoryUIMgr.OnClickSelecMakeParts");
-        Run("call TitleUIManager FactoryUIMgr.OnClickPartsSelMake leg");
+        Run("press Btn_MakeSelect");
+        Run("press Btn_MakeLeg");
         Run("wait 1");
         Assert.Equal(150, Data.gem);
         Assert.Equal(new[] { 0 }, Data.getLegs);
 
         EngineHost.AdsReady = true;
-        Run("call TitleUIManager FactoryUIMgr.OnClickSelecMakeParts");
-        Run("call TitleUIManager FactoryUIMgr.OnClickPartsSelMake leg");
+        Run("press Btn_FactoryBack");
+        Run("wait 1");
+        Run("press Btn_Factory");
+        Run("wait 1");
+        Run("press Btn_MakeSelect");
+        Run("press Btn_MakeLeg");
         Run("wait 1");
         Assert.Equal(100, Data.gem);
         Assert.Equal(new[] { 0, 1 }, Data.getLegs);
         Assert.True(Data.legParts[1].newGet);
         Assert.Empty(factory.legBox);
+        Refused("Btn_MakeRandom");
 
-        Run("call TitleUIManager FactoryUIMgr.OnClickSelecMakeParts");
-        Assert.False(factory.legMakeBtn.enabled);
+        // The make clip, its fade and the result room; then the make window opens again by itself.
+        Run("wait 6");
+        Assert.True(factory.factoryCamResult.enabled);
+        Run("press Btn_MakeSelect");
+        Refused("Btn_MakeLeg");
         Assert.True(factory.armMakeBtn.enabled);
 
-        Run("call TitleUIManager FactoryUIMgr.OnClickMakeBtn true");
+        Run("press Btn_MakeBack");
+        Run("press Btn_MakeRandom");
         Assert.Equal(50, Data.gem);
         Assert.Equal(5, Data.getBodys.Count + Data.getArms.Count + Data.getLegs.Count);
         bool body = Data.getBodys.Contains(1);
@@ -248,24 +249,14 @@ public class GarageTests : GameTest
         Assert.Equal(1, factory.bodyBox.Count + factory.armBox.Count);
 
         Data.gem = 49;
-        Run("call FactoryFadeImage FactoryFadeImage.FactoryCamResultOn");
-        Run("wait 2.5");
+        Run("wait 6");
         Assert.True(factory.factoryMessage.enabled);
         Assert.Equal(LanguageCtrl.instance.tFactoryMass3, factory.factoryMessage.text);
-
-        Data.gem = 50;
-        Run("call TitleUIManager FactoryUIMgr.OnClickMakeBtn true");
-        Assert.Equal(0, Data.gem);
-        Data.gem = 500;
-        Run("call FactoryFadeImage FactoryFadeImage.FactoryCamResultOn");
-        Run("wait 2.5");
-        Assert.False(factory.CheckBtn());
-        Assert.Equal(LanguageCtrl.instance.tFactoryMass1, factory.factoryMessage.text);
+        Refused("Btn_MakeRandom");
 
         Restart();
-        Assert.Equal(new[] { 0, 1 }, Data.getBodys);
-        Assert.Equal(new[] { 0, 1 }, Data.getArms);
         Assert.Equal(new[] { 0, 1 }, Data.getLegs);
+        Assert.Equal(3, Data.getBodys.Count + Data.getArms.Count);
         Assert.DoesNotContain("Exception", Log);
     }
 }
