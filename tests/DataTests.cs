@@ -15,15 +15,17 @@ public class DataTests : GameTest
         ToMap();
         for (int spot = 0; spot < 20; spot++)
         {
-            Run("call Spot_" + spot.ToString("00") + " BtnSpotPoint.OnClickBtn");
+            Run("press Spot_" + spot.ToString("00"));
             string[] rules = Rules();
             Assert.All(rules, line => Assert.NotEqual("", line));
             if (spot > 0)
             {
-                Run("call TitleUIManager BriefingRoomCtrl.OnClickChallenge 1");
+                Run("press Btn_Challenge");
                 Assert.NotEqual(rules, Rules());
             }
-            Run("call TitleUIManager TitleUIMgr.OnClickSpotClose");
+            Run("wait 0.6");
+            Run("press Btn_SpotClose");
+            Run("wait 0.6");
         }
         Assert.DoesNotContain("Exception", Log);
     }

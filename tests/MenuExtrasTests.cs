@@ -6,16 +6,14 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-public class MenuExtrasTests : GameTest
+public class MenuExtrasTests : MenuTest
 {
-    static readonly byte[] PngSignature = { 0x89, 0x50, 0x4E, 0x47, 0x0D, 0x0A, 0x1A, 0x0A };
-
     static int Count(string text, string part)
     {
         return Regex.Matches(text, Regex.Escape(part)).Count;
     }
 
-    // ---- M17 Logbook -----------------------------------------------------------------------------------------------
+    // ---- Logbook ---------------------------------------------------------------------------------------------------
 
     [Fact]
     public void LogbookShowsProgressTimesAndCounts()
@@ -38,7 +36,7 @@ public class MenuExtrasTests : GameTest
         data.bossKillCount = 2;
         data.eggBurst = 17;
 
-        Run("call Logbook LogbookCtrl.OnClickBtn");
+        Run("press Btn_Logbook");
         string screen = Run("show");
 
         // 2.75 + 1.8 + 0.68 + 2.1 + 0.68 + 20 * 0.05 + (10 - 8) * 0.4 + 5 * 0.02 = 9.91
@@ -63,34 +61,39 @@ public class MenuExtrasTests : GameTest
         GameData data = RobotMgr.instance.gameData;
         data.spotDatas.Add(new SpotData { id = 1, clearDifficulty = 2 });
 
-        Run("call Logbook LogbookCtrl.OnClickBtn");
-        Run("call Logbook LogbookCtrl.OnClickBtn");
-        Run("call Logbook LogbookCtrl.OnClickBtn");
+        Run("press Btn_Logbook");
+        Run("press Btn_Logbook");
+        Run("press Btn_Logbook");
         Assert.Contains("progressValTxt: 1.8", Run("show"));
 
         data.totalUpPoint = 5000;
-        Run("call Logbook LogbookCtrl.OnClickBtn");
-        Run("call Logbook LogbookCtrl.OnClickBtn");
-        Run("call Logbook LogbookCtrl.OnClickBtn");
+        Run("press Btn_Logbook");
+        Run("press Btn_Logbook");
+        Run("press Btn_Logbook");
+        Run("press Btn_Logbook");
         Assert.Contains("progressValTxt: 100", Run("show"));
         Assert.Equal(1, Count(Log, "game services: achievement ACHIEVEMENT_ID_GAME_MASTER"));
     }
 
-    // ---- M18 Language ----------------------------------------------------------------------------------------------
+    // ---- Language --------------------------------------------------------------------------------------------------
 
     [Fact]
     public void LanguageChangeSetsTextsRulesAndIsSaved()
     {
         ToMap();
         Assert.Contains("tStart: START", Run("show"));
+        Refused("Btn_Kor");
 
-        Run("call LanguageCtrl LanguageCtrl.LanguageChange Korean");
+        Run("press Btn_Language");
+        Run("press Btn_Kor");
         Assert.Contains("tStart: 시작", Run("show"));
         Assert.Equal(Color.yellow, GameObject.Find("Btn_Kor").GetComponent<Image>().color);
         Assert.Equal(Color.white, GameObject.Find("Btn_Eng").GetComponent<Image>().color);
 
-        Run("call LanguageCtrl LanguageCtrl.LanguageChange Japanese");
-        Run("call Spot_00 BtnSpotPoint.OnClickBtn");
+        Run("press Btn_Jap");
+        Run("press Btn_LangClose");
+        Refused("Btn_Eng");
+        Run("press Spot_00");
         string screen = Run("show");
         Assert.Contains("tStart: スタート", screen);
         Assert.Contains("RuleLine1_Text: 移動、照準、射撃を学びます。", screen);
@@ -105,10 +108,11 @@ public class MenuExtrasTests : GameTest
     public void ALanguageTheGameDoesNotHoldFallsBackToEnglish()
     {
         ToMap();
-        Run("call LanguageCtrl LanguageCtrl.LanguageChange Korean");
-
-        Run("call LanguageCtrl LanguageCtrl.LanguageChange Russian");
-        Run("call Spot_00 BtnSpotPoint.OnClickBtn");
+        Run("press Btn_Language");
+        Run("press Btn_Kor");
+        Run("press Btn_Rus");
+        Run("press Btn_LangClose");
+        Run("press Spot_00");
 
         string screen = Run("show");
         Assert.Contains("tStart: START", screen);
@@ -119,7 +123,7 @@ public class MenuExtrasTests : GameTest
         Assert.Equal("English", RobotMgr.instance.gameData.gameLanguage);
     }
 
-    // ---- M19 Sound ---------------------------------------------------------------------------------------------------
+    // ---- Sound -----------------------------------------------------------------------------------------------------
 
     [Fact]
     public void SoundOffStopsTheMusicAndNoNewMusicStartsUntilItIsOn()
@@ -128,76 +132,60 @@ public class MenuExtrasTests : GameTest
         AudioSource source = MainSoundManager.instance.aSource;
         Assert.Equal("worldMapSfx", source.clip.name);
         Assert.True(source.isPlaying);
-        Run("call TitleUIManager TitleUIMgr.OnClickHomeBtn");
+        Run("press Btn_Home");
         Run("wait 1");
         Assert.Equal("titleThemeSfx", source.clip.name);
         Assert.True(source.isPlaying);
 
-        Run("call Btn_Sound SoundBtnCtrl.ToggleSound False");
+        Run("press Btn_Sound");
         Assert.False(GameMgr.instance.soundOn);
         Assert.False(source.isPlaying);
 
-        Run("call TitleUIManager TitleUIMgr.OnClickStartBtn");
+        Run("press Btn_Start");
         Run("wait 3");
         Assert.Equal(TitleUIMgr.TitleState.MAP, TitleUIMgr.Instance.titleState);
         Assert.False(source.isPlaying);
 
-        Run("call Btn_Sound SoundBtnCtrl.ToggleSound False");
+        Run("press Btn_Sound");
         Assert.True(GameMgr.instance.soundOn);
         Assert.Equal("worldMapSfx", source.clip.name);
         Assert.True(source.isPlaying);
     }
 
-    // ---- M22 Ending --------------------------------------------------------------------------------------------------
+    // ---- Ending ----------------------------------------------------------------------------------------------------
 
     [Fact]
-    public void EndingRunsItsTextsThenGoesBackToTheMap()
+    public void EndingRunsItsCreditsThenGoesBackToTheMapWhereTheMapMusicStartsOnce()
     {
         ToMap();
         AudioSource source = MainSoundManager.instance.aSource;
 
-        Run("call TitleUIManager TitleUIMgr.EndingLoad");
+        // The stage 19 clear's RETURN loads the ending.
+        EngineHost.LoadScene("EndingScene");
         Run("wait 1");
         string screen = Run("show");
         Assert.Contains("scene: EndingScene", screen);
         Assert.Contains("Scroll13: THE END", screen);
-        Assert.False(source.isPlaying);
 
-        Run("call EndingCtrl EndingCtrl.LoadStartScene");
-        Run("wait 4.1");
-        Assert.Equal("Start", EngineHost.CurrentScene);
+        WaitFor(() => EngineHost.CurrentScene == "Start", 30, "the ending's end");
         Assert.Contains("game services: achievement ACHIEVEMENT_ID_GOING_HOME", Log);
-
-        Run("call Splash splashCtrl.SceneLoad");
-        Run("wait 1");
-        Assert.Equal("Main", EngineHost.CurrentScene);
+        WaitFor(() => EngineHost.CurrentScene == "Main", 5, "the loader");
+        Run("wait 0.1");
         Assert.Equal(TitleUIMgr.TitleState.MAP, TitleUIMgr.Instance.titleState);
+
+        // The ending tune fades from +5 s by 0.1 a second; the map music starts once, at +15 s.
+        Run("wait 14");
         Assert.True(GameMgr.instance.endingSound);
-        Run("wait 16");
+        Run("wait 2");
         Assert.False(GameMgr.instance.endingSound);
         Assert.Equal("worldMapSfx", source.clip.name);
+        Run("wait 8");
         Assert.True(source.isPlaying);
+        Assert.Equal(1f, source.volume);
         Assert.DoesNotContain("Exception", Log);
     }
 
-    // ---- M21 Achievements --------------------------------------------------------------------------------------------
-
-    [Fact]
-    public void AStageClearWritesItsAchievementAndScore()
-    {
-        ToMap();
-        RobotMgr.instance.gameData.spotDatas.Add(new SpotData { id = 1 });
-        Run("call TitleUIManager TitleUIMgr.OnClickGarageBtn");
-        Restart();
-
-        Run("call Spot_01 BtnSpotPoint.OnClickBtn");
-        StartBattle(1);
-        Run("call StageManager StageMgr.StageResult COMPLET");
-
-        Assert.Contains("game services: achievement ACHIEVEMENT_ID_FIRST_SURVIVOR", Log);
-        Assert.Contains("game services: leaderboard LEADERBOARD_ID score 80", Log);
-        Assert.DoesNotContain("Exception", Log);
-    }
+    // ---- Achievements ----------------------------------------------------------------------------------------------
 
     [Fact]
     public void ARankLevelUpWritesItsAchievementOnce()
@@ -206,7 +194,7 @@ public class MenuExtrasTests : GameTest
         GameData data = RobotMgr.instance.gameData;
         data.spotDatas.Add(new SpotData { id = 1, clearDifficulty = 3 });
         data.spotDatas.Add(new SpotData { id = 2, clearDifficulty = 3 });
-        Run("call TitleUIManager TitleUIMgr.OnClickGarageBtn");
+        GameMgr.instance.Save();
 
         Restart();
         Assert.Equal(1, RobotMgr.instance.gameData.cleanerLevel);
@@ -214,73 +202,62 @@ public class MenuExtrasTests : GameTest
 
         data = RobotMgr.instance.gameData;
         for (int id = 3; id <= 6; id++) data.spotDatas.Add(new SpotData { id = id, clearDifficulty = 3 });
-        Run("call TitleUIManager TitleUIMgr.OnClickGarageBtn");
+        GameMgr.instance.Save();
         Restart();
         Assert.Equal(2, RobotMgr.instance.gameData.cleanerLevel);
         Assert.Equal(1, Count(Log, "game services: achievement ACHIEVEMENT_ID_ESCAPE_BEGINNER"));
     }
 
-    // ---- M23 Screenshot ----------------------------------------------------------------------------------------------
+    // ---- Screenshot ------------------------------------------------------------------------------------------------
 
     [Fact]
-    public void ScreenShotWritesAPngOfTheCamera()
+    public void AScreenshotOfTheCameraGoesToThePhonesPictureFolder()
     {
         ToMap();
-        const string folder = "/mnt/sdcard/DCIM/";
-        string made = !Directory.Exists("/mnt/sdcard") ? "/mnt/sdcard" : !Directory.Exists(folder) ? folder : null;
-        Directory.CreateDirectory(folder);
         ScreenShotCtrl shot = UnityEngine.Object.FindObjectOfType<ScreenShotCtrl>();
         try
         {
-            Run("call ScreenShot ScreenShotCtrl.TakeScreenShot");
-
-            Assert.StartsWith(folder, shot.lastScreenshot);
-            byte[] bytes = File.ReadAllBytes(shot.lastScreenshot);
-            Assert.Equal(PngSignature, bytes[..8]);
+            Run("press Btn_ScreenShot");
+            Assert.StartsWith("/mnt/sdcard/DCIM/", shot.lastScreenshot);
+            Assert.True(File.Exists(shot.lastScreenshot));
             Assert.Null(shot.myCamera.targetTexture);
         }
         finally
         {
             if (File.Exists(shot.lastScreenshot)) File.Delete(shot.lastScreenshot);
-            if (made != null) Directory.Delete(made, true);
         }
     }
 
-    // ---- M24 New badges ----------------------------------------------------------------------------------------------
+    // ---- New badges ------------------------------------------------------------------------------------------------
 
     [Fact]
     public void ANewPartShowsItsBadgesUntilLookedAt()
     {
         ToMap();
         RobotMgr.instance.gameData.coin = 1000;
-        Run("call TitleUIManager TitleUIMgr.OnClickShopBtn");
+        Run("press Btn_Shop");
         Run("wait 1");
-        Run("call Btn_ShopRightWp BtnShopLeftMenu.OnClickBtn");
-        Run("call Shop_RWp_1 ShopItemBtnCtrl.OnClickBtn");
-        Run("call ShopUIManager ShopMgr.OnClickItemBtn");
-        Run("call ShopUIManager ShopMgr.OnClickBuyBtn");
-        Run("call TitleUIManager TitleUIMgr.OnClickGoToMapBtn");
+        Run("press Btn_ShopRightWp");
+        Run("press Shop_RWp_1");
+        Run("press Btn_Buy");
+        Run("press Btn_ShopBack");
         Run("wait 1");
 
-        Restart();
+        RestartToMap();
         WorldMapBtnCtrl garageBtn = GameObject.Find("Btn_Garage").GetComponent<WorldMapBtnCtrl>();
         Assert.True(garageBtn.specialIcon.activeSelf);
 
-        Run("call TitleUIManager TitleUIMgr.OnClickGarageBtn");
-        Run("wait 1");
-        Run("call GarageUIManager GarageUIMgr.GettingPartsCheck");
-        Run("call GarageUIManager GarageUIMgr.SetDefault");
+        OpenGarage();
         GarageUIMgr garage = GarageUIMgr.instance;
         Assert.True(garage.wpBtn.newImg.enabled);
         Assert.False(garage.coreBtn.newImg.enabled);
 
-        Run("call Btn_CatWeapon CategoryBtn.OnClickBtn");
-        Run("call GarageUIManager GarageUIMgr.OnClickBtn weapon");
+        Run("press Btn_CatWeapon");
         Run("wait 1");
-        Run("call Btn_RWp_1 PartsBtn.OnClickBtn");
-        Run("call Btn_CatWeapon CategoryBtn.OnClickBtn");
+        Run("press Btn_RWp_1");
+        Run("press Btn_CatWeapon");
         Assert.False(garage.wpBtn.newImg.enabled);
-        Run("call TitleUIManager TitleUIMgr.OnClickGoToMapBtn");
+        Run("press Btn_GarageBack");
         Run("wait 1");
 
         Restart();

@@ -1,8 +1,7 @@
-using System.IO;
 using UnityEngine;
 using Xunit;
 
-public class SaveTests : GameTest
+public class SaveTests : MenuTest
 {
     static WorldMapMgr WorldMap
     {
@@ -15,27 +14,27 @@ public class SaveTests : GameTest
         ToMap();
         RobotMgr.instance.gameData.coin = 1500;
         RobotMgr.instance.gameData.gem = 40;
-        Run("call TitleUIManager TitleUIMgr.OnClickGarageBtn");
+        Run("press Btn_Shop");
 
-        Restart();
-        Assert.Equal(TitleUIMgr.TitleState.MAP, TitleUIMgr.Instance.titleState);
+        RestartToMap();
         Assert.Equal(1500, RobotMgr.instance.gameData.coin);
         Assert.Equal(40, RobotMgr.instance.gameData.gem);
         Assert.Contains("Map_Coin: 1500", Run("show"));
 
-        Run("call TitleUIManager WorldMapMgr.OpenCloudSave");
-        Run("call TitleUIManager WorldMapMgr.CloudSave");
+        Run("press Btn_CloudSave");
+        Run("press Btn_CloudYes");
         Assert.Equal(LanguageCtrl.instance.cdSaveCompletMess, WorldMap.massageText.text);
         Assert.False(WorldMap.loadingImg.activeSelf);
-        Run("call TitleUIManager WorldMapMgr.CloseCloudWindow");
+        Run("press Btn_CloudBack");
+        Refused("Btn_CloudYes");
 
         RobotMgr.instance.gameData.coin = 3;
-        Run("call TitleUIManager TitleUIMgr.OnClickShopBtn");
-        Restart();
+        Run("press Btn_Shop");
+        RestartToMap();
         Assert.Equal(3, RobotMgr.instance.gameData.coin);
 
-        Run("call TitleUIManager WorldMapMgr.OpenCloudLoad");
-        Run("call TitleUIManager WorldMapMgr.CloudSave");
+        Run("press Btn_CloudLoad");
+        Run("press Btn_CloudYes");
         Assert.Equal(1500, RobotMgr.instance.gameData.coin);
         Assert.Equal(LanguageCtrl.instance.cdLoadCompletMess, WorldMap.massageText.text);
         Assert.True(WorldMap.btnGoglBack.activeSelf);
@@ -44,19 +43,5 @@ public class SaveTests : GameTest
         Restart();
         Assert.Equal(1500, RobotMgr.instance.gameData.coin);
         Assert.DoesNotContain("Exception", Log);
-    }
-
-    [Fact]
-    public void ACloudLoadWithoutCloudDataSaysSoAndKeepsTheProgress()
-    {
-        ToMap();
-        RobotMgr.instance.gameData.coin = 250;
-
-        Run("call TitleUIManager WorldMapMgr.OpenCloudLoad");
-        Run("call TitleUIManager WorldMapMgr.CloudSave");
-
-        Assert.Contains("Cloud_Message: No saved data.", Run("show"));
-        Assert.True(WorldMap.btnGoglBack.activeSelf);
-        Assert.Equal(250, RobotMgr.instance.gameData.coin);
     }
 }

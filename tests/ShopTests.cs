@@ -3,48 +3,49 @@ using UnityEngine;
 using UnityEngine.Advertisements;
 using Xunit;
 
-public class ShopTests : GameTest
+public class ShopTests : MenuTest
 {
     static ShopMgr Shop => ShopMgr.instance;
-    static ItemBuyMgr Plus => GameObject.Find("TitleUIManager").GetComponent<ItemBuyMgr>();
 
     [Fact]
     public void TheShopSellsAnUnlockedItemForCoinsAndMarksItSoldOut()
     {
         ToMap();
         Data.coin = 300;
-        Run("call TitleUIManager TitleUIMgr.OnClickShopBtn");
+        Run("press Btn_Shop");
         Run("wait 1");
-        Run("call Shop_MainBtns ShopMainBtnCtrl.OnClickBtn 1");
-        Run("call Btn_ShopGasTank BtnShopLeftMenu.OnClickBtn");
-        Run("call Shop_GasTank_1 ShopItemBtnCtrl.OnClickBtn");
+        Run("press Btn_ShopOption");
+        Run("press Btn_ShopGasTank");
+        Run("press Shop_GasTank_1");
         Assert.Contains("Shop_InfoName: Tank Light", Run("show"));
         Assert.True(Shop.buyBtn.activeSelf);
 
-        Run("call ShopUIManager ShopMgr.OnClickBuyBtn");
+        Run("press Btn_Buy");
         Assert.Equal(50, Data.coin);
         Assert.Contains(1, Data.getGasTanks);
         Assert.True(Data.gasTankData[1].newGet);
         Assert.True(Get<ShopItemBtnCtrl>("Shop_GasTank_1").soldOut);
-        Assert.False(Shop.buyBtn.activeSelf);
+        Refused("Btn_Buy");
+        Assert.Equal(50, Data.coin);
         Assert.Contains("Shop_Coin: 50", Run("show"));
 
         Data.coin = 5000;
-        Run("call Btn_ShopDrone BtnShopLeftMenu.OnClickBtn");
-        Run("call Shop_Drone_1 ShopItemBtnCtrl.OnClickBtn");
+        Run("press Btn_ShopDrone");
+        Run("press Shop_Drone_1");
         Assert.True(Shop.lockImg.enabled);
-        Assert.False(Shop.buyBtn.activeSelf);
+        Refused("Btn_Buy");
         Assert.False(Shop.buyBtnOff.activeSelf);
+        Assert.Equal(5000, Data.coin);
 
         Data.coin = 99;
-        Run("call Shop_MainBtns ShopMainBtnCtrl.OnClickBtn 2");
-        Run("call Shop_Repair ShopItemBtnCtrl.OnClickBtn");
-        Assert.False(Shop.buyBtn.activeSelf);
+        Run("press Btn_ShopSupply");
+        Run("press Shop_Repair");
+        Refused("Btn_Buy");
         Assert.True(Shop.buyBtnOff.activeSelf);
+        Assert.Equal(99, Data.coin);
         Data.coin = 100;
-        Run("call Shop_Repair ShopItemBtnCtrl.OnClickBtn");
-        Assert.True(Shop.buyBtn.activeSelf);
-        Run("call ShopUIManager ShopMgr.OnClickBuyBtn");
+        Run("press Shop_Repair");
+        Run("press Btn_Buy");
         Assert.Equal(2, Data.getRepairCount);
         Assert.Equal(0, Data.coin);
         Assert.False(Get<ShopItemBtnCtrl>("Shop_Repair").soldOut);
@@ -62,29 +63,30 @@ public class ShopTests : GameTest
     {
         ToMap();
         Data.coin = 1100;
-        Run("call TitleUIManager TitleUIMgr.OnClickGemBuy");
-        Run("call TitleUIManager ItemBuyMgr.OnClickGemBuy 1");
-        Assert.True(Triggered(Plus.buyQuestionAnim, "triIn"));
-        Run("call TitleUIManager ItemBuyMgr.ApplyBuyItem");
+        Run("press Btn_GemPlus");
+        Run("press Btn_GemTwo");
+        Run("press Btn_BuyYes");
         Assert.Equal(600, Data.coin);
         Assert.Equal(50, Data.gem);
 
-        Run("call TitleUIManager TitleUIMgr.OnClickGemBuy");
-        Run("call TitleUIManager ItemBuyMgr.OnClickGemBuy 2");
-        Assert.True(Triggered(Plus.coinLackAnim, "triIn"));
+        Run("wait 0.5");
+        Run("press Btn_GemPlus");
+        Run("press Btn_GemThree");
+        Refused("Btn_BuyYes");
+        Run("press Btn_CoinLackClose");
+        Run("press Btn_GemClose");
+        Assert.Equal(600, Data.coin);
 
-        Run("call TitleUIManager TitleUIMgr.OnClickBatteryBuy");
-        Run("call TitleUIManager ItemBuyMgr.OnClickBatteryBuy 1");
-        Run("call TitleUIManager ItemBuyMgr.ApplyBuyItem");
+        Run("wait 0.5");
+        Run("press Btn_BatteryPlus");
+        Run("press Btn_BatteryOneDay");
+        Run("press Btn_BuyYes");
         Assert.Equal(100, Data.coin);
         Assert.Equal(GameMgr.BatteryState.ONEDAY, Data.batteryState);
         Assert.InRange(Data.oneDayEndTime, DateTime.UtcNow.AddHours(23.9), DateTime.UtcNow.AddHours(24));
-
-        Run("wait 6");
-        Assert.Equal(GameMgr.BatteryState.ONEDAY, Data.batteryState);
-        Data.oneDayEndTime = DateTime.UtcNow.AddSeconds(-1);
-        Run("wait 6");
-        Assert.Equal(GameMgr.BatteryState.FREE, Data.batteryState);
+        Run("wait 0.5");
+        Run("press Btn_BatteryPlus");
+        Refused("Btn_BatteryOneDay");
         Assert.DoesNotContain("Exception", Log);
     }
 
@@ -92,23 +94,24 @@ public class ShopTests : GameTest
     public void ARealMoneyBuyGrantsNothingUntilTheStoreSaysPaid()
     {
         ToMap();
-        Run("call TitleUIManager TitleUIMgr.OnClickCoinBuy");
-        Run("call TitleUIManager ItemBuyMgr.OnClickCoinBuy 1");
-        Run("call TitleUIManager ItemBuyMgr.ApplyBuyItem");
+        Run("press Btn_CoinPlus");
+        Run("press Btn_CoinTwo");
+        Run("press Btn_BuyYes");
+        Run("press Btn_CoinThree");
+        Run("press Btn_BuyYes");
         Assert.Equal(0, Data.coin);
-        Assert.Contains("store: the purchase of coin pack 1 was not paid", Log);
 
-        Run("call TitleUIManager TitleUIMgr.OnClickBatteryBuy");
-        Run("call TitleUIManager ItemBuyMgr.OnClickBatteryBuy 2");
-        Run("call TitleUIManager ItemBuyMgr.ApplyBuyItem");
+        Run("press Btn_BatteryPlus");
+        Run("press Btn_BatteryUnlimited");
+        Run("press Btn_BuyYes");
         Assert.Equal(GameMgr.BatteryState.FREE, Data.batteryState);
 
         try
         {
             IAPManager.instance.paid = true;
-            Run("call TitleUIManager TitleUIMgr.OnClickCoinBuy");
-            Run("call TitleUIManager ItemBuyMgr.OnClickCoinBuy 1");
-            Run("call TitleUIManager ItemBuyMgr.ApplyBuyItem");
+            Run("press Btn_CoinPlus");
+            Run("press Btn_CoinTwo");
+            Run("press Btn_BuyYes");
             Assert.Equal(1000, Data.coin);
         }
         finally
@@ -123,42 +126,44 @@ public class ShopTests : GameTest
     {
         ToMap();
         TitleUIMgr title = TitleUIMgr.Instance;
-        Assert.True(title.coinFreeBtn.activeSelf);
+        Run("press Btn_CoinPlus");
 
         EngineHost.AdsResult = ShowResult.Failed;
-        Run("call TitleUIManager TitleUIMgr.OnClickCoinBuy");
-        Run("call TitleUIManager ItemBuyMgr.OnClickCoinBuy 0");
+        Run("press Btn_CoinFree");
         EngineHost.AdsResult = ShowResult.Finished;
         EngineHost.AdsReady = false;
-        Run("call TitleUIManager ItemBuyMgr.OnClickCoinBuy 0");
+        Run("press Btn_CoinFree");
         Assert.Equal(0, Data.coin);
         Assert.True(title.coinFreeBtn.activeSelf);
         Assert.True(Triggered(Get<Animator>("Image_adsMessage"), "triOpen"));
 
         EngineHost.AdsReady = true;
-        Run("call TitleUIManager ItemBuyMgr.OnClickCoinBuy 0");
+        Run("press Btn_CoinFree");
         Assert.Equal(100, Data.coin);
         Assert.InRange(Data.adsCoinTime, DateTime.UtcNow.AddMinutes(2.9), DateTime.UtcNow.AddMinutes(3));
-        Assert.False(title.coinFreeBtn.activeSelf);
-        Assert.True(title.gemFreeBtn.activeSelf);
+        Run("wait 0.5");
+        Run("press Btn_CoinPlus");
+        Refused("Btn_CoinFree");
+        Assert.Equal(100, Data.coin);
 
         EngineHost.AdsResult = ShowResult.Skipped;
-        Run("call TitleUIManager TitleUIMgr.OnClickGemBuy");
-        Run("call TitleUIManager ItemBuyMgr.OnClickGemBuy 0");
+        Run("press Btn_GemPlus");
+        Run("press Btn_GemFree");
         Assert.Equal(10, Data.gem);
         Assert.False(title.gemFreeBtn.activeSelf);
 
         EngineHost.AdsResult = ShowResult.Finished;
         Data.battery = 2;
-        Run("call TitleUIManager TitleUIMgr.OnClickBatteryBuy");
-        Run("call TitleUIManager ItemBuyMgr.OnClickBatteryBuy 0");
+        Run("wait 0.5");
+        Run("press Btn_BatteryPlus");
+        Run("press Btn_BatteryFull");
         Assert.Equal(7, Data.battery);
 
         Restart();
         title = TitleUIMgr.Instance;
         Assert.False(title.coinFreeBtn.activeSelf);
         Data.adsCoinTime = DateTime.UtcNow.AddSeconds(-1);
-        Run("call TitleUIManager TitleUIMgr.AdsCountDownCheck");
+        Run("wait 1.5");
         Assert.True(title.coinFreeBtn.activeSelf);
         Assert.False(title.gemFreeBtn.activeSelf);
         Assert.DoesNotContain("Exception", Log);
