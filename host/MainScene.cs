@@ -129,10 +129,7 @@ public static class MainScene
         Btn("Btn_ArenaClose", arenaWindow, titleUI.CloseArenaBtn);
         // The start choices, which the window's start clip shows and its opening clip hides: from wave 1, or from a
         // checkpoint (each behind an ad, enabled by the best wave).
-        GameObject checkPoints = Make.Obj("Group_ArenaCheckPoint", arenaWindow);
-        checkPoints.SetActive(false);
-        Slide(arena.arenaAnim, "triOut", checkPoints.name, false);
-        Slide(arena.arenaAnim, "triStart", checkPoints.name, true);
+        GameObject checkPoints = Window(arena.arenaAnim, "Group_ArenaCheckPoint", "triStart", "triOut");
         Btn("Btn_ArenaWave1", checkPoints, () => arena.OnClick(0));
         arena.btnCkBtn1 = Btn("Btn_ArenaCheck1", checkPoints, () => arena.OnClick(1));
         arena.btnCkBtn2 = Btn("Btn_ArenaCheck2", checkPoints, () => arena.OnClick(2));
@@ -319,33 +316,37 @@ public static class MainScene
 
         // The confirm window of a bought offer, and the window that says the coins are too few.
         itemBuy.buyQuestionAnim = Make.Add<Animator>("Group_BuyQuestion", canvas);
-        GameObject question = Make.Obj("Window_BuyQuestion", itemBuy.buyQuestionAnim.gameObject);
-        question.SetActive(false);
-        Slide(itemBuy.buyQuestionAnim, "triIn", question.name, true);
-        Slide(itemBuy.buyQuestionAnim, "boolOut", question.name, false);
+        GameObject question = Window(itemBuy.buyQuestionAnim, "Window_BuyQuestion", "triIn", "boolOut");
         Btn("Btn_BuyYes", question, itemBuy.ApplyBuyItem);
         Btn("Btn_BuyNo", question, itemBuy.CloseQuestionWindow);
         itemBuy.coinLackAnim = Make.Add<Animator>("Group_CoinLack", canvas);
-        GameObject lack = Make.Obj("Window_CoinLack", itemBuy.coinLackAnim.gameObject);
-        lack.SetActive(false);
-        Slide(itemBuy.coinLackAnim, "triIn", lack.name, true);
-        Slide(itemBuy.coinLackAnim, "boolOut", lack.name, false);
+        GameObject lack = Window(itemBuy.coinLackAnim, "Window_CoinLack", "triIn", "boolOut");
         Btn("Btn_CoinLackClose", lack, itemBuy.CloseCoinLackWindow);
     }
 
     static void BuildCloudWindow(WorldMapMgr worldMap, GameObject map)
     {
         worldMap.googleAnim = Make.Add<Animator>("Group_Cloud", map);
-        GameObject window = Make.Obj("Window_Cloud", worldMap.googleAnim.gameObject);
-        window.SetActive(false);
-        Slide(worldMap.googleAnim, "triOpen", window.name, true);
-        Slide(worldMap.googleAnim, "triClose", window.name, false);
+        GameObject window = Window(worldMap.googleAnim, "Window_Cloud", "triOpen", "triClose");
         worldMap.saveWindow = Make.Obj("Cloud_SaveWindow", window);
         worldMap.loadWindow = Make.Obj("Cloud_LoadWindow", window);
         worldMap.massageText = Make.Txt("Cloud_Message", window);
         worldMap.btnGoglYes = Btn("Btn_CloudYes", window, worldMap.CloudSave).gameObject;
         worldMap.btnGoglNo = Btn("Btn_CloudNo", window, worldMap.CloseCloudWindow).gameObject;
         worldMap.btnGoglBack = Btn("Btn_CloudBack", window, worldMap.CloseCloudWindow).gameObject;
+    }
+
+    /// <summary>
+    /// A window below the animator, hidden until the clip of one trigger shows it; the clip of the other trigger (or
+    /// bool) hides it.
+    /// </summary>
+    static GameObject Window(Animator anim, string name, string show, string hide)
+    {
+        GameObject window = Make.Obj(name, anim.gameObject);
+        window.SetActive(false);
+        Slide(anim, show, name, true);
+        Slide(anim, hide, name, false);
+        return window;
     }
 
     /// <summary>
@@ -445,10 +446,11 @@ public static class MainScene
             // A press selects the button, clears its badge, shows its page and selects the page's equipped part.
             CategoryBtn cat = cats[i];
             string window = windows[i];
-            cat.GetComponent<Button>().onClick.AddListener(() => cat.ChangeBtnState(true));
-            cat.GetComponent<Button>().onClick.AddListener(cat.OnClickBtn);
-            cat.GetComponent<Button>().onClick.AddListener(() => garage.OnClickBtn(window));
-            cat.GetComponent<Button>().onClick.AddListener(garage.WindowChange);
+            Button press = cat.GetComponent<Button>();
+            press.onClick.AddListener(() => cat.ChangeBtnState(true));
+            press.onClick.AddListener(cat.OnClickBtn);
+            press.onClick.AddListener(() => garage.OnClickBtn(window));
+            press.onClick.AddListener(garage.WindowChange);
             Button[] others = new Button[cats.Length - 1];
             for (int j = 0, k = 0; j < cats.Length; j++)
                 if (j != i) others[k++] = cats[j].GetComponent<Button>();
