@@ -83,7 +83,6 @@ public class BootAndMapTests : MenuTest
         Assert.Single(UnityEngine.Object.FindObjectsOfType<GameMgr>());
         Assert.Single(UnityEngine.Object.FindObjectsOfType<RobotMgr>());
         Assert.Equal(777, Data.coin);
-
         Assert.Equal(TitleUIMgr.TitleState.MAP, Title.titleState);
 
         Restart();
