@@ -503,6 +503,7 @@ public static class BattleParts
     {
         public GameObject canvas;
         public BattleUIMgr ui;
+        public Button electric, changeWP, dash;   // the robot's buttons, wired when the robot is built
         public Joystick left, right;
         public Text escapeCount;
         public Text massageText;
@@ -556,20 +557,21 @@ public static class BattleParts
         // Buttons.
         GameObject elec = Child(canvas, "Btn_Electric", Vector3.zero);
         elec.AddComponent<Image>();
-        elec.AddComponent<Button>();
+        hud.electric = elec.AddComponent<Button>();
         elec.AddComponent<Animator>();
         ui.elecCount = Img(elec, "ElecCount");
         GameObject change = Child(canvas, "Btn_ChangeWP", Vector3.zero);
         change.AddComponent<Image>();
-        change.AddComponent<Button>();
+        hud.changeWP = change.AddComponent<Button>();
         change.AddComponent<Animator>();
         GameObject dash = Child(canvas, "Btn_Dash", Vector3.zero);
         dash.AddComponent<Image>();
-        dash.AddComponent<Button>();
+        hud.dash = dash.AddComponent<Button>();
 
         GameObject repair = Child(canvas, "Btn_Repair", Vector3.zero);
         repair.AddComponent<Image>();
         ui.repairBtn = repair.AddComponent<Button>();
+        ui.repairBtn.onClick.AddListener(ui.OnClickRepairBtn);
         ui.repairObj = repair;
         Img(repair, "RepairGage");
         ui.repairAmountText = Label(repair, "Text_RepairAmount");
@@ -580,6 +582,7 @@ public static class BattleParts
         GameObject refuel = Child(canvas, "Btn_Refuel", Vector3.zero);
         refuel.AddComponent<Image>();
         ui.refuelBtn = refuel.AddComponent<Button>();
+        ui.refuelBtn.onClick.AddListener(ui.OnClickRefuelBtn);
         ui.refuelObj = refuel;
         Img(refuel, "RefuelGage");
         ui.refuelAmountText = Label(refuel, "Text_RefuelAmount");
@@ -589,21 +592,36 @@ public static class BattleParts
 
         GameObject auto = Child(canvas, "Btn_Auto", Vector3.zero);
         ui.autoBtnImg = auto.AddComponent<Image>();
-        auto.AddComponent<Button>();
-        auto.AddComponent<AutoBtn>();
+        Button autoBtn = auto.AddComponent<Button>();
+        autoBtn.onClick.AddListener(auto.AddComponent<AutoBtn>().ToggleBtn);
 
         GameObject pause = Child(canvas, "Btn_Pause", Vector3.zero);
-        pause.AddComponent<Button>();
+        pause.AddComponent<Button>().onClick.AddListener(ui.OnClickPause);
         ui.phauseBtn = pause;
         GameObject skip = Child(canvas, "Btn_Skip", Vector3.zero);
-        skip.AddComponent<Button>();
+        skip.AddComponent<Button>().onClick.AddListener(ui.OnClickSkip);
         ui.skipBtn = skip;
         GameObject upgradeBtn = Child(canvas, "Btn_WPUpgrade", Vector3.zero);
-        upgradeBtn.AddComponent<Button>();
+        Button openShop = upgradeBtn.AddComponent<Button>();
         ui.upgradeBtnAnim = upgradeBtn.AddComponent<Animator>();
 
-        ui.menuAnim = Child(canvas, "Menu_Pause", Vector3.zero).AddComponent<Animator>();
-        ui.menuSkipAnim = Child(canvas, "Menu_Skip", Vector3.zero).AddComponent<Animator>();
+        // The pause menu: resume, restart (a battery on the free plan, as a battle start), quit, and the sound switch,
+        // whose battle argument restarts the robot's idle loop.
+        GameObject menu = Child(canvas, "Menu_Pause", Vector3.zero);
+        ui.menuAnim = menu.AddComponent<Animator>();
+        Window(menu, ui.menuAnim, "triMenuIn", "triMenuOut");
+        MenuBtn(menu, "Btn_Resume").onClick.AddListener(ui.OnClickCancleBtn);
+        MenuBtn(menu, "Btn_Restart").onClick.AddListener(() => ui.OnClickRestart(1));
+        MenuBtn(menu, "Btn_Quit").onClick.AddListener(ui.OnClickQuit);
+        Button sound = MenuBtn(menu, "Btn_Sound");
+        SoundBtnCtrl soundCtrl = sound.gameObject.AddComponent<SoundBtnCtrl>();
+        sound.onClick.AddListener(() => soundCtrl.ToggleSound(true));
+        // The tutorial's skip question: skip it, or back to the battle.
+        GameObject skipMenu = Child(canvas, "Menu_Skip", Vector3.zero);
+        ui.menuSkipAnim = skipMenu.AddComponent<Animator>();
+        Window(skipMenu, ui.menuSkipAnim, "triMenuIn", "triMenuOut");
+        MenuBtn(skipMenu, "Btn_TutoSkip").onClick.AddListener(ui.OnClickTutoSkip);
+        MenuBtn(skipMenu, "Btn_Cancel").onClick.AddListener(ui.OnClickCancleBtn);
 
         // Escape and protect messages.
         GameObject escape = Child(canvas, "Escape", Vector3.zero);
@@ -643,8 +661,10 @@ public static class BattleParts
         tbm.nextLineDelay = 0.8f;
         hud.textBox = tbm;
 
-        // In-battle shop.
-        WPUpgrade(canvas, ui);
+        // In-battle shop: its button opens the window on the weapon tab.
+        WPUpgradeUI shop = WPUpgrade(canvas, ui);
+        openShop.onClick.AddListener(() => ui.OnClickWPUpgrade(true));
+        openShop.onClick.AddListener(shop.Initialize);
 
         // Fade panel, last so it draws over the HUD.
         Child(canvas, "Image_Fade", Vector3.zero, "FADE").AddComponent<Image>();
@@ -681,10 +701,32 @@ public static class BattleParts
         ctrl.rewardImage = Img(ctrl.rewardGroup, "Image_Reward");
     }
 
-    static void WPUpgrade(GameObject canvas, BattleUIMgr ui)
+    /// <summary>
+    /// A window that its animator slides in and out: its own Canvas, off until the in trigger's clip switches it on, and
+    /// off again at the out trigger's (if any), so its buttons are pressable only while it shows.
+    /// </summary>
+    public static void Window(GameObject window, Animator anim, string inTrigger, string outTrigger)
+    {
+        window.AddComponent<Canvas>().enabled = false;
+        Make.Clip(anim, inTrigger, 0f).AddSwitch(0f, "", typeof(Canvas), true);
+        if (outTrigger != null) Make.Clip(anim, outTrigger, 0f).AddSwitch(0f, "", typeof(Canvas), false);
+    }
+
+    /// <summary>
+    /// A button with its image, under parent.
+    /// </summary>
+    public static Button MenuBtn(GameObject parent, string name)
+    {
+        GameObject go = Child(parent, name, Vector3.zero);
+        go.AddComponent<Image>();
+        return go.AddComponent<Button>();
+    }
+
+    static WPUpgradeUI WPUpgrade(GameObject canvas, BattleUIMgr ui)
     {
         GameObject panel = Child(canvas, "WPUpgradeUI", Vector3.zero);
         ui.wpUpAnim = panel.AddComponent<Animator>();
+        Window(panel, ui.wpUpAnim, "triWindowIn", "triWindowOut");
         WPUpgradeUI up = panel.AddComponent<WPUpgradeUI>();
         up.txtGlistium = Label(panel, "Text_UpGlistium");
         up.txtUpCost = Label(panel, "Text_UpCost");
@@ -692,10 +734,15 @@ public static class BattleParts
         up.currentWPImg = Img(panel, "Image_CurrentWP");
         up.wpUpgradeInfo = Child(panel, "WPUpgradeInfo", Vector3.zero);
         up.itemMarket = Child(panel, "ItemMarket", Vector3.zero);
-        GameObject btn = Child(panel, "btn_Upgrade", Vector3.zero);
-        btn.AddComponent<Image>();
-        up.btnUpgrade = btn.AddComponent<Button>();
-        btn.AddComponent<ToggleButton>();
+        up.btnUpgrade = MenuBtn(panel, "btn_Upgrade");
+        up.btnUpgrade.onClick.AddListener(up.OnClickUpGradeBtn);
+        up.btnUpgrade.gameObject.AddComponent<ToggleButton>();
+        // The window's close and its tabs: weapons (right and left hand) and items.
+        MenuBtn(panel, "btn_Close").onClick.AddListener(() => ui.OnClickWPUpgrade(false));
+        MenuBtn(panel, "btn_Weapon").onClick.AddListener(up.OnClickWeaponBtn);
+        MenuBtn(panel, "btn_Item").onClick.AddListener(up.OnClickItemBtn);
+        MenuBtn(panel, "btn_RightHand").onClick.AddListener(up.OnClickRightHandBtn);
+        MenuBtn(panel, "btn_LeftHand").onClick.AddListener(up.OnClickLeftHandBtn);
         up.upCostDiplay = Child(panel, "UpCostDisplay", Vector3.zero);
         up.infoARNext = GageGroup(up.wpUpgradeInfo, "Info_AR");
         up.infoMGNext = GageGroup(up.wpUpgradeInfo, "Info_MG");
@@ -711,16 +758,16 @@ public static class BattleParts
             ipc.id = i;
             ipc.itemCost = 50;
             Label(item, "Text_Cost", "50");
-            GameObject buy = Child(item, "btn_Buy", Vector3.zero);
-            buy.AddComponent<Image>();
-            buy.AddComponent<Button>();
-            buy.AddComponent<ToggleButton>();
+            Button buy = MenuBtn(item, "btn_Buy");
+            buy.onClick.AddListener(ipc.OnClickItemBuyBtn);
+            buy.gameObject.AddComponent<ToggleButton>();
             up.items[i] = ipc;
         }
         up.itemMarket.SetActive(false);   // WPUpgradeUI.Initialize shows the weapon tab first
         up.checkPointRW = Child(panel, "CheckPointRW", Vector3.zero);
         up.checkPointLW = Child(panel, "CheckPointLW", Vector3.zero);
         up.checkPointItem = Child(panel, "CheckPointItem", Vector3.zero);
+        return up;
     }
 
     static WPUpgradeGageGroup GageGroup(GameObject parent, string name)
@@ -804,6 +851,11 @@ public static class BattleParts
         target.player = true;
         target.maxHp = 100;
         target.dmgSfxs = new AudioClip[1];
+
+        // The HUD's electric shock, weapon change and dash buttons, as the inputs of the same names.
+        hud.electric.onClick.AddListener(mov.ElectricSystem);
+        hud.changeWP.onClick.AddListener(wp.ChangeWP);
+        hud.dash.onClick.AddListener(mov.DashSystem);
         return go;
     }
 

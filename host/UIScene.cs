@@ -8,8 +8,8 @@ public static class UIScene
     public static void Build()
     {
         GameObject result = Make.Obj("UI_Result", null, "RESULT");
-        result.AddComponent<Canvas>();
-        result.AddComponent<Animator>();
+        // The screen shows from StageMgr's triResultIn on; until then its buttons are out of reach.
+        BattleParts.Window(result, result.AddComponent<Animator>(), "triResultIn", null);
 
         GameObject titles = BattleParts.Child(result, "ResultTitles", Vector3.zero);
         Title(titles, "ResultTitle_EscapeSucess", "ESCAPE SUCCESS");
@@ -39,28 +39,23 @@ public static class UIScene
         BattleParts.Label(total, "Text_plusGemVal");
 
         GameObject ratioUp = BattleParts.Child(result, "ratioUpSet", Vector3.zero);
-        Btn(ratioUp, "Btn_RatioUp");
+        // The rewarded ads: a higher ratio after a clear, the glistium back after a failure.
+        BattleParts.MenuBtn(ratioUp, "Btn_RatioUp").onClick.AddListener(() => BattleUIMgr.instance.CalculationRatioUp());
         GameObject recovery = BattleParts.Child(result, "recoverySet", Vector3.zero);
-        Btn(recovery, "Btn_Recovery");
+        BattleParts.MenuBtn(recovery, "Btn_Recovery").onClick.AddListener(() => BattleUIMgr.instance.ResourceRecovery());
 
         // RETURN: back to "Start" with the result's coins and gems banked and saved, as the back key does (GameMgr).
-        Button rtb = Btn(result, "Btn_RTB");
+        Button rtb = BattleParts.MenuBtn(result, "Btn_RTB");
         rtb.onClick.AddListener(() => BattleUIMgr.instance.OnClickQuit());
         rtb.onClick.AddListener(() => BattleUIMgr.instance.DataReset());
         rtb.onClick.AddListener(() => BattleUIMgr.instance.StageEnd());
-        Btn(result, "Btn_Restart");
+        // RESTART: the stage again, for a battery on the free plan, as a battle start.
+        BattleParts.MenuBtn(result, "Btn_Restart").onClick.AddListener(() => BattleUIMgr.instance.OnClickRestart(1));
     }
 
     static void Title(GameObject parent, string name, string text)
     {
         GameObject go = BattleParts.Child(parent, name, Vector3.zero);
         BattleParts.Label(go, name + "_Text", text);
-    }
-
-    static Button Btn(GameObject parent, string name)
-    {
-        GameObject go = BattleParts.Child(parent, name, Vector3.zero);
-        go.AddComponent<Image>();
-        return go.AddComponent<Button>();
     }
 }

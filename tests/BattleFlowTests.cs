@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Text.RegularExpressions;
 using UnityEngine;
@@ -11,19 +12,15 @@ public class BattleFlowTests : GameTest
     // ------------------------------------------------------------------ helpers
 
     /// <summary>
-    /// Goes to the world map with spots up to `spot` on it (the earlier ones cleared on NORMAL), then through the spot's
-    /// briefing into its stage, the first wave under way; difficulty is a briefing button index (0 easy, 1 normal,
-    /// 2 hard) or -1 to leave it.
+    /// From the world map (spots up to `spot` open, the earlier ones cleared on NORMAL) through the spot's briefing into
+    /// its stage, the first wave under way; difficulty is the briefing's button (Btn_DiffEasy, Btn_DiffNormal,
+    /// Btn_DiffHard) or null to leave it.
     /// </summary>
-    void StartStage(int spot, int difficulty = -1)
+    void StartStage(int spot, string difficulty = null)
     {
-        ToMap();
-        List<DataInfo.SpotData> spots = RobotMgr.instance.gameData.spotDatas;
-        spots[0].clearDifficulty = 2;
-        for (int id = 1; id <= spot; id++)
-            spots.Add(new DataInfo.SpotData { id = id, clearDifficulty = id < spot ? 2 : 0 });
-        Run("call Spot_" + spot.ToString("00") + " BtnSpotPoint.OnClickBtn");
-        if (difficulty >= 0) Run("call TitleUIManager BriefingRoomCtrl.OnClickDifficulty " + difficulty);
+        ToMap(spot);
+        Run("press Spot_" + spot.ToString("00"));
+        if (difficulty != null) Run("press " + difficulty);
         StartBattle(spot);
         Run("wait 5");
     }
@@ -53,41 +50,49 @@ public class BattleFlowTests : GameTest
         return UnityEngine.Object.FindObjectsOfType<ItemGlistium>().Where(i => i.type == type).ToList();
     }
 
+    static Vector3 Flat(Vector3 v) => new Vector3(v.x, 0, v.z);
+
     /// <summary>
-    /// The magnet's pull, which the stand-in's physics does not move: the items are brought to the robot's body,
-    /// where touching it collects them.
+    /// Walks the robot with the left stick until the drop is within its magnet's reach but not touching it, lets go,
+    /// and waits, standing still, until the magnet has brought it in.
     /// </summary>
-    static void Collect(IEnumerable<ItemGlistium> items)
+    void Gather(ItemGlistium item)
     {
-        foreach (ItemGlistium item in items.ToList()) item.transform.position = Robot.position + Vector3.up;
-        EngineHost.Frame();
+        float reach = Robot.GetComponent<Player>().magnetPower;   // a squared distance
+        for (int i = 0; i < 600 && item.gameObject.activeSelf && Flat(item.transform.position - Robot.position).sqrMagnitude > reach * 0.6f; i++)
+        {
+            Vector3 d = Flat(item.transform.position - Robot.position).normalized;
+            Run(string.Format(CultureInfo.InvariantCulture, "stick left {0:0.000} {1:0.000}", d.x, d.z));
+        }
+        Run("stick left 0 0");
+        WaitFor(() => !item.gameObject.activeSelf, 3, "the magnet brings the drop in");
+    }
+
+    void GatherAll(ItemGlistium.GlistiumType type)
+    {
+        for (ItemGlistium item = Items(type).FirstOrDefault(); item != null; item = Items(type).FirstOrDefault()) Gather(item);
     }
 
     /// <summary>
-    /// Kills and collects until the result screen is up.
+    /// Kills the waves until the result screen is up.
     /// </summary>
     void FightToResult(int maxSeconds = 60)
     {
         for (int i = 0; i < maxSeconds && BattleUIMgr.instance.state != BattleUIMgr.STATE.RESULT; i++)
         {
             KillAll();
-            Run("wait 0.5");
-            Collect(UnityEngine.Object.FindObjectsOfType<ItemGlistium>());
-            Run("wait 0.5");
+            Run("wait 1");
         }
         Assert.Equal(BattleUIMgr.STATE.RESULT, BattleUIMgr.instance.state);
     }
 
     /// <summary>
-    /// From "Start" (the loader) on: the splash clip's SceneLoad event, then "Main".
+    /// Back in "Start" (the loader): its splash clip loads "Main".
     /// </summary>
     void SplashToMain()
     {
         Assert.Equal("Start", EngineHost.CurrentScene);
-        Run("wait 0.1");
-        Run("call Splash splashCtrl.SceneLoad");
-        Run("wait 3");
-        Assert.Equal("Main", EngineHost.CurrentScene);
+        WaitFor(() => EngineHost.CurrentScene == "Main", 5, "the splash loads Main");
     }
 
     int Count(string text) => Regex.Matches(Log, Regex.Escape(text)).Count;
@@ -97,66 +102,99 @@ public class BattleFlowTests : GameTest
         return screen.Split('\n').Select(l => l.Trim()).FirstOrDefault(l => l.StartsWith(name + ":"));
     }
 
-    // ------------------------------------------------------------------ B17 stage result and reward
+    static string Buttons(string screen) => screen.Split('\n').Last();
+
+    /// <summary>
+    /// A press that the host refuses: nothing runs.
+    /// </summary>
+    static void Refused(string button)
+    {
+        Assert.StartsWith("refused:", Commands.Execute("press " + button));
+    }
+
+    // ------------------------------------------------------------------ stage result and reward
 
     [Fact]
-    public void StageOneClearedFromTheMapBanksTheCoinsAndUnlocksSpotTwo()
+    public void StageOneClearedFromTheMapBanksTheCoinsAndGemsOnReturn()
     {
         StartStage(1);
-        int coinsBefore = RobotMgr.instance.gameData.coin;
+        int coinsBefore = Data.coin, gemsBefore = Data.gem;
         int reward = GameMgr.instance.stages[1].stageReward;
+        Assert.DoesNotContain("Btn_RTB", Buttons(Run("show")));
+        KillAll();
+        GatherAll(ItemGlistium.GlistiumType.GEM);
+        GatherAll(ItemGlistium.GlistiumType.GLISTIUM);
 
         FightToResult();
         int glistium = RobotMgr.instance.glistium, gem = RobotMgr.instance.gem;
-        Assert.True(glistium > 0);
+        Assert.True(glistium > 0 && gem > 0);
         int coins = (int)Math.Ceiling(glistium * 0.22f * GameMgr.instance.currentCaculMulti) + reward;
         string screen = Run("show");
         Assert.Contains("MISSION COMPLETE", screen);
         Assert.Equal("Text_GlistiumVal: " + glistium, Line(screen, "Text_GlistiumVal"));
         Assert.Equal("Text_RewardVal: " + reward, Line(screen, "Text_RewardVal"));
         Assert.Equal("Text_plusCoinVal:  + " + coins, Line(screen, "Text_plusCoinVal"));
-        Assert.Equal(1, RobotMgr.instance.gameData.battleSuccess);
-        Assert.Equal(coinsBefore, RobotMgr.instance.gameData.coin);
+        Assert.Equal("Text_plusGemVal:  + " + gem, Line(screen, "Text_plusGemVal"));
+        Assert.Equal(1, Data.battleSuccess);
+        Assert.Equal(coinsBefore, Data.coin);
 
-        Run("key C");
+        Run("press Btn_RTB");
         SplashToMain();
-        Assert.Equal(coinsBefore + coins, RobotMgr.instance.gameData.coin);
-        Assert.Equal(gem, RobotMgr.instance.gameData.gem);
         Assert.Equal(0, RobotMgr.instance.glistium);
-        Assert.True(RobotMgr.instance.gameData.spotDatas.Single(s => s.id == 1).clearNormal);
-        Assert.Contains(RobotMgr.instance.gameData.spotDatas, s => s.id == 2);
+        Assert.True(Data.spotDatas.Single(s => s.id == 1).clearNormal);
         Assert.Equal(1, Count("leaderboard"));
+        Run("wait 3");
+        screen = Run("show");
+        Assert.Equal("Map_Coin: " + (coinsBefore + coins), Line(screen, "Map_Coin"));
+        Assert.Equal("Map_Gem: " + (gemsBefore + gem), Line(screen, "Map_Gem"));
+        Assert.Contains(Data.spotDatas, s => s.id == 2);
+
+        Restart();
+        Assert.Equal(coinsBefore + coins, Data.coin);
+        Assert.Equal(gemsBefore + gem, Data.gem);
         Assert.DoesNotContain("Exception", Log);
     }
 
-    // issue 13 #7
+    /// <summary>
+    /// Enters the arena from the title, as its start does once its window is open.
+    /// </summary>
+    void ToArena()
+    {
+        ToMap();
+        ArenaMgr.instance.LoadArena();
+        Run("wait 8");
+        Assert.Equal("StageFix_ArenaC", EngineHost.CurrentScene);
+    }
+
     [Fact]
     public void RatioUpAdOnAnArenaResultKeepsThePrizeGems()
     {
-        ToMap();
-        Run("call TitleUIManager ArenaMgr.OnClick 0");
-        Run("wait 8");
-        Assert.Equal("StageFix_ArenaC", EngineHost.CurrentScene);
+        ToArena();
         StageMgr stage = UnityEngine.Object.FindObjectOfType<StageMgr>();
-        stage.prizeGem = 5;
-        RobotMgr.instance.gem = 2;
-        int gemsBefore = RobotMgr.instance.gameData.gem;
+        for (int i = 0; i < 200 && Waves.currentWaveNumber <= 10; i++)
+        {
+            KillAll();
+            Run("wait 1");
+        }
+        Assert.Equal(5, stage.prizeGem);
+        int gemsBefore = Data.gem;
 
         Robot.GetComponent<PlayerDmgCtrl>().OnDamage(100000f);
         WaitFor(() => BattleUIMgr.instance.state == BattleUIMgr.STATE.RESULT, 15);
         Assert.Contains("ARENA END", Run("show"));
-        Assert.Equal(7, stage.acquireGem);
+        int gem = RobotMgr.instance.gem;
+        Assert.Equal(gem + 5, stage.acquireGem);
 
-        Run("call UICanvas BattleUIMgr.CalculationRatioUp");
+        Run("press Btn_RatioUp");
         Run("wait 1");
         string screen = Run("show");
         Assert.Equal("Text_caculRatio: 0.41", Line(screen, "Text_caculRatio"));
-        Assert.Equal("Text_plusGemVal:  + 7", Line(screen, "Text_plusGemVal"));
-        Run("key C");
-        Assert.Equal(gemsBefore + 7, RobotMgr.instance.gameData.gem);
+        Assert.Equal("Text_plusGemVal:  + " + (gem + 5), Line(screen, "Text_plusGemVal"));
+        Run("press Btn_RTB");
+        Assert.Equal(gemsBefore + gem + 5, Data.gem);
     }
 
-    // ------------------------------------------------------------------ B15 waves
+    // ------------------------------------------------------------------ waves
 
     [Fact]
     public void WavesSpawnFromTheStageXmlAndTheNextComesWhenAllDie()
@@ -195,7 +233,6 @@ public class BattleFlowTests : GameTest
         Assert.DoesNotContain("Exception", Log);
     }
 
-    // issue 13 #3
     [Fact]
     public void ASkippedLastWaveClearsTheStageWithoutShowingAWavePastTheLast()
     {
@@ -210,27 +247,35 @@ public class BattleFlowTests : GameTest
         Assert.Contains("MISSION COMPLETE", Run("show"));
     }
 
-    // issue 13 #2
     [Fact]
-    public void TheLastBossDyingLastClearsTheStageOnce()
+    public void TheBossOfTheLastWaveDyingLastClearsTheStageOnce()
     {
         StartStage(5);
-        WaitFor(() => LiveAliens().Count == 4, 12);
-        AlienCtrl last = LiveAliens()[3];
-        KillAll(a => a != last);
-        last.type = AlienCtrl.AlienType.BOSS;
+        for (int i = 0; i < 120 && Waves.currentWaveNumber < 4; i++)
+        {
+            KillAll();
+            Run("wait 1");
+        }
+        WaveMaker.Wave last = Waves.waves[3];
+        WaitFor(() => last.enemies.All(e => e.remainingToSpawn == 0), 30, "the last wave is out");
+        Run("wait 0.2");
+        AlienCtrl boss = LiveAliens().Single(a => a.type == AlienCtrl.AlienType.BOSS);
+        Assert.True(boss is AlienApe);
+        KillAll(a => a != boss);
+        Assert.Equal(1, Waves.enemiesRemainingAlive);
+        Assert.Equal(BattleUIMgr.STATE.BATTLE, BattleUIMgr.instance.state);
         KillAll();
         Assert.Equal(0, Waves.enemiesRemainingAlive);
         Run("wait 8");
         Assert.Contains("MISSION COMPLETE", Run("show"));
-        Assert.Equal(1, RobotMgr.instance.gameData.battleSuccess);
+        Assert.Equal(1, Data.battleSuccess);
         Assert.Equal(1, Count("leaderboard"));
     }
 
-    // ------------------------------------------------------------------ B13 glistium and gems (issue 13 #6)
+    // ------------------------------------------------------------------ glistium and gems
 
     [Fact]
-    public void DropsAreCollectedAndAPickedUpGemLosesNoLaterDrop()
+    public void TheMagnetBringsInTheDropsAndAPickedUpGemLosesNoLaterDrop()
     {
         StartStage(1);
         ObjectPool pool = Pool;
@@ -243,29 +288,59 @@ public class BattleFlowTests : GameTest
         Assert.Equal(3 * perSpider, Items(ItemGlistium.GlistiumType.GLISTIUM).Count);
         Assert.Equal(gemCarriers, Items(ItemGlistium.GlistiumType.GEM).Count);
 
-        Collect(Items(ItemGlistium.GlistiumType.GEM));
+        GatherAll(ItemGlistium.GlistiumType.GEM);
         Assert.Equal(gemCarriers, RobotMgr.instance.gem);
         Assert.Equal("Text_Gem: " + gemCarriers, Line(Run("show"), "Text_Gem"));
-        Assert.Empty(Items(ItemGlistium.GlistiumType.GEM));
-        Collect(Items(ItemGlistium.GlistiumType.GLISTIUM).Take(2));
-        Assert.Equal(2, RobotMgr.instance.glistium);
+        GatherAll(ItemGlistium.GlistiumType.GLISTIUM);
+        Assert.Equal(3 * perSpider, RobotMgr.instance.glistium);
 
         Run("wait 5");
         int gemsNow = LiveAliens().Count(a => a.haveGem);
         KillAll();
-        Assert.Equal(3 * perSpider - 2 + 2 * perSpider + 2 * perHound, Items(ItemGlistium.GlistiumType.GLISTIUM).Count);
-        Assert.Equal(Items(ItemGlistium.GlistiumType.GLISTIUM).Count, pool.itemGristiumPool.Count);
+        Assert.Equal(2 * perSpider + 2 * perHound, Items(ItemGlistium.GlistiumType.GLISTIUM).Count);
         Assert.Equal(gemsNow, Items(ItemGlistium.GlistiumType.GEM).Count);
 
-        Collect(UnityEngine.Object.FindObjectsOfType<ItemGlistium>());
+        GatherAll(ItemGlistium.GlistiumType.GEM);
+        GatherAll(ItemGlistium.GlistiumType.GLISTIUM);
         Assert.Equal(5 * perSpider + 2 * perHound, RobotMgr.instance.glistium);
         Assert.Equal("Text_Glistium: " + RobotMgr.instance.glistium, Line(Run("show"), "Text_Glistium"));
         Assert.Equal(pool.itemGristiumPool.Count, pool.usableGristium);
-        Assert.Equal(Math.Max(gemCarriers, gemsNow), pool.itemGemPool.Count);
         Assert.Equal(pool.itemGemPool.Count, pool.usableGem);
     }
 
-    // ------------------------------------------------------------------ B14 in-battle shop
+    // ------------------------------------------------------------------ the HUD's buttons
+
+    [Fact]
+    public void TheHudButtonsRunTheRobotsActionsAndAKitOnlyOnceHurt()
+    {
+        StartStage(1);
+        PlayerWPCtrl wp = Robot.GetComponent<PlayerWPCtrl>();
+        Run("press Btn_ChangeWP");
+        Assert.Equal(1f, wp.fireId);
+        Run("press Btn_Dash");
+        int pips = Robot.GetComponent<PlayerMovCtrl>().maxDashCount;
+        Assert.False(BattleUIMgr.instance.DashCount[pips - 1].transform.Find("Fill").GetComponent<Image>().enabled);
+        Run("press Btn_Electric");
+        Assert.True(BattleUIMgr.instance.elecCount.fillAmount > 0f);
+        AutoBtn auto = Get<AutoBtn>("Btn_Auto");
+        Run("press Btn_Auto");
+        Assert.NotNull(auto.onBtnImg);
+        Assert.Same(auto.onBtnImg, auto.GetComponent<Image>().sprite);
+
+        PlayerDmgCtrl dmg = Robot.GetComponent<PlayerDmgCtrl>();
+        Refused("Btn_Repair");
+        dmg.OnDamage(30f);
+        float hurt = dmg.currentHp;
+        Run("wait 2");
+        Run("press Btn_Repair");
+        Assert.Equal(0, Data.getRepairCount);
+        Run("wait 3");
+        Assert.Equal(hurt + RobotMgr.instance.supplyRepair.repairAbility, dmg.currentHp, 3);
+        Refused("Btn_Repair");
+        Assert.DoesNotContain("Exception", Log);
+    }
+
+    // ------------------------------------------------------------------ in-battle shop
 
     [Fact]
     public void TheShopSpendsGlistiumOnWeaponUpgradesUpToTheCapAndOnRefills()
@@ -277,18 +352,16 @@ public class BattleFlowTests : GameTest
         Player player = Robot.GetComponent<Player>();
         float power = gun.power, rpm = gun.rpm, range = gun.shootingRange;
         RobotMgr.instance.glistium = 520;
+        Refused("btn_Upgrade");
 
-        Run("call UICanvas BattleUIMgr.OnClickWPUpgrade True");
-        Run("call WPUpgradeUI WPUpgradeUI.Initialize");
+        Run("press Btn_WPUpgrade");
         Run("wait 0.5");
         Assert.Equal(0f, Time.timeScale);
-        WPUpgradeUI ui = WPUpgradeUI.instance;
         string screen = Run("show");
         Assert.Equal("Text_UpCost: 100", Line(screen, "Text_UpCost"));
         Assert.Equal("Text_CurrentLv: 1", Line(screen, "Text_CurrentLv"));
-        Assert.True(ui.btnUpgrade.enabled);
 
-        Run("call WPUpgradeUI WPUpgradeUI.OnClickUpGradeBtn");
+        Run("press btn_Upgrade");
         Assert.Equal(420, RobotMgr.instance.glistium);
         Assert.Equal(power + 1f, gun.power, 3);
         Assert.Equal(60f / (rpm + 80f), gun.secondsBetweenShots, 4);
@@ -297,48 +370,50 @@ public class BattleFlowTests : GameTest
         Assert.Equal("Text_UpCost: 150", Line(screen, "Text_UpCost"));
         Assert.Equal("Text_CurrentLv: 2", Line(screen, "Text_CurrentLv"));
 
-        Run("call WPUpgradeUI WPUpgradeUI.OnClickUpGradeBtn");
-        Run("call WPUpgradeUI WPUpgradeUI.OnClickUpGradeBtn");
+        Run("press btn_Upgrade");
+        Run("press btn_Upgrade");
         Assert.Equal(70, RobotMgr.instance.glistium);
         Assert.Equal(4, RobotMgr.instance.GetComponent<InBattleUpgradeMgr>().rWPLevel);
-        Assert.False(ui.btnUpgrade.gameObject.activeSelf);
+        Refused("btn_Upgrade");
 
         float lPower = thrower.power, lRpm = thrower.rpm;
-        Run("call WPUpgradeUI WPUpgradeUI.OnClickLeftHandBtn");
+        Run("press btn_LeftHand");
         Assert.Equal("Text_UpCost: 70", Line(Run("show"), "Text_UpCost"));
-        Assert.True(ui.btnUpgrade.enabled);
-        Run("call WPUpgradeUI WPUpgradeUI.OnClickUpGradeBtn");
+        Run("press btn_Upgrade");
         Assert.Equal(0, RobotMgr.instance.glistium);
         Assert.Equal(lPower + 1.2f, thrower.power, 3);
         Assert.Equal(60f / lRpm, thrower.secondsBetweenShots, 4);
         Assert.Equal("Text_UpCost: 110", Line(Run("show"), "Text_UpCost"));
-        Assert.False(ui.btnUpgrade.enabled);
+        Refused("btn_Upgrade");
+        Assert.Equal(0, RobotMgr.instance.glistium);
+        Assert.Equal(lPower + 1.2f, thrower.power, 3);
 
         PlayerDmgCtrl dmg = Robot.GetComponent<PlayerDmgCtrl>();
         dmg.currentHp = dmg.maxHp - 40;
         RobotMgr.instance.glistium = 49;
-        Run("call WPUpgradeUI WPUpgradeUI.OnClickItemBtn");
-        Button hpBuy = GameObject.Find("Item_Hp").transform.Find("btn_Buy").GetComponent<Button>();
-        Assert.False(hpBuy.enabled);
+        Run("press btn_Item");
+        Refused("Item_Hp/btn_Buy");
+        Assert.Equal(dmg.maxHp - 40, dmg.currentHp);
         RobotMgr.instance.glistium = 60;
-        Run("call WPUpgradeUI WPUpgradeUI.OnClickItemBtn");
-        Assert.True(hpBuy.enabled);
-        Run("call Item_Hp ItemPannelCtrl.OnClickItemBuyBtn");
+        Run("press btn_Item");
+        Refused("Item_LifeGas/btn_Buy");
+        Run("press Item_Hp/btn_Buy");
         Assert.Equal(dmg.maxHp, dmg.currentHp);
         Assert.Equal(10, RobotMgr.instance.glistium);
-        Assert.False(hpBuy.enabled);
+        Refused("Item_Hp/btn_Buy");
 
-        Run("call UICanvas BattleUIMgr.OnClickWPUpgrade False");
+        Run("press btn_Close");
         Assert.Equal(1f, Time.timeScale);
+        Refused("btn_Weapon");
         Assert.DoesNotContain("Exception", Log);
     }
 
-    // ------------------------------------------------------------------ B16 protect targets (issue 13 #8)
+    // ------------------------------------------------------------------ protect targets
 
     [Fact]
     public void OnHardTheTargetsHaveMoreHpAndLosingEveryTargetStartsTheEmergency()
     {
-        StartStage(4, 2);
+        StartStage(4, "Btn_DiffHard");
         Assert.Equal(GameMgr.Difficulty.HARD, GameMgr.instance.difficulty);
         AlienTarget generator = GameObject.Find("Target_Generator").GetComponent<AlienTarget>();
         AlienTarget tank = GameObject.Find("Target_Tank").GetComponent<AlienTarget>();
@@ -347,46 +422,60 @@ public class BattleFlowTests : GameTest
         Assert.Equal(130f, generator.maxHp, 3);
         Assert.Equal(130f, generator.hp, 3);
 
-        Run("call Target_Generator AlienTarget.OnDamage 100");
+        generator.OnDamage(100);
         Assert.Equal(30f, generator.hp, 3);
         Assert.Equal(30f / 130f, generator.hpgage.fillAmount, 3);
-        Run("call Target_Generator AlienTarget.OnDamage 100");
-        Run("call Target_Generator AlienTarget.OnDamage 1");
+        generator.OnDamage(100);
+        generator.OnDamage(1);
+        Run("wait 0.1");
         Assert.True(generator.isDestroy);
         Assert.True(generator.breakModel.activeSelf);
-        Run("call Target_Tank AlienTarget.OnDamage 1000");
-        Run("call Target_Tank AlienTarget.OnDamage 1");
+        tank.OnDamage(1000);
+        tank.OnDamage(1);
+        Run("wait 0.1");
         Assert.True(tank.isDestroy);
         Assert.False(Player.isEmergency);
 
-        Run("call Turret_1 AlienTarget.OnDamage 40");
+        turret.OnDamage(40);
         Assert.True(GameObject.Find("Turret_1").GetComponent<ItemTurret>().hpGage.gameObject.activeSelf);
-        Run("call Turret_1 AlienTarget.OnDamage 1000");
-        Run("call Turret_1 AlienTarget.OnDamage 1");
+        turret.OnDamage(1000);
+        turret.OnDamage(1);
+        Run("wait 0.1");
         Assert.True(turret.isDestroy);
         Assert.True(Player.isEmergency);
-        Run("wait 0.1");
         Assert.True(BattleUIMgr.instance.protectFailTxt.activeSelf);
         Assert.True(Robot.GetComponent<PlayerDmgCtrl>().escapeArrow.activeSelf);
         Assert.DoesNotContain("Exception", Log);
     }
 
-    // ------------------------------------------------------------------ B18 pause, quit, restart, skip, back key
+    // ------------------------------------------------------------------ pause, quit, restart, skip, back key
 
     [Fact]
-    public void PauseAndResumeByButtonAndByTheBackKey()
+    public void PauseAndResumeByButtonAndByTheBackKeyAndTheSoundSwitch()
     {
         StartStage(1);
-        Run("call UICanvas BattleUIMgr.OnClickPause");
+        Refused("Btn_Resume");
+        Run("press Btn_Pause");
         Assert.Equal(BattleUIMgr.STATE.PAUSE, BattleUIMgr.instance.state);
         Run("wait 0.5");
         Assert.Equal(0f, Time.timeScale);
         float waveTime = Time.time;
         Run("wait 2");
         Assert.Equal(waveTime, Time.time);
-        Run("call UICanvas BattleUIMgr.OnClickCancleBtn");
+
+        AudioSource music = MainSoundManager.instance.aSource;
+        Assert.False(music.isPlaying);
+        Run("press Btn_Sound");
+        Assert.False(GameMgr.instance.soundOn);
+        Run("press Btn_Sound");
+        Assert.True(GameMgr.instance.soundOn);
+        Assert.Same(MainSoundManager.instance.robotIdleSfx, music.clip);
+        Assert.True(music.isPlaying);
+
+        Run("press Btn_Resume");
         Assert.Equal(BattleUIMgr.STATE.BATTLE, BattleUIMgr.instance.state);
         Assert.Equal(1f, Time.timeScale);
+        Refused("Btn_Resume");
 
         Run("key C");
         Assert.Equal(BattleUIMgr.STATE.PAUSE, BattleUIMgr.instance.state);
@@ -402,32 +491,28 @@ public class BattleFlowTests : GameTest
     public void RestartCostsABatteryOrIsRefusedWithoutOneAndQuitLeavesForTheMap()
     {
         StartStage(1);
-        int battery = RobotMgr.instance.gameData.battery;
+        int battery = Data.battery;
         Assert.True(battery > 0);
         KillAll();
-        Run("call UICanvas BattleUIMgr.OnClickPause");
+        Run("press Btn_Pause");
         Run("wait 0.5");
-        Run("call UICanvas BattleUIMgr.OnClickRestart 1");
-        Assert.Equal(battery - 1, RobotMgr.instance.gameData.battery);
+        Run("press Btn_Restart");
+        Assert.Equal(battery - 1, Data.battery);
         Assert.Equal(1f, Time.timeScale);
         Run("wait 3");
         Assert.Equal("StageFix_01", EngineHost.CurrentScene);
         Assert.Equal(1, Waves.currentWaveNumber);
 
-        RobotMgr.instance.gameData.battery = 0;
-        Run("call UICanvas BattleUIMgr.OnClickRestart 1");
+        Data.battery = 0;
+        Run("press Btn_Pause");
+        Run("wait 0.5");
+        Run("press Btn_Restart");
         Assert.True(BattleUIMgr.instance.batteryLackMassage.activeSelf);
         Run("wait 1");
-        Assert.Equal(1, Waves.currentWaveNumber);
-
-        Run("call UICanvas BattleUIMgr.OnClickRestart 0");
-        Assert.Equal(0, RobotMgr.instance.gameData.battery);
-        Run("wait 1");
         Assert.Equal("StageFix_01", EngineHost.CurrentScene);
+        Assert.Equal(0, Data.battery);
 
-        Run("call UICanvas BattleUIMgr.OnClickPause");
-        Run("wait 0.5");
-        Run("call UICanvas BattleUIMgr.OnClickQuit");
+        Run("press Btn_Quit");
         Assert.Equal(1f, Time.timeScale);
         SplashToMain();
         Assert.DoesNotContain("Exception", Log);
@@ -441,15 +526,22 @@ public class BattleFlowTests : GameTest
         Assert.True(BattleUIMgr.instance.skipBtn.activeSelf);
         Assert.False(BattleUIMgr.instance.phauseBtn.activeSelf);
 
-        Run("call UICanvas BattleUIMgr.OnClickSkip");
+        Run("press Btn_Skip");
         Run("wait 0.5");
         Assert.Equal(0f, Time.timeScale);
-        Run("call UICanvas BattleUIMgr.OnClickTutoSkip");
+        Run("press Btn_Cancel");
         Assert.Equal(1f, Time.timeScale);
-        Assert.True(RobotMgr.instance.gameData.spotDatas.Single(s => s.id == 0).challengeOne);
+        Refused("Btn_TutoSkip");
+
+        Run("press Btn_Skip");
+        Run("wait 0.5");
+        Run("press Btn_TutoSkip");
+        Assert.Equal(1f, Time.timeScale);
+        Assert.True(Data.spotDatas.Single(s => s.id == 0).challengeOne);
         Assert.Equal(1, GameMgr.instance.lastSpotId);
         SplashToMain();
-        Assert.Contains(RobotMgr.instance.gameData.spotDatas, s => s.id == 1);
+        Run("wait 3");
+        Assert.Contains(Data.spotDatas, s => s.id == 1);
         Assert.DoesNotContain("Exception", Log);
     }
 }
