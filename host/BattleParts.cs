@@ -671,6 +671,17 @@ public static class BattleParts
 
         ui.hideUIObjects = new GameObject[] { glistiumBox, gemBox, waveBox, repair, refuel, auto, elec, change, dash, pause };
 
+        // The HUD slides out (triOut) while the pause menu or the shop shows, and back in (triIn): its buttons are out of
+        // reach meanwhile.
+        Animator hudAnim = canvas.GetComponent<Animator>();
+        AnimationClip hudOut = Make.Clip(hudAnim, "triOut", 0f), hudIn = Make.Clip(hudAnim, "triIn", 0f);
+        foreach (GameObject b in new[] { elec, change, dash, repair, refuel, auto, pause, skip, upgradeBtn })
+        {
+            b.AddComponent<Canvas>();
+            hudOut.AddSwitch(0f, b.name, typeof(Canvas), false);
+            hudIn.AddSwitch(0f, b.name, typeof(Canvas), true);
+        }
+
         GameObject ads = Make.Obj("UnityAdsHelper");
         ui.unityAds = ads.AddComponent<UnityAdsHelper>();
         Make.Obj("LanguageCtrl").AddComponent<LanguageCtrl>();

@@ -74,6 +74,15 @@ public class BattleFlowTests : GameTest
     }
 
     /// <summary>
+    /// Waits until every alien of the wave has come out, then kills them all.
+    /// </summary>
+    void KillWave(WaveMaker.Wave wave)
+    {
+        WaitFor(() => wave.enemies.All(e => e.remainingToSpawn == 0), 30, "the wave is out");
+        KillAll();
+    }
+
+    /// <summary>
     /// Kills the waves until the result screen is up.
     /// </summary>
     void FightToResult(int maxSeconds = 60)
@@ -150,8 +159,12 @@ public class BattleFlowTests : GameTest
         Assert.Contains(Data.spotDatas, s => s.id == 2);
 
         Restart();
-        Assert.Equal(coinsBefore + coins, Data.coin);
-        Assert.Equal(gemsBefore + gem, Data.gem);
+        Run("wait 11.5");
+        Run("press Btn_Start");
+        Run("wait 3");
+        screen = Run("show");
+        Assert.Equal("Map_Coin: " + (coinsBefore + coins), Line(screen, "Map_Coin"));
+        Assert.Equal("Map_Gem: " + (gemsBefore + gem), Line(screen, "Map_Gem"));
         Assert.DoesNotContain("Exception", Log);
     }
 
@@ -171,11 +184,9 @@ public class BattleFlowTests : GameTest
     {
         ToArena();
         StageMgr stage = UnityEngine.Object.FindObjectOfType<StageMgr>();
-        for (int i = 0; i < 200 && Waves.currentWaveNumber <= 10; i++)
-        {
-            KillAll();
-            Run("wait 1");
-        }
+        for (int i = 1; i < 10; i++) Waves.waves[i].skip = true;
+        KillWave(Waves.waves[0]);
+        Assert.Equal(11, Waves.currentWaveNumber);
         Assert.Equal(5, stage.prizeGem);
         int gemsBefore = Data.gem;
 
@@ -251,14 +262,16 @@ public class BattleFlowTests : GameTest
     public void TheBossOfTheLastWaveDyingLastClearsTheStageOnce()
     {
         StartStage(5);
-        for (int i = 0; i < 120 && Waves.currentWaveNumber < 4; i++)
+        Waves.waves[1].skip = true;
+        Waves.waves[2].skip = true;
+        KillWave(Waves.waves[0]);
+        Assert.Equal(4, Waves.currentWaveNumber);
+        WaveMaker.Wave last = Waves.waves[3];
+        for (int i = 0; i < 30 && last.enemies.Any(e => e.remainingToSpawn > 0); i++)
         {
-            KillAll();
+            KillAll(a => a.type != AlienCtrl.AlienType.BOSS);
             Run("wait 1");
         }
-        WaveMaker.Wave last = Waves.waves[3];
-        WaitFor(() => last.enemies.All(e => e.remainingToSpawn == 0), 30, "the last wave is out");
-        Run("wait 0.2");
         AlienCtrl boss = LiveAliens().Single(a => a.type == AlienCtrl.AlienType.BOSS);
         Assert.True(boss is AlienApe);
         KillAll(a => a != boss);
@@ -459,6 +472,7 @@ public class BattleFlowTests : GameTest
         Assert.Equal(BattleUIMgr.STATE.PAUSE, BattleUIMgr.instance.state);
         Run("wait 0.5");
         Assert.Equal(0f, Time.timeScale);
+        Refused("Btn_WPUpgrade");
         float waveTime = Time.time;
         Run("wait 2");
         Assert.Equal(waveTime, Time.time);
