@@ -610,18 +610,18 @@ public static class BattleParts
         GameObject menu = Child(canvas, "Menu_Pause", Vector3.zero);
         ui.menuAnim = menu.AddComponent<Animator>();
         Window(menu, ui.menuAnim, "triMenuIn", "triMenuOut");
-        MenuBtn(menu, "Btn_Resume").onClick.AddListener(ui.OnClickCancleBtn);
-        MenuBtn(menu, "Btn_Restart").onClick.AddListener(() => ui.OnClickRestart(1));
-        MenuBtn(menu, "Btn_Quit").onClick.AddListener(ui.OnClickQuit);
-        Button sound = MenuBtn(menu, "Btn_Sound");
+        Btn(menu, "Btn_Resume").onClick.AddListener(ui.OnClickCancleBtn);
+        Btn(menu, "Btn_Restart").onClick.AddListener(() => ui.OnClickRestart(1));
+        Btn(menu, "Btn_Quit").onClick.AddListener(ui.OnClickQuit);
+        Button sound = Btn(menu, "Btn_Sound");
         SoundBtnCtrl soundCtrl = sound.gameObject.AddComponent<SoundBtnCtrl>();
         sound.onClick.AddListener(() => soundCtrl.ToggleSound(true));
         // The tutorial's skip question: skip it, or back to the battle.
         GameObject skipMenu = Child(canvas, "Menu_Skip", Vector3.zero);
         ui.menuSkipAnim = skipMenu.AddComponent<Animator>();
         Window(skipMenu, ui.menuSkipAnim, "triMenuIn", "triMenuOut");
-        MenuBtn(skipMenu, "Btn_TutoSkip").onClick.AddListener(ui.OnClickTutoSkip);
-        MenuBtn(skipMenu, "Btn_Cancel").onClick.AddListener(ui.OnClickCancleBtn);
+        Btn(skipMenu, "Btn_TutoSkip").onClick.AddListener(ui.OnClickTutoSkip);
+        Btn(skipMenu, "Btn_Cancel").onClick.AddListener(ui.OnClickCancleBtn);
 
         // Escape and protect messages.
         GameObject escape = Child(canvas, "Escape", Vector3.zero);
@@ -726,7 +726,7 @@ public static class BattleParts
     /// <summary>
     /// A button with its image, under parent.
     /// </summary>
-    public static Button MenuBtn(GameObject parent, string name)
+    public static Button Btn(GameObject parent, string name)
     {
         GameObject go = Child(parent, name, Vector3.zero);
         go.AddComponent<Image>();
@@ -745,15 +745,15 @@ public static class BattleParts
         up.currentWPImg = Img(panel, "Image_CurrentWP");
         up.wpUpgradeInfo = Child(panel, "WPUpgradeInfo", Vector3.zero);
         up.itemMarket = Child(panel, "ItemMarket", Vector3.zero);
-        up.btnUpgrade = MenuBtn(panel, "btn_Upgrade");
+        up.btnUpgrade = Btn(panel, "btn_Upgrade");
         up.btnUpgrade.onClick.AddListener(up.OnClickUpGradeBtn);
         up.btnUpgrade.gameObject.AddComponent<ToggleButton>();
         // The window's close and its tabs: weapons (right and left hand) and items.
-        MenuBtn(panel, "btn_Close").onClick.AddListener(() => ui.OnClickWPUpgrade(false));
-        MenuBtn(panel, "btn_Weapon").onClick.AddListener(up.OnClickWeaponBtn);
-        MenuBtn(panel, "btn_Item").onClick.AddListener(up.OnClickItemBtn);
-        MenuBtn(panel, "btn_RightHand").onClick.AddListener(up.OnClickRightHandBtn);
-        MenuBtn(panel, "btn_LeftHand").onClick.AddListener(up.OnClickLeftHandBtn);
+        Btn(panel, "btn_Close").onClick.AddListener(() => ui.OnClickWPUpgrade(false));
+        Btn(panel, "btn_Weapon").onClick.AddListener(up.OnClickWeaponBtn);
+        Btn(panel, "btn_Item").onClick.AddListener(up.OnClickItemBtn);
+        Btn(panel, "btn_RightHand").onClick.AddListener(up.OnClickRightHandBtn);
+        Btn(panel, "btn_LeftHand").onClick.AddListener(up.OnClickLeftHandBtn);
         up.upCostDiplay = Child(panel, "UpCostDisplay", Vector3.zero);
         up.infoARNext = GageGroup(up.wpUpgradeInfo, "Info_AR");
         up.infoMGNext = GageGroup(up.wpUpgradeInfo, "Info_MG");
@@ -769,7 +769,7 @@ public static class BattleParts
             ipc.id = i;
             ipc.itemCost = 50;
             Label(item, "Text_Cost", "50");
-            Button buy = MenuBtn(item, "btn_Buy");
+            Button buy = Btn(item, "btn_Buy");
             buy.onClick.AddListener(ipc.OnClickItemBuyBtn);
             buy.gameObject.AddComponent<ToggleButton>();
             up.items[i] = ipc;

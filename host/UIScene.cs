@@ -39,18 +39,18 @@ public static class UIScene
         BattleParts.Label(total, "Text_plusGemVal");
 
         GameObject ratioUp = BattleParts.Child(result, "ratioUpSet", Vector3.zero);
-        // The rewarded ads: a higher ratio after a clear, the glistium back after a failure.
-        BattleParts.MenuBtn(ratioUp, "Btn_RatioUp").onClick.AddListener(() => BattleUIMgr.instance.CalculationRatioUp());
+        // The rewarded ads: a higher ratio after a clear, the glistium's worth back after a failure.
+        BattleParts.Btn(ratioUp, "Btn_RatioUp").onClick.AddListener(() => BattleUIMgr.instance.CalculationRatioUp());
         GameObject recovery = BattleParts.Child(result, "recoverySet", Vector3.zero);
-        BattleParts.MenuBtn(recovery, "Btn_Recovery").onClick.AddListener(() => BattleUIMgr.instance.ResourceRecovery());
+        BattleParts.Btn(recovery, "Btn_Recovery").onClick.AddListener(() => BattleUIMgr.instance.ResourceRecovery());
 
         // RETURN: back to "Start" with the result's coins and gems banked and saved, as the back key does (GameMgr).
-        Button rtb = BattleParts.MenuBtn(result, "Btn_RTB");
+        Button rtb = BattleParts.Btn(result, "Btn_RTB");
         rtb.onClick.AddListener(() => BattleUIMgr.instance.OnClickQuit());
         rtb.onClick.AddListener(() => BattleUIMgr.instance.DataReset());
         rtb.onClick.AddListener(() => BattleUIMgr.instance.StageEnd());
         // RESTART: the stage again, for a battery on the free plan, as a battle start.
-        BattleParts.MenuBtn(result, "Btn_Restart").onClick.AddListener(() => BattleUIMgr.instance.OnClickRestart(1));
+        BattleParts.Btn(result, "Btn_Restart").onClick.AddListener(() => BattleUIMgr.instance.OnClickRestart(1));
     }
 
     static void Title(GameObject parent, string name, string text)
