@@ -169,12 +169,14 @@ public class BattleFlowTests : GameTest
     }
 
     /// <summary>
-    /// Enters the arena from the title, as its start does once its window is open.
+    /// Enters the arena from the map, with the rank that opens its start: arena, start, from wave 1.
     /// </summary>
     void ToArena()
     {
-        ToMap();
-        ArenaMgr.instance.LoadArena();
+        ToMap(3);
+        Run("press Btn_Arena");
+        Run("press Btn_ArenaStart");
+        Run("press Btn_ArenaWave1");
         Run("wait 8");
         Assert.Equal("StageFix_ArenaC", EngineHost.CurrentScene);
     }
