@@ -283,11 +283,11 @@ public static class BattleParts
         pool.starFishPrefab = Alien<AlienStarFish>("Alien_StarFish", 300, 15, 20, dieEff, corpse, (a, go2) =>
         {
             a.bumpCollider = AttackBox(go2, "BumpCollider", 1.2f);
-            a.fireColl = go2.GetComponent<Collider>();
+            a.fireColl = Sphere(Child(go2, "FireColl", new Vector3(0, 0.5f, 0), null, IgnoreRaycast), Vector3.zero, 1f, true);
             a.downCount = 5;
             a.attCheckDist = 5;
-            a.swigSfxs = new AudioClip[1];
-            a.attackSfxs = new AudioClip[1];
+            a.swigSfxs = new AudioClip[3];
+            a.attackSfxs = new AudioClip[3];
             a.damageSfxs = new AudioClip[1];
         });
         pool.queenPrefab = Alien<AlienQueen>("Alien_Queen", 400, 15, 25, dieEff, corpse, (a, go2) =>
@@ -304,13 +304,18 @@ public static class BattleParts
             a.bumpCollider = AttackBox(go2, "BumpCollider", 1.2f);
             a.downCount = 5;
             a.attCheckDist = 5;
-            a.attackSfxs = new AudioClip[1];
-            a.stepSfxs = new AudioClip[1];
-            a.swingSfxs = new AudioClip[1];
+            a.attackSfxs = new AudioClip[3];
+            a.stepSfxs = new AudioClip[2];
+            a.swingSfxs = new AudioClip[2];
             a.damageSfxs = new AudioClip[1];
         });
         pool.alienRobotPrefab = Alien<AlienRobot>("Alien_Robot", 40, 8, 5, dieEff, corpse);
-        pool.bomberPrefab = Alien<AlienBomber>("Alien_Bomber", 15, 5, 3, dieEff, corpse, (a, go2) => a.attackSfxs = new AudioClip[1]);
+        pool.bomberPrefab = Alien<AlienBomber>("Alien_Bomber", 15, 5, 3, dieEff, corpse, (a, go2) =>
+        {
+            a.attackSfxs = new AudioClip[1];
+            // It comes to a stop inside its blast range (1.5), where its lunge, which does not carry it here, blows it up.
+            go2.GetComponent<NavMeshAgent>().stoppingDistance = 1.4f;
+        });
         pool.rhinoPrefab = Alien<AlienRhino>("Alien_Rhino", 60, 12, 8, dieEff, corpse, (a, go2) =>
         {
             a.chargeCollider = AttackBox(go2, "ChargeCollider", 1.2f);
@@ -322,7 +327,7 @@ public static class BattleParts
     {
         a.downCount = 5;
             a.attCheckDist = 5;
-        a.swigSfxs = new AudioClip[1];
+        a.swigSfxs = new AudioClip[3];
         a.damageSfxs = new AudioClip[1];
     }
 
@@ -368,7 +373,6 @@ public static class BattleParts
         Child(pelvis, "Bip_Tail", new Vector3(0, 0, -0.5f)).AddComponent<JiggleBoneMax>();
         GameObject skin = Child(go, "Body", Vector3.zero);
         skin.AddComponent<SkinnedMeshRenderer>().material = new Material();
-        AttackBox(go, "AttackBox", 1f);
 
         Ragdoll rd = go.AddComponent<Ragdoll>();
         rd.hitPoints = new[] { pelvisRb };
@@ -387,8 +391,165 @@ public static class BattleParts
         alien.deathSfxs = new AudioClip[0];
         alien.jigglebones = new JiggleBoneMax[0];
         if (extra != null) extra(alien, go);
+        Reach(go, alien.attCheckDist);
         Clips(alien);
+        Moves(alien);
         return go;
+    }
+
+    /// <summary>
+    /// The kind's attack trigger "AttackBox", tagged ALIENAtt: a box from the alien's front out to twice its attack distance,
+    /// so that a blow reaches the robot its attack rays found, on the smallest kinds (scale 0.5) too. It lies on RAGDOLL,
+    /// which the weapons' rays and the alien's own ground probes leave out.
+    /// </summary>
+    static void Reach(GameObject alien, float attCheckDist)
+    {
+        GameObject box = Child(alien, "AttackBox", Vector3.zero, "ALIENAtt", RagdollLayer);
+        Box(box, new Vector3(0, 0.6f, 0.7f + attCheckDist), new Vector3(1.2f, 1.2f, 2 * attCheckDist), true);
+    }
+
+    /// <summary>
+    /// The alien's clips, as its animator controller plays them: the walk (boolIsMove), a strike on a protect target, a
+    /// push, a knock-down, the hang (a bite a second until it is dropped), the drop, and the kind's attacks. Each special
+    /// clip ends with ActionEnd. Spiders leap and latch on (HitAbleToggle opens the window); the other kinds swing.
+    /// </summary>
+    static void Moves(AlienCtrl a)
+    {
+        Animator anim = a.GetComponent<Animator>();
+        Make.Clip(anim, "boolIsMove", 0.6f, Make.Ev(0.3f, "RunSound"));
+        Make.Clip(anim, "TriAttackTarget", 1f, Make.Ev(0.5f, "TargetHit"), Make.Ev(1f, "ActionEnd"));
+        Make.Clip(anim, "TriPushed", 0.8f, Make.Ev(0.8f, "ActionEnd"));
+        Make.Clip(anim, "TriDmgMid", 2f, Make.Ev(2f, "ActionEnd"));
+        Make.Clip(anim, "TriHang", 1f, Make.Ev(0.5f, "HangAttack")).isLooping = true;
+        Make.Clip(anim, "TriHangToDown", 2.5f, Make.Ev(2.5f, "HangDownEnd"));
+        switch (a)
+        {
+            case AlienSpiderBlue _:
+                Make.Clip(anim, "TriAttack", 1.2f, Make.Ev(0.5f, "FireSpit"), Make.Ev(0.5f, "AttackSound"), Make.Ev(1.2f, "ActionEnd"));
+                break;
+            case AlienSpider _:
+            case AlienSpiderGreen _:
+                Make.Clip(anim, "TriAttack", 1f, Make.Ev(0.2f, "HitAbleToggle", "true"), Make.Ev(0.2f, "AttackSound"),
+                    Make.Ev(0.7f, "HitAbleToggle", "false"), Make.Ev(1f, "ActionEnd"));
+                break;
+            case AlienSaliva _:
+                Swing(anim, "TriAttack", Make.Ev(0.5f, "AttCloseSound"));
+                Make.Clip(anim, "TriAttack ValAttType=1", 1.2f, Make.Ev(0.2f, "FireVoiceSound"), Make.Ev(0.6f, "FireSpit"),
+                    Make.Ev(0.6f, "AttackSound"), Make.Ev(1.2f, "ActionEnd"));
+                Down(anim);
+                break;
+            case AlienHound _:
+                Swing(anim, "TriAttack", Make.Ev(0.3f, "AttackSound"), Make.Ev(0.6f, "AttackDown"));
+                break;
+            case AlienHardMite _:
+                Swing(anim, "TriAttack");
+                Make.Clip(anim, "TriDead", 1f, Make.Ev(1f, "DeadExplosion"));
+                break;
+            case AlienCrab _:
+                Swing(anim, "TriAttack", Make.Ev(0.3f, "AttackSound"), Make.Ev(0.5f, "AttackDown"));
+                // From afar (type 0) the slam sends a wave that hurts the robot wherever it stands.
+                Make.Clip(anim, "TriAttack ValAttType=0", 1.2f, Make.Ev(0.3f, "AttackSound"), Make.Ev(0.6f, "AttackDown"),
+                    Make.Ev(0.6f, "HangAttack"), Make.Ev(1.2f, "ActionEnd"));
+                Make.Clip(anim, "TriSideJump", 0.8f, Make.Ev(0.1f, "JumpSound"), Make.Ev(0.8f, "ActionEnd"));
+                break;
+            case AlienAlligator _:
+                Swing(anim, "triAttack", Make.Ev(0.1f, "AttackReady"), Make.Ev(0.5f, "AttackSound", 1));
+                Swing(anim, "triAttack ValAttType=1", Make.Ev(0.1f, "AttackReady"), Make.Ev(0.5f, "AttackSound", 2));
+                Steps(anim, "boolIsMove", 1, 2);
+                break;
+            case AlienBomber _:
+                // The lunge: within it the bomber blows up next to the robot.
+                Make.Clip(anim, "TriAttack", 1.2f, Make.Ev(0.1f, "AttackSound"), Make.Ev(0.2f, "AttackBlow"),
+                    Make.Ev(1f, "DmgBlowOff"), Make.Ev(1.2f, "ActionEnd"));
+                Make.Clip(anim, "boolIsMove", 0.6f, Make.Ev(0.2f, "StepSound"), Make.Ev(0.5f, "StepSound"));
+                Make.Clip(anim, "boolCharge", 0.6f, Make.Ev(0.2f, "StepSound"), Make.Ev(0.5f, "StepSound"));
+                Down(anim);
+                break;
+            case AlienRhino _:
+                Make.Clip(anim, "TriChargeAtt", 0.5f, Make.Ev(0.2f, "AttackSound"));
+                Steps(anim, "boolIsMove", 1, 2);
+                Make.Clip(anim, "boolCharge", 3f, Make.Ev(0f, "AttStartSound"), Make.Ev(0.5f, "StepSound", 1), Make.Ev(1f, "StepSound", 2));
+                Down(anim);
+                break;
+            case AlienApe _:
+                for (int t = 0; t < 2; t++)
+                    Swing(anim, t == 0 ? "triAttack" : "triAttack valAttackType=1", Make.Ev(0.1f, "NoRotate"),
+                        Make.Ev(0.3f, "SwingSound", t + 1), Make.Ev(0.5f, "AttackSound", t + 1));
+                Bump(anim, "triAttack valAttackType=2", Make.Ev(0.4f, "AttackSound", 3), Make.Ev(0.5f, "ImpectSound"));
+                Steps(anim, "triTurn", 1, 2).AddEvent(Make.Ev(1.2f, "ActionEnd"));
+                Steps(anim, "boolIsMove", 1, 2);
+                Down(anim);
+                break;
+            case AlienSpiderQueen _:
+                for (int t = 0; t < 3; t++)
+                    Swing(anim, t == 0 ? "triAttack" : "triAttack valAttackType=" + t, Make.Ev(0.5f, "AttackSound", t + 1));
+                Steps(anim, "triTurn", 1, 2).AddEvent(Make.Ev(1.2f, "ActionEnd"));
+                Steps(anim, "boolIsMove", 1, 2, 3, 4);
+                Make.Clip(anim, "TriDmgMid", 2f, Make.Ev(1.6f, "SwingSound", 1), Make.Ev(2f, "ActionEnd"));
+                break;
+            case AlienStarFish _:
+                for (int t = 0; t < 3; t++)
+                    Bump(anim, t == 0 ? "triAttack" : "triAttack valAttackType=" + t, Make.Ev(0.4f, "AttackSound", t + 1),
+                        Make.Ev(0.5f, "ImpactSound"));
+                Make.Clip(anim, "triTurn", 1.2f, Make.Ev(0.1f, "NoRotate"), Make.Ev(1.2f, "ActionEnd"));
+                // A hit leaves it crawling until it moves again; it gets up from a knock-down grinding.
+                Make.Clip(anim, "boolIsMove", 0.6f, Make.Ev(0f, "ChangeSpeed"));
+                Make.Clip(anim, "TriDmgMid", 2f, Make.Ev(0f, "OnFireColl"), Make.Ev(0.3f, "DownSound"),
+                    Make.Ev(1.6f, "SwingSound", 1), Make.Ev(1.8f, "OffFireColl"), Make.Ev(2f, "ActionEnd"));
+                break;
+            case AlienQueen _:
+                Swing(anim, "triAttack", Make.Ev(0.1f, "NoRotate"), Make.Ev(0.3f, "SwingSound"), Make.Ev(0.5f, "AttackSound"));
+                Make.Clip(anim, "triAttack ValAttType=1", 1.8f, Make.Ev(0.3f, "OnFire"), Make.Ev(0.3f, "FireSound"),
+                    Make.Ev(1.5f, "OffFire"), Make.Ev(1.8f, "ActionEnd"));
+                Bump(anim, "triAttack ValAttType=2", Make.Ev(0.4f, "AttackSound"), Make.Ev(0.5f, "BumpShake"), Make.Ev(0.5f, "ImpactSound"));
+                Make.Clip(anim, "triTurn", 1.2f, Make.Ev(0.3f, "StepSound"), Make.Ev(0.8f, "StepSound"), Make.Ev(1.2f, "ActionEnd"));
+                Make.Clip(anim, "boolIsMove", 0.6f, Make.Ev(0.2f, "StepSound"), Make.Ev(0.5f, "StepSound"));
+                Down(anim);
+                break;
+            default:   // the turtle, the maggot and the robot
+                Swing(anim, "TriAttack", Make.Ev(0.5f, "AttackSound"));
+                break;
+        }
+    }
+
+    /// <summary>
+    /// A swing: its attack box goes off as it winds up and on again with the blow that AttackBlow arms, so the box enters a
+    /// robot in reach, as the limb's sweep would; DmgBlowOff ends the blow and ActionEnd the clip.
+    /// </summary>
+    static void Swing(Animator anim, string state, params AnimationEvent[] more)
+    {
+        AnimationClip clip = Make.Clip(anim, state, 1.2f, Make.Ev(0.5f, "AttackBlow"), Make.Ev(0.8f, "DmgBlowOff"), Make.Ev(1.2f, "ActionEnd"));
+        clip.AddSwitch(0f, "AttackBox", typeof(Collider), false);
+        clip.AddSwitch(0.5f, "AttackBox", typeof(Collider), true);
+        foreach (AnimationEvent e in more) clip.AddEvent(e);
+    }
+
+    /// <summary>
+    /// A boss's body blow: the bump collider's blow from BumpAttack to BumpAttackEnd.
+    /// </summary>
+    static void Bump(Animator anim, string state, params AnimationEvent[] more)
+    {
+        AnimationClip clip = Make.Clip(anim, state, 1.4f, Make.Ev(0.1f, "NoRotate"), Make.Ev(0.5f, "BumpAttack"),
+            Make.Ev(0.9f, "BumpAttackEnd"), Make.Ev(1.4f, "ActionEnd"));
+        foreach (AnimationEvent e in more) clip.AddEvent(e);
+    }
+
+    /// <summary>
+    /// A walk loop whose footfalls call StepSound with each foot's number in turn.
+    /// </summary>
+    static AnimationClip Steps(Animator anim, string state, params int[] feet)
+    {
+        AnimationClip clip = Make.Clip(anim, state, 0.3f * feet.Length);
+        for (int i = 0; i < feet.Length; i++) clip.AddEvent(Make.Ev(0.3f * i + 0.1f, "StepSound", feet[i]));
+        return clip;
+    }
+
+    /// <summary>
+    /// The knock-down, with the thud of the fall.
+    /// </summary>
+    static void Down(Animator anim)
+    {
+        Make.Clip(anim, "TriDmgMid", 2f, Make.Ev(0.3f, "DownSound"), Make.Ev(2f, "ActionEnd"));
     }
 
     /// <summary>
@@ -433,6 +594,8 @@ public static class BattleParts
         fly.maxGlistium = 2;
         fly.lbPoint = 10;
         fly.jigglebones = new JiggleBoneMax[0];
+        // Its lunge is in code; the clip gives the cry as it darts.
+        Make.Clip(go.GetComponent<Animator>(), "TriAttack", 1f, Make.Ev(0.6f, "AttackSound"));
         return go;
     }
 
@@ -467,7 +630,8 @@ public static class BattleParts
     static GameObject MaggotBlood(string name)
     {
         GameObject go = Prefab(name);
-        go.AddComponent<Animator>();
+        // The puddle's clip, replayed on every spawn: it dries up and goes back to the pool.
+        Make.Clip(go.AddComponent<Animator>(), "triOut", 6f, Make.Ev(6f, "DeletObj"));
         Box(go, new Vector3(0, 0.05f, 0), new Vector3(1.5f, 0.1f, 1.5f), false);
         go.AddComponent<MeshRenderer>().material = new Material();
         AlienMaggotBlood b = go.AddComponent<AlienMaggotBlood>();
@@ -756,7 +920,7 @@ public static class BattleParts
     {
         GameObject go = Root("Robot", pos, "PLAYER");
         go.layer = PlayerLayer;
-        go.AddComponent<Animator>();
+        RobotClips(go.AddComponent<Animator>());
         go.AddComponent<Rigidbody>();   // dynamic, as PlayerDmgCtrl.Dead expects: it makes the body kinematic only at death
         // The body reaches the aliens' spit aim (the hang point + 1.5): the spit flies straight here, without gravity.
         Capsule(go, new Vector3(0, 1.6f, 0), 0.6f, 3.2f);
@@ -764,7 +928,10 @@ public static class BattleParts
         go.AddComponent<RootMotion>();
 
         GameObject spine = Child(go, "PcSPINE", new Vector3(0, 1.2f, 0), "PcSPINE");
-        Child(spine, "HANGTARGET", new Vector3(0, 0.3f, -0.4f), "HANGTARGET");
+        // The hang point sits on the back, outside the body, so an alien dropped from it lands beside the robot.
+        Child(spine, "HANGTARGET", new Vector3(0, 0.3f, -1.2f), "HANGTARGET");
+        // Where the spitters aim: over the robot, at the hang point's height + 1.5.
+        Child(go, "SpitAim", new Vector3(0, 3f, 0));
         GameObject arrow = Child(go, "EscapeArrow", new Vector3(0, 0.2f, 0));
         arrow.AddComponent<EscapeArrow>();
         arrow.SetActive(false);
@@ -805,6 +972,17 @@ public static class BattleParts
         target.maxHp = 100;
         target.dmgSfxs = new AudioClip[1];
         return go;
+    }
+
+    /// <summary>
+    /// The clips the robot and its parts play: the walk, forward or sideways (footfalls and the servos' whirr), and the
+    /// dash, whose end lets the next dash and the repair come.
+    /// </summary>
+    public static void RobotClips(Animator anim)
+    {
+        foreach (string walk in new[] { "valMovV", "valMovH" })
+            Make.Clip(anim, walk, 0.8f, Make.Ev(0.1f, "FootStep"), Make.Ev(0.2f, "MachineSound"), Make.Ev(0.5f, "FootStep"));
+        Make.Clip(anim, "triDash", 0.6f, Make.Ev(0.6f, "DashReset"));
     }
 
     /// <summary>

@@ -833,7 +833,7 @@ public static class Parts
     static GameObject Shell(string name)
     {
         GameObject root = EngineHost.Prefab(name);
-        root.AddComponent<Animator>();
+        BattleParts.RobotClips(root.AddComponent<Animator>());
         GameObject mesh = Make.Obj("Mesh", root);
         mesh.AddComponent<MeshRenderer>();
         PartsBody parts = root.AddComponent<PartsBody>();
@@ -876,8 +876,10 @@ public static class Parts
         info.beginDef = def;
         info.beginPower = pow;
         info.beginRange = range;
-        Make.Obj("RHolder", root);
-        Make.Obj("LHolder", root);
+        // The weapons sit at the arm's height: shots fly level through the tutorial's targets (0.4 to 1.6 up) and the
+        // smallest aliens' bodies (up to 0.6).
+        Make.Obj("RHolder", root).transform.localPosition = new Vector3(0, 0.5f, 0);
+        Make.Obj("LHolder", root).transform.localPosition = new Vector3(0, 0.5f, 0);
         return root;
     }
 
@@ -972,6 +974,8 @@ public static class Parts
         GameObject laser = Make.Obj("DroneLaser", bodyObj);
         laser.AddComponent<LineRenderer>();
         laser.AddComponent<DroneLaser>();
+        // Once in place over the robot, the drone turns its repair laser on.
+        Make.Clip(root.GetComponent<Animator>(), "triRepairBegin", 1f, Make.Ev(1f, "LaserControll", 1));
         return root;
     }
 

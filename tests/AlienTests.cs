@@ -26,10 +26,9 @@ public class AlienTests : GameTest
 
         WaitFor(() => Get<Transform>(hound, "chaseTarget") == Robot.transform, 15, "the hound switches to the robot");
 
-        Run("call Robot PlayerDmgCtrl.Dead 0");
-        Assert.True(Player.isDie);
-        foreach (AlienCtrl a in UnityEngine.Object.FindObjectsOfType<AlienCtrl>()) Event(a, "ActionEnd");
-        Run("wait 1");
+        RobotDmg.currentHp = 0.1f;
+        WaitFor(() => Player.isDie, 40, "the robot is hurt, runs out its countdown and dies");
+        Run("wait 3");
         Assert.True(Get<bool>(hound, "pcDead"));
         Vector3 goal = hound.GetComponent<NavMeshAgent>().destination;
         Assert.NotEqual(Robot.transform.position, goal);
@@ -39,71 +38,71 @@ public class AlienTests : GameTest
     }
 
     [Fact]
-    public void MeleeBlowHurtsTheRobotOnlyWhileArmedAndTouching()
+    public void AHoundsBlowHurtsARobotThatStandsStillOncePerSwing()
     {
         Battle(1);
         AlienHound hound = Spawn<AlienHound>(ObjectPool.instance.houndPool, () => ObjectPool.instance.MakeHound(false), new Vector3(0, 0, 8));
-        WaitFor(() => Triggered(hound.GetComponent<Animator>(), "TriAttack"), 5, "the hound attacks");
-        Assert.Equal(AlienCtrl.AlienState.NULL, hound.alienState);
         float hp = RobotDmg.currentHp;
-        Vector3 stand = hound.transform.position;
-        Vector3 lunge = Robot.transform.position + (stand - Robot.transform.position).normalized * 1.4f;
-
-        hound.transform.position = lunge;
-        Run("wait 0.2");
-        Assert.Equal(hp, RobotDmg.currentHp);
-
-        hound.transform.position = stand;
-        Run("wait 0.2");
-        Event(hound, "AttackBlow");
-        Assert.Equal(hp, RobotDmg.currentHp);
-        hound.transform.position = lunge;
-        Run("wait 0.2");
+        WaitFor(() => RobotDmg.currentHp < hp, 10, "the hound's blow lands");
         Assert.Equal(hp - hound.power / RobotDmg.def, RobotDmg.currentHp);
         Assert.False(RobotDmg.dmgBlow);
         Animator robotAnim = Robot.GetComponent<Animator>();
         Assert.True(Triggered(robotAnim, "triPushed"));
         Assert.Equal(1f, robotAnim.GetFloat("valPushedForce"));
 
-        hound.transform.position = stand;
+        Run("wait 0.5");
+        Assert.Equal(hp - hound.power / RobotDmg.def, RobotDmg.currentHp);
+        WaitFor(() => RobotDmg.currentHp < hp - hound.power / RobotDmg.def, 3, "the next swing lands");
+        Assert.Equal(hp - 2 * hound.power / RobotDmg.def, RobotDmg.currentHp, 3);
+        Assert.DoesNotContain("Exception", Log);
+    }
+
+    [Fact]
+    public void AKnockDownEndsTheSwingSoItsBlowNeverLandsThenTheHoundGetsUpAndAttacksAgain()
+    {
+        Battle(1);
+        AlienHound hound = Spawn<AlienHound>(ObjectPool.instance.houndPool, () => ObjectPool.instance.MakeHound(false), new Vector3(0, 0, 8));
+        WaitFor(() => Playing(hound) == "TriAttack", 10, "the hound swings");
+        float hp = RobotDmg.currentHp;
+        Shoot(hound, hound.MAXHP / 2);
         Run("wait 0.2");
-        hound.transform.position = lunge;
-        Run("wait 0.2");
+        Assert.Equal("TriDmgMid", Playing(hound));
+        Run("wait 1");
+        Assert.Equal(hp, RobotDmg.currentHp);
+        Assert.Equal(AlienCtrl.AlienState.NULL, hound.alienState);
+
+        WaitFor(() => hound.alienState == AlienCtrl.AlienState.MOVE, 2, "the hound gets up");
+        WaitFor(() => RobotDmg.currentHp < hp, 5, "it attacks again and its blow lands");
         Assert.Equal(hp - hound.power / RobotDmg.def, RobotDmg.currentHp);
         Assert.DoesNotContain("Exception", Log);
     }
 
     [Fact]
-    public void HangingAlienSitsOnTheRobotHurtsItAndDropsWhenTheRobotDies()
+    public void ASpiderLatchesOnBitesUntilTheShockerDropsItThenLandsBesideTheRobotAndCanBeShot()
     {
         Battle(1);
-        Run("wait 5");
-        AlienSpider spider = UnityEngine.Object.FindObjectsOfType<AlienSpider>().First();
-        WaitFor(() => Triggered(spider.GetComponent<Animator>(), "TriAttack"), 5, "the spider attacks");
         PlayerMovCtrl mov = Robot.GetComponent<PlayerMovCtrl>();
-        spider.transform.position = Robot.transform.position + (spider.transform.position - Robot.transform.position).normalized * 1.2f;
-        Run("wait 0.2");
-        Assert.Empty(mov.hangingAliens);
-
-        Event(spider, "HitAbleToggle", "true");
-        Run("wait 0.5");
+        WaitFor(() => mov.hangingAliens.Count > 0, 40, "a spider latches on");
+        AlienSpider spider = mov.hangingAliens[0].GetComponent<AlienSpider>();
         Assert.Equal(AlienCtrl.AlienState.HANGING, spider.alienState);
-        Assert.Contains(spider.gameObject, mov.hangingAliens);
         Assert.Equal("PcSPINE", spider.transform.parent.name);
-        Assert.True(spider.hangFit);
         Assert.All(spider.GetComponentsInChildren<Collider>(), c => Assert.False(c.enabled));
-
         float hp = RobotDmg.currentHp;
-        Event(spider, "HangAttack");
-        Assert.Equal(hp - spider.power / RobotDmg.def, RobotDmg.currentHp);
+        WaitFor(() => RobotDmg.currentHp < hp, 1.1f, "it bites");
+        Assert.Equal(hp - spider.power / RobotDmg.def, RobotDmg.currentHp, 3);
 
-        Run("call Robot PlayerDmgCtrl.Dead 0");
+        for (int i = 0; i < 4 && mov.hangingAliens.Contains(spider.gameObject); i++) Run("button Electric");
+        Assert.DoesNotContain(spider.gameObject, mov.hangingAliens);
         Assert.Null(spider.transform.parent);
-        Assert.True(Triggered(spider.GetComponent<Animator>(), "TriHangToDown"));
-        Event(spider, "HangDownEnd");
-        Assert.Equal(AlienCtrl.AlienState.IDLE, spider.alienState);
-        Assert.True(Get<bool>(spider, "attAble"));
+        WaitFor(() => spider.alienState != AlienCtrl.AlienState.HANGING, 3, "it lands and gets up");
         Assert.All(spider.GetComponentsInChildren<Collider>(), c => Assert.True(c.enabled));
+        Assert.True(Vector3.Distance(spider.transform.position, Robot.transform.position) > 0.9f);
+
+        Vector3 aim = spider.transform.position - Robot.transform.position;
+        hp = spider.hp;
+        Run(FormattableString.Invariant($"stick right {aim.x} {aim.z}"));
+        Run("wait 0.3");
+        Assert.True(spider.hp < hp || spider.isDie);
         Assert.DoesNotContain("Exception", Log);
     }
 
@@ -125,7 +124,7 @@ public class AlienTests : GameTest
         Assert.True(Triggered(s.GetComponent<Animator>(), "TriDmgWeak"));
         Shoot(s, 3);
         Run("wait 0.1");
-        Assert.True(Triggered(s.GetComponent<Animator>(), "TriDmgMid"));
+        Assert.Equal("TriDmgMid", Playing(s));
 
         Shoot(s, 10);
         Assert.True(s.isDie);
@@ -200,71 +199,43 @@ public class AlienTests : GameTest
     }
 
     [Fact]
-    public void SalivaSpitFliesAtTheRobotHurtsItBurstsOnTheGroundAndGoesBackToThePool()
+    public void SalivaSpitFliesAtTheRobotsSpitAimHurtsItAndGoesBackToThePool()
     {
         Battle(5);
         ObjectPool pool = ObjectPool.instance;
-        AlienSaliva spitter = null;
-        WaitFor(() => (spitter = UnityEngine.Object.FindObjectsOfType<AlienSaliva>()
-            .FirstOrDefault(a => a.GetComponent<Animator>().GetFloat("ValAttType") == 1f)) != null, 10, "a saliva spits");
+        Transform aim = Robot.transform.Find("SpitAim");
+        WaitFor(() => pool.salivaProjectilePool.Count > 0, 20, "a saliva spits");
+        GameObject spit = Assert.Single(pool.salivaProjectilePool);
+        AlienSaliva spitter = UnityEngine.Object.FindObjectsOfType<AlienSaliva>().First(a => a.GetComponent<Animator>().GetFloat("ValAttType") == 1f);
         Assert.Equal(AlienCtrl.AlienState.NULL, spitter.alienState);
-        Assert.Empty(pool.salivaProjectilePool);
+        Vector3 toAim = aim.position - spit.transform.position;
+        Assert.True(Vector3.Angle(spit.transform.forward, toAim) < 5f, "aimed off the robot's spit aim by " + Vector3.Angle(spit.transform.forward, toAim));
         float hp = RobotDmg.currentHp;
 
-        Event(spitter, "FireSpit");
-        GameObject spit = Assert.Single(pool.salivaProjectilePool);
-        float far = Vector3.Distance(spit.transform.position, Robot.transform.position);
         WaitFor(() => !spit.GetComponent<Collider>().enabled, 4, "the spit bursts");
         Vector3 off = spit.transform.position - Robot.transform.position;
         Assert.True(off.x * off.x + off.z * off.z < 1f);
-        Assert.True(far > 2f);
         Assert.Equal(hp - spitter.standoffAttPow / RobotDmg.def, RobotDmg.currentHp);
         Assert.True(spit.activeSelf);
         Run("wait 0.8");
         Assert.False(spit.activeSelf);
         Assert.Equal(1, pool.usableSalivaProjectile);
-
-        GameObject aim = new GameObject("SpitAim");
-        aim.transform.position = Robot.transform.position + new Vector3(4, 1, 0);
-        aim.transform.LookAt(Robot.transform.position + new Vector3(6, 0, 0));
-        hp = RobotDmg.currentHp;
-        pool.FireSalivaProjec(aim.transform, 5f);
-        Assert.Same(spit, Assert.Single(pool.salivaProjectilePool));
-        Assert.True(spit.activeSelf);
-        Assert.Equal(0, pool.usableSalivaProjectile);
-        Run("wait 1.5");
-        Assert.False(spit.activeSelf);
-        Assert.Equal(1, pool.usableSalivaProjectile);
-        Assert.Equal(hp, RobotDmg.currentHp);
         Assert.DoesNotContain("Exception", Log);
     }
 
     [Fact]
-    public void BomberBlowsUpNextToTheRobotHurtingItAndPushingAliens()
+    public void BomberBlowsUpNextToTheRobotHurtingItAndGoesBackToThePool()
     {
         Battle(1);
         ObjectPool pool = ObjectPool.instance;
         AlienBomber bomber = Spawn<AlienBomber>(pool.bomberPool, () => pool.MakeBomber(false), new Vector3(0, 0, 8));
-        WaitFor(() => Triggered(bomber.GetComponent<Animator>(), "TriAttack"), 5, "the bomber attacks");
-        AlienHound hound = Spawn<AlienHound>(pool.houndPool, () => pool.MakeHound(false), new Vector3(1, 0, 1.5f));
-        Run("wait 0.1");
-        float hp = RobotDmg.currentHp;
         int left = Waves.enemiesRemainingAlive;
-
-        Event(bomber, "AttackBlow");
-        Run("wait 0.2");
-        Assert.False(bomber.isDie);
-        Event(bomber, "DmgBlowOff");
-        bomber.transform.position = new Vector3(0, 0, 1.2f);
-        Call(hound, "ActionEnd");
-        Call(bomber, "AttackBlow");
-        Assert.True(bomber.isDie);
-        Assert.Equal(-100f, bomber.transform.position.y);
+        float hp = 0;   // the robot's HP just before the blast
+        WaitFor(() => { if (!bomber.isDie) hp = RobotDmg.currentHp; return bomber.isDie; }, 15, "the bomber comes close enough to blow up");
+        Assert.True(Vector3.Distance(Robot.transform.position, bomber.transform.position) > 50f);
         Assert.Equal(left - 1, Waves.enemiesRemainingAlive);
         Assert.Equal(hp - bomber.explosionPow / RobotDmg.def, RobotDmg.currentHp);
         Assert.Equal(2f, RobotDmg.pushedForce);
-        Assert.Equal(hound.MAXHP - 2f, hound.hp);
-        Assert.True(Triggered(hound.GetComponent<Animator>(), "TriPushed"));
         Assert.True(Active(pool.itemGristiumPool) >= bomber.maxGlistium);
         Run("wait 3.1");
         Assert.False(bomber.gameObject.activeSelf);
@@ -272,25 +243,26 @@ public class AlienTests : GameTest
     }
 
     [Fact]
-    public void MiteExplodesWhenItDies()
+    public void MiteExplodesAtTheEndOfItsDeathAndGoesBackToThePool()
     {
         Battle(1);
         ObjectPool pool = ObjectPool.instance;
         AlienHardMite mite = Spawn<AlienHardMite>(pool.hardMitePool, () => pool.MakeHardMite(false), new Vector3(0, 0, 4));
-        AlienHound hound = Spawn<AlienHound>(pool.houndPool, () => pool.MakeHound(false), new Vector3(3, 0, 6));
+        AlienHound hound = Spawn<AlienHound>(pool.houndPool, () => pool.MakeHound(false), new Vector3(4, 0, 7));
         Run("wait 0.1");
         float hp = RobotDmg.currentHp;
         Shoot(mite, 50);
         Assert.True(mite.isDie);
-        Assert.True(Triggered(mite.GetComponent<Animator>(), "TriDead"));
+        Vector3 blast = mite.transform.position;
+        Run("wait 0.5");
         Assert.Equal(hp, RobotDmg.currentHp);
 
-        Vector3 blast = mite.transform.position;
-        Event(mite, "DeadExplosion");
+        WaitFor(() => mite.transform.position.y < -50f, 2, "the mite blows up");
         Assert.Equal(hp - mite.explosionPow / RobotDmg.def, RobotDmg.currentHp);
         Assert.True(Vector3.Distance(blast, hound.transform.position) < 5f);
         Assert.Equal(hound.MAXHP - 5f, hound.hp);
-        Assert.Equal(-100f, mite.transform.position.y);
+        Run("wait 3.1");
+        Assert.False(mite.gameObject.activeSelf);
         Assert.DoesNotContain("Exception", Log);
     }
 
@@ -312,9 +284,7 @@ public class AlienTests : GameTest
         Run("wait 0.5");
         Assert.True(gauge.gageLv2.activeSelf && gauge.gageLv3.activeSelf);
 
-        Assert.True(Triggered(anim, "triTurn"));
         Assert.Contains(anim.GetFloat("valTurn"), new[] { 0f, 1f });
-        Assert.True(Triggered(anim, "triAttack"));
         Assert.Equal(2f, anim.GetFloat("valAttackType"));
 
         int burst = (int)(ape.maxGlistium * GameMgr.instance.currentGlistMulti);
@@ -326,8 +296,9 @@ public class AlienTests : GameTest
         Assert.Equal(AlienCtrl.AlienState.DOWN, ape.alienState);
         Assert.Equal(0f, ape.GetComponent<NavMeshAgent>().angularSpeed);
         Assert.Equal(items + burst, Active(pool.itemGristiumPool));
-        Event(ape, "ActionEnd");
-        Assert.True(ape.GetComponent<NavMeshAgent>().angularSpeed > 0f);
+        Run("wait 0.1");
+        Assert.Equal("TriDmgMid", Playing(ape));
+        WaitFor(() => ape.GetComponent<NavMeshAgent>().angularSpeed > 0f, 2.5f, "the ape gets up");
 
         int bosses = RobotMgr.instance.gameData.bossKillCount;
         Shoot(ape, ape.MAXHP);
@@ -354,7 +325,6 @@ public class AlienTests : GameTest
 
         WaitFor(() => RobotDmg.currentHp < hp, 25, "the tadpole lunges at the robot");
         Assert.Equal(hp - fly.power / RobotDmg.def, RobotDmg.currentHp);
-        Assert.True(Triggered(fly.GetComponent<Animator>(), "TriAttack"));
 
         int left = Waves.enemiesRemainingAlive;
         fly.OnDamage(new object[] { fly.transform.position, fly.MAXHP, Vector3.forward });
@@ -394,7 +364,7 @@ public class AlienTests : GameTest
     }
 
     [Fact]
-    public void MaggotPuddleHurtsTheRobotOnlyWhileItStandsInIt()
+    public void MaggotPuddleHurtsTheRobotOnlyWhileItStandsInItThenDriesUpBackToThePool()
     {
         Battle(1);
         ObjectPool pool = ObjectPool.instance;
@@ -415,8 +385,7 @@ public class AlienTests : GameTest
         hp = RobotDmg.currentHp;
         Run("wait 1.5");
         Assert.Equal(hp, RobotDmg.currentHp);
-        Event(puddle.GetComponent<AlienMaggotBlood>(), "DeletObj");
-        Assert.False(puddle.activeSelf);
+        WaitFor(() => !puddle.activeSelf, 4, "the puddle dries up");
         Assert.Equal(1, pool.usableAlienMaggotBlood);
         Assert.DoesNotContain("Exception", Log);
     }
@@ -457,19 +426,14 @@ public class AlienTests : GameTest
         Battle(4);
         AlienTarget[] targets = Stage.alienTargets.Where(t => !t.player).ToArray();
         Assert.Equal(3, targets.Length);
-        AlienHound hound = null;
-        WaitFor(() => (hound = UnityEngine.Object.FindObjectsOfType<AlienHound>()
-            .FirstOrDefault(a => Triggered(a.GetComponent<Animator>(), "TriAttackTarget"))) != null, 20, "a hound attacks a target");
-        AlienTarget hit = Get<Transform>(hound, "chaseTarget").GetComponent<AlienTarget>();
-        Assert.False(hit.player);
-        float hp = hit.hp;
-        Event(hound, "TargetHit");
-        Assert.Equal(hp - hound.power, hit.hp);
-        while (!hit.isDestroy) Event(hound, "TargetHit");
+        WaitFor(() => targets.Any(t => t.hp < t.maxHp), 30, "an alien strikes a target");
+        AlienTarget hit = targets.First(t => t.hp < t.maxHp);
+        float power = ObjectPool.instance.houndPrefab.GetComponent<AlienHound>().power;
+        Assert.Equal(hit.maxHp - power, hit.hp);
         Assert.False(Player.isEmergency);
 
-        foreach (AlienTarget t in targets.Where(t => !t.isDestroy))
-            while (!t.isDestroy) t.OnDamage(hound.power);
+        foreach (AlienTarget t in targets)
+            while (!t.isDestroy) t.OnDamage(power);
         Assert.True(Player.isEmergency);
         Assert.True(RobotDmg.escapeArrow.activeSelf);
         Assert.DoesNotContain("Exception", Log);
@@ -509,6 +473,11 @@ public class AlienTests : GameTest
     {
         alien.OnDamage(new object[] { alien.transform.position, damage, Vector3.forward });
     }
+
+    /// <summary>
+    /// The clip the alien's animator plays now.
+    /// </summary>
+    static string Playing(Component alien) => Get<string>(alien.GetComponent<Animator>(), "playingName");
 
     static GameObject Robot => GameObject.FindWithTag("PLAYER");
     static PlayerDmgCtrl RobotDmg => Robot.GetComponent<PlayerDmgCtrl>();

@@ -2,8 +2,10 @@
 // Parameters, triggers and layer weights are stored and read back. Nothing moves or is drawn, but an animator plays the
 // clips its scene builder gives it (AddClip), for their events and switches:
 // - a clip is named by what starts it: a trigger, a bool or float parameter, or "" for the default state;
-// - a trigger's clip plays once, from the animator update after SetTrigger, and ends whatever played (its later events
-//   don't fire); the trigger is used up;
+// - a trigger's clip plays once (or, if it isLooping, until the next trigger), from the animator update after SetTrigger,
+//   and ends whatever played (its later events don't fire); the trigger is used up. A trigger may lead to another clip
+//   by a float parameter, as the controller's transitions do: "TriAttack ValAttType=1" plays instead of "TriAttack"
+//   while ValAttType is 1;
 // - a bool's clip (or a float's) plays, looping, while its parameter is true (or not 0) and no trigger's clip plays;
 // - the default state's clip plays when the animator is enabled, and after a trigger's clip when no parameter holds;
 // - disabling the animator (or its object) ends the clip and clears its triggers, as the engine resets it.
@@ -130,7 +132,7 @@ namespace UnityEngine
         void Play(float dt)
         {
             string trigger = PendingTrigger();
-            if (trigger != null) Begin(trigger, true);
+            if (trigger != null) Begin(Variant(trigger), true);
             else if (playing == null || !playingTrigger) Settle();
             if (playing == null) return;
             AnimationClip clip = playing;
@@ -144,7 +146,7 @@ namespace UnityEngine
                     continue;
                 }
                 if (clipTime < clip.length - 1e-5f) return;
-                bool loop = !playingTrigger && (clip.isLooping || playingName != "");
+                bool loop = clip.isLooping || (!playingTrigger && playingName != "");
                 if (!loop || clip.length <= 0f) { playing = null; return; }
                 clipTime -= clip.length;
                 nextKey = 0;
@@ -158,6 +160,17 @@ namespace UnityEngine
             foreach (var t in triggerOrder.ToArray())
                 if (clips.ContainsKey(t)) { found = t; triggers.Remove(t); triggerOrder.Remove(t); }
             return found;
+        }
+
+        // The trigger's clip for the float parameters' present values.
+        string Variant(string trigger)
+        {
+            foreach (var k in clips.Keys)
+            {
+                string[] cond = k.StartsWith(trigger + " ") ? k.Substring(trigger.Length + 1).Split('=') : null;
+                if (cond != null && Math.Abs(GetFloat(cond[0]) - float.Parse(cond[1], System.Globalization.CultureInfo.InvariantCulture)) < 0.01f) return k;
+            }
+            return trigger;
         }
 
         // Without a trigger's clip: the first bool's or float's clip whose parameter holds, else the default state.
