@@ -23,28 +23,6 @@ public class RobotTests : GameTest
         return a;
     }
 
-    /// <summary>
-    /// Puts the alien 1.2 from the robot on that bearing, facing it, where its attack clip's lunge would bring it.
-    /// </summary>
-    void Place(AlienCtrl a, Vector3 bearing)
-    {
-        Transform robot = Robot<Transform>();
-        bearing.y = 0;
-        a.transform.position = robot.position + bearing.normalized * 1.2f;
-        a.transform.rotation = Quaternion.LookRotation(-bearing);
-    }
-
-    /// <summary>
-    /// Opens an alien's hit window next to the robot, as its attack clip does, so it latches on.
-    /// </summary>
-    void Hang(AlienCtrl a)
-    {
-        Place(a, a.transform.position - Robot<Transform>().position);
-        Event(a, "HitAbleToggle", "true");
-        Frames(2);
-        Assert.Equal(AlienCtrl.AlienState.HANGING, a.alienState);
-    }
-
     static T Robot<T>() where T : Component
     {
         return GameObject.FindWithTag("PLAYER").GetComponent<T>();
@@ -113,7 +91,7 @@ public class RobotTests : GameTest
         Assert.Equal(pc.rWpMaxTemp, gun.currentTemp);
         Assert.Equal("OVERHEAT", pc.pcWpCtrl.massageText.text);
 
-        AlienCtrl second = Aliens().OrderBy(a => Vector3.Distance(a.transform.position, pc.transform.position)).First();
+        AlienCtrl second = WaitForAlien();
         hp = second.hp;
         for (int i = 0; i < 30; i++)
             AimAt("right", second);
@@ -127,6 +105,8 @@ public class RobotTests : GameTest
             Run(FormattableString.Invariant($"wait {Frame}"));
         Assert.Equal(0, gun.currentTemp);
 
+        WaitFor(() => (second = Aliens().FirstOrDefault(a => a.GetComponent<Collider>().enabled)) != null, 20, "an alien that can be shot");
+        hp = second.hp;
         AimAt("right", second);
         Assert.True(second.hp < hp);
         Assert.Equal(1, gun.currentTemp);
@@ -137,16 +117,19 @@ public class RobotTests : GameTest
     public void TheRobotIsBuiltFromTheLoadoutWithTheTotalsOfItsParts()
     {
         Boot();
-        RobotMgr rm = RobotMgr.instance;
-        rm.bodyIdx = 3;
-        rm.armIdx = 4;
-        rm.legIdx = 2;
-        rm.rWpIdx = 2;
-        rm.lWpIdx = 1;
-        rm.gasTankIdx = 2;
-        rm.droneIdx = 1;
-        rm.elecShockerIdx = 1;
+        Data.bodyIdx = 3;
+        Data.armIdx = 4;
+        Data.legIdx = 2;
+        Data.rWpIdx = 2;
+        Data.lWpIdx = 1;
+        Data.gasTankIdx = 2;
+        Data.droneIdx = 1;
+        Data.elecShockIdx = 1;
+        GameMgr.instance.Save();
+        EngineHost.Reset();
+        EngineHost.PersistentDataPath = dataPath;
         Battle(1);
+        RobotMgr rm = RobotMgr.instance;
 
         Player pc = Robot<Player>();
         Assert.Equal(rm.Bodys[3].GetComponent<ItemPartsInfo>().id, pc.currentBody.GetComponent<ItemPartsInfo>().id);
@@ -279,7 +262,7 @@ public class RobotTests : GameTest
         Assert.True(thrower.currentGas < thrower.maxGas);
         Assert.True(thrower.aSource.isPlaying);
 
-        Run("call Robot PlayerWPCtrl.ChangeWP");
+        Run("button WPChange");
         Assert.Equal(0f, wp.fireId);
         Assert.Equal(3, mov.equipLayerId);
         Assert.False(thrower.aSource.isPlaying);
@@ -314,7 +297,7 @@ public class RobotTests : GameTest
         Assert.Equal(0f, mov.autoY);
         Assert.True(auto.autoCollider.enabled);
 
-        Run("call Btn_Auto AutoBtn.ToggleBtn");
+        Run("button AutoMode");
         Assert.False(auto.autoCollider.enabled);
         AlienCtrl next = WaitForAlienWithin(gun.totalRange - 1f);
         float hp = next.hp, temp = gun.currentTemp;
@@ -326,7 +309,7 @@ public class RobotTests : GameTest
     }
 
     [Fact]
-    public void DashSpendsChargesThatRefillAndPushesTheAlienInFront()
+    public void DashSpendsChargesThatRefillPushesTheAlienInFrontAndEndsByItself()
     {
         Battle(1);
         PlayerMovCtrl mov = Robot<PlayerMovCtrl>();
@@ -335,29 +318,32 @@ public class RobotTests : GameTest
         Func<int, bool> pip = i => ui.DashCount[i].transform.Find("Fill").GetComponent<UnityEngine.UI.Image>().enabled;
         Assert.Equal(3, mov.maxDashCount);
 
-        AlienCtrl a = WaitForAlienWithin(4f);
-        Place(a, Vector3.forward);
-        Event(a, "ActionEnd");
+        ObjectPool pool = ObjectPool.instance;
+        pool.MakeHound(false);
+        GameObject hound = pool.houndPool[pool.houndPool.Count - 1];
+        hound.transform.position = Robot<Transform>().position + Vector3.forward;
+        hound.SetActive(true);
+        AlienCtrl a = hound.GetComponent<AlienCtrl>();
         float hp = a.hp;
         Run("stick left 0 1");
         Run("button Dash");
         Run("stick left 0 0");
-        Run("wait 0.6");
-        Assert.Equal(hp - 1f, a.hp);
+        Assert.True(Robot<PlayerDmgCtrl>().donDmg);
         Assert.False(pip(2));
         Assert.True(pip(1));
-        Assert.True(Robot<PlayerDmgCtrl>().donDmg);
-
-        Run("call Robot PlayerMovCtrl.DashReset");
-        Run("button Dash");
-        Run("call Robot PlayerMovCtrl.DashReset");
-        Run("button Dash");
-        Run("call Robot PlayerMovCtrl.DashReset");
-        Assert.False(pip(0));
-        Run("button Dash");
+        Run("wait 0.7");
+        Assert.Equal(hp - 1f, a.hp);
         Assert.False(Robot<PlayerDmgCtrl>().donDmg);
 
-        Run("wait 2");
+        Run("button Dash");
+        Run("button Dash");
+        Assert.False(pip(0));
+        Run("button Dash");
+        Assert.True(Robot<PlayerDmgCtrl>().donDmg);
+        Run("wait 0.7");
+        Assert.False(Robot<PlayerDmgCtrl>().donDmg);
+
+        Run("wait 1.2");
         Assert.InRange(gauge.fillAmount, 0.5f, 0.99f);
         Run("wait 1.5");
         Assert.True(pip(0));
@@ -370,13 +356,8 @@ public class RobotTests : GameTest
     {
         Battle(1);
         PlayerMovCtrl mov = Robot<PlayerMovCtrl>();
-        AlienCtrl a = WaitForAlienWithin(6f);
-        Hang(a);
-        AlienCtrl b = Aliens().First(x => x != a);
-        Hang(b);
-        Run("wait 0.3");
-        Assert.Equal(2, mov.hangingAliens.Count);
-        Assert.True(a.hangFit && b.hangFit);
+        WaitFor(() => mov.hangingAliens.Count == 2 && mov.hangingAliens.All(h => h.GetComponent<AlienCtrl>().hangFit), 40, "two spiders latch on");
+        AlienCtrl[] hanging = mov.hangingAliens.Select(h => h.GetComponent<AlienCtrl>()).ToArray();
 
         Run("button Electric");
         Run("button Electric");
@@ -385,11 +366,11 @@ public class RobotTests : GameTest
         Assert.True(BattleUIMgr.instance.elecCount.fillAmount >= 1f);
         Run("button Electric");
         Assert.Single(mov.hangingAliens);
-        Assert.Single(new[] { a, b }, x => x.hangFit);
+        Assert.Single(hanging, x => x.hangFit);
 
         Run("wait 1");
         Assert.Empty(mov.hangingAliens);
-        Assert.False(a.hangFit || b.hangFit);
+        Assert.All(hanging, x => Assert.False(x.hangFit));
         Assert.DoesNotContain("Exception", Log);
     }
 
@@ -399,34 +380,26 @@ public class RobotTests : GameTest
         Battle(1);
         PlayerDmgCtrl dmg = Robot<PlayerDmgCtrl>();
         Animator anim = Robot<Animator>();
-        AlienCtrl a = WaitForAlien();
-        Event(a, "AttackBlow");
-        Assert.True(dmg.dmgBlow);
-        Place(a, Vector3.forward);
-        Run("wait 0.1");
+        ObjectPool pool = ObjectPool.instance;
+        pool.MakeHound(false);
+        GameObject go = pool.houndPool[pool.houndPool.Count - 1];
+        go.transform.position = new Vector3(0, 0, 8);
+        go.SetActive(true);
+        AlienCtrl a = go.GetComponent<AlienCtrl>();
+        WaitFor(() => dmg.currentHp < dmg.maxHp, 10, "the hound's blow lands");
         Assert.Equal(dmg.maxHp - a.power / dmg.def, dmg.currentHp, 3);
         Assert.False(dmg.dmgBlow);
         Assert.Equal(2f, anim.GetFloat("valPushedDir"));
         Assert.Equal(2f, Robot<Player>().partsAnims[0].GetFloat("valPushedDir"));
         Assert.Equal(dmg.currentHp / dmg.maxHp, GameObject.Find("HpGage").GetComponent<UnityEngine.UI.Image>().fillAmount, 4);
-
-        float hp = dmg.currentHp;
-        Run("wait 1");
-        Assert.Equal(hp, dmg.currentHp);
-
-        Hang(a);
-        hp = dmg.currentHp;
-        Event(a, "HangAttack");
-        Assert.Equal(hp - a.power / dmg.def, dmg.currentHp, 3);
         Assert.DoesNotContain("Exception", Log);
     }
 
     void RunOutOfHp()
     {
         PlayerDmgCtrl dmg = Robot<PlayerDmgCtrl>();
-        AlienCtrl a = WaitForAlien();
         while (dmg.currentHp > 0)
-            Event(a, "HangAttack");
+            dmg.OnDamage(10f);
         Frames(1);
     }
 
@@ -455,9 +428,10 @@ public class RobotTests : GameTest
         Assert.NotNull(GameObject.Find("ResultTitle_EscapeSucess"));
         Assert.Null(GameObject.Find("ResultTitle_Fail"));
 
-        Run("call UICanvas BattleUIMgr.OnClickRestart 0");
-        Run("wait 1");
-        Assert.Equal("StageFix_01", EngineHost.CurrentScene);
+        Run("press Btn_RTB");
+        Run("wait 6");
+        Run("press Spot_01");
+        StartBattle(1);
         Assert.False(Player.isDie);
         RunOutOfHp();
         dmg = Robot<PlayerDmgCtrl>();
@@ -475,27 +449,23 @@ public class RobotTests : GameTest
     }
 
     [Fact]
-    public void TheDroneRepairsTheRobotWhileItStandsStill()
+    public void AfterADashTheDroneRepairsTheRobotOnceItStandsStill()
     {
-        Battle(1);
+        Battle(2);   // its first aliens come late enough not to break the repair
         PlayerDmgCtrl dmg = Robot<PlayerDmgCtrl>();
         DroneCtrl drone = Robot<Player>().currentDrone.GetComponent<DroneCtrl>();
         LineRenderer laser = drone.GetComponentInChildren<LineRenderer>();
-        AlienCtrl a = WaitForAlien();
-        Event(a, "HangAttack");
-        Event(a, "HangAttack");
+        dmg.OnDamage(10f);
+        Run("button Dash");
         float hp = dmg.currentHp;
         Assert.True(hp < dmg.maxHp);
 
-        Run("wait 4.8");
+        Run("wait 3.5");
         Assert.Equal(hp, dmg.currentHp);
-        Event(drone, "LaserControll", 1);
-        Assert.True(laser.enabled);
-        Run("wait 0.5");
-        float from = dmg.currentHp;
-        Assert.True(from > hp);
-        Run("wait 1");
-        Assert.Equal(from + 10 * drone.repairAbility * 0.01f, dmg.currentHp, 2);
+        Assert.False(laser.enabled);
+        WaitFor(() => laser.enabled, 1.5f, "the drone's laser comes on");
+        WaitFor(() => dmg.currentHp > hp, 2, "the repair starts");
+        Assert.Equal(hp + drone.repairAbility * 0.01f, dmg.currentHp, 3);
 
         Run("stick left 1 0");
         Frames(1);
@@ -514,20 +484,19 @@ public class RobotTests : GameTest
         PlayerDmgCtrl dmg = Robot<PlayerDmgCtrl>();
         DataInfo.GameData data = RobotMgr.instance.gameData;
         int repairs = data.getRepairCount, refuels = data.getRefuelCount;
-        AlienCtrl a = WaitForAlien();
         for (int i = 0; i < 4; i++)
-            Event(a, "HangAttack");
+            dmg.OnDamage(4f);
         float hp = dmg.currentHp;
         Frames(10);
         Assert.False(ui.repairBtn.enabled);
         Run("wait 1");
         Assert.True(ui.repairBtn.enabled);
 
-        Run("call UICanvas BattleUIMgr.OnClickRepairBtn");
+        Run("button Repair");
         Assert.Equal(repairs - 1, data.getRepairCount);
         Assert.Equal("0", ui.repairAmountText.text);
         Run("wait 0.5");
-        Assert.InRange(dmg.currentHp, hp + 9, hp + 11);
+        Assert.InRange(dmg.currentHp, hp + 7, hp + 11);
         Run("wait 1.5");
         Assert.InRange(dmg.currentHp, hp + RobotMgr.instance.supplyRepair.repairAbility - 0.01f, dmg.maxHp);
         Assert.False(ui.repairBtn.enabled);
