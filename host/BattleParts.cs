@@ -260,12 +260,12 @@ public static class BattleParts
             a.projectileTr = Child(go2, "ProjectilePos", new Vector3(0, 0.8f, 0.8f)).transform;
         });
         pool.spiderGreenPrefab = Alien<AlienSpiderGreen>("Alien_SpiderGreen", 15, 5, 3, dieEff, corpse);
-        pool.spiderQueenPrefab = Alien<AlienSpiderQueen>("Alien_SpiderQueen", 300, 15, 20, dieEff, corpse, (a, go2) => Boss(a, go2));
+        pool.spiderQueenPrefab = Alien<AlienSpiderQueen>("Alien_SpiderQueen", 300, 15, 20, dieEff, corpse, (a, go2) => Boss(a, go2), 4f);
         pool.spiderQueenVariPrefab = Alien<AlienSpiderQueen>("Alien_SpiderQueenVari", 100, 10, 8, dieEff, corpse, (a, go2) =>
         {
             Boss(a, go2);
             a.variation = true;
-        });
+        }, 4f);
         pool.spiderTurtlePrefab = Alien<AlienSpiderTurtle>("Alien_SpiderTurtle", 40, 8, 5, dieEff, corpse);
         pool.spiderTurtleChildOnePrefab = Alien<AlienSpider>("Alien_TurtleChildOne", 8, 3, 1, dieEff, corpse);
         pool.spiderTurtleChildTwoPrefab = Alien<AlienSpider>("Alien_TurtleChildTwo", 8, 3, 1, dieEff, corpse);
@@ -303,12 +303,12 @@ public static class BattleParts
         {
             a.bumpCollider = AttackBox(go2, "BumpCollider", 1.2f);
             a.downCount = 5;
-            a.attCheckDist = 5;
+            a.attCheckDist = 0;
             a.attackSfxs = new AudioClip[3];
             a.stepSfxs = new AudioClip[2];
             a.swingSfxs = new AudioClip[2];
             a.damageSfxs = new AudioClip[1];
-        });
+        }, 4f);
         pool.alienRobotPrefab = Alien<AlienRobot>("Alien_Robot", 40, 8, 5, dieEff, corpse);
         pool.bomberPrefab = Alien<AlienBomber>("Alien_Bomber", 15, 5, 3, dieEff, corpse, (a, go2) =>
         {
@@ -319,14 +319,19 @@ public static class BattleParts
         pool.rhinoPrefab = Alien<AlienRhino>("Alien_Rhino", 60, 12, 8, dieEff, corpse, (a, go2) =>
         {
             a.chargeCollider = AttackBox(go2, "ChargeCollider", 1.2f);
+            a.attCheckDist = 0;   // it attacks by charging only
         });
         return pool;
     }
 
+    /// <summary>
+    /// The spider queens, like the ape, attack by their own rule (within 8 units, in MoveSystem): the common attack check,
+    /// which plays them no clip, stays off (attack distance 0), and their attack box reaches those 8 units.
+    /// </summary>
     static void Boss(AlienSpiderQueen a, GameObject go)
     {
         a.downCount = 5;
-            a.attCheckDist = 5;
+            a.attCheckDist = 0;
         a.swigSfxs = new AudioClip[3];
         a.damageSfxs = new AudioClip[1];
     }
@@ -373,6 +378,7 @@ public static class BattleParts
         Child(pelvis, "Bip_Tail", new Vector3(0, 0, -0.5f)).AddComponent<JiggleBoneMax>();
         GameObject skin = Child(go, "Body", Vector3.zero);
         skin.AddComponent<SkinnedMeshRenderer>().material = new Material();
+        Reach(go, attCheckDist);
 
         Ragdoll rd = go.AddComponent<Ragdoll>();
         rd.hitPoints = new[] { pelvisRb };
@@ -391,7 +397,6 @@ public static class BattleParts
         alien.deathSfxs = new AudioClip[0];
         alien.jigglebones = new JiggleBoneMax[0];
         if (extra != null) extra(alien, go);
-        Reach(go, alien.attCheckDist);
         Clips(alien);
         Moves(alien);
         return go;
