@@ -38,7 +38,7 @@ public class AlienTests : GameTest
     }
 
     [Fact]
-    public void AHoundsBlowHurtsARobotThatStandsStillOncePerSwing()
+    public void AHoundsBlowHurtsARobotThatStandsStillThroughDefenceOncePerSwingAndKnocksItBack()
     {
         Battle(1);
         AlienHound hound = Spawn<AlienHound>(ObjectPool.instance.houndPool, () => ObjectPool.instance.MakeHound(false), new Vector3(0, 0, 8));
@@ -49,6 +49,9 @@ public class AlienTests : GameTest
         Animator robotAnim = Robot.GetComponent<Animator>();
         Assert.True(Triggered(robotAnim, "triPushed"));
         Assert.Equal(1f, robotAnim.GetFloat("valPushedForce"));
+        Assert.Equal(2f, robotAnim.GetFloat("valPushedDir"));
+        Assert.Equal(2f, Robot.GetComponent<Player>().partsAnims[0].GetFloat("valPushedDir"));
+        Assert.Equal(RobotDmg.currentHp / RobotDmg.maxHp, GameObject.Find("HpGage").GetComponent<UnityEngine.UI.Image>().fillAmount, 4);
 
         Run("wait 0.5");
         Assert.Equal(hp - hound.power / RobotDmg.def, RobotDmg.currentHp);

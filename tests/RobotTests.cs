@@ -374,27 +374,6 @@ public class RobotTests : GameTest
         Assert.DoesNotContain("Exception", Log);
     }
 
-    [Fact]
-    public void ABlowHitsOnceThroughDefenceAndKnocksTheRobotBack()
-    {
-        Battle(1);
-        PlayerDmgCtrl dmg = Robot<PlayerDmgCtrl>();
-        Animator anim = Robot<Animator>();
-        ObjectPool pool = ObjectPool.instance;
-        pool.MakeHound(false);
-        GameObject go = pool.houndPool[pool.houndPool.Count - 1];
-        go.transform.position = new Vector3(0, 0, 8);
-        go.SetActive(true);
-        AlienCtrl a = go.GetComponent<AlienCtrl>();
-        WaitFor(() => dmg.currentHp < dmg.maxHp, 10, "the hound's blow lands");
-        Assert.Equal(dmg.maxHp - a.power / dmg.def, dmg.currentHp, 3);
-        Assert.False(dmg.dmgBlow);
-        Assert.Equal(2f, anim.GetFloat("valPushedDir"));
-        Assert.Equal(2f, Robot<Player>().partsAnims[0].GetFloat("valPushedDir"));
-        Assert.Equal(dmg.currentHp / dmg.maxHp, GameObject.Find("HpGage").GetComponent<UnityEngine.UI.Image>().fillAmount, 4);
-        Assert.DoesNotContain("Exception", Log);
-    }
-
     void RunOutOfHp()
     {
         PlayerDmgCtrl dmg = Robot<PlayerDmgCtrl>();
