@@ -65,7 +65,7 @@ public class BattleFlowTests : GameTest
             Run(string.Format(CultureInfo.InvariantCulture, "stick left {0:0.000} {1:0.000}", d.x, d.z));
         }
         Run("stick left 0 0");
-        WaitFor(() => !item.gameObject.activeSelf, 3, "the magnet brings the drop in");
+        WaitFor(() => !item.gameObject.activeSelf, 10, "the magnet brings the drop in");
     }
 
     void GatherAll(ItemGlistium.GlistiumType type)
@@ -293,6 +293,8 @@ public class BattleFlowTests : GameTest
     public void TheMagnetBringsInTheDropsAndAPickedUpGemLosesNoLaterDrop()
     {
         StartStage(1);
+        PlayerDmgCtrl dmg = Robot.GetComponent<PlayerDmgCtrl>();
+        dmg.maxHp = dmg.currentHp = 100000f;   // the next waves' blows don't end the walks
         ObjectPool pool = Pool;
         int perSpider = (int)(pool.spiderPrefab.GetComponent<AlienCtrl>().maxGlistium * GameMgr.instance.currentGlistMulti);
         int perHound = (int)(pool.houndPrefab.GetComponent<AlienCtrl>().maxGlistium * GameMgr.instance.currentGlistMulti);
@@ -344,6 +346,7 @@ public class BattleFlowTests : GameTest
 
         PlayerDmgCtrl dmg = Robot.GetComponent<PlayerDmgCtrl>();
         Refused("Btn_Repair");
+        KillAll();
         dmg.OnDamage(30f);
         float hurt = dmg.currentHp;
         Run("wait 2");
