@@ -191,13 +191,15 @@ public static class BattleParts
 
     /// <summary>
     /// An escape gate: EscapeSystem with its Animator, trigger and camera; the point "EscapePoint" tagged ESCAPE.
+    /// The gate stands closed: its trigger is off until the open clip (triGateOpen) turns it on.
     /// </summary>
     public static EscapeSystem EscapeGate(string name, Vector3 pos)
     {
         GameObject gate = Root(name, pos);
         gate.AddComponent<Animator>();
         gate.AddComponent<AudioSource>();
-        Box(gate, new Vector3(0, 1, 0), new Vector3(3, 2, 1), true);
+        Box(gate, new Vector3(0, 1, 0), new Vector3(3, 2, 1), true).enabled = false;
+        Make.Clip(gate.GetComponent<Animator>(), "triGateOpen", 1f).AddSwitch(1f, "", typeof(BoxCollider), true);
         EscapeSystem es = gate.AddComponent<EscapeSystem>();
         es.gateAnim = gate.GetComponent<Animator>();
         Camera cam = Add<Camera>(gate, "GateCamera", new Vector3(0, 3, -5));
@@ -609,6 +611,8 @@ public static class BattleParts
         GameObject go = Prefab("Shell", "SHELL", ShellLayer);
         Body(go, false);
         Box(go, Vector3.zero, new Vector3(0.05f, 0.05f, 0.1f), false);
+        // The trigger that meets the GROUND floor, where ShellCtrl puts the shell to sleep.
+        Box(go, Vector3.zero, new Vector3(0.1f, 0.1f, 0.15f), true);
         go.AddComponent<AudioSource>();
         go.AddComponent<MeshRenderer>().material = new Material();
         ShellCtrl sc = go.AddComponent<ShellCtrl>();
@@ -1147,14 +1151,17 @@ public static class BattleParts
     }
 
     /// <summary>
-    /// An elevator whose animation events ElevatorSoundCtrl forwards to the sound manager.
+    /// An elevator whose animation events ElevatorSoundCtrl forwards to the sound manager. Its own clip loops from the
+    /// start: the doors and the fence close, the platform runs, then stops.
     /// </summary>
     public static GameObject Elevator(Vector3 pos)
     {
         GameObject go = Root("Elevator", pos, "MoveProp");
-        go.AddComponent<Animator>();
+        Animator anim = go.AddComponent<Animator>();
         Box(go, new Vector3(0, 0.1f, 0), new Vector3(4f, 0.2f, 4f), true);
         go.AddComponent<ElevatorSoundCtrl>();
+        Make.Clip(anim, "", 10f, Make.Ev(1f, "DoorSound"), Make.Ev(2f, "ElevatorFenceSound"), Make.Ev(3f, "LoopSound"),
+            Make.Ev(8f, "EndSound")).isLooping = true;
         return go;
     }
 

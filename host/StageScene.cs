@@ -35,7 +35,7 @@ public static class StageScene
         {
             case 2:
                 BattleParts.Conveyor(new Vector3(-22, 0, 0));
-                BattleParts.FallZone(new Vector3(0, -4, -45), new Vector3(60, 2, 10));
+                BattleParts.FallZone(new Vector3(0, 0, -45), new Vector3(60, 2, 10));
                 break;
             case 3:
                 BattleParts.Destructible(new Vector3(5, 0, 5));
@@ -80,11 +80,12 @@ public static class StageScene
         ts.player = true;
         ts.triColl = box;
 
-        // The fence whose animation event TutoFenceSound forwards.
+        // The fence before the exit: its open clip's event TutoFenceSound forwards to the sound manager.
         GameObject fence = Make.Obj("TutoFence");
         fence.transform.position = new Vector3(0, 0, 14);
-        fence.AddComponent<Animator>();
+        Animator fenceAnim = fence.AddComponent<Animator>();
         fence.AddComponent<TutoFenceSound>();
+        Make.Clip(fenceAnim, "triOpen", 1f, Make.Ev(0.2f, "SoundOn"));
 
         GameObject go = Make.Obj("StageDirection");
         StageDirectionCtrl sd = go.AddComponent<StageDirectionCtrl>();
@@ -112,9 +113,11 @@ public static class StageScene
         wave.trigStart = true;
         wave.makeWave = true;
 
+        // The end opens the fence to the exit.
         StageDirectionCtrl.Direction end = Dir("end");
         end.endGame = true;
         end.endDelay = 2f;
+        end.animCtrls = new[] { new StageDirectionCtrl.AnimCtrl { anim = fenceAnim, trigger = "triOpen" } };
 
         // Only the trigger direction has a trigger. Direction.useTrigger is optional (StartDirection tests it against
         // null), but the loader would fill an unset one with a placeholder Collider, and every direction would then

@@ -3,10 +3,12 @@ using UnityEngine.UI;
 
 /// <summary>
 /// A turret the aliens attack. AlienTarget keeps its hp and fills hpGage; the gauge shows only
-/// while the turret is hurt, and a broken turret hides it and lets the stage recount its targets.
+/// while the turret is hurt, and a broken turret hides it and lets the stage recount its targets,
+/// once: later hits on it do nothing.
 /// </summary>
 public class ItemTurret : MonoBehaviour {
 	public Image hpGage;
+	bool broken;
 
 	void Start()
 	{
@@ -20,6 +22,8 @@ public class ItemTurret : MonoBehaviour {
 
 	public void Destroy()
 	{
+		if (broken) return;
+		broken = true;
 		hpGage.gameObject.SetActive(false);
 		FindObjectOfType<StageMgr>().AlienTargetCheck();
 	}

@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using DataInfo;
 using UnityEngine;
@@ -25,13 +26,35 @@ public class StageTests : GameTest
         return RobotMgr.instance.gameData.spotDatas.First(d => d.id == 0);
     }
 
+    /// <summary>
+    /// The arena menu's start, from wave 1 (checkpoint 0) or a checkpoint. The arena menu has no button for these yet,
+    /// so its handlers are run as its buttons would.
+    /// </summary>
+    void EnterArena(int checkpoint)
+    {
+        ArenaMgr.instance.OnClickStartBtn();
+        ArenaMgr.instance.OnClick(checkpoint);
+        Run("wait 1");
+        Assert.Equal("StageFix_ArenaC", EngineHost.CurrentScene);
+    }
+
+    /// <summary>
+    /// The robot's end in the arena, as the aliens' blows would bring it: the run ends on its result.
+    /// </summary>
+    void EndArenaRun()
+    {
+        GameObject.Find("Robot").GetComponent<PlayerDmgCtrl>().OnDamage(100000);
+        WaitFor(() => BattleUIMgr.instance.state == BattleUIMgr.STATE.RESULT, 12);
+        Assert.NotNull(GameObject.Find("ResultTitle_ArenaEnd"));
+    }
+
+    /// <summary>
+    /// RETURN on the result: "Start", whose splash loads "Main".
+    /// </summary>
     void BackToMain()
     {
-        Run("call UICanvas BattleUIMgr.OnClickQuit");
-        Run("wait 0.2");
-        Run("call Splash splashCtrl.SceneLoad");
-        Run("wait 0.5");
-        Assert.Equal("Main", EngineHost.CurrentScene);
+        Run("press Btn_RTB");
+        WaitFor(() => EngineHost.CurrentScene == "Main", 5);
     }
 
     /// <summary>
@@ -59,15 +82,13 @@ public class StageTests : GameTest
         return hazard.GetComponentInChildren<Collider>().enabled;
     }
 
-    // ---------------------------------------------------------------- B19 arena
+    // ---------------------------------------------------------------- the arena
 
     [Fact]
     public void ArenaWavesTurnTheFloorRaiseTheCylinderAndLightTheHazards()
     {
         Boot();
-        Run("call TitleUIManager ArenaMgr.OnClick 0");
-        Run("wait 1");
-        Assert.Equal("StageFix_ArenaC", EngineHost.CurrentScene);
+        EnterArena(0);
         Assert.Contains("Text_CurrentWave: 1\n", Run("show"));
         WaveMaker wm = Find<WaveMaker>();
         ArenaStageCtrl arena = Find<ArenaStageCtrl>();
@@ -105,17 +126,13 @@ public class StageTests : GameTest
     {
         Boot();
         RobotMgr.instance.gameData.arenaDatas.bestWave = 20;
-        Run("call TitleUIManager ArenaMgr.OnClickStartBtn");
-        Run("call TitleUIManager ArenaMgr.OnClick 1");
-        Run("wait 1");
-        Assert.Equal("StageFix_ArenaC", EngineHost.CurrentScene);
+        EnterArena(1);
         Assert.Contains("Text_CurrentWave: 16\n", Run("show"));
         Assert.Equal(20, Find<WaveMaker>().enemiesRemainingAlive);
 
+        EndArenaRun();
         BackToMain();
-        Run("call TitleUIManager ArenaMgr.OnClick 0");
-        Run("wait 1");
-        Assert.Equal("StageFix_ArenaC", EngineHost.CurrentScene);
+        EnterArena(0);
         Assert.Contains("Text_CurrentWave: 1\n", Run("show"));
         Assert.Equal(4, Find<WaveMaker>().enemiesRemainingAlive);
     }
@@ -124,8 +141,7 @@ public class StageTests : GameTest
     public void ArenaMilestonePaysInFullOnANewBestThenSeventyPercent()
     {
         Boot();
-        Run("call TitleUIManager ArenaMgr.OnClick 0");
-        Run("wait 1");
+        EnterArena(0);
         WaveMaker wm = Find<WaveMaker>();
         wm.currentWaveNumber = 5;
         ClearWave(wm);
@@ -135,24 +151,20 @@ public class StageTests : GameTest
         Assert.Contains("Text_RewardVal_Arena: 500\n", screen);
 
         // The run ends with the robot; the best wave is in the save file.
-        Run("call Robot PlayerDmgCtrl.OnDamage 100000");
-        Run("wait 11");
-        Assert.Equal(BattleUIMgr.STATE.RESULT, BattleUIMgr.instance.state);
-        Assert.NotNull(GameObject.Find("ResultTitle_ArenaEnd"));
+        EndArenaRun();
         RobotMgr.instance.gameData.arenaDatas.bestWave = 0;
         GameMgr.instance.Load();
         Assert.Equal(5, RobotMgr.instance.gameData.arenaDatas.bestWave);
 
         BackToMain();
-        Run("call TitleUIManager ArenaMgr.OnClick 0");
-        Run("wait 1");
+        EnterArena(0);
         wm = Find<WaveMaker>();
         wm.currentWaveNumber = 5;
         ClearWave(wm);
         Assert.Equal(350, Find<StageMgr>().prizeCoin);
     }
 
-    // ---------------------------------------------------------------- B20 scripted stages and the tutorial
+    // ---------------------------------------------------------------- the tutorial
 
     [Fact]
     public void TutorialRunsItsDirectionsInTurnToTheEnd()
@@ -196,7 +208,13 @@ public class StageTests : GameTest
             KillAliens();
         }
         Assert.Equal("well done", sd.currentDirection.memo);
-        WaitFor(() => BattleUIMgr.instance.state == BattleUIMgr.STATE.RESULT, 8);
+
+        // The end opens the fence, whose clip plays its sound, then the mission is complete.
+        MainSoundManager sound = MainSoundManager.instance;
+        sound.tutoFenceSfx = new AudioClip();
+        WaitFor(() => sound.aSource.lastOneShot == sound.tutoFenceSfx, 8, "the fence's sound");
+        Assert.Equal("end", sd.currentDirection.memo);
+        WaitFor(() => BattleUIMgr.instance.state == BattleUIMgr.STATE.RESULT, 3);
         Assert.Contains("Text_Line2: Well done. Head to the exit.\n", Run("show"));
         Assert.Contains("ResultTitle_Complet_Text: MISSION COMPLETE", Run("show"));
         Assert.True(Tutorial().challengeOne);
@@ -204,20 +222,19 @@ public class StageTests : GameTest
     }
 
     [Fact]
-    public void TutorialKeepsTenHpAndItsSkipLeavesItCleared()
+    public void TutorialKeepsTheRobotAtTenHp()
     {
         Battle(0);
         PlayerDmgCtrl dmg = GameObject.Find("Robot").GetComponent<PlayerDmgCtrl>();
-        Run("call Robot PlayerDmgCtrl.OnDamage 1000");
+        // Blows as heavy as an alien's would need to be to end the robot.
+        dmg.OnDamage(1000);
         Assert.Equal(10f, dmg.currentHp);
-        Run("call Robot PlayerDmgCtrl.OnDamage 1000");
+        dmg.OnDamage(1000);
         Assert.Equal(10f, dmg.currentHp);
         Assert.False(Player.isEmergency);
-        Run("call TutoFence TutoFenceSound.SoundOn");
-        Assert.DoesNotContain("Exception", Log);
     }
 
-    // ---------------------------------------------------------------- B21 stage props
+    // ---------------------------------------------------------------- stage props
 
     [Fact]
     public void ConveyorCarriesItsRiderThenWrapsRoundWithoutIt()
@@ -257,58 +274,99 @@ public class StageTests : GameTest
     }
 
     [Fact]
-    public void FallZoneEndsAPushedAlienAndItsWaveThenThePlayer()
+    public void FallZoneEndsTheAliensThatWalkIntoItAndThenTheRobot()
     {
         Battle(2);
         WaveMaker wm = Find<WaveMaker>();
-        Vector3 zone = GameObject.Find("FallCollider").transform.position;
-        AlienCtrl alien = null;
-        WaitFor(() => (alien = UnityEngine.Object.FindObjectsOfType<AlienCtrl>().FirstOrDefault(a => !a.isDie)) != null, 5);
-        Run("wait 0.5");
+        GameObject robot = GameObject.Find("Robot");
+        // The robot waits beyond the pit, so the aliens' way to it runs through.
+        robot.transform.position = new Vector3(0, 0, -53);
         int alive = wm.enemiesRemainingAlive;
-        alien.Pushed(1);
-        alien.transform.position = zone;
-        Run("wait 0.1");
-        Assert.True(alien.isDie);
-        Assert.Equal(alive - 1, wm.enemiesRemainingAlive);
-        ClearWave(wm);
-        Assert.Equal(2, wm.currentWaveNumber);
+        WaitFor(() => wm.enemiesRemainingAlive < alive, 15, "an alien's fall");
+        AlienCtrl fallen = UnityEngine.Object.FindObjectsOfType<AlienCtrl>().Single(a => a.isDie);
+        Assert.InRange(fallen.transform.position.z, -51f, -39f);
 
-        GameObject.Find("Robot").transform.position = zone + new Vector3(5, 0, 0);
-        Run("wait 1");
-        Assert.True(Player.isDie);
-        Assert.Equal(BattleUIMgr.STATE.RESULT, BattleUIMgr.instance.state);
-        Assert.NotNull(GameObject.Find("ResultTitle_Fail"));
+        Run("stick left 0 1");
+        WaitFor(() => BattleUIMgr.instance.state == BattleUIMgr.STATE.RESULT, 3);
+        Assert.True(robot.transform.position.z < -40);
+        Assert.Contains("ResultTitle_Fail_Text: MISSION FAILED", Run("show"));
         Assert.DoesNotContain("Exception", Log);
     }
 
     [Fact]
-    public void DestructibleBreaksOnItsThirdHitAndTheElevatorPlaysItsSounds()
+    public void TheElevatorPlaysItsSoundsAndTheDestructibleBreaksUnderFire()
     {
         Battle(3);
-        Vector3 at = GameObject.Find("Destructible_Box").transform.position;
-        Run("call Destructible_Box DestructionCtrl.OnDamage");
-        Run("call Destructible_Box DestructionCtrl.OnDamage");
-        Assert.NotNull(GameObject.Find("Destructible_Box"));
-        Assert.Null(GameObject.Find("Debris_Box(Clone)"));
-        Run("call Destructible_Box DestructionCtrl.OnDamage");
-        Assert.Null(GameObject.Find("Destructible_Box"));
-        Assert.Equal(at, GameObject.Find("Debris_Box(Clone)").transform.position);
-
         MainSoundManager sound = MainSoundManager.instance;
-        Run("call Elevator ElevatorSoundCtrl.LoopSound");
-        Assert.Same(sound.elevatorLoopSfx, sound.aSource.clip);
-        Assert.True(sound.aSource.loop);
-        Assert.True(sound.aSource.isPlaying);
-        Run("call Elevator ElevatorSoundCtrl.EndSound");
-        Assert.False(sound.aSource.loop);
-        Assert.False(sound.aSource.isPlaying);
-        Run("call Elevator ElevatorSoundCtrl.DoorSound");
-        Run("call Elevator ElevatorSoundCtrl.ElevatorFenceSound");
+        AudioSource source = sound.aSource;
+        sound.doorSfx = new AudioClip();
+        sound.elevatorFenceSfx = new AudioClip();
+        sound.elevatorLoopSfx = new AudioClip();
+        sound.elevatorEndSfx = new AudioClip();
+        WaitFor(() => source.lastOneShot == sound.doorSfx, 10, "the doors' sound");
+        WaitFor(() => source.lastOneShot == sound.elevatorFenceSfx, 2, "the fence's sound");
+        WaitFor(() => source.clip == sound.elevatorLoopSfx, 2, "the ride's loop");
+        Assert.True(source.loop);
+        Assert.True(source.isPlaying);
+        WaitFor(() => !source.isPlaying, 6, "the ride's end");
+        Assert.False(source.loop);
+        Assert.Same(sound.elevatorEndSfx, source.lastOneShot);
+
+        Vector3 at = GameObject.Find("Destructible_Box").transform.position;
+        Run("stick right 0.7 0.7");
+        WaitFor(() => GameObject.Find("Destructible_Box") == null, 3, "the box's end");
+        Assert.Equal(at, GameObject.Find("Debris_Box(Clone)").transform.position);
         Assert.DoesNotContain("Exception", Log);
     }
 
-    // ---------------------------------------------------------------- B22 cameras and feedback
+    [Fact]
+    public void ClosedEscapeGateLetsTheRobotWalkThrough()
+    {
+        Battle(1);
+        GameObject robot = GameObject.Find("Robot");
+        Run("stick left 0 1");
+        Run("wait 11");
+        Assert.True(robot.transform.position.z > 31);
+        Assert.False(Player.isDie);
+        Assert.Equal(BattleUIMgr.STATE.BATTLE, BattleUIMgr.instance.state);
+    }
+
+    [Fact]
+    public void LostTargetsOpenTheEscapeGateAndABrokenTurretTakesNoMoreHits()
+    {
+        Battle(4);
+        AlienTarget turret = Get<AlienTarget>("Turret_1");
+        Shoot(Get<AlienTarget>("Target_Generator"));
+        Shoot(Get<AlienTarget>("Target_Tank"));
+        Assert.False(Player.isEmergency);
+
+        // The last target standing is the turret: its end starts the countdown, once, however often it is hit.
+        Shoot(turret);
+        Assert.True(Player.isEmergency);
+        Run("wait 3.5");
+        Assert.Equal("17", TextOf("Text_EscapeCount"));
+
+        // The robot walks to the gate the arrow opened.
+        Run("stick right 0 0");
+        GameObject robot = GameObject.Find("Robot");
+        Vector3 way = (Find<StageMgr>().escapePoint.position - robot.transform.position).normalized;
+        Run(FormattableString.Invariant($"stick left {way.x} {way.z}"));
+        WaitFor(() => BattleUIMgr.instance.state == BattleUIMgr.STATE.RESULT, 15, "the escape");
+        Assert.Contains("ResultTitle_EscapeSucess_Text: ESCAPE SUCCESS", Run("show"));
+        Assert.DoesNotContain("Exception", Log);
+    }
+
+    /// <summary>
+    /// Fires the gun at the target until it is destroyed, and keeps the trigger held.
+    /// </summary>
+    void Shoot(AlienTarget target)
+    {
+        Vector3 way = (target.transform.position - GameObject.Find("Robot").transform.position).normalized;
+        Run(FormattableString.Invariant($"stick right {way.x} {way.z}"));
+        WaitFor(() => target.isDestroy, 10, target.name + "'s end");
+    }
+
+    // ---------------------------------------------------------------- cameras and feedback
 
     [Fact]
     public void CameraFollowsTheRobotShakesAndBillboardsFaceIt()
@@ -346,6 +404,9 @@ public class StageTests : GameTest
         Assert.Equal(30, UnityEngine.Object.FindObjectsOfType<ShellCtrl>().Length);
         Assert.Equal(30, pool.activeShells.Count);
         Run("stick right 0 0");
+        // The shells lie still on the floor a second after they meet it.
+        Run("wait 1.5");
+        Assert.All(UnityEngine.Object.FindObjectsOfType<ShellCtrl>(), s => Assert.Equal(Vector3.zero, s.rigidB.velocity));
         Run("wait 30");
         Assert.Empty(UnityEngine.Object.FindObjectsOfType<ShellCtrl>());
         Assert.Empty(pool.activeShells);

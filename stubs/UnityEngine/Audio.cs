@@ -26,7 +26,10 @@ namespace UnityEngine
 
         public void Play() { _playing = true; }
         public void Stop() { _playing = false; }
-        public void PlayOneShot(AudioClip clip) { }
-        public void PlayOneShot(AudioClip clip, float volumeScale) { }
+        /// <summary>The clip of the last PlayOneShot, for a test to tell which sound was played.</summary>
+        public AudioClip lastOneShot { get; private set; }
+
+        public void PlayOneShot(AudioClip clip) { lastOneShot = clip; }
+        public void PlayOneShot(AudioClip clip, float volumeScale) { lastOneShot = clip; }
     }
 }
