@@ -1141,7 +1141,8 @@ public static class BattleParts
     public static GameObject Destructible(Vector3 pos)
     {
         GameObject go = Root("Destructible_Box", pos, "PROP");
-        Box(go, new Vector3(0, 0.5f, 0), new Vector3(1f, 1f, 1f), false);
+        // As tall as the shooting-range targets, up to the robot's arms.
+        Box(go, new Vector3(0, 0.8f, 0), new Vector3(1f, 1.6f, 1f), false);
         go.AddComponent<MeshRenderer>().material = new Material();
         go.AddComponent<AudioSource>();
         DestructionCtrl d = go.AddComponent<DestructionCtrl>();

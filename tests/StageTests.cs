@@ -66,6 +66,16 @@ public class StageTests : GameTest
             if (!a.isDie) a.OnDamage(new object[] { a.transform.position, 100000f, Vector3.zero });
     }
 
+    /// <summary>
+    /// Fires the gun at the target until it is destroyed, and keeps the trigger held.
+    /// </summary>
+    void Shoot(AlienTarget target)
+    {
+        Vector3 way = (target.transform.position - GameObject.Find("Robot").transform.position).normalized;
+        Run(FormattableString.Invariant($"stick right {way.x} {way.z}"));
+        WaitFor(() => target.isDestroy, 10, target.name + "'s end");
+    }
+
     void ClearWave(WaveMaker wm)
     {
         int wave = wm.currentWaveNumber;
@@ -320,7 +330,7 @@ public class StageTests : GameTest
     }
 
     [Fact]
-    public void ClosedEscapeGateLetsTheRobotWalkThrough()
+    public void ClosedEscapeGateIgnoresTheRobotAtFullHp()
     {
         Battle(1);
         GameObject robot = GameObject.Find("Robot");
@@ -354,16 +364,6 @@ public class StageTests : GameTest
         WaitFor(() => BattleUIMgr.instance.state == BattleUIMgr.STATE.RESULT, 15, "the escape");
         Assert.Contains("ResultTitle_EscapeSucess_Text: ESCAPE SUCCESS", Run("show"));
         Assert.DoesNotContain("Exception", Log);
-    }
-
-    /// <summary>
-    /// Fires the gun at the target until it is destroyed, and keeps the trigger held.
-    /// </summary>
-    void Shoot(AlienTarget target)
-    {
-        Vector3 way = (target.transform.position - GameObject.Find("Robot").transform.position).normalized;
-        Run(FormattableString.Invariant($"stick right {way.x} {way.z}"));
-        WaitFor(() => target.isDestroy, 10, target.name + "'s end");
     }
 
     // ---------------------------------------------------------------- cameras and feedback
