@@ -27,13 +27,13 @@ public class StageTests : GameTest
     }
 
     /// <summary>
-    /// The arena menu's start, from wave 1 (checkpoint 0) or a checkpoint. The arena menu has no button for these yet,
-    /// so its handlers are run as its buttons would.
+    /// From the map, the arena menu's start, then its choice: from wave 1 (Btn_ArenaWave1) or a checkpoint.
     /// </summary>
-    void EnterArena(int checkpoint)
+    void EnterArena(string start)
     {
-        ArenaMgr.instance.OnClickStartBtn();
-        ArenaMgr.instance.OnClick(checkpoint);
+        Run("press Btn_Arena");
+        Run("press Btn_ArenaStart");
+        Run("press " + start);
         Run("wait 1");
         Assert.Equal("StageFix_ArenaC", EngineHost.CurrentScene);
     }
@@ -49,12 +49,13 @@ public class StageTests : GameTest
     }
 
     /// <summary>
-    /// RETURN on the result: "Start", whose splash loads "Main".
+    /// RETURN on the result: "Start", whose splash loads "Main" and its map.
     /// </summary>
     void BackToMain()
     {
         Run("press Btn_RTB");
         WaitFor(() => EngineHost.CurrentScene == "Main", 5);
+        Run("wait 0.5");
     }
 
     /// <summary>
@@ -97,8 +98,8 @@ public class StageTests : GameTest
     [Fact]
     public void ArenaWavesTurnTheFloorRaiseTheCylinderAndLightTheHazards()
     {
-        Boot();
-        EnterArena(0);
+        ToMap(3);
+        EnterArena("Btn_ArenaWave1");
         Assert.Contains("Text_CurrentWave: 1\n", Run("show"));
         WaveMaker wm = Find<WaveMaker>();
         ArenaStageCtrl arena = Find<ArenaStageCtrl>();
@@ -134,15 +135,15 @@ public class StageTests : GameTest
     [Fact]
     public void ArenaCheckpointStartsOnlyThatRunAtItsWave()
     {
-        Boot();
-        RobotMgr.instance.gameData.arenaDatas.bestWave = 20;
-        EnterArena(1);
+        ToMap(3);
+        Data.arenaDatas.bestWave = 20;
+        EnterArena("Btn_ArenaCheck1");
         Assert.Contains("Text_CurrentWave: 16\n", Run("show"));
         Assert.Equal(20, Find<WaveMaker>().enemiesRemainingAlive);
 
         EndArenaRun();
         BackToMain();
-        EnterArena(0);
+        EnterArena("Btn_ArenaWave1");
         Assert.Contains("Text_CurrentWave: 1\n", Run("show"));
         Assert.Equal(4, Find<WaveMaker>().enemiesRemainingAlive);
     }
@@ -150,8 +151,8 @@ public class StageTests : GameTest
     [Fact]
     public void ArenaMilestonePaysInFullOnANewBestThenSeventyPercent()
     {
-        Boot();
-        EnterArena(0);
+        ToMap(3);
+        EnterArena("Btn_ArenaWave1");
         WaveMaker wm = Find<WaveMaker>();
         wm.currentWaveNumber = 5;
         ClearWave(wm);
@@ -167,7 +168,7 @@ public class StageTests : GameTest
         Assert.Equal(5, RobotMgr.instance.gameData.arenaDatas.bestWave);
 
         BackToMain();
-        EnterArena(0);
+        EnterArena("Btn_ArenaWave1");
         wm = Find<WaveMaker>();
         wm.currentWaveNumber = 5;
         ClearWave(wm);
