@@ -81,7 +81,10 @@ public class RobotTests : GameTest
         Assert.True(first.isDie);
         Assert.Equal(2, hits.Count);
         Assert.Equal(damage, hits[0].Value);
-        Assert.InRange(hits[1].Key - hits[0].Key, gun.secondsBetweenShots, gun.secondsBetweenShots + Frame + 0.001f);
+        // A shot's spread may miss it, so the two hits come a whole number of shot intervals apart.
+        float gap = hits[1].Key - hits[0].Key, shots = (float)Math.Floor(gap / gun.secondsBetweenShots);
+        Assert.True(shots >= 1);
+        Assert.InRange(gap, shots * gun.secondsBetweenShots, shots * (gun.secondsBetweenShots + Frame) + 0.001f);
         Assert.True(tempAtFirstHit > 1, "the gun fired before the alien came within range");
         Assert.InRange(distAtFirstHit, gun.totalRange - 0.5f, gun.totalRange + 0.5f);
 
