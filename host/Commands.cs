@@ -1,8 +1,6 @@
 // The typed commands the host reads, one a line; tests run them too.
 using System;
-using System.Collections;
 using System.Globalization;
-using System.Linq;
 using System.Reflection;
 using System.Text;
 using UnityEngine;
@@ -10,8 +8,6 @@ using UnityEngine.UI;
 
 public static class Commands
 {
-    const BindingFlags Methods = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
-
     /// <summary>
     /// Runs one command and gives back what it prints.
     /// </summary>
@@ -23,10 +19,6 @@ public static class Commands
         {
             switch (words[0])
             {
-                case "call":
-                    Call(words[1], words[2], words.Skip(3).ToArray());
-                    EngineHost.Frame();
-                    return "";
                 case "press":
                     string refused = EngineHost.Press(line.Trim().Substring(6).Trim());
                     EngineHost.Frame();
@@ -57,36 +49,6 @@ public static class Commands
             if (e is TargetInvocationException && e.InnerException != null) e = e.InnerException;
             return "error: " + e.GetType().Name + ": " + e.Message;
         }
-    }
-
-    /// <summary>
-    /// Calls Component.Method on the active object of that name, as a button press or an animation event would.
-    /// </summary>
-    public static object Call(string objectName, string target, params string[] args)
-    {
-        GameObject go = GameObject.Find(objectName);
-        if (go == null) throw new ArgumentException("no active object " + objectName);
-        int dot = target.LastIndexOf('.');
-        string typeName = target.Substring(0, dot), methodName = target.Substring(dot + 1);
-        Type type = typeof(GameMgr).Assembly.GetType(typeName) ?? typeof(GameObject).Assembly.GetType("UnityEngine." + typeName);
-        if (type == null) throw new ArgumentException("no component type " + typeName);
-        Component component = go.GetComponent(type);
-        if (component == null) throw new ArgumentException(objectName + " has no " + typeName);
-        MethodInfo method = null;
-        for (Type t = type; t != null && method == null; t = t.BaseType)
-            method = t.GetMethods(Methods).FirstOrDefault(m => m.DeclaringType == t && m.Name == methodName && m.GetParameters().Length == args.Length);
-        if (method == null) throw new ArgumentException(typeName + " has no " + methodName + " taking " + args.Length + " arguments");
-        object[] values = method.GetParameters().Select((p, i) => Convert(args[i], p.ParameterType)).ToArray();
-        object result = method.Invoke(component, values);
-        if (result is IEnumerator routine && component is MonoBehaviour behaviour) behaviour.StartCoroutine(routine);
-        return result;
-    }
-
-    static object Convert(string text, Type type)
-    {
-        if (type.IsEnum) return Enum.Parse(type, text);
-        if (type == typeof(string)) return text;
-        return System.Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
     }
 
     static void Stick(string side, float x, float y)

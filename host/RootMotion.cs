@@ -1,4 +1,4 @@
-// Stands in for the root motion of the robot's walk clips, which the engine stand-in does not play (design.md point 11):
+// Stands in for the root motion of the robot's walk clips, which the engine stand-in plays for their events only:
 // each frame the root moves along its own forward by the animator's valMovV and along its right by valMovH, at
 // walkSpeed × valRobotSpeed units a second. A dead or escaped robot plays other clips, so it stays put.
 using UnityEngine;

@@ -135,7 +135,7 @@ public abstract class GameTest : IDisposable
     protected static string TextOf(string name) => Get<Text>(name).text;
 
     /// <summary>
-    /// Whether a trigger was set on the animator (the stand-in keeps them, as no clip consumes them).
+    /// Whether a trigger was set on the animator and not yet used up (a trigger that starts a clip is used up).
     /// </summary>
     protected static bool Triggered(Animator anim, string trigger) => Triggers(anim).Contains(trigger);
 
@@ -148,33 +148,6 @@ public abstract class GameTest : IDisposable
     {
         FieldInfo field = typeof(Animator).GetField("triggers", BindingFlags.Instance | BindingFlags.NonPublic);
         return (HashSet<string>)field.GetValue(anim);
-    }
-
-    /// <summary>
-    /// Calls a method as the animation clip's event would, then runs a frame.
-    /// </summary>
-    protected static void Event(Component c, string method, params object[] args)
-    {
-        Call(c, method, args);
-        EngineHost.Frame();
-    }
-
-    /// <summary>
-    /// Calls a method by name and number of arguments, public or not, declared on the component's class or a base.
-    /// </summary>
-    protected static void Call(Component c, string method, params object[] args)
-    {
-        const BindingFlags declared = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
-        for (Type t = c.GetType(); t != null; t = t.BaseType)
-        {
-            MethodInfo m = t.GetMethods(declared).FirstOrDefault(x => x.Name == method && x.GetParameters().Length == args.Length);
-            if (m != null)
-            {
-                m.Invoke(c, args);
-                return;
-            }
-        }
-        throw new MissingMethodException(c.GetType().Name, method);
     }
 
     public void Dispose()
