@@ -240,7 +240,7 @@ public class AlienCtrl : MonoBehaviour {
 		OnAlienDead += waveMaker.OnAlienDead;
 
 		// Targets are chosen and coroutines started here only when the stage has targets. Start
-		// covers the first enable either way.
+		// covers the first enable when it has none.
 		if(stageMgr.alienTargets.Length > 0){
 			ChaseTargetSelect();
 		    CoroutineStarter();
@@ -252,8 +252,10 @@ public class AlienCtrl : MonoBehaviour {
 	}
 
 	public virtual void Start(){
-		ChaseTargetSelect();
-		CoroutineStarter();
+		if(stageMgr.alienTargets.Length == 0){
+			ChaseTargetSelect();
+			CoroutineStarter();
+		}
 	}
 	
 	public virtual void OnDisable(){
