@@ -31,9 +31,11 @@ public static class ArenaScene
         cylinder.transform.position = new Vector3(0, 0, 10);
         cylinder.AddComponent<Animator>();
         cylinder.AddComponent<AudioSource>();
+        // Its trigger is a slab at the floor (up to 0.1): it takes in the robot standing on the lowered cylinder, and the
+        // shots at what stands on it pass over.
         BoxCollider c = cylinder.AddComponent<BoxCollider>();
         c.isTrigger = true;
-        c.center = new Vector3(0, 0.5f, 0);
+        c.center = new Vector3(0, -0.4f, 0);
         c.size = new Vector3(6, 1, 6);
         arena.areCylTouch = cylinder.AddComponent<ArenaCylinderTouch>();
         arena.cylinderAnim = cylinder.GetComponent<Animator>();

@@ -292,8 +292,13 @@ public static class BattleParts
         });
         pool.queenPrefab = Alien<AlienQueen>("Alien_Queen", 400, 15, 25, dieEff, corpse, (a, go2) =>
         {
-            a.bumpCollider = AttackBox(go2, "BumpCollider", 1.5f);
+            // Her body blow reaches the robot where she stops (below).
+            a.bumpCollider = AttackBox(go2, "BumpCollider", 5f);
+            // The flame breath: tagged as PlayerDmgCtrl.OnParticleCollision tests, it reaches along her forward.
             a.fireParticle = Particle(go2, "FireParticle", new Vector3(0, 1.5f, 1f));
+            a.fireParticle.gameObject.tag = "ParticleQueen";
+            // She is big: she stops 3 units off, where her attack rays (5) and her flame still reach the robot.
+            go2.GetComponent<NavMeshAgent>().stoppingDistance = 3f;
             a.downCount = 5;
             a.attCheckDist = 5;
             a.attackSfxs = new AudioClip[1];
@@ -637,7 +642,8 @@ public static class BattleParts
         GameObject go = Prefab(name);
         // The puddle's clip, replayed on every spawn: it dries up and goes back to the pool.
         Make.Clip(go.AddComponent<Animator>(), "triOut", 6f, Make.Ev(6f, "DeletObj"));
-        Box(go, new Vector3(0, 0.05f, 0), new Vector3(1.5f, 0.1f, 1.5f), false);
+        // Thin along its forward, which AlienMaggot turns to the ground's normal: it lies flat under the shots.
+        Box(go, new Vector3(0, 0, 0.05f), new Vector3(1.5f, 1.5f, 0.1f), false);
         go.AddComponent<MeshRenderer>().material = new Material();
         AlienMaggotBlood b = go.AddComponent<AlienMaggotBlood>();
         b.mat = new Material();
@@ -1190,7 +1196,8 @@ public static class BattleParts
     {
         GameObject go = Root(name, pos, "ALIEN");
         go.layer = AlienLayer;
-        Sphere(go, new Vector3(0, 0.5f, 0), 0.5f, false);
+        // An upright body 1.6 high (0.8 at its smallest, half size), so level shots from the robot's arms hit it.
+        Capsule(go, new Vector3(0, 0.8f, 0), 0.5f, 1.6f);
         go.AddComponent<Animator>();
         go.AddComponent<AudioSource>();
         Child(go, "Body", Vector3.zero).AddComponent<SkinnedMeshRenderer>().material = new Material();

@@ -1,5 +1,6 @@
 // Part of the stand-in for the Unity engine: plain physics. Sphere, box and capsule colliders in world space, Raycast
-// and OverlapSphere, trigger/collision messages for overlapping colliders, and bodies that move by their forces:
+// and OverlapSphere, trigger/collision messages for overlapping colliders, particle hits along a playing particle
+// system's forward, and bodies that move by their forces:
 // each step a body that is not kinematic gains the forces added to it over its mass (and gravity, unless it rests on
 // a solid collider without a body, which also stops it sinking; nothing bounces), is slowed by its drag and turns by
 // its torque. Sleep stops it until the next force.
@@ -166,7 +167,11 @@ namespace UnityEngine
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) =>
             Raycast(ray.origin, ray.direction, out hitInfo, maxDistance, layerMask);
 
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
+        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) =>
+            Cast(origin, direction, out hitInfo, maxDistance, layerMask, true);
+
+        // A ray that meets triggers too, or solid colliders only.
+        static bool Cast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask, bool triggers)
         {
             hitInfo = default;
             float len = direction.magnitude;
@@ -175,6 +180,7 @@ namespace UnityEngine
             double max = Math.Min(maxDistance, 1e5), best = double.PositiveInfinity;
             foreach (var c in Live(layerMask))
             {
+                if (c.isTrigger && !triggers) continue;
                 // broad phase: the ray passes near the bounding sphere
                 var oc = c.WorldCenter - origin;
                 float along = Math.Clamp(Vector3.Dot(oc, dir), 0f, (float)max);
@@ -292,6 +298,23 @@ namespace UnityEngine
                 Send(a, b, kv.Value, "Exit");
             }
             touching = now;
+            Particles();
+        }
+
+        // A playing particle system with its emission on gives off emissionRate particles a second; each flies along
+        // its forward for startLifetime units (a unit a second) and meets the first solid collider on its way, whose
+        // object's scripts (and its body's) get OnParticleCollision with the system's object: one message a frame at most.
+        static void Particles()
+        {
+            foreach (var ps in EngineHost.components.OfType<ParticleSystem>().ToArray())
+            {
+                if (ps.destroyed || !ps.isPlaying || !ps.emission.enabled || !ps.go.activeInHierarchy || ps.go.IsPrefabPart) continue;
+                ps.due += ps.emissionRate * Time.deltaTime;
+                if (ps.due < 1f) continue;
+                ps.due -= (float)Math.Floor(ps.due);
+                if (Cast(ps.transform.position, ps.transform.forward, out var hit, ps.startLifetime, ~0, false))
+                    Notify(hit.collider, "OnParticleCollision", ps.go);
+            }
         }
 
         static void Send(Collider a, Collider b, bool trigger, string phase)
@@ -303,8 +326,12 @@ namespace UnityEngine
         static void Deliver(Collider self, Collider other, bool trigger, string phase)
         {
             if (self.destroyed || other.destroyed) return;
-            object arg = trigger ? (object)other : new Collision(other);
-            string method = (trigger ? "OnTrigger" : "OnCollision") + phase;
+            Notify(self, (trigger ? "OnTrigger" : "OnCollision") + phase, trigger ? (object)other : new Collision(other));
+        }
+
+        // A message to the scripts on the collider's object and on its body's.
+        static void Notify(Collider self, string method, object arg)
+        {
             var targets = new List<GameObject> { self.go };
             var body = self.attachedRigidbody;
             if (body != null && body.go != self.go) targets.Add(body.go);

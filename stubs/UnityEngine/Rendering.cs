@@ -165,6 +165,7 @@ namespace UnityEngine
     {
         bool playing;
         bool emissionEnabled = true;
+        internal float due;   // the particles owed since the last one that flew (Physics.Step sends them)
 
         public float emissionRate { get; set; } = 10f;
         public float startLifetime { get; set; } = 5f;
