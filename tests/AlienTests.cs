@@ -194,7 +194,13 @@ public class AlienTests : GameTest
         Assert.True(hound.isFrozen);
         Assert.True(Vector3.Distance(at, hound.transform.position) < 0.5f);
 
-        Run("wait 4");
+        // 5 s after the last hit it thaws by 0.005 a frame, in its first life too (its loops run once).
+        Animator anim = hound.GetComponent<Animator>();
+        Run("wait 1");
+        float thawing = anim.GetFloat("valAlienSpeed");
+        Run("wait 0.1");
+        Assert.Equal(thawing + 3 * 0.005f, anim.GetFloat("valAlienSpeed"), 4);
+        Run("wait 2.9");
         Assert.False(hound.isFrozen);
         Assert.True(bone.enabled);
         Assert.True(agent.speed > speed * 0.5f);
@@ -277,7 +283,7 @@ public class AlienTests : GameTest
         GameObject spawned = null;
         pool.MakeHoundApe(true);
         spawned = pool.houndApePool[0];
-        spawned.transform.position = new Vector3(0, 0, 10);
+        spawned.transform.position = new Vector3(0, 0, 16);
         spawned.transform.rotation = Quaternion.LookRotation(Vector3.forward);
         AlienApe ape = spawned.GetComponent<AlienApe>();
         Animator anim = ape.GetComponent<Animator>();
@@ -288,6 +294,8 @@ public class AlienTests : GameTest
         Assert.True(gauge.gageLv2.activeSelf && gauge.gageLv3.activeSelf);
 
         Assert.Contains(anim.GetFloat("valTurn"), new[] { 0f, 1f });
+        Assert.Equal("triTurn", Playing(ape));
+        WaitFor(() => Playing(ape).StartsWith("triAttack"), 3, "the ape attacks once its turn is done");
         Assert.Equal(2f, anim.GetFloat("valAttackType"));
 
         int burst = (int)(ape.maxGlistium * GameMgr.instance.currentGlistMulti);
@@ -312,6 +320,81 @@ public class AlienTests : GameTest
         Assert.Equal(0.3f, Time.timeScale);
         Run("wait 4");
         Assert.Equal(items + 5 * burst, Active(pool.itemGristiumPool));
+        Assert.DoesNotContain("Exception", Log);
+    }
+
+    [Fact]
+    public void TheLastStagesQueenComesWithTheBossGaugeFallsToTheGunAndItsClearLeadsToTheEnding()
+    {
+        Battle(19);
+        // Straight to the last wave, the Queen alone in it; her drops are left out to keep the frames quick.
+        for (int i = 1; i < Waves.waves.Count - 1; i++) Waves.waves[i].skip = true;
+        Waves.waves[Waves.waves.Count - 1].enemies.RemoveAll(e => !e.boss);
+        WaitFor(() => Waves.waves[0].enemies.All(e => e.remainingToSpawn == 0), 30, "the first wave is out");
+        Run("wait 0.1");
+        KillAll();
+        AlienQueen queen = null;
+        WaitFor(() => (queen = Live().OfType<AlienQueen>().FirstOrDefault()) != null, 5, "the Queen comes");
+        Assert.Equal(AlienCtrl.AlienType.BOSS, queen.type);
+        queen.maxGlistium = 0;
+        Run("wait 0.1");
+        BossGageCtrl gauge = UnityEngine.Object.FindObjectOfType<BossGageCtrl>();
+        Assert.True(gauge.gageLv2.activeSelf && gauge.gageLv3.activeSelf);
+
+        int bosses = Data.bossKillCount;
+        RobotDmg.maxHp = RobotDmg.currentHp = 10000f;
+        for (int i = 0; i < 150 && !queen.isDie; i++)
+        {
+            Vector3 aim = queen.transform.position - Robot.transform.position;
+            Run(FormattableString.Invariant($"stick right {aim.x} {aim.z}"));
+            Run("wait 0.2");
+        }
+        Assert.True(queen.isDie);
+        Assert.True(gauge.gageBar1.fillAmount < 1f);
+        Assert.Equal(bosses + 1, Data.bossKillCount);
+        Run("stick right 0 0");
+        WaitFor(() => BattleUIMgr.instance.state == BattleUIMgr.STATE.RESULT, 10, "the stage is cleared");
+        Assert.Contains("MISSION COMPLETE", Run("show"));
+        Run("press Btn_RTB");
+        Run("wait 0.1");
+        Assert.Equal("EndingScene", EngineHost.CurrentScene);
+        Assert.DoesNotContain("Exception", Log);
+    }
+
+    [Fact]
+    public void ARobotStandingInTheQueensFlameLosesOneAndAHalfAHit()
+    {
+        Battle(1);
+        ObjectPool pool = ObjectPool.instance;
+        AlienQueen queen = Spawn<AlienQueen>(pool.queenPool, () => pool.MakeQueen(true), new Vector3(0, 0, 3));
+        queen.transform.rotation = Quaternion.LookRotation(new Vector3(0, 0, -1));
+        RobotDmg.maxHp = RobotDmg.currentHp = 1000f;
+        WaitFor(() => queen.fireParticle.isPlaying, 30, "she breathes fire");
+        List<float> losses = new List<float>();
+        while (queen.fireParticle.isPlaying)
+        {
+            float hp = RobotDmg.currentHp;
+            EngineHost.Frame();
+            if (RobotDmg.currentHp < hp) losses.Add(hp - RobotDmg.currentHp);
+        }
+        Assert.True(losses.Count(loss => Mathf.Abs(loss - 1.5f / RobotDmg.def) < 0.001f) >= 3, string.Join(", ", losses));
+        Assert.DoesNotContain("Exception", Log);
+    }
+
+    [Fact]
+    public void InTheArenaTheGunHitsTheQueenOnTheLoweredCylinder()
+    {
+        ToMap(3);
+        Run("press Btn_Arena");
+        Run("press Btn_ArenaStart");
+        Run("press Btn_ArenaWave1");
+        Run("wait 8");
+        ObjectPool pool = ObjectPool.instance;
+        Vector3 onCylinder = GameObject.Find("ArenaCylinder").transform.position + new Vector3(0, 0, -2);
+        AlienQueen queen = Spawn<AlienQueen>(pool.queenPool, () => pool.MakeQueen(true), onCylinder);
+        Run("stick right 0 1");
+        Run("wait 0.1");
+        Assert.True(queen.hp < queen.MAXHP);
         Assert.DoesNotContain("Exception", Log);
     }
 
@@ -363,6 +446,31 @@ public class AlienTests : GameTest
         Assert.InRange(Active(ObjectPool.instance.itemGristiumPool), egg.maxGlistium / 2, egg.maxGlistium - 1);
         egg.OnDamage(1);
         Assert.Equal(bursts + 1, RobotMgr.instance.gameData.eggBurst);
+        Assert.DoesNotContain("Exception", Log);
+    }
+
+    [Fact]
+    public void ShotsPassOverAPuddleAndBreakAnEggWithinTheGunsRange()
+    {
+        Battle(8);
+        AlienEgg egg = GameObject.Find("AlienEgg_1").GetComponent<AlienEgg>();
+        egg.transform.localScale = new Vector3(0.5f, 0.5f, 0.5f);   // its smallest size
+        Run("stick left 1 -1");
+        Run("wait 0.4");
+        Run("stick left 0 0");
+        Vector3 way = egg.transform.position - Robot.transform.position;
+        Assert.InRange(way.magnitude, 5f, Robot.GetComponent<PlayerWPCtrl>().currentRWeapon.totalRange);
+        ObjectPool pool = ObjectPool.instance;
+        AlienMaggot maggot = Spawn<AlienMaggot>(pool.maggotPool, () => pool.MakeMaggot(false), Robot.transform.position + way * 0.5f);
+        Run("wait 0.1");
+        Shoot(maggot, 100f);
+        GameObject puddle = Assert.Single(pool.alienMaggotBloodPool);
+
+        int bursts = Data.eggBurst;
+        Run(FormattableString.Invariant($"stick right {way.x} {way.z}"));
+        for (int i = 0; i < 30 && Data.eggBurst == bursts; i++) KillAll();
+        Assert.Equal(bursts + 1, Data.eggBurst);
+        Assert.True(puddle.activeSelf);
         Assert.DoesNotContain("Exception", Log);
     }
 
@@ -481,6 +589,19 @@ public class AlienTests : GameTest
     /// The clip the alien's animator plays now.
     /// </summary>
     static string Playing(Component alien) => Get<string>(alien.GetComponent<Animator>(), "playingName");
+
+    static IEnumerable<AlienCtrl> Live() => UnityEngine.Object.FindObjectsOfType<AlienCtrl>().Where(a => !a.isDie);
+
+    /// <summary>
+    /// Runs a frame, then kills the aliens that were alive before it as a gun's killing hit does.
+    /// </summary>
+    static void KillAll()
+    {
+        List<AlienCtrl> live = Live().ToList();
+        EngineHost.Frame();
+        foreach (AlienCtrl a in live)
+            if (!a.isDie) Shoot(a, 100000f);
+    }
 
     static GameObject Robot => GameObject.FindWithTag("PLAYER");
     static PlayerDmgCtrl RobotDmg => Robot.GetComponent<PlayerDmgCtrl>();
