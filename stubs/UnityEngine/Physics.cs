@@ -12,7 +12,9 @@ namespace UnityEngine
 {
     public class Collider : Component
     {
-        public bool enabled { get; set; } = true;
+        bool on = true;
+        // Switching a collider off drops its contacts: switched on again, it enters what it overlaps anew.
+        public bool enabled { get => on; set { if (on && !value) Physics.switchedOff.Add(this); on = value; } }
         public bool isTrigger { get; set; }
         internal Rigidbody attachedRigidbody
         {
@@ -148,8 +150,9 @@ namespace UnityEngine
     {
         public const int DefaultRaycastLayers = ~(1 << 2);
         static Dictionary<(Collider, Collider), bool> touching = new Dictionary<(Collider, Collider), bool>();
+        internal static HashSet<Collider> switchedOff = new HashSet<Collider>();   // since the last step
 
-        internal static void Reset() => touching.Clear();
+        internal static void Reset() { touching.Clear(); switchedOff.Clear(); }
 
         static List<Collider> all = new List<Collider>();
         static int allVersion = -1;
@@ -286,15 +289,18 @@ namespace UnityEngine
                     if (!trigger && !(ra != null && !ra.isKinematic) && !(rb != null && !rb.isKinematic)) continue;
                     if (Overlaps(a, b)) now[(a, b)] = trigger;
                 }
+            var off = switchedOff;
+            switchedOff = new HashSet<Collider>();
             foreach (var kv in now)
             {
-                string phase = touching.ContainsKey(kv.Key) ? "Stay" : "Enter";
-                Send(kv.Key.Item1, kv.Key.Item2, kv.Value, phase);
+                bool kept = touching.ContainsKey(kv.Key) && !off.Contains(kv.Key.Item1) && !off.Contains(kv.Key.Item2);
+                Send(kv.Key.Item1, kv.Key.Item2, kv.Value, kept ? "Stay" : "Enter");
             }
             foreach (var kv in touching)
             {
                 var (a, b) = kv.Key;
-                if (now.ContainsKey(kv.Key) || !cols.Contains(a) || !cols.Contains(b)) continue;   // a vanished collider sends nothing
+                // a vanished or switched-off collider sends nothing
+                if (now.ContainsKey(kv.Key) || !cols.Contains(a) || !cols.Contains(b) || off.Contains(a) || off.Contains(b)) continue;
                 Send(a, b, kv.Value, "Exit");
             }
             touching = now;
