@@ -1,5 +1,6 @@
 // Part of the stand-in for the Unity engine: plain physics. Sphere, box and capsule colliders in world space, Raycast
-// and OverlapSphere, trigger/collision messages for overlapping colliders, and bodies that move by their forces:
+// and OverlapSphere, trigger/collision messages for overlapping colliders, particle hits along a playing particle
+// system's forward, and bodies that move by their forces:
 // each step a body that is not kinematic gains the forces added to it over its mass (and gravity, unless it rests on
 // a solid collider without a body, which also stops it sinking; nothing bounces), is slowed by its drag and turns by
 // its torque. Sleep stops it until the next force.
@@ -11,7 +12,9 @@ namespace UnityEngine
 {
     public class Collider : Component
     {
-        public bool enabled { get; set; } = true;
+        bool on = true;
+        // Switching a collider off drops its contacts: switched on again, it enters what it overlaps anew.
+        public bool enabled { get => on; set { if (on && !value) Physics.switchedOff.Add(this); on = value; } }
         public bool isTrigger { get; set; }
         internal Rigidbody attachedRigidbody
         {
@@ -147,8 +150,9 @@ namespace UnityEngine
     {
         public const int DefaultRaycastLayers = ~(1 << 2);
         static Dictionary<(Collider, Collider), bool> touching = new Dictionary<(Collider, Collider), bool>();
+        internal static HashSet<Collider> switchedOff = new HashSet<Collider>();   // since the last step
 
-        internal static void Reset() => touching.Clear();
+        internal static void Reset() { touching.Clear(); switchedOff.Clear(); }
 
         static List<Collider> all = new List<Collider>();
         static int allVersion = -1;
@@ -166,7 +170,11 @@ namespace UnityEngine
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) =>
             Raycast(ray.origin, ray.direction, out hitInfo, maxDistance, layerMask);
 
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
+        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) =>
+            Cast(origin, direction, out hitInfo, maxDistance, layerMask, true);
+
+        // A ray that meets triggers too, or solid colliders only.
+        static bool Cast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask, bool triggers)
         {
             hitInfo = default;
             float len = direction.magnitude;
@@ -175,6 +183,7 @@ namespace UnityEngine
             double max = Math.Min(maxDistance, 1e5), best = double.PositiveInfinity;
             foreach (var c in Live(layerMask))
             {
+                if (c.isTrigger && !triggers) continue;
                 // broad phase: the ray passes near the bounding sphere
                 var oc = c.WorldCenter - origin;
                 float along = Math.Clamp(Vector3.Dot(oc, dir), 0f, (float)max);
@@ -280,18 +289,38 @@ namespace UnityEngine
                     if (!trigger && !(ra != null && !ra.isKinematic) && !(rb != null && !rb.isKinematic)) continue;
                     if (Overlaps(a, b)) now[(a, b)] = trigger;
                 }
+            var off = switchedOff;
+            switchedOff = new HashSet<Collider>();
             foreach (var kv in now)
             {
-                string phase = touching.ContainsKey(kv.Key) ? "Stay" : "Enter";
-                Send(kv.Key.Item1, kv.Key.Item2, kv.Value, phase);
+                bool kept = touching.ContainsKey(kv.Key) && !off.Contains(kv.Key.Item1) && !off.Contains(kv.Key.Item2);
+                Send(kv.Key.Item1, kv.Key.Item2, kv.Value, kept ? "Stay" : "Enter");
             }
             foreach (var kv in touching)
             {
                 var (a, b) = kv.Key;
-                if (now.ContainsKey(kv.Key) || !cols.Contains(a) || !cols.Contains(b)) continue;   // a vanished collider sends nothing
+                // a vanished or switched-off collider sends nothing
+                if (now.ContainsKey(kv.Key) || !cols.Contains(a) || !cols.Contains(b) || off.Contains(a) || off.Contains(b)) continue;
                 Send(a, b, kv.Value, "Exit");
             }
             touching = now;
+            Particles();
+        }
+
+        // A playing particle system with its emission on gives off emissionRate particles a second; each flies along
+        // its forward for startLifetime units (a unit a second) and meets the first solid collider on its way, whose
+        // object's scripts (and its body's) get OnParticleCollision with the system's object: one message a frame at most.
+        static void Particles()
+        {
+            foreach (var ps in EngineHost.components.OfType<ParticleSystem>().ToArray())
+            {
+                if (ps.destroyed || !ps.isPlaying || !ps.emission.enabled || !ps.go.activeInHierarchy || ps.go.IsPrefabPart) continue;
+                ps.due += ps.emissionRate * Time.deltaTime;
+                if (ps.due < 1f) continue;
+                ps.due -= (float)Math.Floor(ps.due);
+                if (Cast(ps.transform.position, ps.transform.forward, out var hit, ps.startLifetime, ~0, false))
+                    Notify(hit.collider, "OnParticleCollision", ps.go);
+            }
         }
 
         static void Send(Collider a, Collider b, bool trigger, string phase)
@@ -303,8 +332,12 @@ namespace UnityEngine
         static void Deliver(Collider self, Collider other, bool trigger, string phase)
         {
             if (self.destroyed || other.destroyed) return;
-            object arg = trigger ? (object)other : new Collision(other);
-            string method = (trigger ? "OnTrigger" : "OnCollision") + phase;
+            Notify(self, (trigger ? "OnTrigger" : "OnCollision") + phase, trigger ? (object)other : new Collision(other));
+        }
+
+        // A message to the scripts on the collider's object and on its body's.
+        static void Notify(Collider self, string method, object arg)
+        {
             var targets = new List<GameObject> { self.go };
             var body = self.attachedRigidbody;
             if (body != null && body.go != self.go) targets.Add(body.go);
