@@ -34,7 +34,7 @@ public class DataTests : GameTest
     public void EveryStageAndItsChallengeTwinLoadTheirWaves()
     {
         Boot();
-        for (int stage = 0; stage <= 20; stage++)
+        for (int stage = 0; stage < MainScene.SpotCount; stage++)
         {
             foreach (bool challenge in new[] { false, true })
             {

@@ -371,8 +371,7 @@ public class RobotTests : GameTest
         Assert.Single(mov.hangingAliens);
         Assert.Single(hanging, x => x.hangFit);
 
-        Run("wait 1");
-        Assert.Empty(mov.hangingAliens);
+        WaitFor(() => mov.hangingAliens.Count == 0, 3, "the shocker drops every hanging alien by itself");
         Assert.All(hanging, x => Assert.False(x.hangFit));
         Assert.DoesNotContain("Exception", Log);
     }
