@@ -110,6 +110,24 @@ public class AlienTests : GameTest
     }
 
     [Fact]
+    public void AHitPushesTheAlienBackAlongTheShot()
+    {
+        Battle(1);
+        ObjectPool pool = ObjectPool.instance;
+        pool.MakeHound(false);
+        GameObject hound = pool.houndPool[pool.houndPool.Count - 1];
+        hound.transform.position = Robot.transform.position + new Vector3(0, 0, 6);
+        hound.SetActive(true);
+        Run("wait 0.5");
+        AlienCtrl a = hound.GetComponent<AlienCtrl>();
+        Vector3 at = hound.transform.position;
+        Shoot(a, 15);   // a blow that knocks it down, so its walk stops: only the push moves it
+        Run("wait 0.2");
+        Assert.True(hound.transform.position.z > at.z + 0.1f, "a knocking hit pushes it back along the shot");
+        Assert.Equal(at.x, hound.transform.position.x, 2);
+    }
+
+    [Fact]
     public void HitsKnockDownThenKillCountDropAndThePooledAlienComesBackWhole()
     {
         Battle(1);
