@@ -268,16 +268,16 @@ namespace UnityEngine
         // ---- per-frame moves and contacts ----
         internal static void Step()
         {
-            var solids = Live(~0).Where(c => !c.isTrigger).ToList();
+            var cols = Live(~0);
+            var bodies = cols.ToDictionary(c => c, c => c.attachedRigidbody);
+            var statics = cols.Where(c => !c.isTrigger && bodies[c] == null).ToList();
+            var solidsOf = cols.Where(c => !c.isTrigger && bodies[c] != null).ToLookup(c => bodies[c]);
             foreach (var body in EngineHost.components.OfType<Rigidbody>().ToArray())
             {
                 if (body.destroyed || body.isKinematic || !body.go.activeInHierarchy || body.go.IsPrefabPart) continue;
-                var own = solids.Where(c => c.attachedRigidbody == body).ToList();
-                bool resting = own.Any(c => solids.Any(s => s.attachedRigidbody == null && Overlaps(c, s)));
+                bool resting = solidsOf[body].Any(c => statics.Any(s => Overlaps(c, s)));
                 body.Move(Time.deltaTime, resting);
             }
-            var cols = Live(~0);
-            var bodies = cols.ToDictionary(c => c, c => c.attachedRigidbody);
             var now = new Dictionary<(Collider, Collider), bool>();
             for (int i = 0; i < cols.Count; i++)
                 for (int j = i + 1; j < cols.Count; j++)
