@@ -80,12 +80,8 @@ namespace UnityEngine
             var found = objects.Where(go => !go.destroyed && !go.IsPrefabPart && go.GetComponent<UI.Button>() != null
                                             && GameObject.PathMatches(go.transform, parts, path.StartsWith("/"))).ToList();
             if (found.Count == 0) return "no button " + path;
-            var live = found.FirstOrDefault(Reachable);
-            if (live == null)
-                return path + (!found.Any(go => go.activeInHierarchy) ? " is hidden"
-                    : found.Any(go => go.activeInHierarchy && go.GetComponent<UI.Button>().enabled && (go.GetComponent<UI.Image>()?.enabled ?? true))
-                        ? " is on a hidden canvas" : " is disabled")
-                    + ": nothing ran";
+            var live = found.FirstOrDefault(go => Unreachable(go) == null);
+            if (live == null) return path + Unreachable(found.FirstOrDefault(go => go.activeInHierarchy) ?? found[0]) + ": nothing ran";
             try { live.GetComponent<UI.Button>().onClick.Invoke(); }
             catch (Exception e) { Report(path + " On Click", e is TargetInvocationException t ? t.InnerException : e); }
             return "";
@@ -95,19 +91,22 @@ namespace UnityEngine
         /// two share a name.</summary>
         public static string[] PressableButtons()
         {
-            var live = objects.Where(go => !go.destroyed && !go.IsPrefabPart && Reachable(go) && go.GetComponent<UI.Button>().onClick.Count > 0).ToList();
+            var live = objects.Where(go => !go.destroyed && !go.IsPrefabPart && go.GetComponent<UI.Button>() != null
+                                           && Unreachable(go) == null && go.GetComponent<UI.Button>().onClick.Count > 0).ToList();
             return live.Select(go => live.Count(o => o.name == go.name) > 1 && go.transform.parent != null
                 ? go.transform.parent.name + "/" + go.name : go.name).ToArray();
         }
 
-        static bool Reachable(GameObject go)
+        // Why a press can't reach the button, or null when it can.
+        static string Unreachable(GameObject go)
         {
-            if (!go.activeInHierarchy || !(go.GetComponent<UI.Button>() is UI.Button b) || !b.enabled) return false;
+            if (!go.activeInHierarchy) return " is hidden";
+            if (!go.GetComponent<UI.Button>().enabled) return " is disabled";
             // the engine's raycast hits enabled graphics only: a button whose own image is off takes no click
-            if (go.GetComponent<UI.Image>() is UI.Image img && !img.enabled) return false;
+            if (go.GetComponent<UI.Image>() is UI.Image img && !img.enabled) return " is disabled";
             for (var t = go.transform; t != null; t = t.parent)
-                if (t.go.GetComponent<Canvas>() is Canvas c && !c.enabled) return false;
-            return true;
+                if (t.go.GetComponent<Canvas>() is Canvas c && !c.enabled) return " is on a hidden canvas";
+            return null;
         }
 
         public static void PressKey(KeyCode key) => pendingKeys.Add(key);
