@@ -144,10 +144,10 @@ public abstract class GameTest : IDisposable
     /// </summary>
     protected static void Consume(Animator anim) => Triggers(anim).Clear();
 
-    static HashSet<string> Triggers(Animator anim)
+    static List<string> Triggers(Animator anim)
     {
         FieldInfo field = typeof(Animator).GetField("triggers", BindingFlags.Instance | BindingFlags.NonPublic);
-        return (HashSet<string>)field.GetValue(anim);
+        return (List<string>)field.GetValue(anim);
     }
 
     public void Dispose()

@@ -48,8 +48,6 @@ namespace UnityEngine
         /// <summary>A default state's clip that starts again at its end (a bool's or float's clip always does).</summary>
         public bool isLooping { get; set; }
 
-        public AnimationEvent[] events => keys.Where(k => k.ev != null).Select(k => k.ev).ToArray();
-
         public void AddEvent(AnimationEvent evt) => Insert(new Key { time = evt.time, ev = evt });
 
         /// <summary>Stand-in for a curve: at that time, the object at relativePath ("" = the animator's) is switched on
@@ -69,8 +67,7 @@ namespace UnityEngine
     {
         Dictionary<string, float> floats = new Dictionary<string, float>();
         Dictionary<string, bool> bools = new Dictionary<string, bool>();
-        HashSet<string> triggers = new HashSet<string>();
-        List<string> triggerOrder = new List<string>();
+        List<string> triggers = new List<string>();   // set and not yet used up, in the order set
         Dictionary<int, float> layerWeights = new Dictionary<int, float>();
         Dictionary<string, AnimationClip> clips = new Dictionary<string, AnimationClip>();
 
@@ -85,7 +82,7 @@ namespace UnityEngine
 
         public void SetTrigger(string name)
         {
-            if (triggers.Add(name)) triggerOrder.Add(name);
+            if (!triggers.Contains(name)) triggers.Add(name);
         }
         public void SetBool(string name, bool value) => bools[name] = value;
         public bool GetBool(string name) => bools.TryGetValue(name, out var v) && v;
@@ -107,8 +104,7 @@ namespace UnityEngine
         {
             floats = new Dictionary<string, float>(floats);
             bools = new Dictionary<string, bool>(bools);
-            triggers = new HashSet<string>(triggers);
-            triggerOrder = new List<string>(triggerOrder);
+            triggers = new List<string>(triggers);
             layerWeights = new Dictionary<int, float>(layerWeights);
             playing = null;
         }
@@ -119,7 +115,6 @@ namespace UnityEngine
         {
             playing = null;
             triggers.Clear();
-            triggerOrder.Clear();
         }
 
         // Every animator of the live scene, once a frame between Update and LateUpdate.
@@ -157,8 +152,8 @@ namespace UnityEngine
         string PendingTrigger()
         {
             string found = null;
-            foreach (var t in triggerOrder.ToArray())
-                if (clips.ContainsKey(t)) { found = t; triggers.Remove(t); triggerOrder.Remove(t); }
+            foreach (var t in triggers.ToArray())
+                if (clips.ContainsKey(t)) { found = t; triggers.Remove(t); }
             return found;
         }
 

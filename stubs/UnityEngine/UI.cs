@@ -12,8 +12,6 @@ namespace UnityEngine.Events
         readonly List<UnityAction> calls = new List<UnityAction>();
 
         public void AddListener(UnityAction call) => calls.Add(call);
-        public void RemoveListener(UnityAction call) => calls.Remove(call);
-        public void RemoveAllListeners() => calls.Clear();
         internal int Count => calls.Count;
 
         /// <summary>Runs the handlers in order; an exception ends the run, as in the engine.</summary>
