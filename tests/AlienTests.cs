@@ -114,17 +114,14 @@ public class AlienTests : GameTest
     {
         Battle(1);
         ObjectPool pool = ObjectPool.instance;
-        pool.MakeHound(false);
-        GameObject hound = pool.houndPool[pool.houndPool.Count - 1];
-        hound.transform.position = Robot.transform.position + new Vector3(0, 0, 6);
-        hound.SetActive(true);
+        AlienHound a = Spawn<AlienHound>(pool.houndPool, () => pool.MakeHound(false), Robot.transform.position + new Vector3(0, 0, 6));
+        Transform hound = a.transform;
         Run("wait 0.5");
-        AlienCtrl a = hound.GetComponent<AlienCtrl>();
-        Vector3 at = hound.transform.position;
+        Vector3 at = hound.position;
         Shoot(a, 15);   // a blow that knocks it down, so its walk stops: only the push moves it
         Run("wait 0.2");
-        Assert.True(hound.transform.position.z > at.z + 0.1f, "a knocking hit pushes it back along the shot");
-        Assert.Equal(at.x, hound.transform.position.x, 2);
+        Assert.True(hound.position.z > at.z + 0.1f, "a knocking hit pushes it back along the shot");
+        Assert.Equal(at.x, hound.position.x, 2);
     }
 
     [Fact]
