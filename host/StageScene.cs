@@ -178,11 +178,14 @@ public static class StageScene
     {
         GameObject go = Make.Obj(name);
         go.transform.position = pos;
+        // The table turns about its forward axis (ShootingTable.TurnTable): that axis points up, so it turns flat.
+        go.transform.rotation = Quaternion.Euler(-90, 0, 0);
         ShootingTable table = go.AddComponent<ShootingTable>();
         table.turnSpeed = 30f;
         for (int i = 0; i < 3; i++)
         {
             GameObject target = BattleParts.Child(go, "ShootingTarget_" + (i + 1), new Vector3(-1.5f + 1.5f * i, 0, 0), "PROP");
+            target.transform.localEulerAngles = new Vector3(90, 0, 0);
             target.AddComponent<Animator>();
             BoxCollider c = target.AddComponent<BoxCollider>();
             c.center = new Vector3(0, 1, 0);

@@ -144,6 +144,8 @@ public class BattleFlowTests : GameTest
         Assert.Equal("Text_RewardVal: " + reward, Line(screen, "Text_RewardVal"));
         Assert.Equal("Text_plusCoinVal:  + " + coins, Line(screen, "Text_plusCoinVal"));
         Assert.Equal("Text_plusGemVal:  + " + gem, Line(screen, "Text_plusGemVal"));
+        Assert.Contains("Btn_RatioUp", Buttons(screen));
+        Assert.DoesNotContain("Btn_Recovery", Buttons(screen));
         Assert.Equal(1, Data.battleSuccess);
         Assert.Equal(coinsBefore, Data.coin);
 

@@ -202,10 +202,16 @@ public class StageTests : GameTest
         for (int i = 0; i < 3; i++) target.OnDamage(5);
         Assert.False(target.colls[0].enabled);
         Assert.True(table.targets[1].colls[0].enabled);
+        Vector3 start = table.targets[2].transform.position;
         Run("wait 1");
-        Assert.NotEqual(0f, table.transform.eulerAngles.z);
+        Assert.NotEqual(start, table.targets[2].transform.position);
 
-        WaitFor(() => !table.isOn, 8);
+        // The table turns flat: its targets keep their height all the way round.
+        WaitFor(() =>
+        {
+            Assert.All(table.targets, t => Assert.Equal(0f, t.transform.position.y, 3));
+            return !table.isOn;
+        }, 8);
         Assert.False(table.targets[1].colls[0].enabled);
         Assert.Equal("aliens coming", sd.currentDirection.memo);
         WaitFor(() => Mathf.Abs(cam.distance - 14) < 0.1f && Mathf.Abs(cam.height - 12) < 0.1f, 2);
@@ -300,7 +306,11 @@ public class StageTests : GameTest
         Run("stick left 0 1");
         WaitFor(() => BattleUIMgr.instance.state == BattleUIMgr.STATE.RESULT, 3);
         Assert.True(robot.transform.position.z < -40);
-        Assert.Contains("ResultTitle_Fail_Text: MISSION FAILED", Run("show"));
+        string screen = Run("show");
+        Assert.Contains("ResultTitle_Fail_Text: MISSION FAILED", screen);
+        // A failure offers the repair ad only.
+        Assert.Contains("Btn_Recovery", screen.Split('\n').Last());
+        Assert.StartsWith("refused:", Commands.Execute("press Btn_RatioUp"));
         Assert.DoesNotContain("Exception", Log);
     }
 

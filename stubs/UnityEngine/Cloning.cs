@@ -102,7 +102,7 @@ namespace UnityEngine
 
         static GameObject CopyTree(Transform src, Dictionary<object, object> map, List<(Component, Component)> pairs)
         {
-            var go = new GameObject(src.go.name, src.GetType()) { tag = src.go.tag, layer = src.go.layer };
+            var go = new GameObject(src.go.name, src.GetType()) { tag = src.go.tag, layer = src.go.layer, madeUp = src.go.madeUp };
             map[src.go] = go;
             map[src] = go.transform;
             pairs.Add((src, go.transform));
@@ -236,7 +236,7 @@ namespace UnityEngine
 
         static GameObject Child(GameObject owner, string name, Type transformType)
         {
-            var go = new GameObject(name, transformType);
+            var go = new GameObject(name, transformType) { madeUp = true };
             go.transform.SetParent(owner.transform, false);
             return go;
         }

@@ -11,6 +11,7 @@ namespace UnityEngine
         internal readonly List<Component> components = new List<Component>();
         internal bool persistent;   // DontDestroyOnLoad
         internal bool prefabRoot;   // made by EngineHost.Prefab
+        internal bool madeUp;       // a placeholder the loader made for a serialized field no builder set
         bool _activeSelf = true;
         Transform _transform;
 
@@ -105,16 +106,14 @@ namespace UnityEngine
         }
 
         // ---- finding ----
+        // An object the scene holds comes before a placeholder of the same name, which stands for an object no builder made.
         public static GameObject Find(string name)
         {
             bool rooted = name.StartsWith("/");
             var parts = name.Trim('/').Split('/');
-            foreach (var go in EngineHost.objects.ToArray())
-            {
-                if (go.destroyed || !go.activeInHierarchy || go.IsPrefabPart) continue;
-                if (PathMatches(go.transform, parts, rooted)) return go;
-            }
-            return null;
+            var found = EngineHost.objects.Where(go => !go.destroyed && go.activeInHierarchy && !go.IsPrefabPart
+                                                      && PathMatches(go.transform, parts, rooted)).ToList();
+            return found.FirstOrDefault(go => !go.madeUp) ?? found.FirstOrDefault();
         }
         internal static bool PathMatches(Transform t, string[] parts, bool rooted)
         {
