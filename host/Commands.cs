@@ -60,14 +60,14 @@ public static class Commands
     }
 
     /// <summary>
-    /// The screen: the active scene, every active text as `object: text`, then the buttons a press reaches now.
+    /// The screen: the active scene, every text it shows as `object: text`, then the buttons a press reaches now.
     /// </summary>
     public static string Show()
     {
         StringBuilder sb = new StringBuilder("scene: " + EngineHost.CurrentScene);
         foreach (Text text in UnityEngine.Object.FindObjectsOfType<Text>())
         {
-            if (text.isActiveAndEnabled && !string.IsNullOrEmpty(text.text))
+            if (text.isActiveAndEnabled && EngineHost.Shown(text.gameObject) && !string.IsNullOrEmpty(text.text))
                 sb.Append('\n').Append(text.gameObject.name).Append(": ").Append(text.text.Replace("\n", " / "));
         }
         sb.Append("\nbuttons: ").Append(string.Join(", ", EngineHost.PressableButtons()));

@@ -53,4 +53,13 @@ public static class Make
     {
         return Add<Text>(name, parent);
     }
+
+    /// <summary>
+    /// A text under parent for each of the owner's Text fields of those names, named after its field: the screen shows
+    /// what the owner writes there (a window's message or title, a button's label) while parent shows.
+    /// </summary>
+    public static void Texts(Component owner, GameObject parent, params string[] fields)
+    {
+        foreach (string field in fields) owner.GetType().GetField(field).SetValue(owner, Txt(field, parent));
+    }
 }

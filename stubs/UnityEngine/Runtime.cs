@@ -104,9 +104,24 @@ namespace UnityEngine
             if (!go.GetComponent<UI.Button>().enabled) return " is disabled";
             // the engine's raycast hits enabled graphics only: a button whose own image is off takes no click
             if (go.GetComponent<UI.Image>() is UI.Image img && !img.enabled) return " is disabled";
-            for (var t = go.transform; t != null; t = t.parent)
-                if (t.go.GetComponent<Canvas>() is Canvas c && !c.enabled) return " is on a hidden canvas";
+            if (OnHiddenCanvas(go)) return " is on a hidden canvas";
             return null;
+        }
+
+        static bool OnHiddenCanvas(GameObject go)
+        {
+            for (var t = go.transform; t != null; t = t.parent)
+                if (t.go.GetComponent<Canvas>() is Canvas c && !c.enabled) return true;
+            return false;
+        }
+
+        /// <summary>Whether the screen shows this object, by the rule a press follows: it is active and on no hidden
+        /// canvas; and it is in the scene, not a placeholder the loader made for a field no builder set.</summary>
+        public static bool Shown(GameObject go)
+        {
+            for (var t = go.transform; t != null; t = t.parent)
+                if (t.go.madeUp) return false;
+            return go.activeInHierarchy && !OnHiddenCanvas(go);
         }
 
         public static void PressKey(KeyCode key) => pendingKeys.Add(key);
