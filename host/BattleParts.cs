@@ -789,9 +789,12 @@ public static class BattleParts
         GameObject menu = Child(canvas, "Menu_Pause", Vector3.zero);
         ui.menuAnim = menu.AddComponent<Animator>();
         Window(menu, ui.menuAnim, "triMenuIn", "triMenuOut");
-        Btn(menu, "Btn_Resume").onClick.AddListener(ui.OnClickCancleBtn);
-        Btn(menu, "Btn_Restart").onClick.AddListener(() => ui.OnClickRestart(1));
-        Btn(menu, "Btn_Quit").onClick.AddListener(ui.OnClickQuit);
+        Button resume = Btn(menu, "Btn_Resume");
+        resume.onClick.AddListener(ui.OnClickCancleBtn);
+        Button restart = Btn(menu, "Btn_Restart");
+        restart.onClick.AddListener(() => ui.OnClickRestart(1));
+        Button quit = Btn(menu, "Btn_Quit");
+        quit.onClick.AddListener(ui.OnClickQuit);
         Button sound = Btn(menu, "Btn_Sound");
         SoundBtnCtrl soundCtrl = sound.gameObject.AddComponent<SoundBtnCtrl>();
         sound.onClick.AddListener(() => soundCtrl.ToggleSound(true));
@@ -799,8 +802,10 @@ public static class BattleParts
         GameObject skipMenu = Child(canvas, "Menu_Skip", Vector3.zero);
         ui.menuSkipAnim = skipMenu.AddComponent<Animator>();
         Window(skipMenu, ui.menuSkipAnim, "triMenuIn", "triMenuOut");
-        Btn(skipMenu, "Btn_TutoSkip").onClick.AddListener(ui.OnClickTutoSkip);
-        Btn(skipMenu, "Btn_Cancel").onClick.AddListener(ui.OnClickCancleBtn);
+        Button tutoSkip = Btn(skipMenu, "Btn_TutoSkip");
+        tutoSkip.onClick.AddListener(ui.OnClickTutoSkip);
+        Button cancel = Btn(skipMenu, "Btn_Cancel");
+        cancel.onClick.AddListener(ui.OnClickCancleBtn);
 
         // Escape and protect messages.
         GameObject escape = Child(canvas, "Escape", Vector3.zero);
@@ -863,7 +868,14 @@ public static class BattleParts
 
         GameObject ads = Make.Obj("UnityAdsHelper");
         ui.unityAds = ads.AddComponent<UnityAdsHelper>();
-        Make.Obj("LanguageCtrl").AddComponent<LanguageCtrl>();
+        // The menus' texts, which LanguageCtrl writes; the result screen's are placed by its own scene (UIScene).
+        LanguageCtrl language = Make.Obj("LanguageCtrl").AddComponent<LanguageCtrl>();
+        Make.Texts(language, resume.gameObject, "btnContinue");
+        Make.Texts(language, restart.gameObject, "btnNew");
+        Make.Texts(language, quit.gameObject, "btnLeave");
+        Make.Texts(language, skipMenu, "messTutoSkip");
+        Make.Texts(language, tutoSkip.gameObject, "btnYes");
+        Make.Texts(language, cancel.gameObject, "btnNo");
         return hud;
     }
 

@@ -129,7 +129,9 @@ public class BattleFlowTests : GameTest
         StartStage(1);
         int coinsBefore = Data.coin, gemsBefore = Data.gem;
         int reward = GameMgr.instance.stages[1].stageReward;
-        Assert.DoesNotContain("Btn_RTB", Buttons(Run("show")));
+        string screen = Run("show");
+        Assert.DoesNotContain("Btn_RTB", Buttons(screen));
+        Assert.DoesNotContain("Text_plusCoinVal", screen);
         KillAll();
         GatherAll(ItemGlistium.GlistiumType.GEM);
         GatherAll(ItemGlistium.GlistiumType.GLISTIUM);
@@ -138,7 +140,7 @@ public class BattleFlowTests : GameTest
         int glistium = RobotMgr.instance.glistium, gem = RobotMgr.instance.gem;
         Assert.True(glistium > 0 && gem > 0);
         int coins = (int)Math.Ceiling(glistium * 0.22f * GameMgr.instance.currentCaculMulti) + reward;
-        string screen = Run("show");
+        screen = Run("show");
         Assert.Contains("MISSION COMPLETE", screen);
         Assert.Equal("Text_GlistiumVal: " + glistium, Line(screen, "Text_GlistiumVal"));
         Assert.Equal("Text_RewardVal: " + reward, Line(screen, "Text_RewardVal"));
@@ -475,8 +477,10 @@ public class BattleFlowTests : GameTest
     {
         StartStage(1);
         Refused("Btn_Resume");
+        Assert.DoesNotContain("btnContinue", Run("show"));
         Run("press Btn_Pause");
         Assert.Equal(BattleUIMgr.STATE.PAUSE, BattleUIMgr.instance.state);
+        Assert.Contains("btnContinue: CONTINUE", Run("show"));
         Run("wait 0.5");
         Assert.Equal(0f, Time.timeScale);
         Refused("Btn_WPUpgrade");
@@ -497,6 +501,7 @@ public class BattleFlowTests : GameTest
         Assert.Equal(BattleUIMgr.STATE.BATTLE, BattleUIMgr.instance.state);
         Assert.Equal(1f, Time.timeScale);
         Refused("Btn_Resume");
+        Assert.DoesNotContain("btnContinue", Run("show"));
 
         Run("key C");
         Assert.Equal(BattleUIMgr.STATE.PAUSE, BattleUIMgr.instance.state);
