@@ -1,4 +1,5 @@
-// Part of the stand-in for the Unity engine: Camera. Nothing is drawn; Camera.main finds the camera object.
+// Part of the stand-in for the Unity engine: Camera. Nothing is drawn; Camera.main finds the camera object, and
+// ScreenPointToRay gives the perspective ray of a fixed 60° vertical field of view over the stand-in's Screen.
 using System.Linq;
 
 namespace UnityEngine
@@ -17,6 +18,13 @@ namespace UnityEngine
 
         public RenderTexture targetTexture { get; set; }
         public void Render() { }
-        public Ray ScreenPointToRay(Vector3 position) => new Ray(transform.position, transform.forward);
+        // From the camera's position through the screen point (pixels, origin bottom-left); the centre is straight ahead.
+        public Ray ScreenPointToRay(Vector3 position)
+        {
+            float perPixel = (float)System.Math.Tan(30.0 * System.Math.PI / 180.0) / (Screen.height / 2f);
+            Vector3 across = transform.right * ((position.x - Screen.width / 2f) * perPixel);
+            Vector3 upward = transform.up * ((position.y - Screen.height / 2f) * perPixel);
+            return new Ray(transform.position, transform.forward + across + upward);
+        }
     }
 }
