@@ -29,6 +29,7 @@ namespace UnityEngine
         static readonly List<(string name, Action build)> scenes = new List<(string, Action)>();
         static readonly HashSet<KeyCode> pendingKeys = new HashSet<KeyCode>();
         static readonly HashSet<string> pendingButtons = new HashSet<string>();
+        static (Vector2 position, Vector2 delta)? pendingTouch;
         static long addCounter;
         internal static int version;        // changes whenever components are added or removed
         internal static int building;       // > 0 while a builder runs: nothing wakes
@@ -46,7 +47,7 @@ namespace UnityEngine
         {
             foreach (var go in objects) { go.destroyed = true; foreach (var c in go.components) c.destroyed = true; }
             objects.Clear(); components.Clear(); version++; coroutines.Clear(); destroyQueue.Clear(); loadQueue.Clear();
-            pendingKeys.Clear(); pendingButtons.Clear(); Input.ClearFrame();
+            pendingKeys.Clear(); pendingButtons.Clear(); pendingTouch = null; Input.ClearFrame();
             Physics.Reset();
             Cloner.filledPrefabs.Clear();
             Time.now = 0; Time.deltaTime = 0f; Time.timeScale = 1f; frameCount = 0; building = 0; inFrame = false;
@@ -111,6 +112,8 @@ namespace UnityEngine
 
         public static void PressKey(KeyCode key) => pendingKeys.Add(key);
         public static void PressButton(string name) => pendingButtons.Add(name);
+        /// <summary>One finger on the screen for the next frame, moving by delta at that point.</summary>
+        public static void Touch(Vector2 position, Vector2 delta) => pendingTouch = (position, delta);
         public static void Seed(int seed) => Random.SetSeed(seed);
 
         public static void Run(float seconds)
@@ -129,7 +132,8 @@ namespace UnityEngine
             Time.now += Time.deltaTime;
             foreach (var k in pendingKeys) Input.SetDown(k);
             foreach (var b in pendingButtons) Input.SetButtonDown(b);
-            pendingKeys.Clear(); pendingButtons.Clear();
+            if (pendingTouch.HasValue) Input.SetTouch(pendingTouch.Value.position, pendingTouch.Value.delta);
+            pendingKeys.Clear(); pendingButtons.Clear(); pendingTouch = null;
             try
             {
                 foreach (var c in components.ToArray())
