@@ -473,10 +473,18 @@ public static class MainScene
         gauges.infoRefuel = Gauges("Gage_Refuel", gauges.gameObject, G.SupplyRefuel);
         gauges.infoRefuel.brickLine1 = Bricks("Bricks_Refuel", gauges.infoRefuel.gameObject);
 
-        // The turntable with the garage robot on it (tagged PLAYER: RobotMgr swaps its parts on every preview).
+        // The turntable with the garage robot on it (tagged PLAYER: RobotMgr swaps its parts on every preview). The
+        // turntable's own capsule, the robot's size, is what a drag must start on; the garage camera faces the robot
+        // from 4 units in front, at its middle.
         GameObject turnTable = Make.Obj("Garage_TurnTable", root);
         garage.turnTableCtrl = turnTable.AddComponent<RotateRobot>();
+        CapsuleCollider robotSize = turnTable.AddComponent<CapsuleCollider>();
+        robotSize.center = new Vector3(0, 1.6f, 0);
+        robotSize.radius = 0.6f;
+        robotSize.height = 3.2f;
         Camera garageCam = Make.Add<Camera>("Camera_Garage", root);
+        garageCam.transform.position = new Vector3(0, 1.6f, 4f);
+        garageCam.transform.rotation = Quaternion.Euler(0, 180f, 0);
         garageCam.enabled = false;
         garage.turnTableCtrl.cam = garageCam;
         titleUI.garageCam = garageCam;
