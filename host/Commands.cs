@@ -38,6 +38,9 @@ public static class Commands
                     Stick(words[1], float.Parse(words[2], CultureInfo.InvariantCulture), float.Parse(words[3], CultureInfo.InvariantCulture));
                     EngineHost.Frame();
                     return "";
+                case "drag":
+                    Drag(float.Parse(words[1], CultureInfo.InvariantCulture), float.Parse(words[2], CultureInfo.InvariantCulture), float.Parse(words[3], CultureInfo.InvariantCulture));
+                    return "";
                 case "show":
                     return Show();
                 default:
@@ -57,6 +60,19 @@ public static class Commands
         if (mov == null) throw new InvalidOperationException("no robot to steer in this scene");
         Joystick stick = side == "left" ? mov.LeftJoyStick : mov.RightJoyStick;
         stick.Coordinates = new Vector2(x, y);
+    }
+
+    /// <summary>
+    /// One finger at screen point (x, y) for half a second (15 frames), moving by dx in all, an equal share each frame.
+    /// </summary>
+    static void Drag(float x, float y, float dx)
+    {
+        const int frames = 15;
+        for (int i = 0; i < frames; i++)
+        {
+            EngineHost.Touch(new Vector2(x, y), new Vector2(dx / frames, 0));
+            EngineHost.Frame();
+        }
     }
 
     /// <summary>

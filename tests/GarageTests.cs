@@ -87,6 +87,26 @@ public class GarageTests : MenuTest
     }
 
     [Fact]
+    public void ADragOverTheRobotSpinsItOnAWhileAndOneBesideItOrOutsideTheGarageDoesNot()
+    {
+        ToMap();
+        OpenGarage();
+        Transform table = Garage.turnTableCtrl.transform;
+        Run("drag 400 540 30");
+        Assert.Equal(0f, table.eulerAngles.y);
+        Run("drag 960 540 30");
+        float dragged = table.eulerAngles.y;
+        Assert.InRange(dragged, 320f, 340f);
+        Run("wait 1");
+        Assert.InRange(table.eulerAngles.y, dragged - 20f, dragged - 5f);
+        Run("press Btn_GarageBack");
+        Run("wait 1");
+        float left = table.eulerAngles.y;
+        Run("drag 960 540 30");
+        Assert.Equal(left, table.eulerAngles.y);
+    }
+
+    [Fact]
     public void AnEquipIsSavedAndTheNextBattlesRobotGetsItsTotals()
     {
         ToMap();
