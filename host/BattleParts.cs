@@ -367,7 +367,10 @@ public static class BattleParts
         NavMeshAgent nav = go.AddComponent<NavMeshAgent>();
         nav.speed = 3.5f;
         nav.angularSpeed = 120f;
-        nav.stoppingDistance = 1f;
+        // It stops 1.6 from the middle of what it chases: past the corners of a protect target's box (1.41 off the middle)
+        // and inside its attack distance (3; 2.4 on EASY), so that its attack rays, which start at its middle, start
+        // outside the robot, target or turret it stops by, and reach it.
+        nav.stoppingDistance = 1.6f;
         go.AddComponent<Animator>();
         // Heavy and slowed, so a hit's push (600 / weight × damage along the shot) moves it a little way back.
         Rigidbody rb = Body(go, true);
@@ -377,7 +380,9 @@ public static class BattleParts
         Capsule(go, new Vector3(0, 0.5f, 0), 0.5f, 1.4f);
         go.AddComponent<AudioSource>();
 
-        GameObject rayPos = Child(go, "rayPos", new Vector3(0, 0.5f, 0.7f));
+        // The attack rays and ground probes start at the middle of the body, whatever the kind's size (a ray ignores the
+        // body it starts in).
+        GameObject rayPos = Child(go, "rayPos", new Vector3(0, 0.5f, 0));
         GameObject boneRoot = Child(go, "Bip_Root", new Vector3(0, 0.5f, 0));
         GameObject pelvis = Child(boneRoot, "Bip_Pelvis", Vector3.zero, null, RagdollLayer);
         Rigidbody pelvisRb = Body(pelvis, true);
