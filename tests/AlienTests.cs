@@ -38,7 +38,7 @@ public class AlienTests : GameTest
     }
 
     [Fact]
-    public void AHoundsBlowHurtsARobotThatStandsStillThroughDefenceOncePerSwingAndKnocksItBack()
+    public void AHoundsBlowHurtsARobotThatStandsStillThroughDefenceOncePerSwingKnocksItBackAndKeepsStrikingWhereItStops()
     {
         Battle(1);
         AlienHound hound = Spawn<AlienHound>(ObjectPool.instance.houndPool, () => ObjectPool.instance.MakeHound(false), new Vector3(0, 0, 8));
@@ -57,6 +57,17 @@ public class AlienTests : GameTest
         Assert.Equal(hp - hound.power / RobotDmg.def, RobotDmg.currentHp);
         WaitFor(() => RobotDmg.currentHp < hp - hound.power / RobotDmg.def, 3, "the next swing lands");
         Assert.Equal(hp - 2 * hound.power / RobotDmg.def, RobotDmg.currentHp, 3);
+
+        // Stopped beside the robot, it goes on striking at its own rhythm; the robot is made to outlast the spiders' bites.
+        RobotDmg.maxHp = RobotDmg.currentHp = 1000f;
+        int blows = 0;
+        for (int i = 0; i < 8 * 30; i++)
+        {
+            hp = RobotDmg.currentHp;
+            EngineHost.Frame();
+            if (Mathf.Abs(hp - RobotDmg.currentHp - hound.power / RobotDmg.def) < 0.001f) blows++;
+        }
+        Assert.True(blows >= 3, blows + " blows in 8 s");
         Assert.DoesNotContain("Exception", Log);
     }
 
@@ -552,14 +563,18 @@ public class AlienTests : GameTest
         Battle(4);
         AlienTarget[] targets = Stage.alienTargets.Where(t => !t.player).ToArray();
         Assert.Equal(3, targets.Length);
+        // The robot keeps to a far corner and leaves the targets to the aliens.
+        Run("stick left -1 1");
+        Run("wait 5");
+        Run("stick left 0 0");
         WaitFor(() => targets.Any(t => t.hp < t.maxHp), 30, "an alien strikes a target");
         AlienTarget hit = targets.First(t => t.hp < t.maxHp);
         float power = ObjectPool.instance.houndPrefab.GetComponent<AlienHound>().power;
         Assert.Equal(hit.maxHp - power, hit.hp);
         Assert.False(Player.isEmergency);
 
-        foreach (AlienTarget t in targets)
-            while (!t.isDestroy) t.OnDamage(power);
+        // Stopped beside a target, an alien goes on striking it, till the last target is down.
+        WaitFor(() => targets.All(t => t.isDestroy), 40, "the aliens wreck every target");
         Assert.True(Player.isEmergency);
         Assert.True(RobotDmg.escapeArrow.activeSelf);
         Assert.DoesNotContain("Exception", Log);
