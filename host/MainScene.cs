@@ -90,7 +90,8 @@ public static class MainScene
         titleUI.shopCanvas = Make.Add<Canvas>("Canvas_Shop", canvas);
         titleUI.massageCanvas = Make.Add<Canvas>("Canvas_Massage", canvas);
         titleUI.langSetCanvas = langSet;
-        Btn("Btn_LangClose", langSet.gameObject, () => titleUI.LanguageTunOn(false));
+        Make.Texts(language, langSet.gameObject, "langTitle");
+        Make.Texts(language, Btn("Btn_LangClose", langSet.gameObject, () => titleUI.LanguageTunOn(false)).gameObject, "closeLangBtn");
 
         // The title's START, labelled by LanguageCtrl.
         Button start = Btn("Btn_Start", titleUI.mainMenuCanvas.gameObject);
@@ -103,9 +104,10 @@ public static class MainScene
         arenaFade.AddComponent<Image>();
         Img("Image_ArenaFade1", arenaFade);
         Img("Image_ArenaFade2", arenaFade);
-        BuildPlusWindows(titleUI, itemBuy, canvas);
+        BuildPlusWindows(titleUI, itemBuy, worldMap, language, canvas);
         Img("Image_buyImg", canvas);
-        Make.Add<Animator>("Image_adsMessage", canvas);
+        // The message that no ad is ready.
+        Make.Texts(language, Popup(Make.Add<Animator>("Image_adsMessage", canvas), "Window_AdsMessage", "triOpen"), "adsMessage");
 
         titleUI.titleParticles = new ParticleSystem[] { Make.Add<ParticleSystem>("Particle_Title", canvas) };
         titleUI.logBookCtrl = Make.Add<LogbookCtrl>("Logbook", canvas);
@@ -127,12 +129,17 @@ public static class MainScene
         arena.startBtn = Btn("Btn_ArenaStart", arenaWindow, arena.OnClickStartBtn).gameObject;
         arena.lackBattery = Img("Arena_LackBattery", arenaWindow).gameObject;
         Btn("Btn_ArenaClose", arenaWindow, titleUI.CloseArenaBtn);
+        Make.Texts(language, arenaWindow, "tArenaMess", "tArenaWarningMess");
+        Make.Texts(language, arena.startBtn, "tArenaStart");
         // The start choices, which the window's start clip shows and its opening clip hides: from wave 1, or from a
         // checkpoint (each behind an ad, enabled by the best wave).
         GameObject checkPoints = Window(arena.arenaAnim, "Group_ArenaCheckPoint", "triStart", "triOut");
-        Btn("Btn_ArenaWave1", checkPoints, () => arena.OnClick(0));
+        Make.Texts(language, Btn("Btn_ArenaWave1", checkPoints, () => arena.OnClick(0)).gameObject, "tArenaBegin");
         arena.btnCkBtn1 = Btn("Btn_ArenaCheck1", checkPoints, () => arena.OnClick(1));
         arena.btnCkBtn2 = Btn("Btn_ArenaCheck2", checkPoints, () => arena.OnClick(2));
+        Make.Texts(language, arena.btnCkBtn1.gameObject, "tArenaCheck1");
+        Make.Texts(language, arena.btnCkBtn2.gameObject, "tArenaCheck2");
+        Make.Texts(language, checkPoints, "tArenaCheckMess", "tArenaAds");
 
         // ---- briefing room ---------------------------------------------------------------------------------------
         GameObject brief = Make.Obj("BriefingRoom", titleUI.spotInfoCanvas.gameObject);
@@ -152,6 +159,14 @@ public static class MainScene
             diff.GetComponent<Button>().onClick.AddListener(() => diff.ChangeBtnState(true));
             diff.GetComponent<Button>().onClick.AddListener(() => briefing.OnClickDifficulty(idx));
         }
+        // The difficulty labels, which the briefing also enlarges for the chosen difficulty.
+        Make.Texts(language, diffEasy.gameObject, "tBrifEasy");
+        Make.Texts(language, diffNormal.gameObject, "tBrifNormal");
+        Make.Texts(language, diffHard.gameObject, "tBrifHard");
+        briefing.diffEasy = language.tBrifEasy;
+        briefing.diffNormal = language.tBrifNormal;
+        briefing.diffHard = language.tBrifHard;
+        Make.Texts(language, brief, "tBrifRewardTitle", "tBrifDiffTitle", "tBrifRuleTitle");
         Btn("Btn_BattleStart", brief).onClick.AddListener(titleUI.OnClickBattleStart);
         Btn("Btn_SpotClose", brief).onClick.AddListener(titleUI.OnClickSpotClose);
         briefing.defaultBtn = diffNormal;
@@ -167,6 +182,10 @@ public static class MainScene
         briefing.tutorialHideObjs = new GameObject[] { challenge };
         briefing.challengeBtn2 = Btn("Btn_Challenge", challenge, () => briefing.OnClickChallenge(1));
         Btn("Btn_ChallengeOff", challenge, () => briefing.OnClickChallenge(0));
+        Make.Texts(language, challenge, "tBrifChllTitle");
+        // The warning that the battery is empty, on every spot but the tutorial's.
+        briefing.lackBattery = Make.Obj("lackBattery", brief);
+        Make.Texts(language, briefing.lackBattery, "tBrifBattLack", "tBrifCharging");
         briefing.rewardDisp = Make.Txt("Brief_Reward", brief);
         briefing.rewardDisp2 = Make.Txt("Brief_RewardCleared", brief);
 
@@ -189,19 +208,26 @@ public static class MainScene
         Slide(factory.factoryUIAnim, "triOut", makeWindow.name, false);
         Slide(factory.factoryUIAnim, "triIn2", selWindow.name, true, makeWindow.name);
         Slide(factory.factoryUIAnim, "triOut2", selWindow.name, false);
-        Btn("Btn_MakeRandom", makeWindow, () => factory.OnClickMakeBtn(true));
-        Btn("Btn_MakeSelect", makeWindow, factory.OnClickSelecMakeParts);
+        Make.Texts(language, Btn("Btn_MakeRandom", makeWindow, () => factory.OnClickMakeBtn(true)).gameObject, "tRandMakeMess");
+        Make.Texts(language, Btn("Btn_MakeSelect", makeWindow, factory.OnClickSelecMakeParts).gameObject, "tSelMakeMess");
         factory.coreMakeBtn = Btn("Btn_MakeCore", selWindow, () => factory.OnClickPartsSelMake("core"));
         factory.armMakeBtn = Btn("Btn_MakeArm", selWindow, () => factory.OnClickPartsSelMake("arm"));
         factory.legMakeBtn = Btn("Btn_MakeLeg", selWindow, () => factory.OnClickPartsSelMake("leg"));
-        Btn("Btn_MakeBack", selWindow, factory.OnClickBack);
+        Make.Texts(language, factory.coreMakeBtn.gameObject, "tFacBodyBtn");
+        Make.Texts(language, factory.armMakeBtn.gameObject, "tFacArmBtn");
+        Make.Texts(language, factory.legMakeBtn.gameObject, "tFacLegBtn");
+        Make.Texts(language, Btn("Btn_MakeBack", selWindow, factory.OnClickBack).gameObject, "tFacCloseBtn");
         factory.backBtn = Btn("Btn_FactoryBack", factoryRoom, factory.TurnOffResultRoom, titleUI.OnClickGoToMapBtn).gameObject;
         factory.garageGoBtn = Btn("Btn_FactoryGarage", factoryRoom, factory.TurnOffResultRoom, titleUI.OnClickGarageBtn,
             garage.GettingPartsCheck, garage.OnclickBody, garage.SetDefault).gameObject;
+        Make.Texts(language, factory.garageGoBtn, "tGarageBtnFac");
         factory.madeParts = Make.Obj("MadeParts", factoryRoom);
         factory.costText = Make.Txt("Factory_Cost", factoryRoom);
         factory.costText2 = Make.Txt("Factory_Cost2", factoryRoom);
         factory.factoryMessage = Make.Txt("Factory_Message", factoryRoom);
+        // The line that says what the factory does, shown from its opening until a make starts.
+        factory.makeMessage = Make.Obj("makeMessage", factoryRoom);
+        Make.Texts(language, factory.makeMessage, "tFactoryMass4");
         FactoryRobot factoryRobot = Make.Add<FactoryRobot>("FactoryRobot", factoryRoom);
         factory.factoryRobotAnim = factoryRobot.gameObject.AddComponent<Animator>();
         FactoryFadeImage factoryFade = Make.Add<FactoryFadeImage>("FactoryFadeImage", factoryRoom);
@@ -217,10 +243,10 @@ public static class MainScene
         Make.Obj("COINBox_Group", factoryRoom);
 
         // ---- garage ----------------------------------------------------------------------------------------------
-        BuildGarage(garage, uiData, titleUI, robotMgr);
+        BuildGarage(garage, uiData, titleUI, robotMgr, language);
 
         // ---- shop ------------------------------------------------------------------------------------------------
-        BuildShop(shop, titleUI, robotMgr);
+        BuildShop(shop, titleUI, robotMgr, language);
 
         // ---- world map -------------------------------------------------------------------------------------------
         GameObject map = Make.Obj("WorldMap", titleUI.worldMapCanvas.gameObject);
@@ -238,6 +264,38 @@ public static class MainScene
         worldMap.nextLevelPer = Make.Txt("Map_RankPercent", map);
         worldMap.countDownText = Make.Txt("Map_BatteryCountDown", map);
         BuildCloudWindow(worldMap, map);
+        Make.Texts(language, worldMap.saveWindow, "tCdSaveTitle", "tCdSaveMess1", "tCdSaveMess2");
+        Make.Texts(language, worldMap.loadWindow, "tCdLoadTitle", "tCdLoadMess1", "tCdLoadMess2");
+        Make.Texts(language, worldMap.btnGoglYes, "tCdYes1");
+        Make.Texts(language, worldMap.btnGoglNo, "tCdNo1");
+        // The rank a rank-up reaches, which its clip pops up.
+        worldMap.levelupAnim = Make.Add<Animator>("Group_LevelUp", map);
+        Make.Texts(worldMap, Popup(worldMap.levelupAnim, "Window_LevelUp", "triLevelUp"), "levelUpText");
+        // The logbook, which its open clip shows and its close clip hides: the rank, progress, times and counts.
+        LogbookCtrl logbook = titleUI.logBookCtrl;
+        logbook.logbookAnim = Make.Add<Animator>("Group_Logbook", map);
+        GameObject logWindow = Window(logbook.logbookAnim, "Window_Logbook", "triOpen", "triClose");
+        Make.Texts(logbook, logWindow, "cleanerLevelTxt", "progressValTxt", "totalPlayTimeTxt", "totalBattleTimeTxt",
+            "battleCountTxt", "battleSuccessTxt", "alienKillTxt", "bossKillTxt", "eggBurstTxt", "bodyAllTxt", "bodyHaveTxt",
+            "armAllTxt", "armHaveTxt", "legAllTxt", "legHaveTxt", "rWpAllTxt", "rWpHaveTxt", "lWpAllTxt", "lWpHaveTxt",
+            "fuelTankAllTxt", "fuelTankHaveTxt", "droneAllTxt", "droneHaveTxt", "elecShockAllTxt", "elecShockHaveTxt");
+        Make.Texts(language, logWindow, "tLogCLv", "tLogProgress", "tLogPlayHours", "tLogBattleHours", "tLogBattle",
+            "tLogSuccess", "tLogAlienKill", "tLogBossKill", "tLogEggKill", "tLogCore", "tLogArm", "tLogLeg", "tLogRWp", "tLogLWp",
+            "tLogFuel", "tLogDrone", "tLogElec");
+        // The hint bubbles that WorldMapMgr switches: the start markers of a launch's first visit, the upgrade hint after
+        // the tutorial, the factory and arena hints, and the empty battery's.
+        worldMap.startHere1RGObj = Make.Obj("startHere1RGObj", map);
+        worldMap.startHere2RGObj = Make.Obj("startHere2RGObj", map);
+        worldMap.partsUpSpBuble = Make.Obj("partsUpSpBuble", map);
+        worldMap.facMakeSpBuble = Make.Obj("facMakeSpBuble", map);
+        worldMap.arenaSpBuble = Make.Obj("arenaSpBuble", map);
+        worldMap.speechBubleRechargeCoin = Make.Obj("speechBubleRechargeCoin", map);
+        Make.Texts(language, worldMap.startHere1RGObj, "tStartHere1Mass");
+        Make.Texts(language, worldMap.startHere2RGObj, "tStartHere2Mass");
+        Make.Texts(language, worldMap.partsUpSpBuble, "tUpgradeMass");
+        Make.Texts(language, worldMap.facMakeSpBuble, "tPartsMakeMass");
+        Make.Texts(language, worldMap.arenaSpBuble, "tArenaOpenMass");
+        Make.Texts(language, worldMap.speechBubleRechargeCoin, "tBatteryChargingMass");
 
         // The map's buttons. Opening the garage unlocks the owned parts and resets it to the body page and the equipped
         // body; opening the factory shows its make window; opening the arena ranks its tiers.
@@ -247,17 +305,21 @@ public static class MainScene
         garageBtn.categoryBtns = new CategoryBtn[] { garage.coreBtn, garage.armBtn, garage.legBtn, garage.wpBtn, garage.gtBtn, garage.etcBtn, garage.supplyBtn };
         WorldMapBtnCtrl factoryBtn = Btn("Btn_Factory", map, titleUI.OnClickFactoryBtn, factory.Initialize).gameObject.AddComponent<WorldMapBtnCtrl>();
         factoryBtn.btnType = WorldMapBtnCtrl.BtnType.FACTORY;
-        Btn("Btn_Shop", map, titleUI.OnClickShopBtn);
-        Btn("Btn_Arena", map, titleUI.OnClickArenaBtn, arena.Initialize);
+        Make.Texts(language, garageBtn.gameObject, "tGarageBtn");
+        Make.Texts(language, factoryBtn.gameObject, "tFactoryBtn");
+        Make.Texts(language, Btn("Btn_Shop", map, titleUI.OnClickShopBtn).gameObject, "tShopBtn");
+        Make.Texts(language, Btn("Btn_Arena", map, titleUI.OnClickArenaBtn, arena.Initialize).gameObject, "tArenaBtn");
         Btn("Btn_Home", map, titleUI.OnClickHomeBtn);
         titleUI.batteryPlusBtn = Btn("Btn_BatteryPlus", map, titleUI.OnClickBatteryBuy).gameObject;
         Btn("Btn_CoinPlus", map, titleUI.OnClickCoinBuy);
         Btn("Btn_GemPlus", map, titleUI.OnClickGemBuy);
         Btn("Btn_Option", map, worldMap.OnClickOptionBtn);
-        Btn("Btn_CloudSave", map, worldMap.OpenCloudSave);
-        Btn("Btn_CloudLoad", map, worldMap.OpenCloudLoad);
+        // The cloud buttons' labels and the line that explains them.
+        Make.Texts(language, Btn("Btn_CloudSave", map, worldMap.OpenCloudSave).gameObject, "tSaveBtnInfo");
+        Make.Texts(language, Btn("Btn_CloudLoad", map, worldMap.OpenCloudLoad).gameObject, "tLoadBtnInfo");
+        Make.Texts(language, map, "tCloudInfo");
         Btn("Btn_Logbook", map, titleUI.logBookCtrl.OnClickBtn);
-        Btn("Btn_Language", map, () => titleUI.LanguageTunOn(true));
+        Make.Texts(language, Btn("Btn_Language", map, () => titleUI.LanguageTunOn(true)).gameObject, "langMenu");
 
         uiData.worldMapCoinVal = Make.Txt("Map_Coin", map);
         uiData.worldMapGemVal = Make.Txt("Map_Gem", map);
@@ -287,7 +349,7 @@ public static class MainScene
     // =================================================================================================================
     // Plus windows and the cloud window: each window sits below the animator whose clips slide it in and out
     // =================================================================================================================
-    static void BuildPlusWindows(TitleUIMgr titleUI, ItemBuyMgr itemBuy, GameObject canvas)
+    static void BuildPlusWindows(TitleUIMgr titleUI, ItemBuyMgr itemBuy, WorldMapMgr worldMap, LanguageCtrl language, GameObject canvas)
     {
         // The battery, coin and gem windows, each with its three offers (an ad, then two bought ones) and its close.
         Animator buy = Make.Add<Animator>("Group_BuyWindow", canvas);
@@ -297,30 +359,55 @@ public static class MainScene
         battery.SetActive(false);
         coin.SetActive(false);
         gem.SetActive(false);
-        Slide(buy, "triBatteryIn", battery.name, true, coin.name, gem.name);
-        Slide(buy, "triCoinIn", coin.name, true, battery.name, gem.name);
-        Slide(buy, "triGemIn", gem.name, true, battery.name, coin.name);
+        // A purchase's result pops up as its plus window closes: the clip cuts the closing short, so it hides the windows.
+        GameObject complet = Popup(buy, "Window_BuyComplet", "triComplet", battery.name, coin.name, gem.name);
+        Slide(buy, "triBatteryIn", battery.name, true, coin.name, gem.name, complet.name);
+        Slide(buy, "triCoinIn", coin.name, true, battery.name, gem.name, complet.name);
+        Slide(buy, "triGemIn", gem.name, true, battery.name, coin.name, complet.name);
         Slide(buy, "boolOut", null, false, battery.name, coin.name, gem.name);
+        Make.Texts(language, complet, "tPurchComplet");
+        Make.Texts(titleUI, complet, "buyCompletImgVal");
+        // Each window's title, each offer's label and price; the ad offers' cooldowns show in their windows while the
+        // offers are hidden.
+        Make.Texts(language, battery, "tPlusBatteryTitle");
+        Make.Texts(language, coin, "tPlusCoinTitle");
+        Make.Texts(language, gem, "tPlusGemTitle");
+        Make.Texts(worldMap, coin, "adsTimeCoinText");
+        Make.Texts(worldMap, gem, "adsTimeGemText");
         titleUI.batteryFullBtn = Btn("Btn_BatteryFull", battery, () => itemBuy.OnClickBatteryBuy(0)).gameObject;
         titleUI.batteryOneDayBtn = Btn("Btn_BatteryOneDay", battery, () => itemBuy.OnClickBatteryBuy(1)).gameObject;
         titleUI.batteryUnlimitedBtn = Btn("Btn_BatteryUnlimited", battery, () => itemBuy.OnClickBatteryBuy(2)).gameObject;
+        Make.Texts(language, titleUI.batteryFullBtn, "tPlusFree1", "tPlusViewAds1", "tBatteryFull");
+        Make.Texts(language, titleUI.batteryOneDayBtn, "tBatteryOneDay");
+        Make.Texts(itemBuy, titleUI.batteryOneDayBtn, "batteryOneDayCoinText");
+        Make.Texts(language, titleUI.batteryUnlimitedBtn, "tBatteryUnlimited", "tCashImg1");
         Btn("Btn_BatteryClose", battery, titleUI.ClosePlusWindow);
         titleUI.coinFreeBtn = Btn("Btn_CoinFree", coin, () => itemBuy.OnClickCoinBuy(0)).gameObject;
-        Btn("Btn_CoinTwo", coin, () => itemBuy.OnClickCoinBuy(1));
-        Btn("Btn_CoinThree", coin, () => itemBuy.OnClickCoinBuy(2));
+        GameObject coinTwo = Btn("Btn_CoinTwo", coin, () => itemBuy.OnClickCoinBuy(1)).gameObject;
+        GameObject coinThree = Btn("Btn_CoinThree", coin, () => itemBuy.OnClickCoinBuy(2)).gameObject;
+        Make.Texts(language, titleUI.coinFreeBtn, "tPlusFree2", "tPlusViewAds2");
+        Make.Texts(itemBuy, titleUI.coinFreeBtn, "plusCoin1Text");
+        Make.Texts(itemBuy, coinTwo, "plusCoin2Text");
+        Make.Texts(language, coinTwo, "tCashImg2");
+        Make.Texts(itemBuy, coinThree, "plusCoin3Text");
+        Make.Texts(language, coinThree, "tCashImg3");
         Btn("Btn_CoinClose", coin, titleUI.ClosePlusWindow);
         titleUI.gemFreeBtn = Btn("Btn_GemFree", gem, () => itemBuy.OnClickGemBuy(0)).gameObject;
-        Btn("Btn_GemTwo", gem, () => itemBuy.OnClickGemBuy(1));
-        Btn("Btn_GemThree", gem, () => itemBuy.OnClickGemBuy(2));
+        Make.Texts(language, titleUI.gemFreeBtn, "tPlusFree3", "tPlusViewAds3");
+        Make.Texts(itemBuy, titleUI.gemFreeBtn, "plusGem1Text");
+        Make.Texts(itemBuy, Btn("Btn_GemTwo", gem, () => itemBuy.OnClickGemBuy(1)).gameObject, "plusGem2Text", "gemTwoPayCoinText");
+        Make.Texts(itemBuy, Btn("Btn_GemThree", gem, () => itemBuy.OnClickGemBuy(2)).gameObject, "plusGem3Text", "gemThreePayCoinText");
         Btn("Btn_GemClose", gem, titleUI.ClosePlusWindow);
 
         // The confirm window of a bought offer, and the window that says the coins are too few.
         itemBuy.buyQuestionAnim = Make.Add<Animator>("Group_BuyQuestion", canvas);
         GameObject question = Window(itemBuy.buyQuestionAnim, "Window_BuyQuestion", "triIn", "boolOut");
-        Btn("Btn_BuyYes", question, itemBuy.ApplyBuyItem);
-        Btn("Btn_BuyNo", question, itemBuy.CloseQuestionWindow);
+        Make.Texts(language, question, "tBuyItem");
+        Make.Texts(language, Btn("Btn_BuyYes", question, itemBuy.ApplyBuyItem).gameObject, "tYes1");
+        Make.Texts(language, Btn("Btn_BuyNo", question, itemBuy.CloseQuestionWindow).gameObject, "tNo1");
         itemBuy.coinLackAnim = Make.Add<Animator>("Group_CoinLack", canvas);
         GameObject lack = Window(itemBuy.coinLackAnim, "Window_CoinLack", "triIn", "boolOut");
+        Make.Texts(language, lack, "tLackCoin");
         Btn("Btn_CoinLackClose", lack, itemBuy.CloseCoinLackWindow);
     }
 
@@ -353,11 +440,23 @@ public static class MainScene
     /// The animator's clip of that trigger or bool: at its start it shows (or hides) the window at that path below the
     /// animator and hides the others, as the window's slide does.
     /// </summary>
-    static void Slide(Animator anim, string state, string window, bool show, params string[] hidden)
+    static AnimationClip Slide(Animator anim, string state, string window, bool show, params string[] hidden)
     {
         AnimationClip clip = Make.Clip(anim, state, 0f);
         if (window != null) clip.AddSwitch(0f, window, typeof(GameObject), show);
         foreach (string other in hidden) clip.AddSwitch(0f, other, typeof(GameObject), false);
+        return clip;
+    }
+
+    /// <summary>
+    /// A message below the animator that the clip of one trigger pops up for 3 s (hiding the others), then hides.
+    /// </summary>
+    static GameObject Popup(Animator anim, string name, string show, params string[] hidden)
+    {
+        GameObject window = Make.Obj(name, anim.gameObject);
+        window.SetActive(false);
+        Slide(anim, show, name, true, hidden).AddSwitch(3f, name, typeof(GameObject), false);
+        return window;
     }
 
     // =================================================================================================================
@@ -382,7 +481,7 @@ public static class MainScene
     // =================================================================================================================
     // Garage
     // =================================================================================================================
-    static void BuildGarage(GarageUIMgr garage, UIDataMgr ui, TitleUIMgr titleUI, RobotMgr robot)
+    static void BuildGarage(GarageUIMgr garage, UIDataMgr ui, TitleUIMgr titleUI, RobotMgr robot, LanguageCtrl language)
     {
         GameObject root = Make.Obj("Garage", titleUI.garageCanvas.gameObject);
         Btn("Btn_GarageBack", root, titleUI.OnClickGoToMapBtn);
@@ -393,6 +492,10 @@ public static class MainScene
         garage.equipingBtn = Img("Image_Equiping", root).gameObject;
         garage.upgradeOnBtn = Btn("Btn_Upgrade", root, garage.OnClickUpgradeBtn, ui.UpdateRobotTotalData).gameObject;
         garage.upgradeOffBtn = Img("Image_UpgradeOff", root).gameObject;
+        Make.Texts(language, garage.equipBtn, "tEquipBtn1");
+        Make.Texts(language, garage.equipingBtn, "tEquipBtn2");
+        Make.Texts(language, garage.upgradeOnBtn, "tUpgradeBtn1");
+        Make.Texts(language, garage.upgradeOffBtn, "tUpgradeBtn2");
 
         // Pages: all start active, so every button wakes; the category buttons switch them later.
         garage.imgBodyPage = Page("Page_Body", root, true);
@@ -402,6 +505,9 @@ public static class MainScene
         garage.imgGasTankPage = Page("Page_GasTank", root, false);
         garage.imgEtcPage = Page("Page_Etc", root, false);
         garage.imgSupplyPage = Page("Page_Supply", root, false);
+        Make.Texts(language, garage.imgGasTankPage, "tFuelTankInfo");
+        Make.Texts(language, garage.imgEtcPage, "tDroneInfo", "tElecShockerInfo");
+        Make.Texts(language, garage.imgSupplyPage, "tRepairInfo", "tRefuelInfo");
 
         // One button per part, with the id of its prefab.
         garage.bodyPartsBtn = PartsButtons(garage.imgBodyPage, "Btn_Body", PartsBtn.BtnType.CORE, Parts.Ids(robot.Bodys));
@@ -415,6 +521,8 @@ public static class MainScene
         garage.equipBtnLWp = Btn("Btn_EquipLWp", garage.imgWeaponPage, garage.OnClickEquipBtnLWp, ui.UpdateRobotTotalData).gameObject;
         garage.equipBtnLWp.SetActive(false);
         garage.equipingBtnLWp = Img("Image_EquipingLWp", garage.imgWeaponPage).gameObject;
+        Make.Texts(language, garage.equipBtnLWp, "tEquipBtn3");
+        Make.Texts(language, garage.equipingBtnLWp, "tEquipBtn4");
         garage.gasTankBtn = PartsButtons(garage.imgGasTankPage, "Btn_GasTank", PartsBtn.BtnType.GASTANK, Parts.Ids(robot.gasTanks));
         garage.droneBtn = PartsButtons(garage.imgEtcPage, "Btn_Drone", PartsBtn.BtnType.DRONE, Parts.Ids(robot.drones));
         int[] shockerIds = new int[robot.elecShockers.Length];
@@ -441,11 +549,13 @@ public static class MainScene
         garage.supplyBtn = Category("Btn_CatSupply", categories, CategoryBtn.CategoryType.SUPPLY);
         CategoryBtn[] cats = { garage.coreBtn, garage.armBtn, garage.legBtn, garage.wpBtn, garage.gtBtn, garage.etcBtn, garage.supplyBtn };
         string[] windows = { "body", "arm", "leg", "weapon", "gastank", "etc", "supply" };
+        string[] labels = { "tCoreBtn", "tArmBtn", "tLegBtn", "tWpnBtn", "tFuelBtn", "tOptionBtn", "tSupplyBtn" };
         for (int i = 0; i < cats.Length; i++)
         {
             // A press selects the button, clears its badge, shows its page and selects the page's equipped part.
             CategoryBtn cat = cats[i];
             string window = windows[i];
+            Make.Texts(language, cat.gameObject, labels[i]);
             Button press = cat.GetComponent<Button>();
             press.onClick.AddListener(() => cat.ChangeBtnState(true));
             press.onClick.AddListener(cat.OnClickBtn);
@@ -601,7 +711,7 @@ public static class MainScene
     // =================================================================================================================
     // Shop
     // =================================================================================================================
-    static void BuildShop(ShopMgr shop, TitleUIMgr titleUI, RobotMgr robot)
+    static void BuildShop(ShopMgr shop, TitleUIMgr titleUI, RobotMgr robot, LanguageCtrl language)
     {
         GameObject root = Make.Obj("Shop", titleUI.shopCanvas.gameObject);
         Btn("Btn_ShopBack", root, titleUI.OnClickGoToMapBtn);
@@ -625,11 +735,17 @@ public static class MainScene
         // BUY, shown while the coins reach the price, and its greyed twin.
         shop.buyBtn = Btn("Btn_Buy", infoWindow, shop.OnClickBuyBtn).gameObject;
         shop.buyBtnOff = Img("Image_BuyOff", infoWindow).gameObject;
+        Make.Texts(language, infoWindow, "tShopUnlockTitle", "tShopNameTitle", "tShopCostTitle", "tTypeTitle");
+        Make.Texts(language, shop.buyBtn, "tBuyBtn1");
+        Make.Texts(language, shop.buyBtnOff, "tBuyBtn2");
 
         // Three pages, found by name by ShopMgr.Start before the left menu hides all but the first.
         GameObject weaponPage = Make.Obj("Page_ShopWeapon", root);
         GameObject optionPage = Make.Obj("Page_ShopOption", root);
         GameObject supplyPage = Make.Obj("Page_ShopSupply", root);
+        Make.Texts(language, weaponPage, "tWeaponTitle");
+        Make.Texts(language, optionPage, "tOptionTitle");
+        Make.Texts(language, supplyPage, "tSupplyTitle");
         GameObject rightWps = Make.Obj("RightWPs", weaponPage);
         GameObject leftWps = Make.Obj("LeftWPs", weaponPage);
         GameObject gasTanks = Make.Obj("GasTank", optionPage);
@@ -661,6 +777,11 @@ public static class MainScene
             LeftMenu("Btn_ShopDrone", opMenu, BtnShopLeftMenu.BoxType.OPTION, 1, drones),
             LeftMenu("Btn_ShopElecShocker", opMenu, BtnShopLeftMenu.BoxType.OPTION, 2, shockers)
         };
+        Make.Texts(language, shop.shopLeftWpBtns[0].gameObject, "tShopRightWpBtn");
+        Make.Texts(language, shop.shopLeftWpBtns[1].gameObject, "tShopLeftWpBtn");
+        Make.Texts(language, shop.shopLeftOptionBtns[0].gameObject, "tShopFuelBtn");
+        Make.Texts(language, shop.shopLeftOptionBtns[1].gameObject, "tShopDroneBtn");
+        Make.Texts(language, shop.shopLeftOptionBtns[2].gameObject, "tShopElecBtn");
 
         // The three main tabs.
         ShopMainBtnCtrl main = Make.Add<ShopMainBtnCtrl>("Shop_MainBtns", root);
@@ -668,6 +789,9 @@ public static class MainScene
         main.weaponBtn = Btn("Btn_ShopWeapon", main.gameObject, () => main.OnClickBtn(0));
         main.optionBtn = Btn("Btn_ShopOption", main.gameObject, () => main.OnClickBtn(1));
         main.supplyBtn = Btn("Btn_ShopSupply", main.gameObject, () => main.OnClickBtn(2));
+        Make.Texts(language, main.weaponBtn.gameObject, "tShopWeaponBtn");
+        Make.Texts(language, main.optionBtn.gameObject, "tShopOptionBtn");
+        Make.Texts(language, main.supplyBtn.gameObject, "tShopSupplyBtn");
         main.weaponMenuBox = wpMenu;
         main.optionMenuBox = opMenu;
         main.supplyMenuBox = Make.Obj("Menu_ShopSupply", root);

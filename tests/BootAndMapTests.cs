@@ -323,6 +323,7 @@ public class BootAndMapTests : MenuTest
         Data.battery = 0;
         Run("press Spot_01");
         Assert.True(GameObject.Find("TitleUIManager").GetComponent<BriefingRoomCtrl>().lackBattery.activeSelf);
+        Assert.Contains("tBrifBattLack: Not enough battery.", Run("show"));
         Run("press Btn_BattleStart");
         Run("wait 3");
         Assert.Equal("Main", EngineHost.CurrentScene);
@@ -345,6 +346,7 @@ public class BootAndMapTests : MenuTest
         Reload();
         Assert.Equal(7, Data.battery);
         Run("press Spot_01");
+        Assert.DoesNotContain("tBrifBattLack", Run("show"));
         StartBattle(1);
         Assert.Equal(7, Data.battery);
     }

@@ -81,26 +81,25 @@ public class MenuExtrasTests : MenuTest
     public void LanguageChangeSetsTextsRulesAndIsSaved()
     {
         ToMap();
-        Assert.Contains("tStart: START", Run("show"));
+        Assert.Contains("tGarageBtn: GARAGE", Run("show"));
         Refused("Btn_Kor");
 
         Run("press Btn_Language");
         Run("press Btn_Kor");
-        Assert.Contains("tStart: 시작", Run("show"));
+        Assert.Contains("tGarageBtn: 차고", Run("show"));
         Assert.Equal(Color.yellow, GameObject.Find("Btn_Kor").GetComponent<Image>().color);
         Assert.Equal(Color.white, GameObject.Find("Btn_Eng").GetComponent<Image>().color);
 
         Run("press Btn_Jap");
         Run("press Btn_LangClose");
         Refused("Btn_Eng");
+        Assert.Contains("tGarageBtn: ガレージ", Run("show"));
         Run("press Spot_00");
-        string screen = Run("show");
-        Assert.Contains("tStart: スタート", screen);
-        Assert.Contains("RuleLine1_Text: 移動、照準、射撃を学びます。", screen);
+        Assert.Contains("RuleLine1_Text: 移動、照準、射撃を学びます。", Run("show"));
 
-        Restart();
+        RestartToMap();
         Assert.Equal("Japanese", RobotMgr.instance.gameData.gameLanguage);
-        Assert.Contains("tStart: スタート", Run("show"));
+        Assert.Contains("tGarageBtn: ガレージ", Run("show"));
         Assert.DoesNotContain("Exception", Log);
     }
 
@@ -112,11 +111,9 @@ public class MenuExtrasTests : MenuTest
         Run("press Btn_Kor");
         Run("press Btn_Rus");
         Run("press Btn_LangClose");
+        Assert.Contains("tGarageBtn: GARAGE", Run("show"));
         Run("press Spot_00");
-
-        string screen = Run("show");
-        Assert.Contains("tStart: START", screen);
-        Assert.Contains("RuleLine1_Text: Learn to move, aim and shoot.", screen);
+        Assert.Contains("RuleLine1_Text: Learn to move, aim and shoot.", Run("show"));
         Assert.Equal(Color.yellow, GameObject.Find("Btn_Eng").GetComponent<Image>().color);
         Assert.Equal(Color.white, GameObject.Find("Btn_Rus").GetComponent<Image>().color);
         Restart();

@@ -73,7 +73,9 @@ public class ShopTests : MenuTest
         Run("press Btn_GemPlus");
         Run("press Btn_GemThree");
         Refused("Btn_BuyYes");
+        Assert.Contains("tLackCoin: Not enough coins.", Run("show"));
         Run("press Btn_CoinLackClose");
+        Assert.DoesNotContain("tLackCoin", Run("show"));
         Run("press Btn_GemClose");
         Assert.Equal(600, Data.coin);
 
@@ -135,7 +137,7 @@ public class ShopTests : MenuTest
         Run("press Btn_CoinFree");
         Assert.Equal(0, Data.coin);
         Assert.True(title.coinFreeBtn.activeSelf);
-        Assert.True(Triggered(Get<Animator>("Image_adsMessage"), "triOpen"));
+        Assert.Contains("adsMessage: Watch an ad for a reward?", Run("show"));
 
         EngineHost.AdsReady = true;
         Run("press Btn_CoinFree");
