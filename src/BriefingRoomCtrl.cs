@@ -97,13 +97,14 @@ public class BriefingRoomCtrl : MonoBehaviour
         TitleCheck();
         RoomImgCheck();
 
+        for (int lst = 0; lst < lastStageHideObjs.Length; lst++)
+        { // shown on every spot; LastStage hides them again on the last one
+            lastStageHideObjs[lst].SetActive(true);
+        }
+
         if (GameMgr.instance.currentSpotId == 0)
         { // 튜토리얼 스테이지라면
             Tutorial();
-        }
-        else if (GameMgr.instance.currentSpotId == 19)
-        { // 마지막 스테이지라면
-            LastStage();
         }
         else
         {
@@ -114,6 +115,11 @@ public class BriefingRoomCtrl : MonoBehaviour
             diffEasyBtn.enabled = true;
             diffNormalBtn.enabled = true;
             diffHardBtn.enabled = true;
+
+            if (GameMgr.instance.currentSpotId == 19)
+            { // 마지막 스테이지라면
+                LastStage();
+            }
         }
 
         // The tutorial spot (id 0) never shows the battery warning, even with an empty battery.

@@ -331,14 +331,15 @@ public class MainSoundManager : MonoBehaviour
 
     /// <summary>
     /// soundOn is checked only when the coroutine starts, so the loop still begins after the wait
-    /// even if sound is turned off during it. After 1.5 s it loops whatever clip is currently
-    /// assigned to aSource.
+    /// even if sound is turned off during it. After 1.5 s it loops machineLoopSfx in place of
+    /// whatever clip was assigned to aSource.
     /// </summary>
     IEnumerator MachineLoopSound()
     {
         aSource.PlayOneShot(machineStartSfx, 1.0f);
         yield return new WaitForSeconds(1.5f);
         aSource.loop = true;
+        aSource.clip = machineLoopSfx;
         aSource.Play();
     }
 

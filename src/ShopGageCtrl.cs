@@ -64,7 +64,10 @@ public class ShopGageCtrl : MonoBehaviour
                     gageRWP.line2.UpdateNextDisplay(equipRWP.rpm, rwpSys.rpm - equipRWP.rpm);
                     gageRWP.line3.UpdateNextDisplay(equipRWP.shootingRange, rwpSys.shootingRange - equipRWP.shootingRange);
                     gageRWP.line4.UpdateNextDisplay(equipRWP.cooling, rwpSys.cooling - equipRWP.cooling);
-                    gageRWP.line5.UpdateNextDisplay(equipRWP.spread, rwpSys.spread - equipRWP.spread);
+                    if (gageRWP.line5 != null)
+                    {
+                        gageRWP.line5.UpdateNextDisplay(equipRWP.spread, rwpSys.spread - equipRWP.spread);
+                    }
                 }
                 break;
             case ShopItemBtnCtrl.BtnType.LWP:

@@ -71,7 +71,7 @@ public class ShopMainBtnCtrl : MonoBehaviour
         offColor = Color.white;      
         onImgColor = wpImg.color;
         offImgColor = Color.gray;
-        
+        BtnOnOff();
     }
    
     /// <summary>

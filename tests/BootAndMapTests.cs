@@ -295,6 +295,30 @@ public class BootAndMapTests : MenuTest
     }
 
     [Fact]
+    public void EachBriefingShowsAgainWhatTheTutorialOrTheLastSpotHid()
+    {
+        ToMap(19);
+        BriefingRoomCtrl brief = GameObject.Find("TitleUIManager").GetComponent<BriefingRoomCtrl>();
+        GameObject lastHidden = new GameObject("LastStageHidden");
+        brief.lastStageHideObjs = new[] { lastHidden };
+
+        Run("press Spot_00");
+        Run("wait 0.6");
+        Run("press Btn_SpotClose");
+        Run("wait 0.6");
+        Run("press Spot_19");
+        Assert.False(lastHidden.activeSelf);
+        Run("press Btn_DiffEasy");
+        Run("press Btn_ChallengeOff");
+        Run("wait 0.6");
+        Run("press Btn_SpotClose");
+        Run("wait 0.6");
+        Run("press Spot_18");
+        Assert.True(lastHidden.activeSelf);
+        Assert.DoesNotContain("Exception", Log);
+    }
+
+    [Fact]
     public void BattleStartSpendsABatteryAndLoadsTheStage()
     {
         ToMap(1);

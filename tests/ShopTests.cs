@@ -14,6 +14,8 @@ public class ShopTests : MenuTest
         Data.coin = 300;
         Run("press Btn_Shop");
         Run("wait 1");
+        Refused("Btn_ShopWeapon");
+        Refused("Shop_Repair");
         Run("press Btn_ShopOption");
         Run("press Btn_ShopGasTank");
         Run("press Shop_GasTank_1");

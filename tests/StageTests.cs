@@ -274,7 +274,7 @@ public class StageTests : GameTest
     }
 
     [Fact]
-    public void TurntableCarriesItsRiderRound()
+    public void TurntableCarriesItsRiderRoundToItsMachineLoop()
     {
         Battle(12);
         Run("wait 1");
@@ -288,6 +288,8 @@ public class StageTests : GameTest
         Assert.Equal(table.eulerAngles.y, robot.transform.eulerAngles.y, 1);
         Assert.Equal(2f, Vector3.Distance(robot.transform.position, center), 2);
         Assert.True(robot.transform.position.x < 1.8f);
+        Assert.Same(MainSoundManager.instance.machineLoopSfx, MainSoundManager.instance.aSource.clip);
+        Assert.True(MainSoundManager.instance.aSource.loop);
     }
 
     [Fact]
