@@ -537,20 +537,20 @@ public class FactoryUIMgr : MonoBehaviour
 
     /// <summary>
     /// The ten-second wait lets the make animation finish before achievement pop-ups. The counts 12
-    /// and 25 must be hit exactly, which works because parts are gained one at a time. Each flag
-    /// stops a repeat unlock.
+    /// and 25 are reached or passed, since another part may come within the wait. Each flag stops
+    /// a repeat unlock.
     /// </summary>
     IEnumerator AchievementMgr()
     {
         yield return new WaitForSeconds(10);
         int _partsCount = RobotMgr.instance.Bodys.Length + RobotMgr.instance.Arms.Length + RobotMgr.instance.Legs.Length;
         int _getParts = gameData.getBodys.Count + gameData.getArms.Count + gameData.getLegs.Count;
-        if (_getParts == 12 && !RobotMgr.instance.gameData.partsGatherer)//업적 - 수집가, 파츠 12개 수집
+        if (_getParts >= 12 && !RobotMgr.instance.gameData.partsGatherer)//업적 - 수집가, 파츠 12개 수집
         {
             PlayGamesScript.UnlockAchievement("ACHIEVEMENT_PARTS_GATHERER_ID");
             RobotMgr.instance.gameData.partsGatherer = true;
         }
-        if (_getParts == 25 && !RobotMgr.instance.gameData.partsMania)//업적 - 수집광, 파츠 25개 수집
+        if (_getParts >= 25 && !RobotMgr.instance.gameData.partsMania)//업적 - 수집광, 파츠 25개 수집
         {
             PlayGamesScript.UnlockAchievement("ACHIEVEMENT_PARTS_MANIA_ID");
             RobotMgr.instance.gameData.partsMania = true;

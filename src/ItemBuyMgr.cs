@@ -243,8 +243,8 @@ public class ItemBuyMgr : MonoBehaviour {
     }
 
     /// <summary>
-    /// _type 1 grants plusCoin2; every other value grants plusCoin3. The coinImg3 sprite is shown
-    /// for both tiers.
+    /// _type 1 grants plusCoin2 and shows coinImg2; every other value grants plusCoin3 and shows
+    /// coinImg3.
     /// </summary>
     public void CoinBuyPremium(int _type)
     {        
@@ -259,7 +259,7 @@ public class ItemBuyMgr : MonoBehaviour {
         CloseQuestionWindow();
         titleUIMgr.ClosePlusWindow();
         titleUIMgr.BuyComplet(inCash);
-        titleUIMgr.buyCompletImage.sprite = coinImg3.sprite;
+        titleUIMgr.buyCompletImage.sprite = _type == 1 ? coinImg2.sprite : coinImg3.sprite;
         RobotMgr.instance.gameData.coin += inCash;
         UIDataMgr.instance.UpdateCoinDisplay();
         infoBarAnim.SetTrigger("triCoinPlus");

@@ -82,9 +82,6 @@ public class PartsBtn : MonoBehaviour
 		networkBtns = new List<PartsBtn>();
 
 		img = transform.GetComponent<Image>();
-		// Set before the sprites are read from GarageUIMgr below, so on first enable this may
-		// still be the inspector value.
-		img.sprite = unSelectBtn;
 		equipMark.enabled = false;
 		newImg.enabled = false;
 
@@ -103,6 +100,8 @@ public class PartsBtn : MonoBehaviour
 				selectBtn = GarageUIMgr.instance.selectedBtnImg2;
 			}
 		}
+		// Set once the sprites are read from GarageUIMgr above.
+		img.sprite = unSelectBtn;
 
 		if(GarageUIMgr.instance != null)
 		{

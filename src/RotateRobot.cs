@@ -53,6 +53,7 @@ public class RotateRobot : MonoBehaviour {
 
     public void ResetAngle()
     {
+        StopAllCoroutines();
         StartCoroutine(ResetDelay());
     }
 

@@ -49,7 +49,9 @@ public class ScreenShotCtrl : MonoBehaviour {
         myCamera.targetTexture = null;
         // Clearing both returns the camera to drawing on screen.
         RenderTexture.active = null;
+        Destroy(renderTexture);
         byte[] bytes = texture.EncodeToPNG();
+        Destroy(texture);
 
         // 인코딩한 파일을 파일로 저장
         string filename = ScreenShotName();
@@ -61,7 +63,7 @@ public class ScreenShotCtrl : MonoBehaviour {
 		string name = string.Empty;
 		// The name is stamped to the second, so two shots in the same second share a name and the
 		// second overwrites the first.
-		name = string.Format("{0}/screen_{1}.jpg", path, System.DateTime.Now.ToString("yyyy-MM-dd_HH-mm-ss"));
+		name = string.Format("{0}/screen_{1}.png", path, System.DateTime.Now.ToString("yyyy-MM-dd_HH-mm-ss"));
 		lastScreenshot = name;
 		return name;
 	}

@@ -535,8 +535,6 @@ public class TitleUIMgr : MonoBehaviour {
 	public void OnClickSpotClose(){
 		GameMgr.instance.TimeReflash ();
 		soundMgr.ButtonSound (1);
-		// The button sound is played twice here.
-		soundMgr.ButtonSound (1);
 		worldMapCanvas.enabled = true;
 		spotInfoAnim.SetTrigger ("triBriefRoomOut");
 		// The spot-info camera and canvas are disabled 0.2 s later, letting the closing animation
