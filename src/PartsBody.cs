@@ -161,7 +161,7 @@ public class PartsBody : MonoBehaviour
 
 						if(player != null)
 						{
-							player.droneHolder1 = drone1;
+							player.droneHolder2 = drone2;
 						}
 					}
 					if(hs[i].name == "b_Spine1")

@@ -112,6 +112,15 @@ public class Player : MonoBehaviour
         // those or fail.
         if (identity == Identity.PLAYER)
         {
+            // The effects of an earlier enable are destroyed, so a re-enable does not pile them up.
+            if (_repairParticle)
+            {
+                Destroy(_repairParticle);
+            }
+            if (_refuelParticle)
+            {
+                Destroy(_refuelParticle);
+            }
             _repairParticle =
             Instantiate(repairParticle, transform.position, repairParticle.transform.rotation, transform) as GameObject;
             _repairParticle.transform.position = this.transform.position;
@@ -282,13 +291,18 @@ public class Player : MonoBehaviour
     }
 
     /// <summary>
-    /// A DOUBLE tank has a second root that is re-parented to the second holder. Destroying
-    /// currentGasTank may leave that root behind under gasTankHolder2.
+    /// A DOUBLE tank has a second root that is re-parented to the second holder, so that root is
+    /// destroyed with currentGasTank.
     /// </summary>
     public void MakeGasTank(int idx)
     {
         if (currentGasTank)
         {
+            GasTankCtrl oldTank = currentGasTank.GetComponent<GasTankCtrl>();
+            if (oldTank && oldTank.type == GasTankCtrl.TankType.DOUBLE)
+            {
+                Destroy(oldTank.root2.gameObject);
+            }
             Destroy(currentGasTank);
         }
 
@@ -342,11 +356,15 @@ public class Player : MonoBehaviour
     }
 
     /// <summary>
-    /// Unlike the other Make methods, nothing previous is destroyed, so each call adds another
-    /// effect under the holder. The shocker is taken from RobotMgr as is, not instantiated.
+    /// Like the other Make methods, the previous effect is destroyed first. The shocker is taken
+    /// from RobotMgr as is, not instantiated.
     /// </summary>
     public void MakeElecShocker(int idx)
     {
+        if (elecShockerEff)
+        {
+            Destroy(elecShockerEff.gameObject);
+        }
         // The effect is raised 0.5 units above the holder.
         var tmpposition = new Vector3(elecShockerHolder.position.x, elecShockerHolder.position.y + 0.5f, elecShockerHolder.position.z);
         currentElecShocker = robotMgr.elecShockers[idx];
@@ -364,8 +382,8 @@ public class Player : MonoBehaviour
     }
 
     /// <summary>
-    /// The repair effect sits 1.0 unit above the shocker holder. The parenting line assumes
-    /// pcMovCtrl exists even though the instantiation is guarded.
+    /// The repair effect sits 1.0 unit above the shocker holder. It is made and parented only when
+    /// pcMovCtrl exists.
     /// </summary>
     public void MakeDroneRepairEff()
     {
@@ -376,10 +394,8 @@ public class Player : MonoBehaviour
             if (pcMovCtrl)
             {
                 pcMovCtrl.droneRepairParticle = Instantiate(droneRepairEff, tmpDroneEffPos, droneRepairEff.transform.rotation) as ParticleSystem;
+                pcMovCtrl.droneRepairParticle.transform.parent = elecShockerHolder;
             }
-
-            pcMovCtrl.droneRepairParticle.transform.parent = elecShockerHolder;
-
         }
     }
 

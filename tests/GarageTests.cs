@@ -107,6 +107,22 @@ public class GarageTests : MenuTest
     }
 
     [Fact]
+    public void TheBodyLendsTheRobotBothDroneHoldersAndAnotherTankTakesTheDoubleTanksSecondHalfAway()
+    {
+        ToMap();
+        OpenGarage();
+        Player robot = GarageRobot;
+        Assert.Same(robot.currentBody.transform.Find("DroneHolder2"), robot.droneHolder2);
+
+        Run("press Btn_CatGasTank");
+        Run("press Btn_GasTank_2");
+        Assert.Equal(1, robot.gasTankHolder2.GetChildCount());
+        Run("press Btn_GasTank_0");
+        Run("wait 0.1");
+        Assert.Equal(0, robot.gasTankHolder2.GetChildCount());
+    }
+
+    [Fact]
     public void AnEquipIsSavedAndTheNextBattlesRobotGetsItsTotals()
     {
         ToMap();
