@@ -240,7 +240,7 @@ public class InBattleUpgradeMgr : MonoBehaviour {
     public void ResetDefault()
     {
         // Unity's bool test on the component, so a destroyed weapon is skipped as well as a null
-        // one. The add* bonuses are left as they are.
+        // one. With both weapons there, the add* bonuses and costs are then reloaded for level 1.
         if (rWp)
         {
             rWPLevel = 1;
@@ -261,6 +261,11 @@ public class InBattleUpgradeMgr : MonoBehaviour {
             lWp.spread = lWpData.spread;
             lWp.efficiency = lWpData.efficiency;
             lWp.conduction = lWpData.conduction;
+        }
+
+        if (rWp && lWp)
+        {
+            LevelUpData();
         }
     }
 

@@ -97,7 +97,9 @@ public class ItemGlistium : MonoBehaviour {
             }                        
         }
 
-        if (coll.gameObject.CompareTag("PLAYER"))
+        // An item already collected in this step is inactive, so a second report of the touch
+        // counts nothing.
+        if (coll.gameObject.CompareTag("PLAYER") && isActiveAndEnabled)
         {
             if (type == GlistiumType.GLISTIUM)
             {

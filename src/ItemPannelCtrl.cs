@@ -23,8 +23,7 @@ public class ItemPannelCtrl : MonoBehaviour {
         pcDmgCtrl = GameObject.FindGameObjectWithTag("PLAYER").GetComponent<PlayerDmgCtrl>();
     }
     /// <summary>
-    /// Can run before Start, so each reference is looked up here when still missing. pcDmgCtrl is
-    /// not filled here, so the health case needs Start to have run first.
+    /// Can run before Start, so each reference is looked up here when still missing.
     /// </summary>
     public void Initialize()
     {
@@ -40,6 +39,10 @@ public class ItemPannelCtrl : MonoBehaviour {
         if (buyBtn == null)
         {
             buyBtn = transform.FindChild("btn_Buy").GetComponentInChildren<ToggleButton>();
+        }
+        if (pcDmgCtrl == null)
+        {
+            pcDmgCtrl = GameObject.FindGameObjectWithTag("PLAYER").GetComponent<PlayerDmgCtrl>();
         }
         costDiplay.text = itemCost.ToString();
         switch (id)

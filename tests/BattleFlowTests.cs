@@ -379,6 +379,10 @@ public class BattleFlowTests : GameTest
         Run("press Btn_WPUpgrade");
         Run("wait 0.5");
         Assert.Equal(0f, Time.timeScale);
+        // The item tab's panels check the robot's gas and health as the tab first opens, before they have started.
+        Run("press btn_Item");
+        Refused("Item_Hp/btn_Buy");
+        Run("press btn_Weapon");
         string screen = Run("show");
         Assert.Equal("Text_UpCost: 100", Line(screen, "Text_UpCost"));
         Assert.Equal("Text_CurrentLv: 1", Line(screen, "Text_CurrentLv"));
