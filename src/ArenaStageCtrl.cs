@@ -150,7 +150,7 @@ public class ArenaStageCtrl : MonoBehaviour {
 
     /// <summary>
     /// The cylinder rises at most once per call, and only after areCylTouch.upAble turns true
-    /// within upTime. When the time ends it drops only if upAble is still true.
+    /// within upTime. When the time ends it drops if it rose, whatever upAble is then.
     /// </summary>
     IEnumerator CylinderUp(float upTime, float delay,bool fireOn,int fireType) {
         // toogle keeps the loop from firing triUp again on every frame while the cylinder is up.
@@ -178,7 +178,7 @@ public class ArenaStageCtrl : MonoBehaviour {
             }
             yield return null;
         }
-        if (areCylTouch.upAble)
+        if (toogle)
         {
             if (fireOn)
             {

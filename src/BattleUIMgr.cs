@@ -11,6 +11,8 @@ public class BattleUIMgr : MonoBehaviour
 {
 	public enum STATE { BATTLE, PAUSE, RESULT }
 	public STATE state;
+	// Counts pauses and resumes, so a pause's delayed freeze knows whether a resume came since.
+	private int pauseCount;
 
 	public GameObject[] DashCount;
 
@@ -629,16 +631,22 @@ public class BattleUIMgr : MonoBehaviour
 
 	#region Pause, Resume Proc.
 	/// <summary>
-	/// Waits in scaled time, so this must start while timeScale is still 1.
+	/// Waits in scaled time, so this must start while timeScale is still 1. A resume within the
+	/// wait cancels the freeze.
 	/// </summary>
 	IEnumerator Pause()
 	{
+		int count = ++pauseCount;
 		yield return new WaitForSeconds(0.4f);
-		Time.timeScale = 0.0f;
+		if (count == pauseCount)
+		{
+			Time.timeScale = 0.0f;
+		}
 	}
 
 	IEnumerator Resume()
 	{
+		pauseCount++;
 		// Restored before the wait, because WaitForSeconds never finishes at timeScale 0.
 		Time.timeScale = 1.0f;
 		MainSoundManager.instance.ButtonSound(1);

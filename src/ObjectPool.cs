@@ -296,6 +296,10 @@ public class ObjectPool : MonoBehaviour
                     {
                         alienMaggotBloodPool[i].transform.SetParent(movePropTr);
                     }
+                    else
+                    {
+                        alienMaggotBloodPool[i].transform.SetParent(null);
+                    }
                     usableAlienMaggotBlood--;
                     break;
                 }

@@ -143,7 +143,7 @@ public class PlayerDmgCtrl : MonoBehaviour
         {
             iconHpAnim = GameObject.Find("Icon_HP").GetComponent<Animator>();
         }
-        hpIconAnimAble = true;
+        hpIconAnimAble = iconHpAnim != null;
 
         // Spot 0 outside the arena is treated as the tutorial, where HP cannot fall below 10.
         if (GameMgr.instance.currentSpotId == 0 && !waveMaker.isArena)
@@ -157,7 +157,7 @@ public class PlayerDmgCtrl : MonoBehaviour
         StartCoroutine(HPGageEff());
         imgGage.fillAmount =  currentHp/ maxHp;
 
-        // Icon_HP is optional, but this assumes it was found while hpIconAnimAble is true.
+        // Icon_HP is optional: hpIconAnimAble is true only when it was found.
         if (hpIconAnimAble)
         {
             iconHpAnim.SetTrigger("triIconEff");

@@ -453,8 +453,8 @@ public class PlayerMovCtrl : MonoBehaviour {
                 if (fireDir != Vector3.zero){
                     tr.eulerAngles = Vector3.up * Mathf.MoveTowardsAngle(transform.eulerAngles.y, g.eulerAngles.y, Time.deltaTime * 300f);
                 }
-            }else if ((Mathf.Abs(lStickAngle - rStickAngle) < 25 || 
-                        Mathf.Abs(lStickAngle - rStickAngle) > 155)){
+            }else if ((Mathf.Abs(Mathf.DeltaAngle(lStickAngle, rStickAngle)) < 25 || 
+                        Mathf.Abs(Mathf.DeltaAngle(lStickAngle, rStickAngle)) > 155)){
                 // This counts frames while aim and move are within 25 degrees of each other, or
                 // nearly opposite. After 30 frames of walking, the body swings to face the aim.
                 turnTime2++;
@@ -851,8 +851,11 @@ public class PlayerMovCtrl : MonoBehaviour {
         yield return new WaitForSeconds(2f);
         while (repairSwitch){            
             if (pcDmgCtrl.currentHp < pcDmgCtrl.maxHp){
-                // HP can go over maxHp by one step. The next tick clamps it back.
+                // A step that would go over maxHp stops at maxHp, since the repair may end before
+                // the next tick.
                 pcDmgCtrl.currentHp += repairAbility;
+                if (pcDmgCtrl.currentHp > pcDmgCtrl.maxHp)
+                    pcDmgCtrl.currentHp = pcDmgCtrl.maxHp;
             }else{
                 pcDmgCtrl.currentHp = pcDmgCtrl.maxHp;
             }

@@ -41,6 +41,13 @@ public class StageDirectionCtrl : MonoBehaviour {
 			// A trigStart direction does nothing here; it is expected to be started by some other
 			// path.
 			if(!trigStart){
+				// endingLock is set on every direction, so a direction without endMoveLock clears
+				// a lock set earlier. It is set before any step below can hand on to the next
+				// direction, so a direction started from here keeps its own lock.
+				if(endMoveLock)
+					sdCtrl.pcMov.endingLock = true;
+				else
+					sdCtrl.pcMov.endingLock = false;
 				
 				if(makeWave){
 					sdCtrl.waveMaker.NextWave(sdCtrl);
@@ -104,13 +111,6 @@ public class StageDirectionCtrl : MonoBehaviour {
 
 				if(gageCtrl.hp || gageCtrl.fuel)
 					sdCtrl.GageSetting(gageCtrl);
-
-				// endingLock is set on every direction, so a direction without endMoveLock clears
-				// a lock set earlier.
-				if(endMoveLock)
-					sdCtrl.pcMov.endingLock = true;
-				else
-					sdCtrl.pcMov.endingLock = false;
 
 			} else {
 				return;

@@ -129,6 +129,19 @@ public class StageTests : GameTest
         Assert.True(robot.transform.up.y > 0.99f);
         Assert.True(Triggered(arena.cylinderAnim, "triUp"));
         Assert.Equal(new[] { true, false, false, true, false, false }, fires.Select(On));
+
+        // Once the floor has stopped, the robot stands on the cylinder's place: at the end of its 8 s it still comes
+        // down, and its fire goes out.
+        Run("wait 2");
+        robot.transform.position = GameObject.Find("ArenaCylinder").transform.position;
+        for (int i = 0; i < 10; i++)
+        {
+            Run("wait 0.5");
+            KillAliens();
+        }
+        Assert.False(arena.areCylTouch.upAble);
+        Assert.True(Triggered(arena.cylinderAnim, "triDown"));
+        Assert.DoesNotContain(fires, On);
         Assert.DoesNotContain("Exception", Log);
     }
 
@@ -236,6 +249,18 @@ public class StageTests : GameTest
         Assert.Contains("ResultTitle_Complet_Text: MISSION COMPLETE", Run("show"));
         Assert.True(Tutorial().challengeOne);
         Assert.DoesNotContain("Exception", Log);
+    }
+
+    [Fact]
+    public void ADirectionThatHandsOnAtOnceLeavesTheNextOnesEndingLock()
+    {
+        Battle(0);
+        StageDirectionCtrl sd = Find<StageDirectionCtrl>();
+        // The range's line hands on at once to the shooting range, which holds the robot's sticks.
+        sd.directions[1].nextDir = true;
+        sd.directions[2].endMoveLock = true;
+        WaitFor(() => sd.currentDirection.memo == "shooting range", 10);
+        Assert.True(Find<PlayerMovCtrl>().endingLock);
     }
 
     [Fact]
