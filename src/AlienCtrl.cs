@@ -531,13 +531,13 @@ public class AlienCtrl : MonoBehaviour {
 		// Fire and freeze both deal 10% of the current left weapon's power per call.
 		float power = pcWpCtrl.currentLWeapon.GetComponent<WPSystem>().power * 0.1f;
 		if(!isDie){
-			// Health is checked before it is reduced, so a fire hit that drops hp to zero or below
-			// only kills on the next fire call.
+			// Health is reduced before it is checked, so the fire hit that drops hp to zero or below
+			// kills.
+			hp -= power;
 			if (hp <= 0.0f){
 				ActionEnd();
 				Dead(new Vector3(0f,0f,0f));
 			}else{
-				hp -= power;
 				alienDmg.FireDmgEffect();
 				downDmgAccrue += power;
 
@@ -579,12 +579,11 @@ public class AlienCtrl : MonoBehaviour {
 			anim.SetFloat("valAlienSpeed", animSpeed);
 			nvAgent.speed = originalSpeed * animSpeed;
 
+			hp -= power;
 			if (hp <= 0.0f){
 				ActionEnd();
 				Dead(new Vector3(0f,0f,0f));
 			}else{
-				hp -= power;
-
 				if(isFrozen){
 					alienDmg.FreezeDmgEffect(true);
 				}else{
@@ -949,12 +948,12 @@ public class AlienCtrl : MonoBehaviour {
 
 	public virtual void DamageDir(){
     	float pcAngle = pcTr.eulerAngles.y;
-		// Both yaws are mapped into -180..180 before subtracting, so the difference picks a hit
-		// side in 90° sectors centered on 0, 90, ±180 and -90.
+		// Both yaws are mapped into -180..180 and their difference is wrapped into the same range,
+		// so it picks a hit side in 90° sectors centered on 0, 90, ±180 and -90.
 		pcAngle -= (pcAngle > 180) ? 360 : 0;
     	float alienAngle = alienTr.eulerAngles.y;
 		alienAngle -= (alienAngle > 180) ? 360 : 0;
-    	float dirValue = pcAngle - alienAngle;
+    	float dirValue = Mathf.DeltaAngle(alienAngle, pcAngle);
     	
 		if(dirValue >= -45 && dirValue <45){
 			pcTr.gameObject.SendMessage("DmgMotion", "back", SendMessageOptions.DontRequireReceiver);

@@ -85,6 +85,14 @@ public class AlienEgg : MonoBehaviour
         //알의 현재체력입니다.
         currentHp = maxHp;
 
+        // A reused egg comes back whole: alive, unfrozen and hittable.
+        isDie = false;
+        isFrozen = false;
+        for (int i = 0; i < colls.Length; i++)
+        {
+            colls[i].enabled = true;
+        }
+
         //알이 이펙트를 담당합니다.
         objPool = GameObject.Find("ObjectPool").GetComponent<ObjectPool>();
 
@@ -112,12 +120,11 @@ public class AlienEgg : MonoBehaviour
     {
         if (!isDie)
 		{
-            // Damage is applied only while HP is above zero, and death is triggered by the next
-            // hit after that. For example, with 30 HP and hits of 30, the first hit brings HP to 0
-            // and the second hit kills.
+            // The hit that brings HP to zero or below kills. For example, with 30 HP a hit of 30
+            // breaks the egg.
+            currentHp -= pow;
             if (currentHp > 0.0f)
             {
-                currentHp -= pow;
                 anim.SetTrigger("triDamage");
                 alienDmg.BulletDmgEffect(isFrozen);
             }
@@ -158,9 +165,9 @@ public class AlienEgg : MonoBehaviour
             // call.
             float firePow = ((WPSystem)pcWpCtrl.currentLWeapon.GetComponent<WPSystem>()).power * 0.1f;
 
+            currentHp -= firePow;
             if (currentHp > 0.0f)
             {
-                currentHp -= firePow;
                 anim.SetTrigger("triDamage");
                 alienDmg.FireDmgEffect();
                 BurningSound();
@@ -181,9 +188,9 @@ public class AlienEgg : MonoBehaviour
         {
             float firePow = ((WPSystem)pcWpCtrl.currentLWeapon.GetComponent<WPSystem>()).power * 0.1f;
 
+            currentHp -= firePow;
             if (currentHp > 0.0f)
             {
-                currentHp -= firePow;
                 anim.SetTrigger("triDamage");
 
                 // The egg freezes once HP drops below 30% of max; with maxHp 30, that means HP

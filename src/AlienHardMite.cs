@@ -103,6 +103,7 @@ public class AlienHardMite : AlienCtrl
 
         if (!isDie)
         {
+            hp -= firePow;
             if (hp <= 0)
             {
                 ActionEnd();
@@ -110,7 +111,6 @@ public class AlienHardMite : AlienCtrl
             }
             else
             {
-                hp -= firePow;
                 alienDmg.FireDmgEffect();
                 BurningSound();
             }
@@ -146,6 +146,7 @@ public class AlienHardMite : AlienCtrl
             // Movement speed follows the animation speed, so a slowed mite also walks more slowly.
             nvAgent.speed = originalSpeed * animSpeed;
 
+            hp -= firePow;
             if (hp <= 0)
             {
                 ActionEnd();
@@ -153,7 +154,6 @@ public class AlienHardMite : AlienCtrl
             }
             else
             {
-                hp -= firePow;
                 if (isFrozen)
                 {
                     alienDmg.FreezeDmgEffect(true);

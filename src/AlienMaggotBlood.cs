@@ -9,7 +9,12 @@ public class AlienMaggotBlood: MonoBehaviour
 {
 	//-------------------------------------------------
 	
+	// The robot touches this puddle.
 	bool onDamage = false;
+
+	// Counts the damage loops started: only the newest goes on, so one still waiting when the
+	// robot steps into a puddle again does not double the damage.
+	static int damageLoops = 0;
 	
 	public float power = 2.0f;
 	
@@ -31,13 +36,13 @@ public class AlienMaggotBlood: MonoBehaviour
 		if(coll.rigidbody.CompareTag("PLAYER"))
 		{
 			// skinDmg counts overlapping puddles; only the first contact starts the damage loop so
-			// overlaps do not stack damage.
+			// overlaps do not stack damage. The robot runs the loop, so it outlasts this puddle.
 			pcDmgCtrl.skinDmg += 1;
+			onDamage = true;
 			
 			if(pcDmgCtrl.skinDmg == 1)
 			{
-				onDamage = true;
-				StartCoroutine(DamageOn());
+				pcDmgCtrl.StartCoroutine(DamageOn());
 			}
 		}
 	}
@@ -48,8 +53,7 @@ public class AlienMaggotBlood: MonoBehaviour
 	{
 		if(coll.rigidbody.CompareTag("PLAYER"))
 		{
-			// Leaving any puddle stops this one's damage loop, even if another puddle still
-			// touches.
+			// The damage loop goes on while another puddle still touches.
 			onDamage = false;
 			pcDmgCtrl.skinDmg -= 1;
 		}
@@ -86,6 +90,13 @@ public class AlienMaggotBlood: MonoBehaviour
 	{
 		StopAllCoroutines();
 		
+		// A puddle switched off sends no exit, so the robot's contact with it ends here.
+		if(onDamage)
+		{
+			onDamage = false;
+			pcDmgCtrl.skinDmg -= 1;
+		}
+		
 		gameObject.SetActive(false);
 		// The pool counter is raised only here, so a puddle disabled some other way is not counted
 		// as free.
@@ -94,7 +105,8 @@ public class AlienMaggotBlood: MonoBehaviour
 	
 	IEnumerator DamageOn()
 	{
-		while(onDamage)
+		int loop = ++damageLoops;
+		while(pcDmgCtrl.skinDmg > 0 && loop == damageLoops)
 		{
 			pcDmgCtrl.OnDamage(power);
 			// With power 2 and interval 0.5 the player loses 4 per second of contact.

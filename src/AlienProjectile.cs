@@ -127,8 +127,9 @@ public class AlienProjectile : MonoBehaviour {
     }
 
     /// <summary>
-    /// Both yaws are mapped into (-180, 180] before subtracting. For example, player 350 becomes
-    /// -10 and projectile 30 stays 30, so the difference is -40 and the player gets "back".
+    /// Both yaws are mapped into (-180, 180] and their difference is wrapped into the same range.
+    /// For example, player 350 becomes -10 and projectile 30 stays 30, so the difference is -40 and
+    /// the player gets "back"; player 170 and projectile 190 differ by -20, "back" too.
     /// </summary>
     public virtual void DamageDir() {
         float targetAng = pcTr.eulerAngles.y;
@@ -136,7 +137,7 @@ public class AlienProjectile : MonoBehaviour {
         float alienAng = gameObject.transform.eulerAngles.y;
         alienAng -= (alienAng > 180.0f) ? 360 : 0;
         
-        float ang = targetAng - alienAng;
+        float ang = Mathf.DeltaAngle(alienAng, targetAng);
 
         if(ang >= -45.0f && ang < 45.0f){
             pcTr.gameObject.SendMessage("DmgMotion", "back", SendMessageOptions.DontRequireReceiver);

@@ -194,11 +194,22 @@ public class AlienTests : GameTest
         AlienSpider burnt = UnityEngine.Object.FindObjectsOfType<AlienSpider>().First();
         burnt.SendMessage("OnDamageFire");
         Assert.Equal(burnt.MAXHP - tenth, burnt.hp, 3);
+        // The hit that takes the last health kills, a fire hit or a freeze hit, a spider or a mite.
         burnt.hp = tenth / 2;
         burnt.SendMessage("OnDamageFire");
-        Assert.False(burnt.isDie);
-        burnt.SendMessage("OnDamageFire");
         Assert.True(burnt.isDie);
+        AlienSpider chilled = UnityEngine.Object.FindObjectsOfType<AlienSpider>().First(a => !a.isDie);
+        chilled.hp = tenth / 2;
+        chilled.SendMessage("OnDamageFreeze");
+        Assert.True(chilled.isDie);
+        ObjectPool pool = ObjectPool.instance;
+        foreach (string hit in new[] { "OnDamageFire", "OnDamageFreeze" })
+        {
+            AlienHardMite mite = Spawn<AlienHardMite>(pool.hardMitePool, () => pool.MakeHardMite(false), new Vector3(0, 0, -15));
+            mite.hp = tenth / 2;
+            mite.SendMessage(hit);
+            Assert.True(mite.isDie, hit);
+        }
 
         AlienHound hound = Spawn<AlienHound>(ObjectPool.instance.houndPool, () => ObjectPool.instance.MakeHound(false), new Vector3(0, 0, 15));
         Run("wait 0.5");
@@ -457,12 +468,12 @@ public class AlienTests : GameTest
     }
 
     [Fact]
-    public void EggBreaksOnTheHitAfterItsHealthIsGoneAndCounts()
+    public void EggBreaksOnTheHitThatTakesItsLastHealthCountsAndComesBackWholeWhenReused()
     {
         Battle(8);
         AlienEgg egg = GameObject.Find("AlienEgg_1").GetComponent<AlienEgg>();
         int bursts = RobotMgr.instance.gameData.eggBurst;
-        egg.OnDamage(egg.maxHp);
+        egg.OnDamage(egg.maxHp - 1);
         Assert.True(egg.GetComponent<Collider>().enabled);
         Assert.Equal(bursts, RobotMgr.instance.gameData.eggBurst);
         egg.OnDamage(1);
@@ -472,6 +483,13 @@ public class AlienTests : GameTest
         Assert.InRange(Active(ObjectPool.instance.itemGristiumPool), egg.maxGlistium / 2, egg.maxGlistium - 1);
         egg.OnDamage(1);
         Assert.Equal(bursts + 1, RobotMgr.instance.gameData.eggBurst);
+
+        // Switched off and on again, as a pool reuses it, it is whole: it can be hit and broken again.
+        egg.gameObject.SetActive(false);
+        egg.gameObject.SetActive(true);
+        Assert.True(egg.GetComponent<Collider>().enabled);
+        egg.OnDamage(egg.maxHp);
+        Assert.Equal(bursts + 2, RobotMgr.instance.gameData.eggBurst);
         Assert.DoesNotContain("Exception", Log);
     }
 
@@ -524,6 +542,49 @@ public class AlienTests : GameTest
         Assert.Equal(hp, RobotDmg.currentHp);
         WaitFor(() => !puddle.activeSelf, 4, "the puddle dries up");
         Assert.Equal(1, pool.usableAlienMaggotBlood);
+        Assert.DoesNotContain("Exception", Log);
+    }
+
+    [Fact]
+    public void ASpitFromBehindPushesTheRobotForwardAndPuddlesHurtItWhileItStandsInAnyOfThem()
+    {
+        Battle(1);
+        foreach (WaveMaker.Wave w in Waves.waves) w.enemies.Clear();   // no alien comes to bite
+        ObjectPool pool = ObjectPool.instance;
+        // The robot faces yaw 170; the spit comes from behind it at yaw 190, across the seam at 180.
+        Robot.transform.rotation = Quaternion.Euler(0, 170, 0);
+        Transform mouth = new GameObject("Mouth").transform;
+        mouth.rotation = Quaternion.Euler(0, 190, 0);
+        mouth.position = Robot.transform.position + new Vector3(0, 1, 0) - mouth.forward * 3;
+        float hp = RobotDmg.currentHp;
+        pool.FireSalivaProjec(mouth, 5f);
+        WaitFor(() => RobotDmg.currentHp < hp, 2, "the spit hits");
+        Assert.Equal(3f, Robot.GetComponent<Animator>().GetFloat("valPushedDir"));   // back
+
+        // The robot steps from one puddle into another and off the first: the second goes on hurting it.
+        Vector3 under = new Vector3(Robot.transform.position.x, 0, Robot.transform.position.z), aside = new Vector3(20, 0, 0);
+        Quaternion flat = Quaternion.LookRotation(Vector3.up);
+        pool.FireAlienMaggotBlood(under, flat, null);
+        pool.FireAlienMaggotBlood(under + aside, flat, null);
+        GameObject first = pool.alienMaggotBloodPool[0], second = pool.alienMaggotBloodPool[1];
+        Run("wait 0.2");
+        second.transform.position = under;
+        Run("wait 0.1");
+        first.transform.position = under + aside;
+        hp = RobotDmg.currentHp;
+        Run("wait 1.1");
+        Assert.True(RobotDmg.currentHp <= hp - 2 * 2f / RobotDmg.def, hp + " " + RobotDmg.currentHp);
+
+        // The second dries up under the robot: the hurt stops, and the next puddle it stands in hurts it again.
+        WaitFor(() => !second.activeSelf, 7, "the puddles dry up");
+        Run("wait 0.6");
+        hp = RobotDmg.currentHp;
+        Run("wait 1");
+        Assert.True(RobotDmg.currentHp >= hp, hp + " " + RobotDmg.currentHp);   // it repairs itself, standing still
+        pool.FireAlienMaggotBlood(under, flat, null);
+        hp = RobotDmg.currentHp;
+        Run("wait 1.1");
+        Assert.True(RobotDmg.currentHp <= hp - 2 * 2f / RobotDmg.def, hp + " " + RobotDmg.currentHp);
         Assert.DoesNotContain("Exception", Log);
     }
 
