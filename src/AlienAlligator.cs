@@ -92,7 +92,7 @@ public class AlienAlligator : AlienCtrl
 
 	/// <summary>
 	/// Checks every 0.05 s; after deathTime the body turns kinematic and loses colliders, then
-	/// fadePercent climbs at 0.2 per second of deltaTime until it reaches 1 and the body is queued.
+	/// fadePercent climbs by 0.01 a check, 0.2 a second, until it reaches 1 and the body is queued.
 	/// </summary>
 	public override IEnumerator DeadFade()
 	{
@@ -103,7 +103,7 @@ public class AlienAlligator : AlienCtrl
 			if(fading == true)
 			{
 				//지속 시간에 따라서 fadePercent 값을 가산
-				fadePercent += Time.deltaTime * 0.2f;
+				fadePercent += 0.05f * 0.2f;
 				//시체 생성 시간이 지나있으면 시체 생성
 				if(fadePercent >= 1.0f)
 				{

@@ -212,7 +212,7 @@ public class AlienCrab : AlienCtrl {
             if (fading)
             {
                 // 기존 로직의 죽었을때, 파괴할때까지의 딜레이
-                fadePercent += Time.deltaTime * 0.2f;
+                fadePercent += 0.05f * 0.2f;
                 //라이프타임 지나면 파괴
                 if (fadePercent >= 1)
                 {

@@ -304,7 +304,7 @@ public class AlienCtrl : MonoBehaviour {
 		// only a different one can win, but a non-player target is taken only while the player is
 		// farther than 6 units (36 squared).
 		float minDist = 60f;
-		int tempIdx = 0;
+		int tempIdx = chaseTargetIdx;
 
 		for(int t = 0; t < stageMgr.alienTargets.Length; t++){
 			if(!stageMgr.alienTargets[t].isDestroy){
@@ -321,13 +321,14 @@ public class AlienCtrl : MonoBehaviour {
 					}
 				}
 			}else{
-				// A destroyed entry triggers a full reselect right away, even inside this loop.
-				// The index set below can then overwrite the one ChaseTargetSelect just chose.
+				// A destroyed entry triggers a full reselect right away, even inside this loop,
+				// and the index it chose is kept unless a later entry wins.
 				ChaseTargetSelect();
+				tempIdx = chaseTargetIdx;
 			}
 		}
-		// tempIdx stays 0 when no closer target was accepted, so the stored index can point at
-		// entry 0 even though chaseTarget did not change.
+		// tempIdx keeps the current index when no closer target was accepted, so the stored index
+		// always points at chaseTarget.
 		chaseTargetIdx = tempIdx;
 	}
 
@@ -706,9 +707,8 @@ public class AlienCtrl : MonoBehaviour {
 		while(true){
 			yield return new WaitForSeconds(.05f);
 			if(fading){
-				// Steps happen every 0.05 s but add deltaTime×0.2, so how long the fade lasts
-				// depends on frame rate rather than running a fixed 5 s.
-				fadePercent += Time.deltaTime * 0.2f;
+				// Steps happen every 0.05 s and add 0.05×0.2, so the fade runs a fixed 5 s.
+				fadePercent += 0.05f * 0.2f;
 				if(fadePercent >= 1){
 					deadBodyMake();
 	            	ResetAlien();	

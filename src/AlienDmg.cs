@@ -87,10 +87,12 @@ public class AlienDmg : MonoBehaviour
     {
         mat.mainTexture = texFreezeDmg;
 
-        // When frozen, no revert is scheduled, so the freeze texture stays until EndFreeze is
-        // called.
+        // When frozen, no revert is scheduled and those pending from earlier hits are dropped, so
+        // the freeze texture stays until EndFreeze is called.
         if (!isFreeze)
             StartCoroutine(EndDmgColor());
+        else
+            StopAllCoroutines();
     }
 
     /// <summary>
@@ -99,7 +101,7 @@ public class AlienDmg : MonoBehaviour
     private IEnumerator EndDmgColor()
     {
         // Overlapping hits each start their own coroutine, and each one restores the original
-        // texture 0.1 seconds after its own hit.
+        // texture 0.1 seconds after its own hit, unless a freezing hit dropped it.
         yield return new WaitForSeconds(0.1f);
         mat.mainTexture = texOrign;
     }

@@ -208,7 +208,7 @@ public class AlienFireTurret : MonoBehaviour
             aSource = GetComponent<AudioSource>();
 
         //화염 적 사운드를 on off 합니다.
-        if (GameMgr.instance.soundOn)
+        if (GameMgr.instance.soundOn || turnOn == false)
         {
             if (turnOn == true)
             {
@@ -218,8 +218,8 @@ public class AlienFireTurret : MonoBehaviour
             }
             else
             {
-                // Stop is also gated by soundOn, so a loop that started while sound was on keeps
-                // playing if sound is switched off before the wave ends.
+                // Stop is not gated by soundOn, so a loop that started while sound was on stops
+                // even if sound is switched off before the wave ends.
                 aSource.Stop();
             }
         }

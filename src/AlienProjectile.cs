@@ -124,6 +124,10 @@ public class AlienProjectile : MonoBehaviour {
             // Drag grows with distance past 7.5 units. For example, at 10 units the drag is 2.5.
             rb.drag = dist - 7.5f;
         }
+        else
+        {
+            rb.drag = 0f;
+        }
     }
 
     /// <summary>

@@ -78,15 +78,14 @@ public class AlienRhino : AlienCtrl
 	}
 
 	/// <summary>
-	/// Checks every 0.05 s; Time.deltaTime here is one frame, not the wait, so the fade takes far
-	/// more than five seconds of real time.
+	/// Checks every 0.05 s and adds that wait's share of a five-second fade.
 	/// </summary>
 	public override IEnumerator DeadFade (){
 		while (true) {
 			yield return new WaitForSeconds(0.05f);
 
 			if (fading) {
-				fadePercent += Time.deltaTime * 0.2f;
+				fadePercent += 0.05f * 0.2f;
 				if (fadePercent >= 1f) {
 					deadBodyMake();
 					yield break;

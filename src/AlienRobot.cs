@@ -65,7 +65,7 @@ public class AlienRobot : AlienCtrl {
 			yield return new WaitForSeconds(0.05f);
 
 			if (fading) {
-				fadePercent += Time.deltaTime * 0.2f;
+				fadePercent += 0.05f * 0.2f;
 				if (fadePercent >= 1f) {
 					deadBodyMake();
 					yield break;

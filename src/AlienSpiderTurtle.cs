@@ -64,8 +64,8 @@ public class AlienSpiderTurtle : AlienCtrl
 		while(true) {
 			yield return new WaitForSeconds(0.05f);
 			if(fading) {
-				// The 0.05 s wait paces the loop. The fade grows by deltaTime × 0.2 on each pass.
-				fadePercent += Time.deltaTime * 0.2f;
+				// The 0.05 s wait paces the loop. The fade grows by 0.05 × 0.2 on each pass.
+				fadePercent += 0.05f * 0.2f;
 				// 완료되면 죽은 몸으로
 				if(fadePercent>=1) {
 					deadBodyMake();
