@@ -304,7 +304,7 @@ public class AlienCtrl : MonoBehaviour {
 		// only a different one can win, but a non-player target is taken only while the player is
 		// farther than 6 units (36 squared).
 		float minDist = 60f;
-		int tempIdx = 0;
+		int tempIdx = chaseTargetIdx;
 
 		for(int t = 0; t < stageMgr.alienTargets.Length; t++){
 			if(!stageMgr.alienTargets[t].isDestroy){
@@ -321,13 +321,14 @@ public class AlienCtrl : MonoBehaviour {
 					}
 				}
 			}else{
-				// A destroyed entry triggers a full reselect right away, even inside this loop.
-				// The index set below can then overwrite the one ChaseTargetSelect just chose.
+				// A destroyed entry triggers a full reselect right away, even inside this loop,
+				// and the index it chose is kept unless a later entry wins.
 				ChaseTargetSelect();
+				tempIdx = chaseTargetIdx;
 			}
 		}
-		// tempIdx stays 0 when no closer target was accepted, so the stored index can point at
-		// entry 0 even though chaseTarget did not change.
+		// tempIdx keeps the current index when no closer target was accepted, so the stored index
+		// always points at chaseTarget.
 		chaseTargetIdx = tempIdx;
 	}
 
@@ -531,13 +532,13 @@ public class AlienCtrl : MonoBehaviour {
 		// Fire and freeze both deal 10% of the current left weapon's power per call.
 		float power = pcWpCtrl.currentLWeapon.GetComponent<WPSystem>().power * 0.1f;
 		if(!isDie){
-			// Health is checked before it is reduced, so a fire hit that drops hp to zero or below
-			// only kills on the next fire call.
+			// Health is reduced before it is checked, so the fire hit that drops hp to zero or below
+			// kills.
+			hp -= power;
 			if (hp <= 0.0f){
 				ActionEnd();
 				Dead(new Vector3(0f,0f,0f));
 			}else{
-				hp -= power;
 				alienDmg.FireDmgEffect();
 				downDmgAccrue += power;
 
@@ -579,12 +580,11 @@ public class AlienCtrl : MonoBehaviour {
 			anim.SetFloat("valAlienSpeed", animSpeed);
 			nvAgent.speed = originalSpeed * animSpeed;
 
+			hp -= power;
 			if (hp <= 0.0f){
 				ActionEnd();
 				Dead(new Vector3(0f,0f,0f));
 			}else{
-				hp -= power;
-
 				if(isFrozen){
 					alienDmg.FreezeDmgEffect(true);
 				}else{
@@ -707,9 +707,8 @@ public class AlienCtrl : MonoBehaviour {
 		while(true){
 			yield return new WaitForSeconds(.05f);
 			if(fading){
-				// Steps happen every 0.05 s but add deltaTime×0.2, so how long the fade lasts
-				// depends on frame rate rather than running a fixed 5 s.
-				fadePercent += Time.deltaTime * 0.2f;
+				// Steps happen every 0.05 s and add 0.05×0.2, so the fade runs a fixed 5 s.
+				fadePercent += 0.05f * 0.2f;
 				if(fadePercent >= 1){
 					deadBodyMake();
 	            	ResetAlien();	
@@ -949,12 +948,12 @@ public class AlienCtrl : MonoBehaviour {
 
 	public virtual void DamageDir(){
     	float pcAngle = pcTr.eulerAngles.y;
-		// Both yaws are mapped into -180..180 before subtracting, so the difference picks a hit
-		// side in 90° sectors centered on 0, 90, ±180 and -90.
+		// Both yaws are mapped into -180..180 and their difference is wrapped into the same range,
+		// so it picks a hit side in 90° sectors centered on 0, 90, ±180 and -90.
 		pcAngle -= (pcAngle > 180) ? 360 : 0;
     	float alienAngle = alienTr.eulerAngles.y;
 		alienAngle -= (alienAngle > 180) ? 360 : 0;
-    	float dirValue = pcAngle - alienAngle;
+    	float dirValue = Mathf.DeltaAngle(alienAngle, pcAngle);
     	
 		if(dirValue >= -45 && dirValue <45){
 			pcTr.gameObject.SendMessage("DmgMotion", "back", SendMessageOptions.DontRequireReceiver);
