@@ -312,6 +312,7 @@ public class AlienApe : AlienCtrl
 		float power = pcWpCtrl.currentLWeapon.GetComponent<WPSystem>().power * 0.1f;
 		if(isDie == false)
 		{
+			hp -= power;
 			//체력이 0이하가 되면 사맛
 			if(hp <= 0)
 			{
@@ -320,7 +321,6 @@ public class AlienApe : AlienCtrl
 			}
 			else
 			{
-				hp -= power;
 				alienDmg.FireDmgEffect();
 				//누적대미지가 다운인덱스를 넘어서면 다운
 				downDmgAccrue += power;
@@ -361,6 +361,7 @@ public class AlienApe : AlienCtrl
 			anim.SetFloat("valAlienSpeed", animSpeed);
 			nvAgent.speed = originalSpeed * animSpeed;
 
+			hp -= power;
 			if(hp <= 0)
 			{
 				ActionEnd();
@@ -368,7 +369,6 @@ public class AlienApe : AlienCtrl
 			}
 			else
 			{
-				hp -= power;
 				if(isFrozen == true )
 				{
 					alienDmg.FreezeDmgEffect(true);		//계 속 소 환

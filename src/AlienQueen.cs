@@ -474,7 +474,7 @@ public class AlienQueen : AlienCtrl
 				
 				Dead((Vector3)_params[2]);
 				
-				// On death all boss bars are hidden; BossGageSystem below still runs afterward.
+				// On death all boss bars are hidden; BossGageSystem runs only while she lives.
 				bossGage.gageLv1.SetActive(false);
 				bossGage.gageLv2.SetActive(false);
 				bossGage.gageLv3.SetActive(false);
@@ -503,9 +503,9 @@ public class AlienQueen : AlienCtrl
 					//--- 살점 발사 등
 					BurstGristium();
 				}
+				
+				BossGageSystem();
 			}
-			
-			BossGageSystem();
 		}
 	}
 	
@@ -532,8 +532,10 @@ public class AlienQueen : AlienCtrl
 		
 		if(!isDie)
 		{
-			// Death is checked before subtracting, so hp reaching zero here only kills on the next
-			// fire tick.
+			// Damage is subtracted before the death check, so the fire tick that takes hp to zero
+			// kills.
+			hp -= fireDmg;
+			
 			if(hp <= 0)
 			{
 				ActionEnd();
@@ -542,8 +544,6 @@ public class AlienQueen : AlienCtrl
 			}
 			else
 			{
-				hp -= fireDmg;
-			
 				alienDmg.FireDmgEffect();
 				
 				//--- 다운 판단(누적 손상 비율 기반)
@@ -599,6 +599,8 @@ public class AlienQueen : AlienCtrl
 			// slowed animation.
 			nvAgent.speed = originalSpeed * animSpeed;
 			
+			hp -= freezeDmg;
+			
 			if(hp <= 0)
 			{
 				ActionEnd();
@@ -607,8 +609,6 @@ public class AlienQueen : AlienCtrl
 			}
 			else
 			{
-				hp -= freezeDmg;
-				
 				//--- 총알 이펙트 : 빙결탄
 				if(isFrozen)
 				{

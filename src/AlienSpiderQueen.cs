@@ -234,9 +234,9 @@ public class AlienSpiderQueen : AlienCtrl
 					chaseTarget = pcTr;
 				
 				if(nvAgent.enabled)nvAgent.destination = chaseTarget.position;
-				// Walking clears the turn lock at once, so a new turn can start as soon as the
-				// angle grows again.
-				turnAble = true;
+				// Walking with the player in front clears the turn lock at once, so a new turn can
+				// start as soon as the angle grows again.
+				if (temp1 <= 60) turnAble = true;
 			}
 			
 			// Attacks only start while the player is roughly in front, no other action is running,
@@ -340,11 +340,11 @@ public class AlienSpiderQueen : AlienCtrl
 		float temp = pcWpCtrl.currentLWeapon.GetComponent<WPSystem> ().power * 0.1f;
 		
 		if (!isDie) {
+			hp -= temp;
 			if(hp <= 0){
 				ActionEnd();
 				Dead (new Vector3 ());				
 			} else {
-				hp -= temp;
 				alienDmg.FireDmgEffect();
 				downDmgAccrue += temp;
 				if (downDmgAccrue >= downIndex) {
@@ -377,12 +377,11 @@ public class AlienSpiderQueen : AlienCtrl
 			anim.SetFloat ("valAlienSpeed", animSpeed);
 			nvAgent.speed = originalSpeed * animSpeed;
 
+			hp -= temp;
 			if (hp <= 0) {
 				ActionEnd ();
 				Dead (new Vector3 ());				
 			} else {
-				hp -= temp;
-
 				if(isFrozen == true) { 
 					alienDmg.FreezeDmgEffect (true);
 				} else { 

@@ -156,8 +156,8 @@ public class AlienStarFish : AlienCtrl
 								specialState = true;
 								anim.SetTrigger ("triTurn");
 								turnAble = false;
-								// A turn locks further turns for 5 seconds, unless walking clears
-								// the lock first.
+								// A turn locks further turns for 5 seconds, unless walking with the
+								// player in front clears the lock first.
 								StartCoroutine (TurnInterval ());
 						} else {
 								if (anim.GetBool ("boolIsMove") == false)
@@ -168,7 +168,8 @@ public class AlienStarFish : AlienCtrl
 
 								if (nvAgent.enabled == true)
 										nvAgent.destination = chaseTarget.position;
-								turnAble = true;
+								if (targetAngle <= 80)
+										turnAble = true;
 						}
 			
 						if (spiderAttAble == true && targetAngle < 80 && specialState == false) {
@@ -280,11 +281,11 @@ public class AlienStarFish : AlienCtrl
 				float temp = pcWpCtrl.currentLWeapon.GetComponent<WPSystem> ().power * 0.1f;
 		
 				if (!isDie) {
+						hp -= temp;
 						if (hp <= 0) {
 								ActionEnd ();
 								Dead (new Vector3 ());				
 						} else {
-								hp -= temp;
 								alienDmg.FireDmgEffect ();
 
 								downDmgAccrue += temp;
@@ -317,13 +318,12 @@ public class AlienStarFish : AlienCtrl
 						anim.SetFloat ("valAlienSpeed", animSpeed);
 						nvAgent.speed = originalSpeed * animSpeed;
 			
+						hp -= temp;
 						if (hp <= 0) {
 								
 								ActionEnd ();
 								Dead (new Vector3 ());				
 						} else {
-								hp -= temp;
-				
 								if (isFrozen == true) { 
 										alienDmg.FreezeDmgEffect (true);
 								} else { 
