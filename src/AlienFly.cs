@@ -282,10 +282,9 @@ public class AlienFly : MonoBehaviour
                     if (damaged)
                         goBackSpeed = Random.Range(0.15f, 0.2f);
 
-                    // This target is mirrored through the world origin rather than offset from the
-                    // player, and a hit shortens the smooth time to 0.15 to 0.2 so the retreat is
-                    // faster.
-                    transform.position = Vector3.SmoothDamp(transform.position, -targetDirFromPlayer * 2 + Vector3.up * 0.5f, ref smoothV, goBackSpeed);
+                    // The target is set off from the alien's own position, away from the player, and
+                    // a hit shortens the smooth time to 0.15 to 0.2 so the retreat is faster.
+                    transform.position = Vector3.SmoothDamp(transform.position, transform.position - targetDirFromPlayer * 2 + Vector3.up * 0.5f, ref smoothV, goBackSpeed);
                     damaged = false;
                 }
 
@@ -440,15 +439,11 @@ public class AlienFly : MonoBehaviour
     {
         if (!isDie)
         {
-            // Fire damage is applied only while HP is above zero, and death comes on the following
-            // fire call.
+            // The fire call that takes HP to zero or below kills.
+            hp -= wpPow;
             if (hp <= 0)
             {
                 Dead(new Vector3(0, 0, 0));
-            }
-            else
-            {
-                hp -= wpPow;
             }
         }
     }
@@ -467,9 +462,9 @@ public class AlienFly : MonoBehaviour
         float alienY = alienTr.eulerAngles.y;
         alienY -= alienY > 180 ? 360 : 0;
 
-        // The difference is not wrapped, so it can fall outside -180 to 180. For example, 170
-        // minus -170 gives 340, which still lands in the "front" branch.
-        float result = pcY - alienY;
+        // The difference is wrapped to -180 to 180. For example, 170 minus -170 gives -20, which
+        // lands in the "back" branch.
+        float result = Mathf.DeltaAngle(alienY, pcY);
         pcDmgCtrl.pushedForce = 1.0f;
 
         if (result >= -45f && result < 45f)

@@ -211,7 +211,8 @@ public class AlienTadpole : MonoBehaviour {
 				alienState = AlienState.MOVE;                
 			}
 			// 다음 공격 시간이 되고 플레이어가 가까우면서 플레이어가 살아있을 경우
-			if(Time.time > nextAttackTime && dist < 42.25f && !Player.isDie && isFrozen == false)
+			// A lunge still running is let finish first, so two never run at once.
+			if(Time.time > nextAttackTime && dist < 42.25f && !Player.isDie && isFrozen == false && alienState != AlienState.ATTACKING)
 			{
 				// 공격 타임 발동
 				timeBetweenAttacks = Random.Range(1.0f, 30.0f);
@@ -293,11 +294,11 @@ public class AlienTadpole : MonoBehaviour {
 					{
 						goBackSpeed = 1.3f;
 					}
-					// The retreat aims at the negated player-to-alien vector plus random jitter, a
-					// point near the world origin side rather than relative to the player.
+					// The retreat aims from the alien's own position along the negated
+					// alien-to-player vector plus random jitter, away from the player.
 					targetDirFromPlayer = new Vector3(targetDirFromPlayer.x + offsetRndX, targetDirFromPlayer.y + offsetRndY, targetDirFromPlayer.z + offsetRndZ);
 					
-					transform.position = Vector3.SmoothDamp(transform.position, ((-(targetDirFromPlayer)) * 0.7f + Vector3.up * 0.2f), ref smoothV, goBackSpeed);
+					transform.position = Vector3.SmoothDamp(transform.position, transform.position + ((-(targetDirFromPlayer)) * 0.7f + Vector3.up * 0.2f), ref smoothV, goBackSpeed);
 
 					// One hit causes a single fast retreat step; damaged is cleared straight
 					// after.
@@ -447,15 +448,15 @@ public class AlienTadpole : MonoBehaviour {
 		{
 			return;
 		}
-		// Fire and freeze damage subtract after the check, so death needs one extra hit after hp
-		// reaches 0 or below.
+		// Fire and freeze damage subtract before the check, so the hit that takes hp to 0 or
+		// below kills.
+		hp -= Coll_dmg;
 		if(hp <= 0)
 		{
 			Dead(new Vector3(0.0f,0.0f,0.0f));            
 		}
 		else
 		{
-			hp -= Coll_dmg;
 			alienDmg.FireDmgEffect();
 		}
 	}
@@ -482,13 +483,13 @@ public class AlienTadpole : MonoBehaviour {
 			animSpeed = 0;
 		}
 
+		hp -= Coll_dmg;
 		if(hp <= 0)
 		{
 			Dead(new Vector3(0.0f,0.0f,0.0f));            
 		}
 		else
 		{
-			hp -= Coll_dmg;
 			if(isFrozen)
 			{	// 얼어있을때 이펙트
 				alienDmg.FreezeDmgEffect(true);
@@ -526,7 +527,7 @@ public class AlienTadpole : MonoBehaviour {
 		float alienY = alienTr.eulerAngles.y;
 		
 		alienY -= (alienY > 180) ? 360 : 0;
-		float angle = y - alienY;
+		float angle = Mathf.DeltaAngle(alienY, y);
 
 		pcDmgCtrl.pushedForce = 1.0f;
 
