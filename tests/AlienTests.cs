@@ -637,4 +637,69 @@ public class AlienTests : GameTest
     static PlayerDmgCtrl RobotDmg => Robot.GetComponent<PlayerDmgCtrl>();
     static StageMgr Stage => GameObject.Find("StageManager").GetComponent<StageMgr>();
     static int Active(List<GameObject> pool) => pool.Count(g => g.activeSelf);
+
+    [Fact]
+    public void TheSpiderQueenDiesOnTheFireOrFreezeTickThatEmptiesHerAndTheQueensGaugeStaysHiddenAfterHerDeath()
+    {
+        Battle(1);
+        ObjectPool pool = ObjectPool.instance;
+        float tenth = Robot.GetComponent<PlayerWPCtrl>().currentLWeapon.GetComponent<WPSystem>().power * 0.1f;
+        AlienSpiderQueen burnt = Spawn<AlienSpiderQueen>(pool.spiderQueenPool, () => pool.MakeSpiderQueen(true), new Vector3(0, 0, 15));
+        AlienSpiderQueen frozen = Spawn<AlienSpiderQueen>(pool.spiderQueenPool, () => pool.MakeSpiderQueen(true), new Vector3(8, 0, 15));
+        Run("wait 0.5");
+        burnt.hp = frozen.hp = tenth / 2;
+        burnt.SendMessage("OnDamageFire");
+        frozen.SendMessage("OnDamageFreeze");
+        Assert.True(burnt.isDie);
+        Assert.True(frozen.isDie);
+
+        AlienQueen queen = Spawn<AlienQueen>(pool.queenPool, () => pool.MakeQueen(true), new Vector3(-8, 0, 15));
+        queen.maxGlistium = 0;
+        Run("wait 0.5");
+        BossGageCtrl gauge = UnityEngine.Object.FindObjectOfType<BossGageCtrl>();
+        Assert.True(gauge.gageLv2.activeSelf);
+        Shoot(queen, queen.MAXHP);
+        Assert.True(queen.isDie);
+        Assert.False(gauge.gageLv1.activeSelf || gauge.gageLv2.activeSelf || gauge.gageLv3.activeSelf);
+        Assert.DoesNotContain("Exception", Log);
+    }
+
+    [Fact]
+    public void ATadpoleLungesOnceAtATimeAndBacksOffAwayFromTheRobotNotTowardTheMapsMiddle()
+    {
+        Battle(1);
+        ObjectPool pool = ObjectPool.instance;
+        AlienTadpole fly = Spawn<AlienTadpole>(pool.flyPool, () => pool.MakeFly(false), new Vector3(0, 2, 5));
+        FieldInfo next = typeof(AlienTadpole).GetField("nextAttackTime", Fields);
+        next.SetValue(fly, 0f);
+        WaitFor(() => Get<AlienTadpole.AlienState>(fly, "alienState") == AlienTadpole.AlienState.ATTACKING, 5, "the tadpole lunges");
+        // Its next attack falls due while this lunge still runs.
+        next.SetValue(fly, 0f);
+        Animator robotAnim = Robot.GetComponent<Animator>();
+        Consume(robotAnim);
+        int pushes = 0;
+        for (int i = 0; i < 60; i++)
+        {
+            EngineHost.Frame();
+            if (Triggered(robotAnim, "triPushed")) pushes++;
+            Consume(robotAnim);
+        }
+        Assert.Equal(1, pushes);
+
+        // Far from the map's middle, tadpoles set too close beyond the robot back off on that side.
+        Run("stick left 1 0");
+        Run("wait 10");
+        Run("stick left 0 0");
+        Vector3 at = Robot.transform.position;
+        Vector3 away = new Vector3(at.x, 0, at.z).normalized;
+        Assert.True(at.x * away.x + at.z * away.z > 20f);
+        List<AlienTadpole> near = new List<AlienTadpole>();
+        for (int k = -1; k <= 1; k++)
+            near.Add(Spawn<AlienTadpole>(pool.flyPool, () => pool.MakeFly(false), at + Quaternion.Euler(0, k * 20, 0) * away * 2.5f + Vector3.up * 2));
+        Run("wait 1");
+        at = Robot.transform.position;
+        float beyond = near.Average(t => (t.transform.position.x - at.x) * away.x + (t.transform.position.z - at.z) * away.z);
+        Assert.True(beyond > 0f, "on average " + beyond + " beyond the robot");
+        Assert.DoesNotContain("Exception", Log);
+    }
 }
