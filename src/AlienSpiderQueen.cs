@@ -106,6 +106,8 @@ public class AlienSpiderQueen : AlienCtrl
 	/// 보스 게이지
 	/// </summary>
 	void BossGageSystem () {
+		// Only a boss has the gauge (Start finds it only then); the non-boss variation has none.
+		if (type != AlienType.BOSS) return;
 		MakeBossGage();
 		if (hpGageVal == 1) {
 			// hp can be negative on the killing hit, which gives a negative fill here.

@@ -639,14 +639,17 @@ public class AlienTests : GameTest
     static int Active(List<GameObject> pool) => pool.Count(g => g.activeSelf);
 
     [Fact]
-    public void TheSpiderQueenDiesOnTheFireOrFreezeTickThatEmptiesHerAndTheQueensGaugeStaysHiddenAfterHerDeath()
+    public void SpiderQueensDieOnTheFireOrFreezeTickThatEmptiesThemTheSmallOnesTakeShotsWithoutAGaugeAndTheQueensGaugeStaysHidden()
     {
         Battle(1);
         ObjectPool pool = ObjectPool.instance;
         float tenth = Robot.GetComponent<PlayerWPCtrl>().currentLWeapon.GetComponent<WPSystem>().power * 0.1f;
         AlienSpiderQueen burnt = Spawn<AlienSpiderQueen>(pool.spiderQueenPool, () => pool.MakeSpiderQueen(true), new Vector3(0, 0, 15));
         AlienSpiderQueen frozen = Spawn<AlienSpiderQueen>(pool.spiderQueenPool, () => pool.MakeSpiderQueen(true), new Vector3(8, 0, 15));
+        AlienSpiderQueen small = Spawn<AlienSpiderQueen>(pool.spiderQueenVariPool, () => pool.MakeSpiderQueenVari(false), new Vector3(0, 0, 25));
         Run("wait 0.5");
+        Shoot(small, 5);
+        Assert.Equal(small.MAXHP - 5, small.hp);
         burnt.hp = frozen.hp = tenth / 2;
         burnt.SendMessage("OnDamageFire");
         frozen.SendMessage("OnDamageFreeze");
