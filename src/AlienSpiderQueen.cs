@@ -106,6 +106,8 @@ public class AlienSpiderQueen : AlienCtrl
 	/// 보스 게이지
 	/// </summary>
 	void BossGageSystem () {
+		// Only a boss has the gauge (Start finds it only then); the non-boss variation has none.
+		if (type != AlienType.BOSS) return;
 		MakeBossGage();
 		if (hpGageVal == 1) {
 			// hp can be negative on the killing hit, which gives a negative fill here.
@@ -234,9 +236,9 @@ public class AlienSpiderQueen : AlienCtrl
 					chaseTarget = pcTr;
 				
 				if(nvAgent.enabled)nvAgent.destination = chaseTarget.position;
-				// Walking clears the turn lock at once, so a new turn can start as soon as the
-				// angle grows again.
-				turnAble = true;
+				// Walking with the player in front clears the turn lock at once, so a new turn can
+				// start as soon as the angle grows again.
+				if (temp1 <= 60) turnAble = true;
 			}
 			
 			// Attacks only start while the player is roughly in front, no other action is running,
@@ -340,11 +342,11 @@ public class AlienSpiderQueen : AlienCtrl
 		float temp = pcWpCtrl.currentLWeapon.GetComponent<WPSystem> ().power * 0.1f;
 		
 		if (!isDie) {
+			hp -= temp;
 			if(hp <= 0){
 				ActionEnd();
 				Dead (new Vector3 ());				
 			} else {
-				hp -= temp;
 				alienDmg.FireDmgEffect();
 				downDmgAccrue += temp;
 				if (downDmgAccrue >= downIndex) {
@@ -377,12 +379,11 @@ public class AlienSpiderQueen : AlienCtrl
 			anim.SetFloat ("valAlienSpeed", animSpeed);
 			nvAgent.speed = originalSpeed * animSpeed;
 
+			hp -= temp;
 			if (hp <= 0) {
 				ActionEnd ();
 				Dead (new Vector3 ());				
 			} else {
-				hp -= temp;
-
 				if(isFrozen == true) { 
 					alienDmg.FreezeDmgEffect (true);
 				} else { 
