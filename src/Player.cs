@@ -122,7 +122,7 @@ public class Player : MonoBehaviour
                 Destroy(_refuelParticle);
             }
             _repairParticle =
-            Instantiate(repairParticle, transform.position, repairParticle.transform.rotation, transform) as GameObject;
+            Instantiate(repairParticle, transform.position, repairParticle.transform.rotation, transform);
             _repairParticle.transform.position = this.transform.position;
             _repairParticle.transform.SetParent(this.transform);
 
@@ -131,7 +131,7 @@ public class Player : MonoBehaviour
             repairParticles = _repairParticle.GetComponentsInChildren<ParticleSystem>();
 
             _refuelParticle =
-            Instantiate(refuelParticle, transform.position, refuelParticle.transform.rotation, transform) as GameObject;
+            Instantiate(refuelParticle, transform.position, refuelParticle.transform.rotation, transform);
             _refuelParticle.transform.position = this.transform.position;
             _refuelParticle.transform.SetParent(this.transform);
 
@@ -163,7 +163,7 @@ public class Player : MonoBehaviour
             Destroy(currentBody);
         }
 
-        currentBody = Instantiate(robotMgr.Bodys[idx], transform.position, transform.rotation) as GameObject;
+        currentBody = Instantiate(robotMgr.Bodys[idx], transform.position, transform.rotation);
 
         currentBody.GetComponent<Transform>().SetParent(this.transform);
 
@@ -189,7 +189,7 @@ public class Player : MonoBehaviour
             Destroy(currentArm);
         }
 
-        currentArm = Instantiate(robotMgr.Arms[idx], transform.position, transform.rotation) as GameObject;
+        currentArm = Instantiate(robotMgr.Arms[idx], transform.position, transform.rotation);
 
         currentArm.GetComponent<Transform>().SetParent(this.transform);
 
@@ -214,7 +214,7 @@ public class Player : MonoBehaviour
             Destroy(currentLeg);
         }
 
-        currentLeg = Instantiate(robotMgr.Legs[idx], transform.position, transform.rotation) as GameObject;
+        currentLeg = Instantiate(robotMgr.Legs[idx], transform.position, transform.rotation);
 
         currentLeg.GetComponent<Transform>().SetParent(this.transform);
 
@@ -243,7 +243,7 @@ public class Player : MonoBehaviour
             Destroy(currentRWp);
         }
 
-        currentRWp = Instantiate(robotMgr.rWps[idx], wpRHolder.position, wpRHolder.rotation) as GameObject;
+        currentRWp = Instantiate(robotMgr.rWps[idx], wpRHolder.position, wpRHolder.rotation);
         currentRWp.transform.parent = wpRHolder;
 
         this.pcWpCtrl.currentRWeapon = currentRWp.GetComponent<WPTypeGun>();
@@ -271,7 +271,7 @@ public class Player : MonoBehaviour
 
         // The prefab must have WPTypeThrower. Dead calls StopLWeapon on it, so a left weapon has
         // to be made before death.
-        currentLWp = Instantiate(robotMgr.lWps[idx], wpLHolder.position, wpLHolder.rotation) as GameObject;
+        currentLWp = Instantiate(robotMgr.lWps[idx], wpLHolder.position, wpLHolder.rotation);
         currentLWp.transform.parent = wpLHolder;
 
         this.pcWpCtrl.currentLWeapon = currentLWp.GetComponent<WPTypeThrower>();
@@ -306,7 +306,7 @@ public class Player : MonoBehaviour
             Destroy(currentGasTank);
         }
 
-        currentGasTank = Instantiate(robotMgr.gasTanks[idx], gasTankHolder1.position, gasTankHolder1.rotation) as GameObject;
+        currentGasTank = Instantiate(robotMgr.gasTanks[idx], gasTankHolder1.position, gasTankHolder1.rotation);
         currentGasTank.transform.parent = gasTankHolder1;
 
         GasTankCtrl tank = currentGasTank.GetComponent<GasTankCtrl>();
@@ -338,7 +338,7 @@ public class Player : MonoBehaviour
             Destroy(currentDrone);
         }
 
-        currentDrone = Instantiate(robotMgr.drones[idx], droneHolder1.position, droneHolder1.rotation) as GameObject;
+        currentDrone = Instantiate(robotMgr.drones[idx], droneHolder1.position, droneHolder1.rotation);
         currentDrone.transform.parent = droneHolder1;
 
         PartsBody currentDroneCtrl = currentDrone.transform.GetComponent<PartsBody>();
@@ -369,7 +369,7 @@ public class Player : MonoBehaviour
         var tmpposition = new Vector3(elecShockerHolder.position.x, elecShockerHolder.position.y + 0.5f, elecShockerHolder.position.z);
         currentElecShocker = robotMgr.elecShockers[idx];
         elecShockerEff = Instantiate(currentElecShocker.elecEffect, tmpposition,
-                                             elecShockerHolder.rotation) as ParticleSystem;
+                                             elecShockerHolder.rotation);
         elecShockerEff.transform.parent = elecShockerHolder;
         // Emission starts off. The movement controller is expected to switch it on when shocking.
         var temp = elecShockerEff.emission;
@@ -393,7 +393,7 @@ public class Player : MonoBehaviour
 
             if (pcMovCtrl)
             {
-                pcMovCtrl.droneRepairParticle = Instantiate(droneRepairEff, tmpDroneEffPos, droneRepairEff.transform.rotation) as ParticleSystem;
+                pcMovCtrl.droneRepairParticle = Instantiate(droneRepairEff, tmpDroneEffPos, droneRepairEff.transform.rotation);
                 pcMovCtrl.droneRepairParticle.transform.parent = elecShockerHolder;
             }
         }

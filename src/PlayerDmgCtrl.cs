@@ -434,7 +434,7 @@ public class PlayerDmgCtrl : MonoBehaviour
 
         escapeCount.enabled = false;
 
-        GameObject _pilotObj = (GameObject)Instantiate(pilot, this.transform.position, transform.rotation);
+        GameObject _pilotObj = Instantiate(pilot, this.transform.position, transform.rotation);
         Animator _pilotAnim = _pilotObj.GetComponent<Animator>();
         _pilotAnim.SetTrigger("triDead");
         _pilotObj.transform.SetParent(this.transform);

@@ -114,7 +114,7 @@ public class PlayerMovCtrl : MonoBehaviour {
         autoElecVal = currEShocker.autoEmit;
         BattleUIMgr.instance.elecCount.fillAmount = currElecCount / maxElecCount;
         // The charge added per shock press depends on power and is fixed at start.
-        plusCountVal = 25f + (float)elecPower;
+        plusCountVal = 25f + elecPower;
         moveAble = true;
 
         anim = GetComponent<Animator>();
@@ -831,7 +831,7 @@ public class PlayerMovCtrl : MonoBehaviour {
         if (pc.currentDrone.GetComponent<DroneCtrl>()) {
             // The drone's repairAbility is scaled by 0.01 and applied every 0.1 s. For example, 50
             // gives 0.5 HP per tick, or 5 per second.
-            repairAbility =(float)pc.currentDrone.GetComponent<DroneCtrl>().repairAbility * 0.01f;
+            repairAbility =pc.currentDrone.GetComponent<DroneCtrl>().repairAbility * 0.01f;
         }
         pc.currentDrone.SendMessage("RepairStart", SendMessageOptions.DontRequireReceiver);
         anim.SetTrigger("triRepairBegin");
