@@ -119,7 +119,7 @@ public class PartsBody : MonoBehaviour
 
 		// GetComponentsInChildren includes this transform itself and inactive children are
 		// skipped.
-		Transform[] hs = transform.GetComponentsInChildren<Transform>();
+		Transform[] children = transform.GetComponentsInChildren<Transform>();
 
 		if(transform.parent)
 		{
@@ -127,46 +127,46 @@ public class PartsBody : MonoBehaviour
 
 			if(partsInfo.partsType == ItemPartsInfo.PartsType.BODY)
 			{
-				for(int i=0; i<hs.Length; i++)
+				for(int i=0; i<children.Length; i++)
 				{
-					if(hs[i].name == "GasTankHolder1")
+					if(children[i].name == "GasTankHolder1")
 					{
-						gasTank1 = hs[i];
+						gasTank1 = children[i];
 						
 						if(player != null){
 							player.gasTankHolder1 = gasTank1;
 						}
 					}
-					if(hs[i].name == "GasTankHolder2")
+					if(children[i].name == "GasTankHolder2")
 					{
-						gasTank2 = hs[i];
+						gasTank2 = children[i];
 
 						if(player != null)
 						{
 							player.gasTankHolder2 = gasTank2;
 						}
 					}
-					if(hs[i].name == "DroneHolder1")
+					if(children[i].name == "DroneHolder1")
 					{
-						drone1 =hs[i];
+						drone1 =children[i];
 
 						if(player != null)
 						{
 							player.droneHolder1 = drone1;
 						}
 					}
-					if(hs[i].name == "DroneHolder2")
+					if(children[i].name == "DroneHolder2")
 					{
-						drone2 = hs[i];
+						drone2 = children[i];
 
 						if(player != null)
 						{
 							player.droneHolder2 = drone2;
 						}
 					}
-					if(hs[i].name == "b_Spine1")
+					if(children[i].name == "b_Spine1")
 					{
-						elecSpiner = hs[i];
+						elecSpiner = children[i];
 
 						if(player != null)
 						{
@@ -195,20 +195,20 @@ public class PartsBody : MonoBehaviour
 
 			if(partsInfo.partsType == ItemPartsInfo.PartsType.ARM)
 			{
-				for(int i=0; i<hs.Length; i++)
+				for(int i=0; i<children.Length; i++)
 				{
-					if(hs[i].name == "RHolder")
+					if(children[i].name == "RHolder")
 					{
-						wpR = hs[i];
+						wpR = children[i];
 
 						if(player != null)
 						{
 							player.wpRHolder = wpR;
 						}
 					}
-					if(hs[i].name == "LHolder")
+					if(children[i].name == "LHolder")
 					{
-						wpL = hs[i];
+						wpL = children[i];
 
 						if(player != null)
 						{

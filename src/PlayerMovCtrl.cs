@@ -434,11 +434,11 @@ public class PlayerMovCtrl : MonoBehaviour {
         // The Sin/Cos and Atan2 round trip wraps the difference into -180..180. For example, 10 -
         // 350 = -340 comes out as 20.
         float rResult = Mathf.Atan2(rRsultH, rRsultV) * 180 / PI; // 로봇 몸체를 기준으로 한 무기 조종 조이스틱의 각도값                
-        Quaternion g;
+        Quaternion aimRot;
         if (fireDir != Vector3.zero){
-            g = Quaternion.LookRotation(fireDir);
+            aimRot = Quaternion.LookRotation(fireDir);
         }else{
-            g = Quaternion.Euler(0, 0, 0);
+            aimRot = Quaternion.Euler(0, 0, 0);
         }        
         if (rStickForce > 0.2f){   //right            
             // Dividing by 90 maps ±90 degrees to ±1 for the upper body blend. Larger angles go
@@ -451,7 +451,7 @@ public class PlayerMovCtrl : MonoBehaviour {
             // body turns toward fireDir at up to 300 degrees per second.
             if (rResult > 100 || rResult < -100){
                 if (fireDir != Vector3.zero){
-                    tr.eulerAngles = Vector3.up * Mathf.MoveTowardsAngle(transform.eulerAngles.y, g.eulerAngles.y, Time.deltaTime * 300f);
+                    tr.eulerAngles = Vector3.up * Mathf.MoveTowardsAngle(transform.eulerAngles.y, aimRot.eulerAngles.y, Time.deltaTime * 300f);
                 }
             }else if ((Mathf.Abs(Mathf.DeltaAngle(lStickAngle, rStickAngle)) < 25 || 
                         Mathf.Abs(Mathf.DeltaAngle(lStickAngle, rStickAngle)) > 155)){
@@ -463,7 +463,7 @@ public class PlayerMovCtrl : MonoBehaviour {
                     for (int i = 0; i < pc.partsAnims.Count; ++i){
                         pc.partsAnims[i].SetFloat("valUpperOffset", 0, 7, 1);
                     }
-                    tr.eulerAngles = Vector3.up * Mathf.MoveTowardsAngle(transform.eulerAngles.y, g.eulerAngles.y, Time.deltaTime * 300f);
+                    tr.eulerAngles = Vector3.up * Mathf.MoveTowardsAngle(transform.eulerAngles.y, aimRot.eulerAngles.y, Time.deltaTime * 300f);
                 }
             }else{
                 turnTime2 = 0;
@@ -508,8 +508,8 @@ public class PlayerMovCtrl : MonoBehaviour {
 
     void TurnBody(){
         if (movDir != Vector3.zero){
-            Quaternion g = Quaternion.LookRotation(movDir);
-            tr.eulerAngles = Vector3.up * Mathf.MoveTowardsAngle(transform.eulerAngles.y, g.eulerAngles.y, Time.deltaTime * 300f);
+            Quaternion moveRot = Quaternion.LookRotation(movDir);
+            tr.eulerAngles = Vector3.up * Mathf.MoveTowardsAngle(transform.eulerAngles.y, moveRot.eulerAngles.y, Time.deltaTime * 300f);
         }
     }
 
