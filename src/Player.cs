@@ -291,8 +291,8 @@ public class Player : MonoBehaviour
     }
 
     /// <summary>
-    /// A DOUBLE tank has a second root that is re-parented to the second holder, so that root is
-    /// destroyed with currentGasTank.
+    /// A DOUBLE tank has a second root that is re-parented to the second holder, so destroying
+    /// currentGasTank does not take that root along: it is destroyed on its own.
     /// </summary>
     public void MakeGasTank(int idx)
     {

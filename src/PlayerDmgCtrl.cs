@@ -372,8 +372,8 @@ public class PlayerDmgCtrl : MonoBehaviour
     }
 
     /// <summary>
-    /// Runs only while in battle and in emergency. At zero it keeps starting Dead every frame until
-    /// Dead clears isEmergency on its first step.
+    /// Runs only while in battle and in emergency. At zero it starts Dead, whose first step clears
+    /// isEmergency at once, so the loop ends.
     /// </summary>
     IEnumerator CountDownForDead()
     {

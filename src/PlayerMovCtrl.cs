@@ -612,8 +612,8 @@ public class PlayerMovCtrl : MonoBehaviour {
                 StartCoroutine(EShockEffWarmUp(15));
                 ElecStartUp();
             } else {
-                // Power builds up in steps of 10 aliens. For example, power 25 drops 2 and carries
-                // 5, and the next 25 brings it to 30 and drops 3.
+                // Power builds up, and each full 10 of it drops one alien. For example, power 25
+                // drops 2 and carries 5, and the next 25 brings it to 30 and drops 3.
                 elecDropVal += elecPower;
                 popcornCount = elecDropVal / 10;        // 전격 위력에 의한 팝콘 외계인 아낙신(개별) 수치
                 elecDropVal -= 10 * popcornCount;    // 10으로 나누어지지 않는 나머지 위력 수치
