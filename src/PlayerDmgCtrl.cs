@@ -372,8 +372,8 @@ public class PlayerDmgCtrl : MonoBehaviour
     }
 
     /// <summary>
-    /// Runs only while in battle and in emergency. At zero it keeps starting Dead every frame until
-    /// Dead clears isEmergency on its first step.
+    /// Runs only while in battle and in emergency. At zero it starts Dead, whose first step clears
+    /// isEmergency at once, so the loop ends.
     /// </summary>
     IEnumerator CountDownForDead()
     {
@@ -434,7 +434,7 @@ public class PlayerDmgCtrl : MonoBehaviour
 
         escapeCount.enabled = false;
 
-        GameObject _pilotObj = (GameObject)Instantiate(pilot, this.transform.position, transform.rotation);
+        GameObject _pilotObj = Instantiate(pilot, this.transform.position, transform.rotation);
         Animator _pilotAnim = _pilotObj.GetComponent<Animator>();
         _pilotAnim.SetTrigger("triDead");
         _pilotObj.transform.SetParent(this.transform);

@@ -114,7 +114,7 @@ public class PlayerMovCtrl : MonoBehaviour {
         autoElecVal = currEShocker.autoEmit;
         BattleUIMgr.instance.elecCount.fillAmount = currElecCount / maxElecCount;
         // The charge added per shock press depends on power and is fixed at start.
-        plusCountVal = 25f + (float)elecPower;
+        plusCountVal = 25f + elecPower;
         moveAble = true;
 
         anim = GetComponent<Animator>();
@@ -434,11 +434,11 @@ public class PlayerMovCtrl : MonoBehaviour {
         // The Sin/Cos and Atan2 round trip wraps the difference into -180..180. For example, 10 -
         // 350 = -340 comes out as 20.
         float rResult = Mathf.Atan2(rRsultH, rRsultV) * 180 / PI; // 로봇 몸체를 기준으로 한 무기 조종 조이스틱의 각도값                
-        Quaternion g;
+        Quaternion aimRot;
         if (fireDir != Vector3.zero){
-            g = Quaternion.LookRotation(fireDir);
+            aimRot = Quaternion.LookRotation(fireDir);
         }else{
-            g = Quaternion.Euler(0, 0, 0);
+            aimRot = Quaternion.Euler(0, 0, 0);
         }        
         if (rStickForce > 0.2f){   //right            
             // Dividing by 90 maps ±90 degrees to ±1 for the upper body blend. Larger angles go
@@ -451,7 +451,7 @@ public class PlayerMovCtrl : MonoBehaviour {
             // body turns toward fireDir at up to 300 degrees per second.
             if (rResult > 100 || rResult < -100){
                 if (fireDir != Vector3.zero){
-                    tr.eulerAngles = Vector3.up * Mathf.MoveTowardsAngle(transform.eulerAngles.y, g.eulerAngles.y, Time.deltaTime * 300f);
+                    tr.eulerAngles = Vector3.up * Mathf.MoveTowardsAngle(transform.eulerAngles.y, aimRot.eulerAngles.y, Time.deltaTime * 300f);
                 }
             }else if ((Mathf.Abs(Mathf.DeltaAngle(lStickAngle, rStickAngle)) < 25 || 
                         Mathf.Abs(Mathf.DeltaAngle(lStickAngle, rStickAngle)) > 155)){
@@ -463,7 +463,7 @@ public class PlayerMovCtrl : MonoBehaviour {
                     for (int i = 0; i < pc.partsAnims.Count; ++i){
                         pc.partsAnims[i].SetFloat("valUpperOffset", 0, 7, 1);
                     }
-                    tr.eulerAngles = Vector3.up * Mathf.MoveTowardsAngle(transform.eulerAngles.y, g.eulerAngles.y, Time.deltaTime * 300f);
+                    tr.eulerAngles = Vector3.up * Mathf.MoveTowardsAngle(transform.eulerAngles.y, aimRot.eulerAngles.y, Time.deltaTime * 300f);
                 }
             }else{
                 turnTime2 = 0;
@@ -508,8 +508,8 @@ public class PlayerMovCtrl : MonoBehaviour {
 
     void TurnBody(){
         if (movDir != Vector3.zero){
-            Quaternion g = Quaternion.LookRotation(movDir);
-            tr.eulerAngles = Vector3.up * Mathf.MoveTowardsAngle(transform.eulerAngles.y, g.eulerAngles.y, Time.deltaTime * 300f);
+            Quaternion moveRot = Quaternion.LookRotation(movDir);
+            tr.eulerAngles = Vector3.up * Mathf.MoveTowardsAngle(transform.eulerAngles.y, moveRot.eulerAngles.y, Time.deltaTime * 300f);
         }
     }
 
@@ -612,8 +612,8 @@ public class PlayerMovCtrl : MonoBehaviour {
                 StartCoroutine(EShockEffWarmUp(15));
                 ElecStartUp();
             } else {
-                // Power builds up in steps of 10 aliens. For example, power 25 drops 2 and carries
-                // 5, and the next 25 brings it to 30 and drops 3.
+                // Power builds up, and each full 10 of it drops one alien. For example, power 25
+                // drops 2 and carries 5, and the next 25 brings it to 30 and drops 3.
                 elecDropVal += elecPower;
                 popcornCount = elecDropVal / 10;        // 전격 위력에 의한 팝콘 외계인 아낙신(개별) 수치
                 elecDropVal -= 10 * popcornCount;    // 10으로 나누어지지 않는 나머지 위력 수치
@@ -831,7 +831,7 @@ public class PlayerMovCtrl : MonoBehaviour {
         if (pc.currentDrone.GetComponent<DroneCtrl>()) {
             // The drone's repairAbility is scaled by 0.01 and applied every 0.1 s. For example, 50
             // gives 0.5 HP per tick, or 5 per second.
-            repairAbility =(float)pc.currentDrone.GetComponent<DroneCtrl>().repairAbility * 0.01f;
+            repairAbility =pc.currentDrone.GetComponent<DroneCtrl>().repairAbility * 0.01f;
         }
         pc.currentDrone.SendMessage("RepairStart", SendMessageOptions.DontRequireReceiver);
         anim.SetTrigger("triRepairBegin");
