@@ -722,7 +722,7 @@ public class ObjectPool : MonoBehaviour
                 alienCtrl.attCheckDist = alienCtrl.attCheckDist * 0.8f;
                 // The (int) cast cuts off the fraction: maxGlistium 7 becomes 5 (from 5.6) on EASY
                 // and 10 (from 10.5) on HARD.
-                alienCtrl.maxGlistium = (int)((float)alienCtrl.maxGlistium * 0.8f);
+                alienCtrl.maxGlistium = (int)(alienCtrl.maxGlistium * 0.8f);
                 break;
             // NORMAL leaves the prefab values unchanged.
             case GameMgr.Difficulty.NORMAL:
@@ -731,7 +731,7 @@ public class ObjectPool : MonoBehaviour
                 alienCtrl.MAXHP = alienCtrl.MAXHP * 1.3f;
                 alienCtrl.power = alienCtrl.power * 1.2f;
                 alienCtrl.attCheckDist = alienCtrl.attCheckDist * 1.2f;
-                alienCtrl.maxGlistium = (int)((float)alienCtrl.maxGlistium * 1.5f);
+                alienCtrl.maxGlistium = (int)(alienCtrl.maxGlistium * 1.5f);
                 break;
         }
     }
@@ -746,14 +746,14 @@ public class ObjectPool : MonoBehaviour
             case GameMgr.Difficulty.EASY:
                 alienCtrl.MAXHP = alienCtrl.MAXHP * 0.9f;
                 alienCtrl.power = alienCtrl.power * 0.9f;
-                alienCtrl.maxGlistium = (int)((float)alienCtrl.maxGlistium * 0.8f);
+                alienCtrl.maxGlistium = (int)(alienCtrl.maxGlistium * 0.8f);
                 break;
             case GameMgr.Difficulty.NORMAL:
                 break;
             case GameMgr.Difficulty.HARD:
                 alienCtrl.MAXHP = alienCtrl.MAXHP * 1.3f;
                 alienCtrl.power = alienCtrl.power * 1.2f;
-                alienCtrl.maxGlistium = (int)((float)alienCtrl.maxGlistium * 1.5f);
+                alienCtrl.maxGlistium = (int)(alienCtrl.maxGlistium * 1.5f);
                 break;
         }
     }
