@@ -99,7 +99,7 @@ public class BattleUIMgr : MonoBehaviour
 	// TutorialMode
 	[HideInInspector] public bool tutorialMode;
 	private TextBoxMgr textBoxMgr;
-	private Animator textBoxAim;
+	private Animator textBoxAnim;
 
 	public GameObject glistiumBox;
 	public GameObject gemBox;
@@ -146,7 +146,7 @@ public class BattleUIMgr : MonoBehaviour
 		nextWave.enabled = false;
 		nextWaveAnim = nextWave.transform.GetComponent<Animator>();
 		textBoxMgr = FindObjectOfType<TextBoxMgr>();
-		textBoxAim = textBoxMgr.transform.GetComponent<Animator>();
+		textBoxAnim = textBoxMgr.transform.GetComponent<Animator>();
 
 		// Heal.
 		//초과 수리
@@ -408,7 +408,7 @@ public class BattleUIMgr : MonoBehaviour
 		{
 			if(textBoxMgr.textBox.activeSelf)
 			{
-				textBoxAim.SetTrigger("triOut");
+				textBoxAnim.SetTrigger("triOut");
 			}
 			
 			HideUI();
@@ -444,7 +444,7 @@ public class BattleUIMgr : MonoBehaviour
 		{
 			if(textBoxMgr.textBox.activeSelf)
 			{
-				textBoxAim.SetTrigger("triOut");
+				textBoxAnim.SetTrigger("triOut");
 			}
 			
 			HideUI();
@@ -469,7 +469,7 @@ public class BattleUIMgr : MonoBehaviour
 
 			if(textBoxMgr.textBox.activeSelf)
 			{
-				textBoxAim.SetTrigger("triIn");
+				textBoxAnim.SetTrigger("triIn");
 			}
 			
 			ShowUI();
