@@ -738,32 +738,32 @@ public class BattleUIMgr : MonoBehaviour
 	{
 		// Target HP as a percentage of max. For example, max 200 at 50% gives 100. HP then steps
 		// toward it one point every 0.05s.
-		int maxHp = (int)pcDmgCtrl.maxHp * percent / 100;
-		int currHpTmp;
-		currHpTmp = (int)Mathf.Abs(pcDmgCtrl.currentHp - maxHp);
-		if(pcDmgCtrl.currentHp < maxHp)
+		int targetHp = (int)pcDmgCtrl.maxHp * percent / 100;
+		int hpGap;
+		hpGap = (int)Mathf.Abs(pcDmgCtrl.currentHp - targetHp);
+		if(pcDmgCtrl.currentHp < targetHp)
 		{
-			StartCoroutine(HpUp(currHpTmp, true));
+			StartCoroutine(HpUp(hpGap, true));
 		}
 		else
 		{
-			StartCoroutine(HpUp(currHpTmp, false));
+			StartCoroutine(HpUp(hpGap, false));
 		}
 	}
 
 	public void TutorialGasGageCtrl(int percent)
 	{
-		int maxGas = (int)leftWP.maxGas * percent / 100;
-		int currGasTmp;
+		int targetGas = (int)leftWP.maxGas * percent / 100;
+		int gasGap;
 
-		currGasTmp = (int)Mathf.Abs(leftWP.currentGas - maxGas);
-		if(leftWP.currentGas < maxGas)
+		gasGap = (int)Mathf.Abs(leftWP.currentGas - targetGas);
+		if(leftWP.currentGas < targetGas)
 		{
-			StartCoroutine(GasUp(currGasTmp, true));
+			StartCoroutine(GasUp(gasGap, true));
 		}
 		else
 		{
-			StartCoroutine(GasUp(currGasTmp, false));
+			StartCoroutine(GasUp(gasGap, false));
 		}
 	}
 
