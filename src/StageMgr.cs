@@ -215,13 +215,12 @@ public class StageMgr : MonoBehaviour
     }
 
     /// <summary>
-    /// Counts non-player targets still standing (the name destroyNum is the reverse of what it
-    /// counts). When none remain, or when the list holds at most one target, the player is sent
-    /// into TargetEmergency.
+    /// Counts non-player targets still standing. When none remain, or when the list holds at most
+    /// one target, the player is sent into TargetEmergency.
     /// </summary>
     public void AlienTargetCheck()
     {
-        int destroyNum = 0;
+        int standingNum = 0;
         if(alienTargets.Length > 1)
         {
             for (int i = 0; i < alienTargets.Length; i++)
@@ -230,13 +229,13 @@ public class StageMgr : MonoBehaviour
                 {
                     if(!alienTargets[i].isDestroy)
                     {
-                        destroyNum++;
+                        standingNum++;
                     }
                 }
             }
         }
 
-        if( destroyNum == 0)
+        if( standingNum == 0)
         {
             pcDmg.TargetEmergency();
         }
