@@ -130,8 +130,8 @@ public class ArenaUIPointCtrl : MonoBehaviour {
                 RewardAction(arenaPointIdx);
                 StarCheck();
             }
-            // Starts the next marker blinking, which is why arenaPoints needs 11 entries unless
-            // the wave is 50 or more.
+            // Starts the next marker blinking; below wave 50 that is at most index 9, the last of
+            // the ten entries.
             if (waveMaker.currentWaveNumber < 50) {
                 arenaPoints[arenaPointIdx + 1].FlickerStart();
             }
