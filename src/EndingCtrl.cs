@@ -31,18 +31,18 @@ public class EndingCtrl : MonoBehaviour
 			// The texture is read before swapping materials so each renderer keeps its own texture
 			// on robotMI. Reading .material gives a per-renderer instance, so the shared asset is
 			// not changed.
-			Texture tt = smr [i].material.mainTexture;
+			Texture texture = smr [i].material.mainTexture;
 			smr[i].material = robotMI;
-			smr[i].material.mainTexture = tt;
+			smr[i].material.mainTexture = texture;
 		}
 		for(int i = 0; i < mr.Length; i++) {
-			Texture tt = mr [i].material.mainTexture;
+			Texture texture = mr [i].material.mainTexture;
 			mr[i].material = robotMI;
-			mr[i].material.mainTexture = tt;
+			mr[i].material.mainTexture = texture;
 		}
-		Texture t = smrPilot.material.mainTexture;
+		Texture pilotTexture = smrPilot.material.mainTexture;
 		smrPilot.material = robotMI;
-		smrPilot.material.mainTexture = t;
+		smrPilot.material.mainTexture = pilotTexture;
 	}
 
 	public void LoadStartScene ()
