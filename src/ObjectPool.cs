@@ -124,14 +124,14 @@ public class ObjectPool : MonoBehaviour
     /// </summary>
     void MakeShell(Transform pos, GameObject _shell)
     {
-        GameObject newEreaseShell = Instantiate(_shell);
-        Rigidbody rb = newEreaseShell.GetComponent<Rigidbody>();
+        GameObject newShell = Instantiate(_shell);
+        Rigidbody rb = newShell.GetComponent<Rigidbody>();
 
-        newEreaseShell.transform.position = pos.position;
-        newEreaseShell.transform.rotation = pos.rotation;
+        newShell.transform.position = pos.position;
+        newShell.transform.rotation = pos.rotation;
 
-        newEreaseShell.SetActive(true);
-        shellPool.Add(newEreaseShell);
+        newShell.SetActive(true);
+        shellPool.Add(newShell);
 
         // The forward push is 120 to 200 and the sideways push is 10 to 30 along negative right,
         // so casings always fly forward and to the left of the ejection point.
