@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using System.Xml;
@@ -522,9 +521,4 @@ public class LanguageCtrl : MonoBehaviour {
     public Text scroll1, scroll2, scroll3, scroll4, scroll5, scroll6, scroll7, scroll8, scroll9, scroll10, scroll11, scroll12, scroll13;
 
     public Text[] spotChallUnlocks;
-
-    static Dictionary<string, int> lu;
-    static Dictionary<string, int> lv;
-    static Dictionary<string, int> lw;
-    static Dictionary<string, int> lx;
 }
