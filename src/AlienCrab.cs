@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using Stores;
 
 /// <summary>
 /// 기본 적 구현 입니다.

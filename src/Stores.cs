@@ -1,4 +1,0 @@
-// AlienCrab.cs imports this namespace and uses nothing from it.
-namespace Stores
-{
-}
