@@ -645,7 +645,7 @@ public class RobotMgr : MonoBehaviour {
                     Player robot = robots[j].GetComponent<Player>(); 
                     robot.MakeDrone(selectDroneIdx);
                 }
-                selectPartsName = ((UnityEngine.Object)instance.drones[i].GetComponent<DroneCtrl>()).name;
+                selectPartsName = instance.drones[i].GetComponent<DroneCtrl>().name;
                 break;
             }
         }
@@ -666,7 +666,7 @@ public class RobotMgr : MonoBehaviour {
                     Player robot = robots[j].GetComponent<Player>(); 
                     robot.MakeElecShocker(selectElecShockerIdx);
                 }
-                selectPartsName = ((UnityEngine.Object)instance.elecShockers[i]).name;
+                selectPartsName = instance.elecShockers[i].name;
                 break;
             }
         }
