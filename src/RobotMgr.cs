@@ -617,12 +617,12 @@ public class RobotMgr : MonoBehaviour {
     /// Takes an id and turns it into an index, like ChangeRWeapon. An unknown id leaves
     /// selectGasTankIdx unchanged.
     /// </summary>
-    public void ChangeGasTank(int idx) {
+    public void ChangeGasTank(int id) {
         selCategory = SelectCategory.GASTANK;
         robots = GameObject.FindGameObjectsWithTag("PLAYER");
 
         for(int i = 0; i < instance.gasTanks.Length; i++) {
-            if(idx == instance.gasTanks[i].GetComponent<GasTankCtrl>().id) {
+            if(id == instance.gasTanks[i].GetComponent<GasTankCtrl>().id) {
                 selectGasTankIdx = i;
                 for(int j = 0; j < robots.Length; j++) {
                     Player robot = robots[j].GetComponent<Player>();
@@ -634,12 +634,12 @@ public class RobotMgr : MonoBehaviour {
         }
     }
 
-    public void ChangeDrone(int idx) {
+    public void ChangeDrone(int id) {
         selCategory = SelectCategory.DRONE;
         robots = GameObject.FindGameObjectsWithTag("PLAYER");
 
         for(int i = 0; i < instance.drones.Length; i++) {
-            if(idx == instance.drones[i].GetComponent<DroneCtrl>().id) {
+            if(id == instance.drones[i].GetComponent<DroneCtrl>().id) {
                 selectDroneIdx = i;
                 for(int j = 0; j < robots.Length; j++) {
                     Player robot = robots[j].GetComponent<Player>(); 
@@ -655,12 +655,12 @@ public class RobotMgr : MonoBehaviour {
     /// Each elecShockers entry is already the component, so its id is read directly without
     /// GetComponent.
     /// </summary>
-    public void ChangeElecShocker(int idx) {
+    public void ChangeElecShocker(int id) {
         selCategory = SelectCategory.ELECSHOCKER;
         robots = GameObject.FindGameObjectsWithTag("PLAYER");
 
         for(int i = 0; i < elecShockers.Length; i++) {
-            if(idx == elecShockers[i].id) {
+            if(id == elecShockers[i].id) {
                 selectElecShockerIdx = i;
                 for(int j = 0; j < robots.Length; j++) {
                     Player robot = robots[j].GetComponent<Player>(); 
