@@ -318,8 +318,7 @@ public class GameMgr : MonoBehaviour {
     {
         BinaryFormatter bf = new BinaryFormatter();
         FileStream file = File.Create(dataPath);
-        DataInfo.GameData data = RobotMgr.instance.gameData;
-        bf.Serialize(file, data);
+        bf.Serialize(file, RobotMgr.instance.gameData);
         file.Close();
     }
 
@@ -361,7 +360,6 @@ public class GameMgr : MonoBehaviour {
 
         memoryStream.Seek( 0 , SeekOrigin.Begin );
 
-        DataInfo.GameData gameData = ( DataInfo.GameData )binaryFormatter.Deserialize( memoryStream );
-        return gameData;
+        return ( DataInfo.GameData )binaryFormatter.Deserialize( memoryStream );
     }
 }

@@ -1212,14 +1212,11 @@ public class RobotMgr : MonoBehaviour {
 
         switch(selCategory) {
             case SelectCategory.BODY:
-                data = gameData.bodyParts[selectBodyIdx];
-                return data;
+                return gameData.bodyParts[selectBodyIdx];
             case SelectCategory.ARM:
-                data = gameData.armParts[selectArmIdx];
-                return data;
+                return gameData.armParts[selectArmIdx];
             case SelectCategory.LEG:
-                data = gameData.legParts[selectLegIdx];
-                return data;
+                return gameData.legParts[selectLegIdx];
         }
         return data;
     }
