@@ -92,37 +92,37 @@ public class LogbookCtrl : MonoBehaviour {
 	}
 
 	private void ProgressDisplay () {
-		DataInfo.GameData _tmp = RobotMgr.instance.gameData;
-		for (int i = 0; i < _tmp.spotDatas.Count; i++) {
+		DataInfo.GameData _gameData = RobotMgr.instance.gameData;
+		for (int i = 0; i < _gameData.spotDatas.Count; i++) {
 			// Spots with id above zero score by clear difficulty plus their challenge; the rest
 			// score only their challenge, at 2.75.
-			if (_tmp.spotDatas[i].id > 0) {
+			if (_gameData.spotDatas[i].id > 0) {
 				// 일반 스테이지 진척
-				if (_tmp.spotDatas[i].clearDifficulty == 1) {		// 스테이지 클리어 난이도(Easy)
+				if (_gameData.spotDatas[i].clearDifficulty == 1) {		// 스테이지 클리어 난이도(Easy)
 					progressVal += 0.68f;
 				}
-				else if (_tmp.spotDatas[i].clearDifficulty == 2) {	// 스테이지 클리어 난이도(Normal)
+				else if (_gameData.spotDatas[i].clearDifficulty == 2) {	// 스테이지 클리어 난이도(Normal)
 					progressVal += 1.8f;
 				}
-				else if (_tmp.spotDatas[i].clearDifficulty == 3) {	// 스테이지 클리어 난이도(Hard)
+				else if (_gameData.spotDatas[i].clearDifficulty == 3) {	// 스테이지 클리어 난이도(Hard)
 					progressVal += 2.1f;
 				}
 				// 도전 과제 진척
-				if (_tmp.spotDatas[i].challengeOne) {
+				if (_gameData.spotDatas[i].challengeOne) {
 					progressVal += 0.68f;
 				}
 			} else {
 				// 아레나 지역 진척
-				if (_tmp.spotDatas[i].challengeOne) {
+				if (_gameData.spotDatas[i].challengeOne) {
 					progressVal += 2.75f;
 				}
 			}
 		}
 		// 아레나 최고 웨이브
-		progressVal += _tmp.arenaDatas.bestWave * 0.05f;
+		progressVal += _gameData.arenaDatas.bestWave * 0.05f;
 		// 부품 획득
-		int _getPartCnt = _tmp.getBodys.Count + _tmp.getArms.Count + _tmp.getLegs.Count + _tmp.getRWp.Count +
-			_tmp.getLWp.Count + _tmp.getGasTanks.Count + _tmp.getDrones.Count + _tmp.getElecShockers.Count;
+		int _getPartCnt = _gameData.getBodys.Count + _gameData.getArms.Count + _gameData.getLegs.Count + _gameData.getRWp.Count +
+			_gameData.getLWp.Count + _gameData.getGasTanks.Count + _gameData.getDrones.Count + _gameData.getElecShockers.Count;
 		// One is taken off for each of the eight part lists, e.g. 12 parts gives (12 - 8) * 0.4 =
 		// 1.6; fewer than eight parts make this term negative.
 		_getPartCnt -= 8;
