@@ -198,31 +198,31 @@ public class CoinBox : MonoBehaviour
 	/// </summary>
 	int UnlockLevel ()
 	{
-		ItemPartsInfo unLockLevel = RobotMgr.instance.Bodys [0].GetComponent<ItemPartsInfo> ();
+		ItemPartsInfo partsInfo = RobotMgr.instance.Bodys [0].GetComponent<ItemPartsInfo> ();
 
 		if (RobotMgr.instance.selCategory == RobotMgr.SelectCategory.BODY) {
 			for (int i = 0; i < RobotMgr.instance.Bodys.Length; i++) {
 				if (RobotMgr.instance.Bodys[i].GetComponent<ItemPartsInfo>().id == RobotMgr.instance.PartsData().id) {
-					unLockLevel = RobotMgr.instance.Bodys[i].GetComponent<ItemPartsInfo>();
+					partsInfo = RobotMgr.instance.Bodys[i].GetComponent<ItemPartsInfo>();
 					break;
 				}
 			}
 		} else if (RobotMgr.instance.selCategory == RobotMgr.SelectCategory.ARM) {
 			for (int i = 0; i < RobotMgr.instance.Arms.Length; i++) {
 				if (RobotMgr.instance.Arms[i].GetComponent<ItemPartsInfo>().id == RobotMgr.instance.PartsData().id) {
-					unLockLevel = RobotMgr.instance.Arms[i].GetComponent<ItemPartsInfo>();
+					partsInfo = RobotMgr.instance.Arms[i].GetComponent<ItemPartsInfo>();
 					break;
 				}
 			}
 		} else if (RobotMgr.instance.selCategory == RobotMgr.SelectCategory.LEG) {
 			for (int i = 0; i < RobotMgr.instance.Legs.Length; i++) {
 				if (RobotMgr.instance.Legs[i].GetComponent<ItemPartsInfo>().id == RobotMgr.instance.PartsData().id) {
-					unLockLevel = RobotMgr.instance.Legs[i].GetComponent<ItemPartsInfo>();
+					partsInfo = RobotMgr.instance.Legs[i].GetComponent<ItemPartsInfo>();
 					break;
 				}
 			}
 		}
 
-		return unLockLevel.unlockLevel;
+		return partsInfo.unlockLevel;
 	}
 }
