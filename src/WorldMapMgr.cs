@@ -183,23 +183,23 @@ public class WorldMapMgr : MonoBehaviour
         //스팟 데이터 생성 및 초기화
         if (!useThisData && RobotMgr.instance.gameData.spotDatas.Count == 0)
         {
-            SpotData tmpData = new SpotData();
-            tmpData.id = 0;
-            tmpData.clearDifficulty = 0;
-            tmpData.challengeOne = false;
-            spotDatas.Add(tmpData);
-            RobotMgr.instance.gameData.spotDatas.Add(tmpData);
+            SpotData firstSpotData = new SpotData();
+            firstSpotData.id = 0;
+            firstSpotData.clearDifficulty = 0;
+            firstSpotData.challengeOne = false;
+            spotDatas.Add(firstSpotData);
+            RobotMgr.instance.gameData.spotDatas.Add(firstSpotData);
         }
         else if (useThisData)
         {
             if (spotDatas.Count == 0)
             {
-                var tmp1Data = new SpotData();
-                tmp1Data.id = 0;
-                tmp1Data.clearDifficulty = 0;
-                tmp1Data.challengeOne = false;
-                spotDatas.Add(tmp1Data);
-                RobotMgr.instance.gameData.spotDatas.Add(tmp1Data);
+                var firstSpotData = new SpotData();
+                firstSpotData.id = 0;
+                firstSpotData.clearDifficulty = 0;
+                firstSpotData.challengeOne = false;
+                spotDatas.Add(firstSpotData);
+                RobotMgr.instance.gameData.spotDatas.Add(firstSpotData);
             }
 
             for (int i = 0; i < spotDatas.Count; i++)
