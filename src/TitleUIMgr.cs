@@ -588,8 +588,7 @@ public class TitleUIMgr : MonoBehaviour {
 
 	void MessageRandom(){		
 		// Random.Range with ints excludes the upper bound, so with 18 tips the index is 0 to 17.
-		string mess = infoMessages [Random.Range (0, infoMessages.Count)];
-		infoText.text = mess;
+		infoText.text = infoMessages [Random.Range (0, infoMessages.Count)];
 	}
 
 	// First time massage Off
