@@ -24,9 +24,9 @@ public class UnityAdsHelper : MonoBehaviour
 		{
 			// The ad is not ready, so no reward is given; the message only shows if an object with
 			// this name exists.
-			GameObject temp = GameObject.Find ("Image_adsMessage");
-			if (temp != null) {
-				temp.GetComponent<Animator> ().SetTrigger ("triOpen");
+			GameObject adsMessage = GameObject.Find ("Image_adsMessage");
+			if (adsMessage != null) {
+				adsMessage.GetComponent<Animator> ().SetTrigger ("triOpen");
 			}
 		}
 	}
