@@ -141,8 +141,6 @@ public class UIDataMgr : MonoBehaviour
     public Text worldMapMaxBattery;
     public Text worldMapBattery;
 
-    private static Dictionary<string, int> mb;
-
     void Awake()
     {
         // 씬 시작시에 싱글턴 인스턴스 여부
