@@ -352,38 +352,16 @@ public class UIDataMgr : MonoBehaviour
 
         RobotMgr.instance.repair = totalRepair = nowDroneStatus.repairAbility;
 
-        int shownTotalHp = 0;
-        int shownTotalDef = 0;
-        int shownTotalSpeed = 0;
-        int shownTotalMagnet = 0;
-        int shownTotalPower = 0;
-        int shownTotalTemp = 0;
-        int shownTotalRange = 0;
-        int shownTotalGas = 0;
-        int shownTotalDash = 0;
-        int shownTotalRepair = 0;
-
-        shownTotalHp = totalHp;
-        shownTotalDef = totalDef;
-        shownTotalSpeed = totalSpeed;
-        shownTotalMagnet = totalMagnet;
-        shownTotalPower = totalPower;
-        shownTotalTemp = totalTemp;
-        shownTotalRange = totalRange;
-        shownTotalGas = totalGas;
-        shownTotalDash = totalDash;
-        shownTotalRepair = totalRepair;
-
-        this.totalHp.text = shownTotalHp.ToString();
-        this.totalDef.text = shownTotalDef.ToString();
-        this.totalSpeed.text = shownTotalSpeed.ToString();
-        this.totalMagnet.text = shownTotalMagnet.ToString();
-        this.totalPower.text = shownTotalPower.ToString();
-        this.totalTemp.text = shownTotalTemp.ToString();
-        this.totalRange.text = shownTotalRange.ToString();
-        this.totalGas.text = shownTotalGas.ToString();
-        this.totalDash.text = shownTotalDash.ToString();
-        this.totalRepair.text = shownTotalRepair.ToString();
+        this.totalHp.text = totalHp.ToString();
+        this.totalDef.text = totalDef.ToString();
+        this.totalSpeed.text = totalSpeed.ToString();
+        this.totalMagnet.text = totalMagnet.ToString();
+        this.totalPower.text = totalPower.ToString();
+        this.totalTemp.text = totalTemp.ToString();
+        this.totalRange.text = totalRange.ToString();
+        this.totalGas.text = totalGas.ToString();
+        this.totalDash.text = totalDash.ToString();
+        this.totalRepair.text = totalRepair.ToString();
 
         int addHp = 0;
         int addDef = 0;
