@@ -430,7 +430,7 @@ public class FactoryUIMgr : MonoBehaviour
                     // moves 1 back on z. Legs use the unshifted positions.
                     currentParts = Instantiate(bodyBox[_val].gameObject,
                                                                                     new Vector3(madeParts.transform.position.x, madeParts.transform.position.y - 0.5f, madeParts.transform.position.z),
-                                                                                    madeParts.transform.rotation) as GameObject;
+                                                                                    madeParts.transform.rotation);
                     currentParts.GetComponent<Transform>().SetParent(madeParts.transform);
                     factoryCamResult.transform.position = new Vector3(factoryCamResultPos.x, factoryCamResultPos.y, factoryCamResultPos.z -1);
 
@@ -469,7 +469,7 @@ public class FactoryUIMgr : MonoBehaviour
                     }
                     currentParts = Instantiate(armBox[_val].gameObject,
                                                                                     new Vector3(madeParts.transform.position.x, madeParts.transform.position.y - 0.5f, madeParts.transform.position.z),
-                                                                                    madeParts.transform.rotation) as GameObject;
+                                                                                    madeParts.transform.rotation);
                     currentParts.GetComponent<Transform>().SetParent(madeParts.transform);
                     factoryCamResult.transform.position = new Vector3(factoryCamResultPos.x, factoryCamResultPos.y, factoryCamResultPos.z -1);
 
@@ -504,7 +504,7 @@ public class FactoryUIMgr : MonoBehaviour
                     }
                     currentParts = Instantiate(legBox[_val].gameObject,
                                                                                     madeParts.transform.position,
-                                                                                    madeParts.transform.rotation) as GameObject;
+                                                                                    madeParts.transform.rotation);
                     currentParts.GetComponent<Transform>().SetParent(madeParts.transform);
                     factoryCamResult.transform.position = factoryCamResultPos;
 
