@@ -234,9 +234,8 @@ public class WPUpgradeUI : MonoBehaviour {
 				upCostDiplay.SetActive(true);
 			}
 
-			// Truncates the cost toward zero, so 12.7 becomes 12. This truncated value is both
-			// shown and later deducted in OnClickUpGradeBtn.
-			upCost = (int)inBattleUpMgr.rWpData.cost;
+			// This cost is both shown and later deducted in OnClickUpGradeBtn.
+			upCost = inBattleUpMgr.rWpData.cost;
 			level = inBattleUpMgr.rWPLevel;
 			break;
 		case WpType.MG : 
@@ -266,7 +265,7 @@ public class WPUpgradeUI : MonoBehaviour {
 			}else{
 				upCostDiplay.SetActive(true);
 			}
-			upCost = (int)inBattleUpMgr.rWpData.cost;
+			upCost = inBattleUpMgr.rWpData.cost;
 			level = inBattleUpMgr.rWPLevel;
 			break;
 		case WpType.SG : 
@@ -295,7 +294,7 @@ public class WPUpgradeUI : MonoBehaviour {
 			}else{
 				upCostDiplay.SetActive(true);
 			}
-			upCost = (int)inBattleUpMgr.rWpData.cost;
+			upCost = inBattleUpMgr.rWpData.cost;
 			level = inBattleUpMgr.rWPLevel;
 			break;
 		case WpType.FT : 
@@ -326,7 +325,7 @@ public class WPUpgradeUI : MonoBehaviour {
 			}else{
 				upCostDiplay.SetActive(true);
 			}
-			upCost = (int)inBattleUpMgr.lWpData.cost;
+			upCost = inBattleUpMgr.lWpData.cost;
 			level = inBattleUpMgr.lWPLevel;
 			break;
 		case WpType.FzT : 
@@ -355,7 +354,7 @@ public class WPUpgradeUI : MonoBehaviour {
 			}else{
 				upCostDiplay.SetActive(true);
 			}
-			upCost = (int)inBattleUpMgr.lWpData.cost;
+			upCost = inBattleUpMgr.lWpData.cost;
 			level = inBattleUpMgr.lWPLevel;
 			break;
 		}
