@@ -1724,8 +1724,10 @@ public class GarageUIMgr : MonoBehaviour {
     }
 
     /// <summary>
-    /// Deselects every category and stat button and clears selectBtnType. In the body, arm and leg
-    /// cases the reset runs on each loop pass, so an empty button array skips it entirely.
+    /// Refreshes the new badge of every category button, then deselects the current window's stat
+    /// buttons and clears selectBtnType (body, arm, leg, supply) or redraws the equipped part's
+    /// gauges (weapon, gas tank, etc). In the body, arm and leg cases the reset runs on each loop
+    /// pass, so an empty button array skips it entirely.
     /// </summary>
     public void ChangeStatasBtnState()
     {   

@@ -60,8 +60,8 @@ public class ShopItemBtnCtrl : MonoBehaviour
     public int cost;
 
     /// <summary>
-    /// Only ever set to true in this class; SoldOut must be called again after it changes for the
-    /// button to reflect it.
+    /// Only ever set to true, here by SoldOutCheck and by a purchase in ShopMgr; SoldOut must be
+    /// called again after it changes for the button to reflect it.
     /// </summary>
     public bool soldOut;
 
