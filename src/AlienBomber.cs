@@ -245,7 +245,7 @@ public class AlienBomber : AlienCtrl
 	{
 		cameraShakeAnim.SetTrigger("triAlienExplode1");
 		BurstGristium();
-		GameObject eff = Instantiate(dieEff, alienTr.position, Quaternion.identity) as GameObject;
+		GameObject eff = Instantiate(dieEff, alienTr.position, Quaternion.identity);
 		Destroy(eff, 3.0f);
 		ResetAlien();
 		//캐릭터와의 거리 sq로 측정 

@@ -728,7 +728,7 @@ public class AlienCtrl : MonoBehaviour {
 		int enemyIndex = Random.Range(0, deadbodys.Length);
 		float randAngle = Random.Range(0, 360f);
 		if(deadbodys.Length > 0){
-			GameObject corpse = (GameObject)(Instantiate(deadbodys[enemyIndex],new Vector3(ragdollRoot.position.x, ragdollRoot.position.y, ragdollRoot.position.z),Quaternion.Euler(0,randAngle,0)));
+			GameObject corpse = Instantiate(deadbodys[enemyIndex],new Vector3(ragdollRoot.position.x, ragdollRoot.position.y, ragdollRoot.position.z),Quaternion.Euler(0,randAngle,0));
 			corpse.GetComponent<Transform>().SetParent(movePorpTr);
 			stageMgr.deadBodyQue.Enqueue(corpse);
 			stageMgr.ControlDeadBodyCount();

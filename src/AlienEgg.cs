@@ -163,7 +163,7 @@ public class AlienEgg : MonoBehaviour
 		{
             // Fire damage is 10% of the current weapon's power. For example, power 50 gives 5 per
             // call.
-            float firePow = ((WPSystem)pcWpCtrl.currentLWeapon.GetComponent<WPSystem>()).power * 0.1f;
+            float firePow = pcWpCtrl.currentLWeapon.GetComponent<WPSystem>().power * 0.1f;
 
             currentHp -= firePow;
             if (currentHp > 0.0f)
@@ -186,7 +186,7 @@ public class AlienEgg : MonoBehaviour
     {
         if (!isDie)
         {
-            float firePow = ((WPSystem)pcWpCtrl.currentLWeapon.GetComponent<WPSystem>()).power * 0.1f;
+            float firePow = pcWpCtrl.currentLWeapon.GetComponent<WPSystem>().power * 0.1f;
 
             currentHp -= firePow;
             if (currentHp > 0.0f)

@@ -99,7 +99,7 @@ public class AlienHardMite : AlienCtrl
     {
         // The weapon power is read before the death check, so it is looked up even when the mite
         // is already dead.
-        float firePow = ((WPSystem)pcWpCtrl.currentLWeapon.GetComponent<WPSystem>()).power * 0.1f;
+        float firePow = pcWpCtrl.currentLWeapon.GetComponent<WPSystem>().power * 0.1f;
 
         if (!isDie)
         {
@@ -122,7 +122,7 @@ public class AlienHardMite : AlienCtrl
     /// </summary>
     public virtual void OnDamageFreeze()
     {
-        float firePow = ((WPSystem)pcWpCtrl.currentLWeapon.GetComponent<WPSystem>()).power * 0.1f;
+        float firePow = pcWpCtrl.currentLWeapon.GetComponent<WPSystem>().power * 0.1f;
 
         if (!isDie)
         {
@@ -206,7 +206,7 @@ public class AlienHardMite : AlienCtrl
         cameraShakeAnim.SetTrigger("triAlienExplode1");
         BurstGristium();
 
-        GameObject eff = (GameObject)Instantiate(dieEff, alienTr.position, Quaternion.identity);
+        GameObject eff = Instantiate(dieEff, alienTr.position, Quaternion.identity);
         Destroy(eff, 3f);
 
         // The reset runs before the push-back and damage below, which is why they use deadBeforPos

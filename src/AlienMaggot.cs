@@ -68,7 +68,7 @@ public class AlienMaggot: AlienCtrl
 		
 		BurstGristium();
 		
-		GameObject blood = (GameObject)Instantiate(dieEff, alienTr.position, Quaternion.identity);
+		GameObject blood = Instantiate(dieEff, alienTr.position, Quaternion.identity);
 		Destroy(blood, 3.0f);
 		
 		//--- 혈혼 생성(지형을 향해)

@@ -647,7 +647,7 @@ public class AlienTadpole : MonoBehaviour {
     public virtual void deadBodyMake()
     {	// 시체 관련
 		float rndAng = Random.Range(0.0f, 360.0f);
-        GameObject deadbodyCtrl = (GameObject)Instantiate(deadbody, new Vector3(ragdollRoot.position.x, ragdollRoot.position.y, ragdollRoot.position.z), Quaternion.Euler(0.0f, 0.0f, rndAng));
+        GameObject deadbodyCtrl = Instantiate(deadbody, new Vector3(ragdollRoot.position.x, ragdollRoot.position.y, ragdollRoot.position.z), Quaternion.Euler(0.0f, 0.0f, rndAng));
 
 
 		// Parents the corpse to the moving platform last touched, or to the scene root when there

@@ -129,7 +129,7 @@ public class AlienTarget : MonoBehaviour {
 
 		if(destroyEff != null)
 		{
-			GameObject destroyEffect = (GameObject)Instantiate(destroyEff, transform.position, Quaternion.identity);
+			GameObject destroyEffect = Instantiate(destroyEff, transform.position, Quaternion.identity);
 			Destroy(destroyEffect, 3.0f);
 		}
 
