@@ -124,10 +124,10 @@ public class AlienApe : AlienCtrl
 		{
 			Vector3 dirToPc = pcTr.position - transform.position;
 			float angle = Vector3.Angle(dirToPc, transform.forward);		//자신이 바라보는 벡터와 플레이어를 향한 벡터의 사이각
-			float _camDeg = transform.eulerAngles.y;
+			float _bodyDeg = transform.eulerAngles.y;
 			// eulerAngles.y is 0 to 360; this maps it to -180 to 180 so it compares with the Atan2
 			// heading.
-			_camDeg = _camDeg > 180 ? _camDeg - 360 : _camDeg;  // 0 ~ 180 , 0 ~ -180으로 변경
+			_bodyDeg = _bodyDeg > 180 ? _bodyDeg - 360 : _bodyDeg;  // 0 ~ 180 , 0 ~ -180으로 변경
 			// Heading to the player in degrees, -180 to 180, measured like the yaw above.
 			float _dirDeg = Mathf.Atan2 (dirToPc.x, dirToPc.z) * 180 / 3.14f;
 			//행동해재 쿨타임 증가
@@ -142,9 +142,9 @@ public class AlienApe : AlienCtrl
 			if(angle > 60.0f && turnAble == true)
 			{
 				//우향턴
-				if(_camDeg > 0.0f)
+				if(_bodyDeg > 0.0f)
 				{
-					float target = _camDeg - 180;
+					float target = _bodyDeg - 180;
 					if(_dirDeg < 0)
 					{
 						if(_dirDeg > target)
@@ -158,7 +158,7 @@ public class AlienApe : AlienCtrl
 					}
 					else
 					{
-						if(_dirDeg > _camDeg)
+						if(_dirDeg > _bodyDeg)
 						{
 							anim.SetFloat("valTurn", 1);
 						}
@@ -172,10 +172,10 @@ public class AlienApe : AlienCtrl
 				//좌향턴
 				else
 				{
-					float target = _camDeg + 180;
+					float target = _bodyDeg + 180;
 					if(_dirDeg < 0)
 					{
-						if(_dirDeg > _camDeg)
+						if(_dirDeg > _bodyDeg)
 						{
 							anim.SetFloat("valTurn", 1);
 						}
@@ -436,7 +436,7 @@ public class AlienApe : AlienCtrl
 	/// <summary>
 	/// Left empty so the ape is never pushed.
 	/// </summary>
-	public override void Pushed(float temp)
+	public override void Pushed(float dashPower)
 	{
 	}
 

@@ -694,7 +694,7 @@ public class AlienQueen : AlienCtrl
 
 	//====================================================
 	
-	public override void Pushed(float temp)
+	public override void Pushed(float dashPower)
 	{
 		//--- Queen의 보스는 다른 적과 달리 아예 밀려나지 않는다
 	}

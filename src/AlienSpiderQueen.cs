@@ -53,12 +53,12 @@ public class AlienSpiderQueen : AlienCtrl
 		// Variation adds per-spawn cosmetic randomness: a scale from 0.6 to 0.8 and one of two
 		// textures.
 		if (variation == true) {
-			float temp = Random.Range (0.6f, 0.8f);
-			alienTr.localScale = new Vector3 (temp, temp, temp);
+			float randScale = Random.Range (0.6f, 0.8f);
+			alienTr.localScale = new Vector3 (randScale, randScale, randScale);
 
-			// The int Random.Range excludes its upper bound, so temp2 is 0 or 1.
-			int temp2 = Random.Range(0, 2);
-			if (temp2 == 0) {
+			// The int Random.Range excludes its upper bound, so texIndex is 0 or 1.
+			int texIndex = Random.Range(0, 2);
+			if (texIndex == 0) {
 				mat.mainTexture = variTexture1;
 			} else {
 				mat.mainTexture = variTexture2;
@@ -149,29 +149,29 @@ public class AlienSpiderQueen : AlienCtrl
 		{
 			// The signed body yaw (-180..180) and the world yaw toward the player from Atan2(x, z)
 			// are compared to choose the turn direction.
-			Vector3 temp = pcTr.position-transform.position;
-			float temp1 = Vector3.Angle(temp, transform.forward);
-			float temp2 = transform.eulerAngles.y;
-			temp2 = temp2 > 180 ? temp2 - 360 : temp2;
+			Vector3 dirToPc = pcTr.position-transform.position;
+			float pcAngle = Vector3.Angle(dirToPc, transform.forward);
+			float bodyYaw = transform.eulerAngles.y;
+			bodyYaw = bodyYaw > 180 ? bodyYaw - 360 : bodyYaw;
 			
-			float temp3 = Mathf.Atan2(temp.x,temp.z) * 180 / 3.14f;
+			float pcYaw = Mathf.Atan2(dirToPc.x,dirToPc.z) * 180 / 3.14f;
 			// Counts up on every move tick.
 			hangCoolTime++;
 			if(nvAgent.enabled)nvAgent.Resume();
 			// If the player is more than 60 degrees off the facing, the queen plays a turn
 			// animation instead of walking. turnAble stops it from retriggering for one second.
-			if (temp1 >60 && turnAble== true) {
+			if (pcAngle >60 && turnAble== true) {
 				anim.SetBool("boolIsMove", false);
-				float temp4;
+				float oppositeYaw;
 				// valTurn selects the left or right turn animation. The split point is the yaw
-				// opposite the current facing (temp4), so the branch depends on which side of the
-				// body the player's yaw falls.
-				if (temp2 > 0)
+				// opposite the current facing (oppositeYaw), so the branch depends on which side
+				// of the body the player's yaw falls.
+				if (bodyYaw > 0)
 				{
-					temp4 = temp2 - 180;
-					if (temp3 < 0)
+					oppositeYaw = bodyYaw - 180;
+					if (pcYaw < 0)
 					{
-						if (temp3 > temp4)
+						if (pcYaw > oppositeYaw)
 						{
 							anim.SetFloat("valTurn", 0f);
 						} 
@@ -182,7 +182,7 @@ public class AlienSpiderQueen : AlienCtrl
 					} 
 					else 
 					{
-						if (temp3 > temp2)
+						if (pcYaw > bodyYaw)
 						{
 							anim.SetFloat("valTurn", 1f);
 						} 
@@ -194,10 +194,10 @@ public class AlienSpiderQueen : AlienCtrl
 				} 
 				else 
 				{
-					temp4 = temp2 + 180;
-					if (temp3 < 0)
+					oppositeYaw = bodyYaw + 180;
+					if (pcYaw < 0)
 					{
-						if (temp3 > temp2)
+						if (pcYaw > bodyYaw)
 						{
 							anim.SetFloat("valTurn", 1f);
 						} 
@@ -208,7 +208,7 @@ public class AlienSpiderQueen : AlienCtrl
 					} 
 					else 
 					{
-						if (temp3 > temp4)
+						if (pcYaw > oppositeYaw)
 						{
 							anim.SetFloat("valTurn", 0f);
 						} 
@@ -238,12 +238,12 @@ public class AlienSpiderQueen : AlienCtrl
 				if(nvAgent.enabled)nvAgent.destination = chaseTarget.position;
 				// Walking with the player in front clears the turn lock at once, so a new turn can
 				// start as soon as the angle grows again.
-				if (temp1 <= 60) turnAble = true;
+				if (pcAngle <= 60) turnAble = true;
 			}
 			
 			// Attacks only start while the player is roughly in front, no other action is running,
 			// and the cooldown has ended.
-			if (spiderAttAble == true && temp1 < 60 && specialState == false)
+			if (spiderAttAble == true && pcAngle < 60 && specialState == false)
 			{
 				if (Vector3.Distance(transform.position, pcTr.position) < 8)
 				{
@@ -293,16 +293,16 @@ public class AlienSpiderQueen : AlienCtrl
 		if (!isDie) {
 			
 			// _params[1] holds the damage amount and _params[2] holds the hit direction vector.
-			float temp = (float)_params [1];
+			float damage = (float)_params [1];
 
-			hp -= temp;
+			hp -= damage;
 			alienDmg.BulletDmgEffect(isFrozen);
 			if (nvAgent.enabled)
 				nvAgent.Stop ();
 			rb.isKinematic = false;
 			// Knockback grows with damage and shrinks with weight. With weight 100 and damage 10,
 			// the force is direction × 40.
-			rb.AddForce (((Vector3)_params [2]) * (400 / weight) * temp);
+			rb.AddForce (((Vector3)_params [2]) * (400 / weight) * damage);
 			if(hp <= 0){
 				ActionEnd();
 				Dead ((Vector3)_params [2]);
@@ -312,7 +312,7 @@ public class AlienSpiderQueen : AlienCtrl
 				// Damage adds up toward a knockdown. downIndex is the starting hp divided by
 				// downCount, so with hp 500 and downCount 5, every 100 damage knocks the queen
 				// down. The total resets after each knockdown.
-				downDmgAccrue += temp;
+				downDmgAccrue += damage;
 				if(specialState == false)anim.SetTrigger ("TriDmgWeak");
 				if (downDmgAccrue >= downIndex) {
 					// Zero angular speed keeps the downed body from rotating. ActionEnd restores
@@ -339,16 +339,16 @@ public class AlienSpiderQueen : AlienCtrl
 	public override void OnDamageFire ()
 	{
 		// Fire ticks deal 10% of the player's current weapon power.
-		float temp = pcWpCtrl.currentLWeapon.GetComponent<WPSystem> ().power * 0.1f;
+		float fireDmg = pcWpCtrl.currentLWeapon.GetComponent<WPSystem> ().power * 0.1f;
 		
 		if (!isDie) {
-			hp -= temp;
+			hp -= fireDmg;
 			if(hp <= 0){
 				ActionEnd();
 				Dead (new Vector3 ());				
 			} else {
 				alienDmg.FireDmgEffect();
-				downDmgAccrue += temp;
+				downDmgAccrue += fireDmg;
 				if (downDmgAccrue >= downIndex) {
 					downDmgAccrue = 0;
 					specialState = true;
@@ -362,7 +362,7 @@ public class AlienSpiderQueen : AlienCtrl
 	}
 	public override void OnDamageFreeze ()
 	{
-		float temp = pcWpCtrl.currentLWeapon.GetComponent<WPSystem> ().power * 0.1f;
+		float freezeDmg = pcWpCtrl.currentLWeapon.GetComponent<WPSystem> ().power * 0.1f;
 		if (!isDie) {
 			// Each freeze hit pushes the thaw time 5 seconds past this hit.
 			thawDelay = Time.time + 5.0f;
@@ -379,7 +379,7 @@ public class AlienSpiderQueen : AlienCtrl
 			anim.SetFloat ("valAlienSpeed", animSpeed);
 			nvAgent.speed = originalSpeed * animSpeed;
 
-			hp -= temp;
+			hp -= freezeDmg;
 			if (hp <= 0) {
 				ActionEnd ();
 				Dead (new Vector3 ());				
@@ -439,7 +439,7 @@ public class AlienSpiderQueen : AlienCtrl
 	/// <summary>
 	/// Empty on purpose, so the boss is not pushed by the player's dash.
 	/// </summary>
-	public override void Pushed (float temp){
+	public override void Pushed (float dashPower){
 
 	}
 	

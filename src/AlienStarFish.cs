@@ -111,8 +111,8 @@ public class AlienStarFish : AlienCtrl
 				if (pcTr) {
 						Vector3 vecTarget = pcTr.position - transform.position;
 						float targetAngle = Vector3.Angle (vecTarget, transform.forward);
-						float temp = transform.eulerAngles.y;
-						temp = temp > 180 ? temp - 360 : temp;
+						float bodyYaw = transform.eulerAngles.y;
+						bodyYaw = bodyYaw > 180 ? bodyYaw - 360 : bodyYaw;
 			
 						float mapTargetAngle = Mathf.Atan2 (vecTarget.x, vecTarget.z) * 180 / 3.14f;
 						hangCoolTime++;
@@ -124,29 +124,29 @@ public class AlienStarFish : AlienCtrl
 						if (targetAngle > 80
 				                && turnAble == true && Vector3.Distance (transform.position, pcTr.position) < 8) {
 								
-								float temp2;
-								if (temp > 0) {
-										temp2 = temp - 180;
+								float oppositeYaw;
+								if (bodyYaw > 0) {
+										oppositeYaw = bodyYaw - 180;
 										if (mapTargetAngle < 0) {
-												if (mapTargetAngle > temp2)
+												if (mapTargetAngle > oppositeYaw)
 														anim.SetFloat ("valTurn", 0f);
 												else 
 														anim.SetFloat ("valTurn", 1f);
 										} else {
-												if (mapTargetAngle > temp)
+												if (mapTargetAngle > bodyYaw)
 														anim.SetFloat ("valTurn", 1f);
 												else 
 														anim.SetFloat ("valTurn", 0f);
 										}
 								} else {
-										temp2 = temp + 180;
+										oppositeYaw = bodyYaw + 180;
 										if (mapTargetAngle < 0) {
-												if (mapTargetAngle > temp)
+												if (mapTargetAngle > bodyYaw)
 														anim.SetFloat ("valTurn", 1f);
 												else 
 														anim.SetFloat ("valTurn", 0f);
 										} else {
-												if (mapTargetAngle > temp2)
+												if (mapTargetAngle > oppositeYaw)
 														anim.SetFloat ("valTurn", 0f);
 												else 
 														anim.SetFloat ("valTurn", 1f);
@@ -236,15 +236,15 @@ public class AlienStarFish : AlienCtrl
 		public override void OnDamage (object[] _params)
 		{
 				if (!isDie) {
-						float temp = (float)_params [1];
-						hp -= temp;
+						float damage = (float)_params [1];
+						hp -= damage;
 						alienDmg.BulletDmgEffect (isFrozen);
 
 						if (hp <= 0) {
 								ActionEnd ();
 								Dead ((Vector3)_params [2]);
 						} else {
-								downDmgAccrue += temp;
+								downDmgAccrue += damage;
 								if (downDmgAccrue >= downIndex) {
 										nvAgent.angularSpeed = 0;
 										downDmgAccrue = 0;
@@ -278,17 +278,17 @@ public class AlienStarFish : AlienCtrl
 	
 		public override void OnDamageFire ()
 		{
-				float temp = pcWpCtrl.currentLWeapon.GetComponent<WPSystem> ().power * 0.1f;
+				float fireDmg = pcWpCtrl.currentLWeapon.GetComponent<WPSystem> ().power * 0.1f;
 		
 				if (!isDie) {
-						hp -= temp;
+						hp -= fireDmg;
 						if (hp <= 0) {
 								ActionEnd ();
 								Dead (new Vector3 ());				
 						} else {
 								alienDmg.FireDmgEffect ();
 
-								downDmgAccrue += temp;
+								downDmgAccrue += fireDmg;
 								if (downDmgAccrue >= downIndex) {
 										downDmgAccrue = 0;
 										specialState = true;
@@ -303,7 +303,7 @@ public class AlienStarFish : AlienCtrl
 		public override void OnDamageFreeze ()
 		{
 				// Fire and freeze ticks deal 10% of the player's current weapon power.
-				float temp = pcWpCtrl.currentLWeapon.GetComponent<WPSystem> ().power * 0.1f;
+				float freezeDmg = pcWpCtrl.currentLWeapon.GetComponent<WPSystem> ().power * 0.1f;
 				if (!isDie) {
 						thawDelay = Time.time + 5.0f;
 			
@@ -318,7 +318,7 @@ public class AlienStarFish : AlienCtrl
 						anim.SetFloat ("valAlienSpeed", animSpeed);
 						nvAgent.speed = originalSpeed * animSpeed;
 			
-						hp -= temp;
+						hp -= freezeDmg;
 						if (hp <= 0) {
 								
 								ActionEnd ();
@@ -373,7 +373,7 @@ public class AlienStarFish : AlienCtrl
 				BurstGristium ();
 		}
 
-		public override void Pushed (float temp)
+		public override void Pushed (float dashPower)
 		{
 		}
 	
