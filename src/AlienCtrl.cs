@@ -831,15 +831,15 @@ public class AlienCtrl : MonoBehaviour {
 			// The attack is tested only after at least two MoveSystem frames since the last attack
 			// or hang, and not while latched onto the player.
 			if(hangCoolTime > 1 && attAble){
-				Vector3 playerPosA = rayPos.position;
+				Vector3 rayPosA = rayPos.position;
 				RaycastHit hitA;
 				// Two downward probes, one at rayPos and one 0.2 ahead, find the ground slope. The
 				// first attack ray follows that slope 0.3 above the ground, and the other two fan
 				// out left and right of forward.
-				if(Physics.Raycast(playerPosA, Vector3.down, out hitA, 1f, layerMask)){
-					Vector3 playerPosB = rayPos.position + (rayPos.forward * 0.2f);
+				if(Physics.Raycast(rayPosA, Vector3.down, out hitA, 1f, layerMask)){
+					Vector3 rayPosB = rayPos.position + (rayPos.forward * 0.2f);
 					RaycastHit hitB;
-					if(Physics.Raycast(playerPosB, Vector3.down, out hitB, 1f, layerMask)){
+					if(Physics.Raycast(rayPosB, Vector3.down, out hitB, 1f, layerMask)){
 						Vector3 dirStartPoint = new Vector3(hitA.point.x, hitA.point.y + 0.3f, hitA.point.z);
 						Vector3 dirEndPoint = new Vector3(hitB.point.x, hitB.point.y + 0.3f, hitB.point.z);
 						Vector3 heading = dirEndPoint - dirStartPoint;

@@ -186,9 +186,9 @@ public class AlienEgg : MonoBehaviour
     {
         if (!isDie)
         {
-            float firePow = pcWpCtrl.currentLWeapon.GetComponent<WPSystem>().power * 0.1f;
+            float freezePow = pcWpCtrl.currentLWeapon.GetComponent<WPSystem>().power * 0.1f;
 
-            currentHp -= firePow;
+            currentHp -= freezePow;
             if (currentHp > 0.0f)
             {
                 anim.SetTrigger("triDamage");

@@ -122,7 +122,7 @@ public class AlienHardMite : AlienCtrl
     /// </summary>
     public virtual void OnDamageFreeze()
     {
-        float firePow = pcWpCtrl.currentLWeapon.GetComponent<WPSystem>().power * 0.1f;
+        float freezePow = pcWpCtrl.currentLWeapon.GetComponent<WPSystem>().power * 0.1f;
 
         if (!isDie)
         {
@@ -146,7 +146,7 @@ public class AlienHardMite : AlienCtrl
             // Movement speed follows the animation speed, so a slowed mite also walks more slowly.
             nvAgent.speed = originalSpeed * animSpeed;
 
-            hp -= firePow;
+            hp -= freezePow;
             if (hp <= 0)
             {
                 ActionEnd();

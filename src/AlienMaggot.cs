@@ -72,12 +72,12 @@ public class AlienMaggot: AlienCtrl
 		Destroy(blood, 3.0f);
 		
 		//--- 혈혼 생성(지형을 향해)
-		Vector3 rayPosTr =  new Vector3(transform.position.x, transform.position.y+0.5f, transform.position.z);
+		Vector3 rayOrigin =  new Vector3(transform.position.x, transform.position.y+0.5f, transform.position.z);
 		RaycastHit hit;
 		
 		// Casts 1 unit down from half a unit above the body, so a puddle appears only when ground
 		// is close below.
-		if(Physics.Raycast(rayPosTr, Vector3.down, out hit, 1.0f, 4096))
+		if(Physics.Raycast(rayOrigin, Vector3.down, out hit, 1.0f, 4096))
 		{
 			//--- 방향 로테이션
 			Vector3 normal = Quaternion.LookRotation(hit.normal).eulerAngles;

@@ -423,8 +423,8 @@ public class AlienTadpole : MonoBehaviour {
 		}
 		// _params[1] must be a float damage and _params[2] a Vector3 push direction; other types
 		// fail the cast.
-		float Coll_dmg = (float)_params[1];
-		hp -= Coll_dmg;
+		float damage = (float)_params[1];
+		hp -= damage;
 		
 		if(hp <= 0)
 		{
@@ -442,7 +442,7 @@ public class AlienTadpole : MonoBehaviour {
 		// Reads the player's current weapon before the death check, so the weapon must exist even
 		// for a dead alien.
 		WPSystem weaponSystem = pcWpCtrl.currentLWeapon.GetComponent<WPSystem>();
-		float Coll_dmg = weaponSystem.power * 0.1f;
+		float fireDmg = weaponSystem.power * 0.1f;
 
 		if(isDie)
 		{
@@ -450,7 +450,7 @@ public class AlienTadpole : MonoBehaviour {
 		}
 		// Fire and freeze damage subtract before the check, so the hit that takes hp to 0 or
 		// below kills.
-		hp -= Coll_dmg;
+		hp -= fireDmg;
 		if(hp <= 0)
 		{
 			Dead(new Vector3(0.0f,0.0f,0.0f));            
@@ -464,7 +464,7 @@ public class AlienTadpole : MonoBehaviour {
 	public virtual void OnDamageFreeze()
 	{	// 데미지 연산을 위해 WPSystem 캐싱
 		WPSystem weaponSystem = pcWpCtrl.currentLWeapon.GetComponent<WPSystem>();		
-		float Coll_dmg = weaponSystem.power * 0.1f;
+		float freezeDmg = weaponSystem.power * 0.1f;
 
 		if(isDie)
 		{
@@ -483,7 +483,7 @@ public class AlienTadpole : MonoBehaviour {
 			animSpeed = 0;
 		}
 
-		hp -= Coll_dmg;
+		hp -= freezeDmg;
 		if(hp <= 0)
 		{
 			Dead(new Vector3(0.0f,0.0f,0.0f));            
