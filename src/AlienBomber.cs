@@ -46,14 +46,14 @@ public class AlienBomber : AlienCtrl
 	void SwitchChase()
 	{
 		float x, z;
-		float picPosX = alienTr.position.x;
-		float picPosY = alienTr.position.y;
-		float picPosZ = alienTr.position.z;
+		float posX = alienTr.position.x;
+		float posY = alienTr.position.y;
+		float posZ = alienTr.position.z;
 		// Wander target is a random point up to 5 units on x and z from the bomber's current
 		// position, at the same height.
 		x = Random.Range(-5.0f,5.0f);
 		z = Random.Range(-5.0f,5.0f); 
-		targetPos = new Vector3(picPosX+x, picPosY, picPosZ+z);
+		targetPos = new Vector3(posX+x, posY, posZ+z);
 	}
 
 	public override void ChangeTargetSystem()

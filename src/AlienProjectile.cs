@@ -100,7 +100,7 @@ public class AlienProjectile : MonoBehaviour {
 
 
     IEnumerator ProjectileMove() {
-        float _time = Time.time;
+        float startTime = Time.time;
         while(isMove)
         {
             float moveDistance = speed * Time.deltaTime;
@@ -109,7 +109,7 @@ public class AlienProjectile : MonoBehaviour {
 
             // Checked after the yield. ProjectileRemove clears isMove at once, so the loop ends
             // after a 4-second lifetime.
-            if(Time.time - _time > 4f)
+            if(Time.time - startTime > 4f)
             {
                 StartCoroutine(ProjectileRemove());
             }

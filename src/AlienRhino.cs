@@ -112,16 +112,12 @@ public class AlienRhino : AlienCtrl
 	/// become (12.1,0,3.4).
 	/// </summary>
 	void SwitchChase(){
-		float	ran;
-
-		float p1x = alienTr.position.x;
-		float p1y = alienTr.position.y;
-		float p1z = alienTr.position.z;
-		ran = Random.Range (-3f, 3f);
-		float p2x = ran;
-		ran = Random.Range (-3f, 3f);
-		float p2z = ran;
-		targetPos = new Vector3(p1x + p2x, p1y, p1z + p2z);
+		float posX = alienTr.position.x;
+		float posY = alienTr.position.y;
+		float posZ = alienTr.position.z;
+		float offsetX = Random.Range (-3f, 3f);
+		float offsetZ = Random.Range (-3f, 3f);
+		targetPos = new Vector3(posX + offsetX, posY, posZ + offsetZ);
 	}
 
 	public override void ChangeTargetSystem ()
