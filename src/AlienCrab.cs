@@ -36,7 +36,7 @@ public class AlienCrab : AlienCtrl {
     int rndJump = 20;
 
     public override void OnDisable(){
-        // Jump and timer state is cleared before the base disable, so a pooled crab starts fresh.
+        // The body is reset before the base disable, so a pooled crab starts fresh.
         ResetAlien ();
         base.OnDisable ();
     }
@@ -160,8 +160,7 @@ public class AlienCrab : AlienCtrl {
             }
             rb.isKinematic = false;
             // Knockback grows with damage and shrinks with weight: with weight 3 and dmg 10, the
-            // force is 200 × 10 = 2000 along the hit direction. 600 / weight is integer division
-            // when weight is an int, so weight 7 gives 85, not 85.7.
+            // force is 200 × 10 = 2000 along the hit direction.
             rb.AddForce((Vector3)_params[2] * (600 / weight) * dmg);
             // 체력이 0이 되었을경우 파괴코드 구현
             if (hp <= 0)

@@ -968,7 +968,7 @@ public class AlienCtrl : MonoBehaviour {
 
 	IEnumerator hangBlend(){
 		while(true){
-			// The hang ends once the alien is within 0.1 units, compared squared.
+			// The blend ends once the alien is within 0.1 units, compared squared.
 			if((hangTr.position - alienTr.position).sqrMagnitude < 0.1f * 0.1f){
 				hangFit = true;
 				yield break;

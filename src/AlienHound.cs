@@ -34,8 +34,8 @@ public class AlienHound: AlienCtrl
 		
 		if(animSpeed > 0.5f)
 		{
-			// Beyond 9 units the hound always uses attack type 0; within it, type 1 or 2 is picked
-			// at random.
+			// dist is squared, so beyond 3 units the hound always uses attack type 0; within that,
+			// type 1 or 2 is picked at random.
 			if(dist > 9.0f)
 			{
 				anim.SetFloat("ValAttType", 0.0f);

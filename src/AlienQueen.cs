@@ -657,7 +657,7 @@ public class AlienQueen : AlienCtrl
 		fading = false;
 		fadePercent = 0.0f;
 
-		// Sets the time the corpse fades out, lifeTime seconds from now.
+		// deathTime is set lifeTime seconds from now, but no DeadFade is started for the queen.
 		deathTime = Time.time + lifeTime;
 
 		rd.OffKinematic(forceDir);

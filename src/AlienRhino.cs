@@ -185,8 +185,8 @@ public class AlienRhino : AlienCtrl
 			Quaternion rot = Quaternion.LookRotation (chaseTarget.position - alienTr.position);
 			alienTr.rotation = Quaternion.Slerp (alienTr.rotation, rot, Time.deltaTime * (breakTime - Time.time));
 
-			// The hit can land only after the first second, within range 20, and once per charge
-			// because attTrig is set.
+			// The hit can land only after the first second, within a squared distance of 20
+			// (about 4.5 units), and once per charge because attTrig is set.
 			if (breakTime - Time.time < 2f && dist < 20f && !attTrig) {
 				pcDmgCtrl.pushedForce = 2f;
 				chargeCollider.enabled = true;

@@ -411,7 +411,7 @@ public class AlienSpiderQueen : AlienCtrl
 		fading = false;
 		fadePercent = 0;
 		
-		// The corpse lingers for lifeTime seconds before fading begins.
+		// deathTime is set lifeTime seconds from now, but no DeadFade is started for the queen.
 		deathTime = Time.time + lifeTime;
 		rd.OffKinematic (forceDir);
 		StartCoroutine (BurstGristiumMachine ());
