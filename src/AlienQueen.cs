@@ -657,7 +657,7 @@ public class AlienQueen : AlienCtrl
 		fading = false;
 		fadePercent = 0.0f;
 
-		// Sets the time the corpse fades out, lifeTime seconds from now.
+		// deathTime is set lifeTime seconds from now, but no DeadFade is started for the queen.
 		deathTime = Time.time + lifeTime;
 
 		rd.OffKinematic(forceDir);
@@ -694,7 +694,7 @@ public class AlienQueen : AlienCtrl
 
 	//====================================================
 	
-	public override void Pushed(float temp)
+	public override void Pushed(float dashPower)
 	{
 		//--- Queen의 보스는 다른 적과 달리 아예 밀려나지 않는다
 	}
