@@ -577,14 +577,14 @@ public class GarageUIMgr : MonoBehaviour {
                 // The id is read from the part object at the current index, and the matching
                 // button is marked selecting. Passing false as locking means the equipped item
                 // always shows as equipped.
-                int bkeyIdx = RobotMgr.instance.Bodys[RobotMgr.instance.bodyIdx].GetComponent<ItemPartsInfo>().id;
+                int bodyId = RobotMgr.instance.Bodys[RobotMgr.instance.bodyIdx].GetComponent<ItemPartsInfo>().id;
 
                 for (int i = 0; i < this.bodyPartsBtn.Length; i++)
                 {
-                    if (bkeyIdx == this.bodyPartsBtn[i].id)
+                    if (bodyId == this.bodyPartsBtn[i].id)
                     {
                         this.bodyPartsBtn[i].selecting = true;
-                        this.OnClickBodyParts(bkeyIdx, false);
+                        this.OnClickBodyParts(bodyId, false);
                     }
                     else
                     {
@@ -596,14 +596,14 @@ public class GarageUIMgr : MonoBehaviour {
 
             case WindowState.ARM:
 
-                int akeyIdx = RobotMgr.instance.Arms[RobotMgr.instance.armIdx].GetComponent<ItemPartsInfo>().id;
+                int armId = RobotMgr.instance.Arms[RobotMgr.instance.armIdx].GetComponent<ItemPartsInfo>().id;
 
                 for (int i = 0; i < this.armPartsBtn.Length; i++)
                 {
-                    if (akeyIdx == this.armPartsBtn[i].id)
+                    if (armId == this.armPartsBtn[i].id)
                     {
                         this.armPartsBtn[i].selecting = true;
-                        this.OnClickArmParts(akeyIdx, false);
+                        this.OnClickArmParts(armId, false);
                     }
                     else
                     {
@@ -615,14 +615,14 @@ public class GarageUIMgr : MonoBehaviour {
 
             case WindowState.LEG:
 
-                int lkeyIdx = RobotMgr.instance.Legs[RobotMgr.instance.legIdx].GetComponent<ItemPartsInfo>().id;
+                int legId = RobotMgr.instance.Legs[RobotMgr.instance.legIdx].GetComponent<ItemPartsInfo>().id;
 
                 for (int i = 0; i < this.legPartsBtn.Length; i++)
                 {
-                    if (lkeyIdx == this.legPartsBtn[i].id)
+                    if (legId == this.legPartsBtn[i].id)
                     {
                         this.legPartsBtn[i].selecting = true;
-                        this.OnClickLegParts(lkeyIdx, false);
+                        this.OnClickLegParts(legId, false);
                     }
                     else
                     {
@@ -633,22 +633,22 @@ public class GarageUIMgr : MonoBehaviour {
                 break;
             case WindowState.WEAPON:
 
-                int rPWkeyIdx = RobotMgr.instance.rWps[RobotMgr.instance.rWpIdx].GetComponent<WPSystem>().id;
-                int lPWkeyIdx = RobotMgr.instance.lWps[RobotMgr.instance.lWpIdx].GetComponent<WPSystem>().id;
+                int rWpId = RobotMgr.instance.rWps[RobotMgr.instance.rWpIdx].GetComponent<WPSystem>().id;
+                int lWpId = RobotMgr.instance.lWps[RobotMgr.instance.lWpIdx].GetComponent<WPSystem>().id;
 
                 for (int i = 0; i < this.weaponPartsBtn.Length; i++)
                 {
-                    if (rPWkeyIdx == this.weaponPartsBtn[i].id)
+                    if (rWpId == this.weaponPartsBtn[i].id)
                     {
                         this.weaponPartsBtn[i].selecting = true;
                         // A button whose id matches both weapons only takes the right branch,
                         // because of the else-if.
-                        this.OnClickRWeapon(rPWkeyIdx, false);
+                        this.OnClickRWeapon(rWpId, false);
                     }
-                    else if(lPWkeyIdx == this.weaponPartsBtn[i].id)
+                    else if(lWpId == this.weaponPartsBtn[i].id)
                     {
                         this.weaponPartsBtn[i].selecting = true;
-                        this.OnClickLWeapon(lPWkeyIdx, false);
+                        this.OnClickLWeapon(lWpId, false);
                     }
                     else
                     {
@@ -661,14 +661,14 @@ public class GarageUIMgr : MonoBehaviour {
 
             case WindowState.GASTANK:
 
-                int gasKeyIdx = RobotMgr.instance.gasTanks[RobotMgr.instance.gasTankIdx].GetComponent<GasTankCtrl>().id;
+                int gasTankId = RobotMgr.instance.gasTanks[RobotMgr.instance.gasTankIdx].GetComponent<GasTankCtrl>().id;
 
                 for (int i = 0; i < this.gasTankBtn.Length; i++)
                 {
-                    if (gasKeyIdx == this.gasTankBtn[i].id)
+                    if (gasTankId == this.gasTankBtn[i].id)
                     {
                         this.gasTankBtn[i].selecting = true;
-                        this.OnClickGasTank(gasKeyIdx, false);
+                        this.OnClickGasTank(gasTankId, false);
                     }
                     else
                     {
